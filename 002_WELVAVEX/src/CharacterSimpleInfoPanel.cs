@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour beyond BasePanel.
+/// </summary>
+public class CharacterSimpleInfoPanel : BasePanel {
+
+
+}

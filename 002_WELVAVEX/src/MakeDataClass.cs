@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MakeDataClass
+{
+    public RowDataContainer.ItemList.DataSegment itemListData;
+    public int needCount;
+}

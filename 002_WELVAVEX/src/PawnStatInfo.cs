@@ -1,0 +1,9 @@
+/// <summary>
+/// No stats yet; constructed only as a placeholder type.
+/// </summary>
+public class PawnStatInfo
+{
+	public PawnStatInfo()
+	{
+	}
+}

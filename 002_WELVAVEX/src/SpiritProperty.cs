@@ -1,0 +1,6 @@
+/// <summary>
+/// No members shown here.
+/// </summary>
+public class SpiritProperty
+{
+}

@@ -1,0 +1,11 @@
+using TextInterpretor;
+
+namespace TextInterpretor
+{
+	/// <summary>
+	/// Has no members.
+	/// </summary>
+	public class ConstrueLine
+	{
+	}
+}
