@@ -1,0 +1,218 @@
+// Stands in for the Unity engine: Time, Application, Debug, Screen, SystemInfo and the other global services.
+using System;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0,
+		OSXPlayer = 1,
+		WindowsPlayer = 2,
+		WindowsEditor = 7,
+		IPhonePlayer = 8,
+		Android = 11,
+		LinuxPlayer = 13
+	}
+
+	public enum SystemLanguage
+	{
+		Afrikaans = 0
+	}
+
+	public static class Time
+	{
+		static float s_fTimeScale = 1f;
+
+		public static float time { get; private set; }
+		public static float deltaTime { get; private set; }
+		public static float realtimeSinceStartup { get; private set; }
+		public static float timeSinceLevelLoad { get; private set; }
+		public static int frameCount { get; private set; }
+
+		public static float timeScale
+		{
+			get { return s_fTimeScale; }
+			set { s_fTimeScale = Math.Max(0f, value); }
+		}
+
+		// One frame: real time advances by fDelta, game time by fDelta scaled by timeScale.
+		internal static void Advance(float fDelta)
+		{
+			frameCount++;
+			deltaTime = fDelta * s_fTimeScale;
+			time += deltaTime;
+			timeSinceLevelLoad += deltaTime;
+			realtimeSinceStartup += fDelta;
+		}
+
+		internal static void OnLevelLoaded()
+		{
+			timeSinceLevelLoad = 0f;
+		}
+
+		internal static void Reset()
+		{
+			time = deltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0f;
+			frameCount = 0;
+			s_fTimeScale = 1f;
+		}
+	}
+
+	public static class Application
+	{
+		public static string dataPath
+		{
+			get { return UnityHost.RootPath; }
+		}
+
+		public static string persistentDataPath
+		{
+			get { return UnityHost.PersistentPath; }
+		}
+
+		public static RuntimePlatform platform
+		{
+			get { return UnityHost.Platform; }
+		}
+
+		public static bool isEditor
+		{
+			get { return false; }
+		}
+
+		public static bool isPlaying
+		{
+			get { return true; }
+		}
+
+		// -1 leaves the platform's default (30 frames a second on a phone).
+		public static int targetFrameRate { get; set; } = -1;
+
+		public static string loadedLevelName { get; internal set; } = "";
+
+		public static void OpenURL(string url)
+		{
+			UnityHost.s_ltOpenedURLs.Add(url);
+			Debug.Log("OpenURL " + url);
+		}
+
+		public static void Quit()
+		{
+			UnityHost.QuitRequested = true;
+		}
+
+		public static void LoadLevel(string name)
+		{
+			SceneLoader.Request(name, false);
+		}
+
+		public static AsyncOperation LoadLevelAsync(string levelName)
+		{
+			return SceneLoader.Request(levelName, false);
+		}
+
+		public static AsyncOperation LoadLevelAdditiveAsync(string levelName)
+		{
+			return SceneLoader.Request(levelName, true);
+		}
+	}
+
+	public static class Debug
+	{
+		public static bool isDebugBuild
+		{
+			get { return false; }
+		}
+
+		public static void Log(object message)
+		{
+			Console.WriteLine(message);
+		}
+
+		public static void Log(object message, Object context)
+		{
+			Console.WriteLine(message);
+		}
+
+		public static void LogWarning(object message)
+		{
+			Console.WriteLine("Warning: " + message);
+		}
+
+		public static void LogWarning(object message, Object context)
+		{
+			LogWarning(message);
+		}
+
+		public static void LogError(object message)
+		{
+			Console.WriteLine("Error: " + message);
+		}
+
+		public static void LogError(object message, Object context)
+		{
+			LogError(message);
+		}
+
+		internal static void LogException(Exception exception)
+		{
+			Console.WriteLine("Exception: " + exception);
+		}
+
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest)
+		{
+		}
+
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest)
+		{
+		}
+	}
+
+	public static class Screen
+	{
+		public static int width
+		{
+			get { return UnityHost.ScreenWidth; }
+		}
+
+		public static int height
+		{
+			get { return UnityHost.ScreenHeight; }
+		}
+
+		public static int sleepTimeout { get; set; }
+	}
+
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+	}
+
+	public static class SystemInfo
+	{
+		// A stable identifier per persistent data folder, like a device's.
+		public static string deviceUniqueIdentifier
+		{
+			get
+			{
+				byte[] abyKey = System.Text.Encoding.UTF8.GetBytes(UnityHost.PersistentPath ?? "");
+				return Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(abyKey)).ToLowerInvariant();
+			}
+		}
+
+		public static string operatingSystem
+		{
+			get { return "Android OS 4.4.2 / API-19"; }
+		}
+
+		public static int systemMemorySize
+		{
+			get { return 2048; }
+		}
+
+		public static bool supportsImageEffects
+		{
+			get { return false; }
+		}
+	}
+}

@@ -1,0 +1,67 @@
+// Stands in for the Unity engine: colours with float and byte channels.
+using System;
+
+namespace UnityEngine
+{
+	public struct Color
+	{
+		public float r;
+		public float g;
+		public float b;
+		public float a;
+
+		public Color(float r, float g, float b, float a)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		public Color(float r, float g, float b) : this(r, g, b, 1f)
+		{
+		}
+
+		public static Color white { get { return new Color(1f, 1f, 1f); } }
+		public static Color black { get { return new Color(0f, 0f, 0f); } }
+		public static Color red { get { return new Color(1f, 0f, 0f); } }
+		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
+
+		public static bool operator ==(Color x, Color y)
+		{
+			return Math.Abs(x.r - y.r) < 1e-5f && Math.Abs(x.g - y.g) < 1e-5f && Math.Abs(x.b - y.b) < 1e-5f && Math.Abs(x.a - y.a) < 1e-5f;
+		}
+
+		public static bool operator !=(Color x, Color y) { return !(x == y); }
+
+		public static implicit operator Color32(Color c)
+		{
+			return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
+		}
+
+		static byte ToByte(float f)
+		{
+			return (byte)Math.Round(Mathf.Clamp01(f) * 255f);
+		}
+
+		public override bool Equals(object other) { return other is Color c && r == c.r && g == c.g && b == c.b && a == c.a; }
+		public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
+		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
+	}
+
+	public struct Color32
+	{
+		public byte r;
+		public byte g;
+		public byte b;
+		public byte a;
+
+		public Color32(byte r, byte g, byte b, byte a)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+	}
+}

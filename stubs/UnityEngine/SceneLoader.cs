@@ -1,0 +1,163 @@
+// Stands in for the Unity engine: builds scenes and prefabs from their blank placeholder files.
+//
+// Placeholder format (a scene is Scenes/<Name>.scene under the host's root, a prefab is Resources/<path>.prefab):
+//   - one object a line; blank lines and lines starting with '#' are skipped;
+//   - the number of leading tabs is the depth: a line one tab deeper than the one above is its child;
+//   - a line reads   [!]Name[: Component, Component, ...]
+//     '!' makes the object start inactive; components are type names (namespace-qualified or plain), looked up in
+//     every loaded assembly (engine, UI stand-ins, the game); an unknown name is logged and skipped;
+//   - a scene may have several top-level lines (its root objects); a prefab has one, its root, which takes the
+//     file's name.
+// Example:
+//   GameManager: GameManager
+//   UI Root: UIRoot
+//   	Camera: Camera, UICamera
+//   	!Popup: PopupPanel
+// After building, each script of the game named in the file gets blank values for its empty serialized fields
+// (see Cloner.FillBlankFields): a GameObject or component field gets the child named after the field (a line
+// of the file can name it, and give it components) or else a new blank child with that name and component.
+// A scene load destroys every root object not kept by DontDestroyOnLoad, builds the scene (an unknown name gives
+// an empty scene, logged), gives its active objects Awake and OnEnable, then sends OnLevelWasLoaded(index) to
+// every live script; index is the scene's place among the sorted Scenes/*.scene names (-1 when it has no file).
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	internal static class SceneLoader
+	{
+		static string s_strPending;
+		static bool s_bPendingAdditive;
+		static readonly List<AsyncOperation> s_ltPendingOps = new List<AsyncOperation>();
+
+		static string ScenesFolder
+		{
+			get { return Path.Combine(UnityHost.RootPath ?? "", "Scenes"); }
+		}
+
+		// Application.LoadLevel*: the load happens at the end of the frame.
+		internal static AsyncOperation Request(string strName, bool bAdditive)
+		{
+			s_strPending = strName;
+			s_bPendingAdditive = bAdditive;
+			AsyncOperation op = new AsyncOperation();
+			s_ltPendingOps.Add(op);
+			return op;
+		}
+
+		internal static void ProcessPending()
+		{
+			if (s_strPending == null)
+				return;
+			string strName = s_strPending;
+			s_strPending = null;
+			Load(strName, s_bPendingAdditive);
+			foreach (AsyncOperation op in s_ltPendingOps)
+				op.isDone = true;
+			s_ltPendingOps.Clear();
+		}
+
+		internal static void Clear()
+		{
+			s_strPending = null;
+			s_ltPendingOps.Clear();
+		}
+
+		internal static void Load(string strName, bool bAdditive)
+		{
+			if (!bAdditive)
+				Engine.DestroyScene();
+			string strFile = Path.Combine(ScenesFolder, strName + ".scene");
+			if (File.Exists(strFile))
+			{
+				foreach (GameObject go in Build(strFile))
+					Engine.EnterWorld(go);
+			}
+			else
+			{
+				Debug.Log("Scene " + strName + " has no placeholder file: loaded an empty scene");
+			}
+			if (!bAdditive)
+			{
+				Application.loadedLevelName = strName;
+				Time.OnLevelLoaded();
+			}
+			Engine.Broadcast("OnLevelWasLoaded", SceneIndex(strName));
+		}
+
+		static int SceneIndex(string strName)
+		{
+			if (!Directory.Exists(ScenesFolder))
+				return -1;
+			List<string> ltNames = new List<string>();
+			foreach (string strFile in Directory.GetFiles(ScenesFolder, "*.scene"))
+				ltNames.Add(Path.GetFileNameWithoutExtension(strFile));
+			ltNames.Sort(StringComparer.Ordinal);
+			return ltNames.IndexOf(strName);
+		}
+
+		internal static GameObject LoadPrefab(string strFile)
+		{
+			List<GameObject> ltRoots = Build(strFile);
+			if (ltRoots.Count == 0)
+				return new GameObject(Path.GetFileNameWithoutExtension(strFile), false);
+			return ltRoots[0];
+		}
+
+		// Builds the objects of a placeholder file as assets (outside the world, no messages yet) and returns the roots.
+		static List<GameObject> Build(string strFile)
+		{
+			List<GameObject> ltRoots = new List<GameObject>();
+			List<GameObject> ltStack = new List<GameObject>();
+			List<Component> ltNamed = new List<Component>();
+			foreach (string strRaw in File.ReadAllLines(strFile))
+			{
+				string strLine = strRaw.TrimEnd();
+				string strTrimmed = strLine.Trim();
+				if (strTrimmed.Length == 0 || strTrimmed.StartsWith("#"))
+					continue;
+				int iDepth = 0;
+				while (strLine[iDepth] == '\t')
+					++iDepth;
+				iDepth = Math.Min(iDepth, ltStack.Count);
+				bool bInactive = strTrimmed.StartsWith("!");
+				if (bInactive)
+					strTrimmed = strTrimmed.Substring(1);
+				int iColon = strTrimmed.IndexOf(':');
+				string strName = (iColon < 0 ? strTrimmed : strTrimmed.Substring(0, iColon)).Trim();
+				GameObject go = new GameObject(strName, false);
+				go.m_bActiveSelf = !bInactive;
+				ltStack.RemoveRange(iDepth, ltStack.Count - iDepth);
+				if (iDepth == 0)
+				{
+					ltRoots.Add(go);
+				}
+				else
+				{
+					Transform kParent = ltStack[iDepth - 1].transform;
+					go.transform.m_kParent = kParent;
+					kParent.m_ltChildren.Add(go.transform);
+				}
+				ltStack.Add(go);
+				if (iColon < 0)
+					continue;
+				foreach (string strType in strTrimmed.Substring(iColon + 1).Split(','))
+				{
+					if (strType.Trim().Length == 0)
+						continue;
+					Type type = TypeRegistry.Find(strType.Trim());
+					if (type == null)
+						Debug.LogWarning(Path.GetFileName(strFile) + ": no component type named " + strType.Trim());
+					else
+						ltNamed.Add(go.AddComponent(type));
+				}
+			}
+			foreach (Component c in ltNamed)
+				Cloner.FillBlankFields(c);
+			if (strFile.EndsWith(".prefab") && ltRoots.Count > 0)
+				ltRoots[0].name = Path.GetFileNameWithoutExtension(strFile);
+			return ltRoots;
+		}
+	}
+}
