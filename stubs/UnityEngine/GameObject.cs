@@ -166,6 +166,11 @@ namespace UnityEngine
 			return lt.ToArray();
 		}
 
+		public Component[] GetComponents(Type type)
+		{
+			return m_ltComponents.FindAll(c => type.IsInstanceOfType(c)).ToArray();
+		}
+
 		public T GetComponentInChildren<T>()
 		{
 			T[] at = GetComponentsInChildren<T>(false);
