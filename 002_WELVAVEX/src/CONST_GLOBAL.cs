@@ -360,6 +360,7 @@ public enum SDK_PLATFORM_TYPE
 {
     PRIVITIA,
     WELMEZA,
+    NONE,
 }
 
 /// <summary>
@@ -380,6 +381,8 @@ public enum SERVER_TYPE
     WELMEZA_BRANCH_QA_SERVER,
     WELMEZA_BRANCH_REV_SERVER,
     WELMEZA_BRANCH_LIVE_SERVER,
+
+    ALPHA,          // the addresses of Resources/NetworkSettings.json as they are
 }
 
 public struct SERVICE

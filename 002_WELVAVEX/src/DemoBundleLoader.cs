@@ -13,7 +13,7 @@ public class DemoBundleLoader : MonoBehaviour
 
         // Test.
         string strBundleName = "CollectionBundleA.unity3d";
-        kBundleLoader.LoadBundleByURLAsync("http://203.0.113.10:8030/cdn/DevDirectory/Bundles" + "/" + strBundleName, OnEvent_LoadFinished, OnEvent_LoadingProgress);
+        kBundleLoader.LoadBundleByURLAsync("http://" + NetworkMessenger.CDNAddress + ":" + NetworkMessenger.CDNPort + NetworkMessenger.CDNRoot + "DevDirectory/Bundles" + "/" + strBundleName, OnEvent_LoadFinished, OnEvent_LoadingProgress);
 	}
 
     public void OnEvent_LoadFinished(BundleLoader.BundleLoadHandle kBundleHandle)

@@ -11,7 +11,7 @@ public class DemoBundleManager : MonoBehaviour
             return;
         }
 
-        kBundleManager.SetBundlePath("http://203.0.113.10:8030/cdn/DevDirectory/Bundles");
+        kBundleManager.SetBundlePath("http://" + NetworkMessenger.CDNAddress + ":" + NetworkMessenger.CDNPort + NetworkMessenger.CDNRoot + "DevDirectory/Bundles");
         kBundleManager.ProcessCollectionPackage(BundleDefinition.strBundleContentName, null, delegate()
         {
             kBundleManager.LoadBundleContent(BundleDefinition.strBundleContentName, true, OnEvent_VerificationWasFinished, OnEvent_VerificationProgress);

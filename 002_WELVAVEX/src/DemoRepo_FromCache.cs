@@ -33,7 +33,7 @@ public class DemoRepo_FromCache : MonoBehaviour {
 
 		// The second argument and the trailing null are passed through to the repository as given;
 		// completion is only logged here.
-		kRepository.LoadTableFromURL( "http://203.0.113.10:8030/cdn/DevDirectory/DataTables", true, OnFinished_Verification, OnLoadingProgress, null );
+		kRepository.LoadTableFromURL( "http://" + NetworkMessenger.CDNAddress + ":" + NetworkMessenger.CDNPort + NetworkMessenger.CDNRoot + "DevDirectory/DataTables", true, OnFinished_Verification, OnLoadingProgress, null );
 	}
 
 	#endregion

@@ -26,7 +26,7 @@ public class DemoRepo_FromCache_Fixed : MonoBehaviour {
 		if( GUI.Button( new Rect( 20, 60, 220, 140 ), "Excute" ) == true )
 		{
 			// Each press starts another load with the same arguments.
-			kRepository.LoadTableFromURL( "http://203.0.113.10:8030/cdn/DevDirectory/DataTables", true, OnFinished_Verification, OnLoadingProgress, null );
+			kRepository.LoadTableFromURL( "http://" + NetworkMessenger.CDNAddress + ":" + NetworkMessenger.CDNPort + NetworkMessenger.CDNRoot + "DevDirectory/DataTables", true, OnFinished_Verification, OnLoadingProgress, null );
 		}
 	}
 	#endregion

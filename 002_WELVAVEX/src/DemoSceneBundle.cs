@@ -10,7 +10,7 @@ public class DemoSceneBundle : MonoBehaviour
             return;
         }
 
-        kBundleManager.SetBundlePath("http://203.0.113.10:8030/cdn/DevDirectory/Bundles");
+        kBundleManager.SetBundlePath("http://" + NetworkMessenger.CDNAddress + ":" + NetworkMessenger.CDNPort + NetworkMessenger.CDNRoot + "DevDirectory/Bundles");
         kBundleManager.LoadBundleContent(BundleDefinition.strBundleContentName, true, OnEvent_VerificationWasFinished);
     }
 

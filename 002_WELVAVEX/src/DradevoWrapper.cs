@@ -73,7 +73,7 @@ public class DradevoWrapper
 			return "https://gbranch.example/branch/getzone";
 		}
 		else
-			return "http://203.0.113.10/gbranch/branch/getzone";
+			return NetworkMessenger.Settings["PlatformURL"] + "/gbranch/branch/getzone";
 	}
 	#endregion SDK 초기화
 	

@@ -139,7 +139,7 @@ public class LogoPanel : BasePanel
 		{
 			return "https://gbranch.gameservice.example/branch/getzone";
 		}
-		return "http://203.0.113.10/gbranch/branch/getzone";
+		return NetworkMessenger.Settings["PlatformURL"] + "/gbranch/branch/getzone";
 	}
 
 	private void OnEvent_ForwardSheetLoadFinished(ForwardContent kLoadedContent)

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using ICSharpCode.SharpZipLib.GZip;
+using LitJson;
 
 public class NetworkManager
 {
@@ -41,7 +42,7 @@ public class NetworkManager
 
 	public long HeartBeatTime 					= 100000000;
 	public long HeartBeatDeadLockTime  			= 1000000000;
-	public string EncryptionKey					= "REPLACE_WITH_32_CHAR_NETWORK_KEY";
+	public string EncryptionKey					= NetworkMessenger.Settings["EncryptionKey"];
 
 	private AES256Cipher aes					= null;
 

@@ -14,26 +14,28 @@ public class NetworkMessenger
 	public static string DradevoClientSecretKey = "<CLIENT_SECRET_KEY>";
 	public static int DradevoGameCode = 128;
 
+	//Addresses shipped with the game (Resources/NetworkSettings.json)
+	public static Dictionary<string, string> Settings = NJson.Decode<Dictionary<string, string>>(Resources.Load<TextAsset>("NetworkSettings").text);
 	//Debug
-	public static string IPAddress = "192.168.0.101";
-	public static string Port = "4021";
+	public static string IPAddress = Settings["IPAddress"];
+	public static string Port = Settings["Port"];
 	//Websocket
-	public static string WebsocketAddress = "192.168.0.101";
-	public static string WebsocketPort = "4021";
+	public static string WebsocketAddress = Settings["WebsocketAddress"];
+	public static string WebsocketPort = Settings["WebsocketPort"];
 	//CDN
-	public static string CDNAddress = "192.168.0.101";
-	public static string CDNPort = "4021";
-	public static string CDNServType = "Dev";
-	public static string CDNRoot = "/PriviTia/EldrianLegacy/";
+	public static string CDNAddress = Settings["CDNAddress"];
+	public static string CDNPort = Settings["CDNPort"];
+	public static string CDNServType = Settings["CDNServType"];
+	public static string CDNRoot = Settings["CDNRoot"];
 	//GuestBook
-	public static string GuestBookAddress = string.Empty;
-	public static string GuestBookPort = string.Empty;
+	public static string GuestBookAddress = Settings["GuestBookAddress"];
+	public static string GuestBookPort = Settings["GuestBookPort"];
 
-	public static string WelmezaSys = string.Empty;
-	public static string WelmezaBill = string.Empty;
-	public static string WelmezaAccount = string.Empty;
-	public static string WelmezaContent = string.Empty;
-	public static string WelmezaPush = string.Empty;
+	public static string WelmezaSys = Settings["PlatformURL"];
+	public static string WelmezaBill = Settings["PlatformURL"];
+	public static string WelmezaAccount = Settings["PlatformURL"];
+	public static string WelmezaContent = Settings["PlatformURL"];
+	public static string WelmezaPush = Settings["PlatformURL"];
 
 	bool bSendLogin = false;
 	bool bRequestedAccept = false;

@@ -6,12 +6,12 @@ public class TestPlayCode_Web_Download : MonoBehaviour
 	{
 		// These NetworkMessenger fields are static, so every later use of NetworkMessenger sees
 		// the values set here.
-		NetworkMessenger.IPAddress = "203.0.113.10";
+		NetworkMessenger.IPAddress = NetworkMessenger.Settings["IPAddress"];
 		NetworkMessenger.Port = "8030";
-		NetworkMessenger.WebsocketAddress = "203.0.113.10";
+		NetworkMessenger.WebsocketAddress = NetworkMessenger.Settings["WebsocketAddress"];
 		NetworkMessenger.WebsocketPort = "8030";
 		
-		NetworkMessenger.CDNAddress = "203.0.113.10";
+		NetworkMessenger.CDNAddress = NetworkMessenger.Settings["CDNAddress"];
 		NetworkMessenger.CDNPort = "8030";
 		NetworkMessenger.CDNRoot = "/cdn";
 		NetworkMessenger.CDNServType = "Dev";
