@@ -1,0 +1,94 @@
+// Stands in for the game server: the messages sent on the way into the lobby and on lobby entry
+// (characters, account level, quest, events, mail box counts, friends list).
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public static class LobbyHandlers
+	{
+		// The requested characters the player owns, keyed by charGrp; all of them when none is named.
+		public static void EFCharacterDetail(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			List<int> ltCharGrps = new List<int>();
+			if (kCall.kReq["charGrps"] is JsonArray ltAsked && ltAsked.Count > 0)
+			{
+				foreach (JsonNode kNode in ltAsked)
+				{
+					ltCharGrps.Add((int)kNode);
+				}
+			}
+			else
+			{
+				ltCharGrps.AddRange(kPlayer.dicCharacters.Keys);
+			}
+			JsonObject dicCharacters = new JsonObject();
+			foreach (int iCharGrp in ltCharGrps)
+			{
+				JsonObject kCharacter;
+				if (kPlayer.dicCharacters.TryGetValue(iCharGrp, out kCharacter))
+				{
+					dicCharacters[iCharGrp.ToString()] = kCharacter.DeepClone();
+				}
+			}
+			kCall.kAck["characters"] = dicCharacters;
+		}
+
+		// No level table here: the level stays as it is (bFlag 0).
+		public static void EFAccountLvlCheck(Call kCall)
+		{
+			kCall.kAck["bFlag"] = 0;
+			kCall.kAck["level"] = kCall.kPlayer.iLevel;
+			kCall.kAck["exp"] = kCall.kPlayer.lExp;
+			kCall.kAck["rewards"] = new JsonObject();
+		}
+
+		// Steps the current quest; another quest's index leaves it as it is.
+		public static void EFQuestUpdate(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			if (kCall.Int("idx") == kPlayer.iQuestIdx)
+			{
+				kPlayer.iQuestValue1 = kCall.Int("value");
+			}
+			kCall.kAck["value"] = kPlayer.iQuestValue1;
+		}
+
+		// Closes the quest and opens the next index.
+		public static void EFQuestReward(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			kPlayer.iLastQuestIdx = kCall.Int("idx");
+			kPlayer.iQuestIdx = kPlayer.iLastQuestIdx + 1;
+			kPlayer.iQuestValue1 = 0;
+			kCall.kAck["lastQuestIdx"] = kPlayer.iLastQuestIdx;
+			kCall.kAck["reward"] = new JsonObject();
+			kCall.kAck["quest"] = new JsonObject { ["idx"] = kPlayer.iQuestIdx, ["value1"] = kPlayer.iQuestValue1 };
+		}
+
+		// No event runs on this server.
+		public static void EFEventList(Call kCall)
+		{
+			kCall.kAck["iList"] = new JsonArray();
+		}
+
+		public static void EFMailBoxInfo(Call kCall)
+		{
+			kCall.kAck["msgBox"] = new JsonObject { ["total"] = 0, ["unReadCnt"] = 0 };
+			kCall.kAck["giftBox"] = new JsonObject { ["total"] = 0, ["unReadCnt"] = 0 };
+			kCall.kAck["clanBox"] = new JsonObject { ["total"] = 0, ["unReadCnt"] = 0 };
+		}
+
+		public static void EFFriendsList(Call kCall)
+		{
+			kCall.kAck["version"] = 0;
+			kCall.kAck["friends"] = new JsonObject();
+			kCall.kAck["request"] = new JsonObject();
+			kCall.kAck["receive"] = new JsonObject();
+			kCall.kAck["cpDayRecv"] = 0;
+			kCall.kAck["cpDaySend"] = 0;
+			kCall.kAck["dayDelNum"] = 0;
+		}
+	}
+}
