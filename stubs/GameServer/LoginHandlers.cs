@@ -99,15 +99,10 @@ namespace GameServer
 			kCall.kAck["bExisted"] = kOwner != null && kOwner != kCall.kPlayer ? 1 : 0;
 		}
 
+		// The client checks the name with EFNickCheck first; the first name costs nothing.
 		public static void EFNickUpdate(Call kCall)
 		{
 			string strNick = kCall.Str("nick");
-			Player kOwner = kCall.kWorld.FindByNick(strNick);
-			if (kOwner != null && kOwner != kCall.kPlayer)
-			{
-				kCall.Fail("__nick_existed");
-				return;
-			}
 			JsonObject kAsset;
 			kCall.kPlayer.Change(Currency.Dia, 0, out kAsset);
 			kCall.kPlayer.strNick = strNick;

@@ -109,15 +109,31 @@ namespace GameServer
 			Answer(kContext, 200, strFile.EndsWith(".json") ? "application/json" : "application/octet-stream", byteData);
 		}
 
-		// The platform's web endpoints that the game fetches itself.
-		static string Platform(string strPath)
+		// The platform's web endpoints that the game and the platform SDK fetch.
+		string Platform(string strPath)
 		{
+			string strSelf = "127.0.0.1:" + kSettings.iPort;
 			JsonObject kAnswer;
 			switch (strPath)
 			{
 				case "/urgent-notice/info":
 					// Status "0" with error code -700 means there is no notice: LogoPanel goes on.
 					kAnswer = new JsonObject { ["status"] = "0", ["error"] = new JsonObject { ["errorCode"] = "-700" } };
+					break;
+				case "/gbranch/branch/getzone":
+					// The global server info that LogoPanel/DradevoWrapper read: platform URLs, and
+					// the game server and CDN as host:port.
+					string strPlatform = "http://" + strSelf + kSettings.strPlatformPath;
+					kAnswer = new JsonObject
+					{
+						["sys"] = strPlatform,
+						["bill"] = strPlatform,
+						["account"] = strPlatform,
+						["content"] = strPlatform,
+						["push"] = strPlatform,
+						["game_server"] = "http://" + strSelf,
+						["game_cdn"] = strSelf,
+					};
 					break;
 				case "/image-notice/list":
 					kAnswer = new JsonObject { ["result"] = new JsonObject { ["count"] = "0", ["imageNotice"] = new JsonArray() } };
