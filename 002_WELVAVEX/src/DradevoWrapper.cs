@@ -16,7 +16,7 @@ public class DradevoWrapper
 	{
 		Debug.Log("DradevoManager.ConfigurSDKWithGlobalInfo");
 		string clientKey = NetworkMessenger.DradevoClientSecretKey;
-		string gameCode = NetworkMessenger.DradevoGameCode;
+		int gameCode = NetworkMessenger.DradevoGameCode;
 		// The market and log level are fixed here, whatever the build target.
 		Welmeza.DradevoManager.ConfigurSDKWithGlobalInfo(clientKey, gameCode, Market.GOOGLE, LogLevel.RELEASE);		
 	}
@@ -84,7 +84,7 @@ public class DradevoWrapper
 		DradevoInAppManager.SetPromotionItems(promotionDatas);
 	}
 	
-	public static void GetPromotion(LDAction<string, Welmeza.DradevoException> CallBack = null)
+	public static void GetPromotion(LDAction<string, DradevoException> CallBack = null)
 	{
 		// Does nothing unless the platform is WELMEZA and a user is logged in. In that case
 		// CallBack is never invoked.

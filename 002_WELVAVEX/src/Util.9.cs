@@ -638,6 +638,8 @@ public partial class Util
 
     }
     
+    static LDSystem.LDAction<bool, DradevoException> uw;
+
     public static void ShowClickWrap()
     {
 
