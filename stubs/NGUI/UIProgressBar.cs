@@ -1,0 +1,42 @@
+// Stand-in for NGUI's UIProgressBar, UISlider and UIScrollBar: a value from 0 to 1, rounded to
+// numberOfSteps when that is above 1; a change runs onChange.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIProgressBar : MonoBehaviour
+{
+	public UIWidget foregroundWidget;
+	public int numberOfSteps;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
+	[SerializeField]
+	float mValue = 1f;
+
+	public float value
+	{
+		get { return mValue; }
+		set
+		{
+			float fValue = Mathf.Clamp01(value);
+			if (numberOfSteps > 1)
+			{
+				fValue = Mathf.Round(fValue * (numberOfSteps - 1)) / (numberOfSteps - 1);
+			}
+			if (fValue == mValue)
+			{
+				return;
+			}
+			mValue = fValue;
+			EventDelegate.Execute(onChange);
+		}
+	}
+}
+
+public class UISlider : UIProgressBar
+{
+}
+
+public class UIScrollBar : UISlider
+{
+	public float barSize = 1f;
+}
