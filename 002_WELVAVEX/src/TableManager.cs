@@ -13,8 +13,8 @@ public partial class TableManager
     protected static ExternalLocalizeTable kExtLocalizeTable = null;
     #endregion
 
-    public static LD.LookUpTable CharacterGetTable;
-    public static LD.BpRef BpTable;
+    public static WELVAVEX.LookUpTable CharacterGetTable;
+    public static WELVAVEX.BpRef BpTable;
 
     #region 파라미터 테이블에 대한 처리
 
