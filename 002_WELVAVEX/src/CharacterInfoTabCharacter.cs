@@ -1,5 +1,6 @@
 using UnityEngine;
 using WELVAVEX;
+using TextInterpretor;
 
 /// <summary>
 /// Tab with the character's attribute, level, battle power, soul stone progress and the evolve or
