@@ -72,6 +72,7 @@ namespace GameServer
 			typeof(LoginHandlers),
 			typeof(LobbyHandlers),
 			typeof(ChatHandlers),
+			typeof(GuestBookHandlers),
 		};
 
 		static readonly Dictionary<string, MethodInfo> dicHandlers = Collect();

@@ -23,6 +23,9 @@ namespace GameServer
 		// Clan chat history by clan gid, oldest first.
 		public Dictionary<long, List<JsonObject>> dicClanMessages = new Dictionary<long, List<JsonObject>>();
 		public long lLastMsgId;
+		// Guest-book posts by character group, oldest first.
+		public Dictionary<int, List<GuestBookPost>> dicGuestBooks = new Dictionary<int, List<GuestBookPost>>();
+		public long lLastSeqNo;
 		long lLastUid = 10000;
 
 		public World(Settings kSettings)
