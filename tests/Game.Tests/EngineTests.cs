@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one world per process, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class EngineTests : IDisposable
+{
+	readonly string strRoot = Path.Combine(Path.GetTempPath(), "engine-tests-" + Guid.NewGuid().ToString("N"));
+
+	public EngineTests()
+	{
+		Directory.CreateDirectory(Path.Combine(strRoot, "Scenes"));
+		UnityHost.Init(strRoot);
+	}
+
+	public void Dispose()
+	{
+		UnityHost.Init(strRoot);
+		Directory.Delete(strRoot, true);
+	}
+
+	[Fact]
+	public void ScriptGetsAwakeWhenAddedStartInItsFirstFrameAndUpdateAfter()
+	{
+		GameObject goParent = new GameObject("Parent");
+		goParent.transform.localScale = new Vector3(2f, 2f, 2f);
+		GameObject goEffect = new GameObject("Effect");
+		goEffect.transform.parent = goParent.transform;
+		goEffect.transform.localScale = Vector3.one;
+		GameObject goParticle = new GameObject("Particle");
+		goParticle.transform.parent = goEffect.transform;
+		ParticleSystem kParticle = goParticle.AddComponent<ParticleSystem>();
+		kParticle.startSize = 1f;
+
+		// Awake keeps the baseline size at once; Start, which applies the parent's scale, waits for the frame.
+		goEffect.AddComponent<EFXScaler>();
+		kParticle.startSize = 5f;
+		Assert.Equal(5f, kParticle.startSize);
+
+		UnityHost.RunFrame();
+		Assert.Equal(2f, kParticle.startSize);
+
+		// Update follows a change of the parent's scale.
+		goParent.transform.localScale = new Vector3(3f, 3f, 3f);
+		UnityHost.RunFrame();
+		Assert.Equal(3f, kParticle.startSize);
+	}
+
+	[Fact]
+	public void BootSceneLoadsStartSceneKeepingOnlyWhatIsNotDestroyedOnLoad()
+	{
+		File.WriteAllText(Path.Combine(strRoot, "Scenes", "Boot.scene"), "Boot: EmptyStart\n\tChild\n");
+		File.WriteAllText(Path.Combine(strRoot, "Scenes", "Start.scene"), "# the start scene\nTitle\n\t!Hidden\n");
+		UnityHost.LoadScene("Boot");
+		GameObject goBoot = GameObject.Find("Boot");
+		GameObject goKept = new GameObject("Kept");
+		UnityEngine.Object.DontDestroyOnLoad(goKept);
+
+		UnityHost.RunFrame();
+
+		Assert.Equal("Start", Application.loadedLevelName);
+		Assert.True(goBoot == null);
+		Assert.True(goKept != null);
+		Assert.NotNull(GameObject.Find("Title"));
+		Assert.Null(GameObject.Find("Title/Hidden"));
+		Assert.NotNull(UnityHost.Find("Title/Hidden"));
+	}
+}
