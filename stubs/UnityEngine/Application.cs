@@ -22,11 +22,15 @@ namespace UnityEngine
 	public static class Time
 	{
 		static float s_fTimeScale = 1f;
+		// Sums are kept in double so that many small frames add up without drift.
+		static double s_dTime;
+		static double s_dRealtime;
+		static double s_dSinceLevelLoad;
 
-		public static float time { get; private set; }
+		public static float time { get { return (float)s_dTime; } }
 		public static float deltaTime { get; private set; }
-		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get; private set; }
+		public static float realtimeSinceStartup { get { return (float)s_dRealtime; } }
+		public static float timeSinceLevelLoad { get { return (float)s_dSinceLevelLoad; } }
 		public static int frameCount { get; private set; }
 
 		public static float timeScale
@@ -40,19 +44,26 @@ namespace UnityEngine
 		{
 			frameCount++;
 			deltaTime = fDelta * s_fTimeScale;
-			time += deltaTime;
-			timeSinceLevelLoad += deltaTime;
-			realtimeSinceStartup += fDelta;
+			s_dTime += (double)fDelta * s_fTimeScale;
+			s_dSinceLevelLoad += (double)fDelta * s_fTimeScale;
+			s_dRealtime += fDelta;
+		}
+
+		// Whether game time has reached fTime (a time computed earlier from Time.time plus a delay).
+		internal static bool Reached(float fTime)
+		{
+			return s_dTime + 1e-4 >= fTime;
 		}
 
 		internal static void OnLevelLoaded()
 		{
-			timeSinceLevelLoad = 0f;
+			s_dSinceLevelLoad = 0.0;
 		}
 
 		internal static void Reset()
 		{
-			time = deltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0f;
+			s_dTime = s_dRealtime = s_dSinceLevelLoad = 0.0;
+			deltaTime = 0f;
 			frameCount = 0;
 			s_fTimeScale = 1f;
 		}

@@ -306,7 +306,7 @@ namespace UnityEngine
 		{
 			foreach (KeyValuePair<Object, float> kv in s_ltDestroy.ToArray())
 			{
-				if (kv.Value <= Time.time)
+				if (Time.Reached(kv.Value))
 				{
 					s_ltDestroy.Remove(kv);
 					DestroyNow(kv.Key);

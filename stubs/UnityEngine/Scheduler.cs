@@ -49,6 +49,11 @@ namespace UnityEngine
 			if (!bMore || c.m_bDone)
 			{
 				Finish(c);
+				foreach (Coroutine kWaiting in s_ltCoroutines.ToArray())
+				{
+					if (kWaiting.m_kWait == c && !kWaiting.m_bDone)
+						Step(kWaiting);
+				}
 				return;
 			}
 			object kYield = c.m_kRoutine.Current;
@@ -74,7 +79,7 @@ namespace UnityEngine
 			switch (c.m_kWait)
 			{
 				case WaitForSeconds _:
-					return Time.time >= c.m_fWaitUntil;
+					return Time.Reached(c.m_fWaitUntil);
 				case WWW www:
 					return www.isDone;
 				case AsyncOperation op:
@@ -133,7 +138,7 @@ namespace UnityEngine
 		{
 			foreach (InvokeEntry e in s_ltInvokes.ToArray())
 			{
-				if (e.fTime > Time.time || !s_ltInvokes.Contains(e))
+				if (!Time.Reached(e.fTime) || !s_ltInvokes.Contains(e))
 					continue;
 				if (e.fRepeat > 0f)
 					e.fTime += e.fRepeat;

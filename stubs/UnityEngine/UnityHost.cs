@@ -11,7 +11,8 @@
 //   UnityHost.Roots()                        the root objects of the running world (active or not)
 //   UnityHost.Find(path)                     an object by its path of names from a root, inactive ones included
 //   UnityHost.Pause(paused)                  OnApplicationFocus(!paused) and OnApplicationPause(paused) to every script
-//   UnityHost.Quit()                         OnApplicationQuit to every script
+//   UnityHost.Quit()                         OnApplicationQuit to every script (once; RunFrame does it at the end of
+//                                            the frame in which the game called Application.Quit)
 //   UnityHost.QuitRequested, OpenedURLs      what Application.Quit and Application.OpenURL recorded
 //   UnityHost.Platform, ScreenWidth, ScreenHeight, RequestTimeoutSeconds   settings (Android, 1280x720, 30 s)
 // HTTP requests made with WWW are waited for at the start of the next frame (up to RequestTimeoutSeconds), so a
@@ -24,6 +25,7 @@ namespace UnityEngine
 	public static class UnityHost
 	{
 		internal static readonly List<string> s_ltOpenedURLs = new List<string>();
+		static bool s_bQuitSent;
 
 		public static string RootPath { get; private set; }
 		public static string PersistentPath { get; private set; }
@@ -50,6 +52,7 @@ namespace UnityEngine
 			Application.targetFrameRate = -1;
 			Application.loadedLevelName = "";
 			QuitRequested = false;
+			s_bQuitSent = false;
 			s_ltOpenedURLs.Clear();
 		}
 
@@ -67,6 +70,8 @@ namespace UnityEngine
 		{
 			Engine.Frame(fDelta);
 			Input.s_setKeysDown.Clear();
+			if (QuitRequested)
+				Quit();
 		}
 
 		public static void PressKey(KeyCode key)
@@ -107,6 +112,9 @@ namespace UnityEngine
 
 		public static void Quit()
 		{
+			if (s_bQuitSent)
+				return;
+			s_bQuitSent = true;
 			foreach (MonoBehaviour mb in Engine.Behaviours())
 			{
 				if (mb.m_bLive)
