@@ -103,6 +103,11 @@ namespace UnityEngine
 			return null;
 		}
 
+		public static T Load<T>(string path) where T : Object
+		{
+			return (T)Load(path, typeof(T));
+		}
+
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
 			List<Object> lt = new List<Object>();
