@@ -68,4 +68,27 @@ public class EngineTests : IDisposable
 		Assert.Null(GameObject.Find("Title/Hidden"));
 		Assert.NotNull(UnityHost.Find("Title/Hidden"));
 	}
+
+#if MOVIE_PLAYER_BUILDS
+	// Waits for MoviePlayer.cs, MobileMoviePlayer.cs and TestPlayCode_Mobile.cs to leave the not-compiling-yet
+	// block (they need Singleton<T> through MovieManager); then drop the #if.
+	[Fact]
+	public void CoroutineWaitingForSecondsResumesOnlyAfterThatTime()
+	{
+		GameObject go = new GameObject("Intro");
+		MobileMoviePlayer kPlayer = go.AddComponent<MobileMoviePlayer>();
+		kPlayer.bPlayAutomatically = false;
+		kPlayer.strMoviePath = "intro.mp4";
+		bool bFinished = false;
+		kPlayer.kCallback_Finished = k => bFinished = true;
+		go.AddComponent<TestPlayCode_Mobile>();
+
+		// Start (first frame, at 0.1 s) waits 3 seconds, then the movie's two end-of-frame waits end one frame later.
+		for (int i = 0; i < 31; ++i)
+			UnityHost.RunFrame(0.1f);
+		Assert.False(bFinished);
+		UnityHost.RunFrame(0.1f);
+		Assert.True(bFinished);
+	}
+#endif
 }
