@@ -49,13 +49,14 @@ public class UIPanel : UIRect
 		}
 	}
 
+	// Without clipping the region is the screen.
 	public Vector4 finalClipRegion
 	{
 		get
 		{
 			if (clipping == UIDrawCall.Clipping.None)
 			{
-				return new Vector4(0f, 0f, Screen.width, Screen.height);
+				return new Vector4(mClipOffset.x, mClipOffset.y, Screen.width, Screen.height);
 			}
 			return new Vector4(baseClipRegion.x + mClipOffset.x, baseClipRegion.y + mClipOffset.y, baseClipRegion.z, baseClipRegion.w);
 		}

@@ -46,6 +46,15 @@ public class UIScrollView : MonoBehaviour
 		get { return NGUIMath.CalculateRelativeWidgetBounds(transform, transform); }
 	}
 
+	// A scroll view needs a clip region to move over its content.
+	void Awake()
+	{
+		if (panel != null && panel.clipping == UIDrawCall.Clipping.None)
+		{
+			panel.clipping = UIDrawCall.Clipping.ConstrainButDontClip;
+		}
+	}
+
 	bool ShouldMove
 	{
 		get
