@@ -2,8 +2,6 @@
 // table asset builder on a folder of table sources.
 using System;
 using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
-using System.Security.Cryptography;
 
 public static class TableTool
 {
@@ -29,8 +27,7 @@ public static class TableTool
 			return 0;
 		}
 
-		// Tables are written as <Table>.dsf with the manifest DataContents.dcf (name, hash, size),
-		// serialized as EncryptionUtility.WriteObjectToFile does and hashed as its MD5 file hash.
+		// Tables are written as <Table>.dsf with the manifest DataContents.dcf (name, MD5 hash, size).
 		SerializeAssetBuilder.strSelectedLocale = args.Length > 3 ? args[3] : string.Empty;
 		DataContent kDataContent = new DataContent();
 		foreach (RowDataCache.RowTableData kRowTableData in kCache.GetRowTableDatasToArray())
@@ -38,11 +35,10 @@ public static class TableTool
 			if (!SerializeAssetBuilder.BuildTableAsset(kRowTableData, args[2], RowStreamManager.GetStream(RowConfiguration.enUseStreamType)))
 				continue;
 
-			byte[] arrTable = File.ReadAllBytes(RowDataParser.AppendPath(args[2], kRowTableData.strTableName + RowConfiguration.strDataStorageExtension));
-			kDataContent.AddContentUnit(new DataContent.ContentsUnit(kRowTableData.strTableName, Convert.ToBase64String(MD5.HashData(arrTable)).TrimEnd('='), arrTable.Length), true);
+			string strFilePath = RowDataParser.AppendPath(args[2], kRowTableData.strTableName + RowConfiguration.strDataStorageExtension);
+			kDataContent.AddContentUnit(new DataContent.ContentsUnit(kRowTableData.strTableName, EncryptionUtility.CreateEncryptionHashByFile(EncryptionUtility.EncryptType.Type_MD5, strFilePath), (int)EncryptionUtility.GetFileSize(strFilePath)), true);
 		}
-		using (FileStream kStream = File.Create(RowDataParser.AppendPath(args[2], RowConfiguration.strDataContentName)))
-			new BinaryFormatter().Serialize(kStream, kDataContent);
+		EncryptionUtility.WriteObjectToFile(kDataContent, RowDataParser.AppendPath(args[2], RowConfiguration.strDataContentName));
 		Console.WriteLine(kDataContent.GetContentUnitCount() + " tables written to " + args[2]);
 		return 0;
 	}

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
+using System.Linq;
 using RowDataContainer;
 using Xunit;
 
@@ -29,15 +29,6 @@ public class TableTests
 		File.WriteAllLines(Path.Combine(strSources, strTable, strSheet + ".csv"), arrLines);
 	}
 
-	static TableData LoadTable(string strFolder, string strTable)
-	{
-		RowStream kStream = RowStreamManager.GetStream(RowConfiguration.enUseStreamType);
-		Assert.True(kStream.Load(RowDataParser.AppendPath(strFolder, strTable + RowConfiguration.strDataStorageExtension), TypeDefinition.GetAssemblyType("RowDataContainer." + strTable)));
-		TableData kTable = kStream.ConvReadStreamTo<TableData>();
-		kStream.Close();
-		return kTable;
-	}
-
 	[Fact]
 	public void SheetSourceBuildsIntoTableFileThatLoadsWithItsIndex()
 	{
@@ -52,14 +43,14 @@ public class TableTests
 		Assert.True(kCache.LoadFromRepository(strSources, RowStreamManager.StreamType.Type_RowStreamCSV));
 		Assert.True(SerializeAssetBuilder.BuildTableAsset(kCache.GetRowTableData("Table_General"), strOut, RowStreamManager.GetStream(RowConfiguration.enUseStreamType)));
 
-		TableData kTable = LoadTable(strOut, "Table_General");
-		Assert.Equal("Table_General", kTable.strTableName);
-		UI kUI = kTable.GetSheetData("UI") as UI;
+		Repository kRepository = new Repository();
+		Assert.True(kRepository.LoadTableFromPath(strOut, "Table_General"));
+		UI kUI = kRepository.GetSheetData(Repository.TableType.Table_General, "UI") as UI;
 		Assert.Equal(2, kUI.GetDataUnitCount());
 		Assert.Equal("Hi, there", kUI.GetParseUICodeByCode("Hello").GetDataUnitByType<UI.DataSegment>(0).String);
 		Assert.Equal("See you", kUI.GetParseUICodeByCode("Bye").GetDataUnitByType<UI.DataSegment>(0).String);
 		Assert.Null(kUI.GetParseUICodeByCode("After"));
-		Assert.Equal(3, (kTable.GetSheetData("LDColor") as LDColor).GetLDColorByID(7).GetDataUnitByType<LDColor.DataSegment>(0).Blue);
+		Assert.Equal(3, (kRepository.GetSheetData(Repository.TableType.Table_General, "LDColor") as LDColor).GetLDColorByID(7).GetDataUnitByType<LDColor.DataSegment>(0).Blue);
 	}
 
 	[Fact]
@@ -68,16 +59,18 @@ public class TableTests
 		string strOut = NewFolder();
 		Assert.Equal(0, TableTool.Main(new[] { "build", Path.Combine(strRoot, "Data", "Tables"), strOut, "KOR" }));
 
-		DataContent kContent;
-		using (FileStream kStream = File.OpenRead(Path.Combine(strOut, RowConfiguration.strDataContentName)))
-			kContent = (DataContent)new BinaryFormatter { Binder = new AllowAllAssemblyVersionsDeserializationBinder() }.Deserialize(kStream);
-		// The localization table stays in the builder's cache and is not written.
-		Assert.Equal(18, kContent.GetContentUnitCount());
-		Assert.DoesNotContain("Localization", kContent.GetContentUnitNamesToArray());
+		// The manifest lists every table the game asks for (the localization table stays in the
+		// builder's cache), each with the hash and size of its file.
+		DataContent kContent = DataContentLoader.LoadContentFromFile(Path.Combine(strOut, RowConfiguration.strDataContentName));
+		Repository kRepository = new Repository();
+		Assert.Equal(kRepository.GetTableNamesToArray().Select(x => Path.GetFileNameWithoutExtension(x)).OrderBy(x => x), kContent.GetContentUnitNamesToArray().OrderBy(x => x));
 		foreach (DataContent.ContentsUnit kUnit in kContent.GetContentUnitsToArray())
 		{
-			TableData kTable = LoadTable(strOut, kUnit.strName);
-			Assert.Equal(new FileInfo(Path.Combine(strOut, kUnit.strName + ".dsf")).Length, kUnit.iSize);
+			string strFile = Path.Combine(strOut, kUnit.strName + RowConfiguration.strDataStorageExtension);
+			Assert.Equal(EncryptionUtility.CreateEncryptionHashByFile(EncryptionUtility.EncryptType.Type_MD5, strFile), kUnit.strHash);
+			Assert.Equal(new FileInfo(strFile).Length, kUnit.iSize);
+			Assert.True(kRepository.LoadTableFromPath(strOut, kUnit.strName));
+			TableData kTable = kRepository.GetTableData(kUnit.strName);
 			Type kSheetType = kTable.GetType().GetNestedType("SheetType");
 			foreach (string strSheet in Enum.GetNames(kSheetType))
 				Assert.True(kTable.GetSheetData(strSheet).GetDataUnitCount() > 0, kUnit.strName + "::" + strSheet);
