@@ -321,7 +321,7 @@ namespace RowDataContainer
             [ProtoMember(2)]
             public int Target_Count;
             [ProtoMember(3)]
-            public string[] Target_Type = new System.String[0];
+            public string Target_Type;
             [ProtoMember(4)]
             public string[] Target_Value = new System.String[0];
             [ProtoMember(5)]

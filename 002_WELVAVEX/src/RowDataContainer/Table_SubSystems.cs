@@ -747,6 +747,8 @@ namespace RowDataContainer
             public string PopupString;
             [ProtoMember(6)]
             public int IsPopup;
+            [ProtoMember(7)]
+            public string Description;
             public override void SetFieldValueByName(string strName, object kValue)
             {
                 try {
