@@ -20,6 +20,9 @@ public class RowStreamExcel : RowStream
 		if (!File.Exists(strFilePath))
 			return false;
 
+		// The reader asks for the legacy code pages, which this runtime registers only on demand.
+		Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+
 		DataSet kDataSet = new DataSet();
 		using (FileStream kStream = File.OpenRead(strFilePath))
 		using (IExcelDataReader kReader = ExcelReaderFactory.CreateReader(kStream))
