@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using WELVAVEX;
-using LD.Character;
-using LD.Opponent;
-using Protocol;
+using static WELVAVEX.Character;
+using Character = WELVAVEX.Opponent.Character;
+using Protocol = WELVAVEX;
 using RowDataContainer;
 using UnityEngine;
 
@@ -79,7 +79,7 @@ public class APP_STATE_GAME : StateBase
                 Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().DungeonData.Type == 1701 || 
                 Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().DungeonData.Type == 1901)
             {
-                Opponent.Teams playerTeams = null;
+                Opponent playerTeams = null;
                 // 1701 and 1901 take the opponent team from the versus data, and 4001 takes it
                 // from the stored ack. No other type enters this branch, so playerTeams is always
                 // set before the loop.
@@ -102,14 +102,14 @@ public class APP_STATE_GAME : StateBase
                     // key is parsed back with Int64.Parse, and the level stored under it is used.
                     foreach (string key in c.active.Keys)
                     {
-                        LDSkillProperty skillProp = Protocol.PropertyGenerator.GenerateSkillProperty(System.Int64.Parse(key), c.active[key].level);
+                        LDSkillProperty skillProp = PropertyGenerator.GenerateSkillProperty(System.Int64.Parse(key), c.active[key].level);
 
                         // Only summon skills matter here, because the summoned creature needs its
                         // own bundle. Skill_MainValue holds the Skill_Summon row index as text and
                         // is parsed with Int64.Parse, which throws if the text is not numeric.
                         if (skillProp.Skill_Type == "SKILL_SUMMON")
                         {
-                            RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
+                            RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
                             if(skillData != null)
                             {
                                 LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
@@ -135,7 +135,7 @@ public class APP_STATE_GAME : StateBase
                         if (auraProp.Type == "AURA_SUMMON")
                         {
                             // For auras, the Skill_Summon row index is the first entry of Value.
-                            RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
+                            RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
                             if(skillData != null){
                                 LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
                                 if(summonCharProp != null && tempBundles.Contains(summonCharProp.ClassResource) == false)
@@ -177,7 +177,7 @@ public class APP_STATE_GAME : StateBase
                                 LDSkillProperty skillProp = PropertyGenerator.GenerateSkillProperty(skills[j].skill_index, skillLevel);
                                 if(skillProp.Skill_Type == "SKILL_SUMMON")
                                 {
-                                    RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
+                                    RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
                                     if(skillData != null)
                                     {
                                         LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
@@ -194,7 +194,7 @@ public class APP_STATE_GAME : StateBase
                                 LDAuraSkillProperty auraProp = new LDAuraSkillProperty(skills[j].skill_index, auraLevel);
                                 if (auraProp.Type == "AURA_SUMMON")
                                 {
-                                    RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
+                                    RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
                                     if(skillData != null){
                                         LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
                                         if(summonCharProp != null && tempBundles.Contains(summonCharProp.ClassResource) == false)
@@ -211,10 +211,10 @@ public class APP_STATE_GAME : StateBase
                         foreach (long _skill in mobs[i].MobSkill)
                         {
                             if(_skill == 0) continue;
-                            LDSkillProperty skillProp = Protocol.PropertyGenerator.GenerateSkillProperty(_skill, 1);
+                            LDSkillProperty skillProp = PropertyGenerator.GenerateSkillProperty(_skill, 1);
                             if(skillProp.Skill_Type == "SKILL_SUMMON")
                             {
-                                RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
+                                RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
                                 if(skillData != null){
                                     LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
                                     if(summonCharProp != null && tempBundles.Contains(summonCharProp.ClassResource) == false)
@@ -241,11 +241,11 @@ public class APP_STATE_GAME : StateBase
 
                     if(c.Skill2 != 0)
                     {
-                        LDSkillProperty skillProp = Protocol.PropertyGenerator.GenerateSkillProperty(c.Skill2, c.SkillLevel2);
+                        LDSkillProperty skillProp = PropertyGenerator.GenerateSkillProperty(c.Skill2, c.SkillLevel2);
 
                         if (skillProp.Skill_Type == "SKILL_SUMMON")
                         {
-                            RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
+                            RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
                             if(skillData != null)
                             {
                                 LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
@@ -259,11 +259,11 @@ public class APP_STATE_GAME : StateBase
 
                     if(c.Skill3 != 0)
                     {
-                        LDSkillProperty skillProp = Protocol.PropertyGenerator.GenerateSkillProperty(c.Skill3, c.SkillLevel3);
+                        LDSkillProperty skillProp = PropertyGenerator.GenerateSkillProperty(c.Skill3, c.SkillLevel3);
 
                         if (skillProp.Skill_Type == "SKILL_SUMMON")
                         {
-                            RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
+                            RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
                             if(skillData != null)
                             {
                                 LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
@@ -287,7 +287,7 @@ public class APP_STATE_GAME : StateBase
                         LDAuraSkillProperty auraProp = new LDAuraSkillProperty(wut.Current.Key, wut.Current.Value);
                         if (auraProp.Type == "AURA_SUMMON")
                         {
-                            RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
+                            RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
                             if(skillData != null){
                                 LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
                                 if(summonCharProp != null && tempBundles.Contains(summonCharProp.ClassResource) == false)
@@ -302,7 +302,7 @@ public class APP_STATE_GAME : StateBase
                 // Type 1201 also loads the stage's LinkInfo enemies, but checks only their
                 // Monster_Skill and Monster_Aura entries. It skips the Char_Skill table lookup
                 // that the default branch performs.
-                RowDataContainer.LinkInfo.DataSegment[] linkInfos = Protocol.TableManager.GetLinkInfosByStageID(Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().StageData.StageID);
+                RowDataContainer.LinkInfo.DataSegment[] linkInfos = TableManager.GetLinkInfosByStageID(Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().StageData.StageID);
 
                 foreach (LinkInfo.DataSegment linkInfo in linkInfos)
                 {
@@ -312,10 +312,10 @@ public class APP_STATE_GAME : StateBase
                     foreach (long _skill in linkInfo.Monster_Skill.Keys)
                     {
                         if(_skill == 0) continue;
-                        LDSkillProperty skillProp = Protocol.PropertyGenerator.GenerateSkillProperty(_skill, linkInfo.Monster_Skill[_skill]);
+                        LDSkillProperty skillProp = PropertyGenerator.GenerateSkillProperty(_skill, linkInfo.Monster_Skill[_skill]);
                         if(skillProp.Skill_Type == "SKILL_SUMMON")
                         {
-                            RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
+                            RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
                             if(skillData != null){
                                 LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
                                 if(summonCharProp != null && tempBundles.Contains(summonCharProp.ClassResource) == false)
@@ -332,7 +332,7 @@ public class APP_STATE_GAME : StateBase
                         LDAuraSkillProperty auraProp = new LDAuraSkillProperty(_key, linkInfo.Monster_Aura[_key]);
                         if (auraProp.Type == "AURA_SUMMON")
                         {
-                            RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
+                            RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
                             if(skillData != null){
                                 LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
                                 if(summonCharProp != null && tempBundles.Contains(summonCharProp.ClassResource) == false)
@@ -348,7 +348,7 @@ public class APP_STATE_GAME : StateBase
             else
             {
                 // Default branch: the enemies are the stage's LinkInfo rows.
-                RowDataContainer.LinkInfo.DataSegment[] linkInfos = Protocol.TableManager.GetLinkInfosByStageID(Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().StageData.StageID);
+                RowDataContainer.LinkInfo.DataSegment[] linkInfos = TableManager.GetLinkInfosByStageID(Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().StageData.StageID);
 
                 foreach (LinkInfo.DataSegment linkInfo in linkInfos)
                 {
@@ -368,7 +368,7 @@ public class APP_STATE_GAME : StateBase
                             LDSkillProperty skillProp = PropertyGenerator.GenerateSkillProperty(skills[j].skill_index, skillLevel);
                             if(skillProp.Skill_Type == "SKILL_SUMMON")
                             {
-                                RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
+                                RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
                                 if(skillData != null)
                                 {
                                     LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
@@ -385,7 +385,7 @@ public class APP_STATE_GAME : StateBase
                             LDAuraSkillProperty auraProp = new LDAuraSkillProperty(skills[j].skill_index, auraLevel);
                             if (auraProp.Type == "AURA_SUMMON")
                             {
-                                RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
+                                RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
                                 if(skillData != null){
                                     LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
                                     if(summonCharProp != null && tempBundles.Contains(summonCharProp.ClassResource) == false)
@@ -402,10 +402,10 @@ public class APP_STATE_GAME : StateBase
                     foreach (long _skill in linkInfo.Monster_Skill.Keys)
                     {
                         if(_skill == 0) continue;
-                        LDSkillProperty skillProp = Protocol.PropertyGenerator.GenerateSkillProperty(_skill, linkInfo.Monster_Skill[_skill]);
+                        LDSkillProperty skillProp = PropertyGenerator.GenerateSkillProperty(_skill, linkInfo.Monster_Skill[_skill]);
                         if(skillProp.Skill_Type == "SKILL_SUMMON")
                         {
-                            RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
+                            RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
                             if(skillData != null){
                                 LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
                                 if(summonCharProp != null && tempBundles.Contains(summonCharProp.ClassResource) == false)
@@ -422,7 +422,7 @@ public class APP_STATE_GAME : StateBase
                         LDAuraSkillProperty auraProp = new LDAuraSkillProperty(_key, linkInfo.Monster_Aura[_key]);
                         if (auraProp.Type == "AURA_SUMMON")
                         {
-                            RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
+                            RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
                             if(skillData != null){
                                 LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
                                 if(summonCharProp != null && tempBundles.Contains(summonCharProp.ClassResource) == false)
@@ -467,7 +467,7 @@ public class APP_STATE_GAME : StateBase
                             LDSkillProperty skillProp = PropertyGenerator.GenerateSkillProperty(skills[j].skill_index, skillLevel);
                             if(skillProp.Skill_Type == "SKILL_SUMMON")
                             {
-                                RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
+                                RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
                                 if(skillData != null){
                                     LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
                                     if(summonCharProp != null && tempBundles.Contains(summonCharProp.ClassResource) == false)
@@ -483,7 +483,7 @@ public class APP_STATE_GAME : StateBase
                             LDAuraSkillProperty auraProp = new LDAuraSkillProperty(skills[j].skill_index, auraLevel);
                             if (auraProp.Type == "AURA_SUMMON")
                             {
-                                RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
+                                RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
                                 if(skillData != null){
                                     LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
                                     if(summonCharProp != null && tempBundles.Contains(summonCharProp.ClassResource) == false)
@@ -538,7 +538,7 @@ public class APP_STATE_GAME : StateBase
                             LDSkillProperty skillProp = PropertyGenerator.GenerateSkillProperty(skills[j].skill_index, skillLevel);
                             if(skillProp.Skill_Type == "SKILL_SUMMON")
                             {
-                                RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
+                                RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(skillProp.Skill_MainValue));
                                 if(skillData != null){
                                     LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
                                     if(summonCharProp != null && tempBundles.Contains(summonCharProp.ClassResource) == false)
@@ -561,7 +561,7 @@ public class APP_STATE_GAME : StateBase
                             LDAuraSkillProperty auraProp = new LDAuraSkillProperty(skills[j].skill_index, auraLevel);
                             if (auraProp.Type == "AURA_SUMMON")
                             {
-                                RowDataContainer.Skill_Summon.DataSegment skillData = Protocol.TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
+                                RowDataContainer.Skill_Summon.DataSegment skillData = TableManager.GetSkillSummonByIndex(System.Int64.Parse(auraProp.Value[0]));
                                 if(skillData != null){
                                     LDCharacterProperty summonCharProp = new LDCharacterProperty(skillData.Monster_GroupIndex, skillData.Monster_Grade, 0);
                                     if(summonCharProp != null && tempBundles.Contains(summonCharProp.ClassResource) == false)

@@ -1,6 +1,5 @@
 using UnityEngine;
-using LD.Model;
-using LD.View;
+using WELVAVEX;
 
 public class APP_STATE_GAMELOADING : StateBase
 {

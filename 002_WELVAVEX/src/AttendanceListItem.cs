@@ -1,6 +1,6 @@
 using UnityEngine;
-using LD.Event;
-using LD.EFEventList;
+using static WELVAVEX.Event;
+using static WELVAVEX.EFEventList;
 
 /// <summary>
 /// One day cell in the attendance calendar, showing the first reward and an optional VIP bonus

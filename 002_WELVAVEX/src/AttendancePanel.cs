@@ -1,5 +1,5 @@
 using UnityEngine;
-using LD.EFEventList;
+using static WELVAVEX.EFEventList;
 
 /// <summary>
 /// Shows the current attendance event: day grid, banner, the soul stone reward progress and the

@@ -1,5 +1,5 @@
 using UnityEngine;
-using LD.Event;
+using static WELVAVEX.Event;
 
 /// <summary>
 /// One day tab for the launch event: locked beyond the player's current day, otherwise in progress

@@ -1,6 +1,6 @@
 using UnityEngine;
-using LD.Event;
-using LD.EFEventList;
+using static WELVAVEX.Event;
+using static WELVAVEX.EFEventList;
 
 /// <summary>
 /// One mission row in the launch event, with progress, a quick-move button, a claim button or a

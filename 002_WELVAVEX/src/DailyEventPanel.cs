@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using LD.Event;
-using LD.EFEventList;
+using static WELVAVEX.Event;
+using static WELVAVEX.EFEventList;
 
 /// <summary>
 /// Launch event panel: a day list on the left and up to TAB_MAX mission group tabs with their

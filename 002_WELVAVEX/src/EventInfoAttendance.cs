@@ -1,5 +1,5 @@
 using UnityEngine;
-using LD.Event;
+using static WELVAVEX.Event;
 
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using LD.Event;
+using static WELVAVEX.Event;
 
 /// <summary>
 /// Base for the event detail screens. Set keeps the item that subclasses read later, for example

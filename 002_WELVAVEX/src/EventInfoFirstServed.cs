@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using LD.Event;
+using static WELVAVEX.Event;
 
 using System.Collections.Generic;
 /// <summary>

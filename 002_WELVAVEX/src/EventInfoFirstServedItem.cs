@@ -1,5 +1,5 @@
 using UnityEngine;
-using LD.Event;
+using static WELVAVEX.Event;
 
 
 public class EventInfoFirstServedItem : BaseUIObject {

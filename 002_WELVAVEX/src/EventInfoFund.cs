@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LD.Event;
+using static WELVAVEX.Event;
 
 /// <summary>
 /// Investment fund screen. State 0 means not bought and shows the offer; any other state shows

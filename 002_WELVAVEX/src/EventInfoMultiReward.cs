@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LD.Event;
+using static WELVAVEX.Event;
 
 /// <summary>
 /// Event with several conditions; each condition has its own row with a claim button.

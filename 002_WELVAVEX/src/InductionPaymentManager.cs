@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using Defines;
 using RowDataContainer;
-using Protocol;
+using WELVAVEX;
 
 /// <summary>
 /// Chooses which paid-offer popups from the InductionPayment table to show, and records shown ones

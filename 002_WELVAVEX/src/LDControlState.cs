@@ -1,7 +1,5 @@
 using UnityEngine;
-using Protocol;
-using Protocol.Data;
-using Protocol.Code;
+using WELVAVEX;
 using System;
 
 /// <summary>

@@ -49,7 +49,7 @@ public static class NJson
 	/// <summary>
 	/// An empty text (e.g. an unset PlayerPrefs key) gives the type's default.
 	/// </summary>
-	public static T Decode<T>(string strJson)
+	public static T Decode<T>(this string strJson)
 	{
 		if (string.IsNullOrEmpty(strJson))
 		{

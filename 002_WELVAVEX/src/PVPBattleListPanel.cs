@@ -1,5 +1,4 @@
 using WELVAVEX;
-using Network;
 using System;
 using System.Collections;
 using System.Runtime.CompilerServices;

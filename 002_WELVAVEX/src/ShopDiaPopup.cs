@@ -1,5 +1,5 @@
 using System;
-using Server;
+using WELVAVEX;
 using UnityEngine;
 using RowDataContainer;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using Server;
+using WELVAVEX;
 using UnityEngine;
 using RowDataContainer;
 

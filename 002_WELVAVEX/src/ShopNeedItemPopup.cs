@@ -1,5 +1,5 @@
 using System;
-using Server;
+using WELVAVEX;
 using UnityEngine;
 using System.Collections.Generic;
 

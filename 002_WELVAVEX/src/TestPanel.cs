@@ -3,8 +3,8 @@ using WELVAVEX;
 using TextInterpretor;
 using System.Collections.Generic;
 using UnityEngine;
-using LD.Account.Team;
-using LD.Account;
+using static WELVAVEX.Account.Team;
+using static WELVAVEX.Account;
 
 /// <summary>
 /// Test tool: looks up a player by nickname, then starts a practice PvP against them on fixed

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using WELVAVEX;
-using LD.Account.Team;
+using static WELVAVEX.Account.Team;
 using TextInterpretor;
 
 public class TrainingListItem : BaseUIObject

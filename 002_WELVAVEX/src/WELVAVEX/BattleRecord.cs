@@ -1,5 +1,5 @@
 using System;
-using Architect;
+using WELVAVEX;
 
 
 namespace WELVAVEX

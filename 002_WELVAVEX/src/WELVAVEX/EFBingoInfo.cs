@@ -25,6 +25,10 @@ namespace WELVAVEX
         }
         public class Item
         {
+            // Reward types are currency codes.
+            public const int REWARD_TYPE_MATERIAL = (int)CURRENCY_TYPE.ITEM;
+            public const int REWARD_TYPE_SOULSTONE = (int)Const.Currency.SOULSTONE;
+
             public int type;
             public long value;
             public int count;

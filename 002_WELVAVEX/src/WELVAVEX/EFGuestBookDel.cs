@@ -1,4 +1,4 @@
-using Architect;
+using WELVAVEX;
 
 
 namespace WELVAVEX

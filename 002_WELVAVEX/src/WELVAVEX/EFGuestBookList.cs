@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Architect;
+using WELVAVEX;
 
 
 namespace WELVAVEX

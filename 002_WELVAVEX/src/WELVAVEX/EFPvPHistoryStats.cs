@@ -14,6 +14,13 @@ public class EFPvPHistoryStats {
     }; // Req
 
     public class Ack : AckBase {
+		/// <summary>
+		/// Values of flag.
+		/// </summary>
+		public enum RESULT
+		{
+			OK = 1,
+		}
 		public int flag;						// 불러오기 여부에 대한 flag
 	    public Dictionary<string, CharacterStats> teamStats = new Dictionary<string, CharacterStats>();
 	    public Dictionary<string, CharacterStats> opponentStats = new Dictionary<string, CharacterStats>();

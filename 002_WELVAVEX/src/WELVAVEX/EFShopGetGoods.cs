@@ -10,6 +10,14 @@ namespace WELVAVEX
 /// </summary>
 public class EFShopGetGoods
 {
+    /// <summary>
+    /// Kinds of goods (Goods.type); they are currency codes.
+    /// </summary>
+    public enum GOODS_TYPE
+    {
+        GOODS_TYPE_ITEM = CURRENCY_TYPE.ITEM,
+    }
+
     public class Req : ReqBase     // LET BE CAREFUL!
     {
 		public int category;						// 상점 카테고리

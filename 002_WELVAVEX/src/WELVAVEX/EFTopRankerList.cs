@@ -25,6 +25,12 @@ namespace WELVAVEX
             eCLEAR_DUNGEON = 14,
             eCLEAR_TOWER = 15,
             eRANK_PVP_MULTI_BP = 18,
+            ePVP_SINGLE_MODE_WEEK = 7,
+            ePVP_MULTI_MODE_WEEK = 17,
+            eArena = 19,
+            eImmortal = eIMMORTAL_ACCUM,
+            eClanExp = eCLAN_EXP,
+            eTotalAbility = eRANK_PVP_BP,
         }
         public class RankBase
         {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Architect;
+using WELVAVEX;
 
 
 namespace WELVAVEX
