@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using RowDataContainer;
 using WELVAVEX;
+using Achievement = RowDataContainer.Achievement;
 
 public class AchievementManager
 {

@@ -1,5 +1,6 @@
 using WELVAVEX;
 using RowDataContainer;
+using Spirit = WELVAVEX.Spirit;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -103,7 +104,7 @@ public class Common_SpiritDesc : BaseUIObject
         CommonSpiritSmall = NGUITools.AddChild(SpiritSmallRoot, CommonSpiritSmallPref).GetComponent<Common_SpiritSmall>();
         CommonSpiritSmall.SetData(spiritInfo);
 
-        Spirit.DataSegment data = TableManager.GetSpiritByGroup_Grade(spiritInfo.group, spiritInfo.grade);
+        RowDataContainer.Spirit.DataSegment data = TableManager.GetSpiritByGroup_Grade(spiritInfo.group, spiritInfo.grade);
 
         SpiritNameLabel.text = data.Name;
         SpiritNameLabel.gradientBottom = Util.GetSpiritNameColor(data.Grade);
@@ -129,7 +130,7 @@ public class Common_SpiritDesc : BaseUIObject
     /// </summary>
     private void SetAbilityGrid(UIGrid abilityGrid, List<int> spiritInfoOption)
     {
-        Spirit.DataSegment data = TableManager.GetSpiritByGroup_Grade(spiritInfo.group, spiritInfo.grade);
+        RowDataContainer.Spirit.DataSegment data = TableManager.GetSpiritByGroup_Grade(spiritInfo.group, spiritInfo.grade);
 
 
         if (abilityGrid.GetChildList().Count == 0)
@@ -160,7 +161,7 @@ public class Common_SpiritDesc : BaseUIObject
         {
             InfoGroup.SetActive(true);
 
-            Spirit.DataSegment data = TableManager.GetSpiritByGroup_Grade(spiritInfo.group, spiritInfo.grade);
+            RowDataContainer.Spirit.DataSegment data = TableManager.GetSpiritByGroup_Grade(spiritInfo.group, spiritInfo.grade);
 
             MainStatTitleLabel.text = "[9BB5C6]" + TableManager.ParseUICode("Spirit_UI_24") + "[-]";
             MainStatLabel.text = "[EDDBA4]" + Util.GetSpiritDataMainString(data.Main_Status, spiritInfo.group, spiritInfo.grade, spiritInfo.level) + "[-]";
@@ -228,7 +229,7 @@ public class Common_SpiritDesc : BaseUIObject
                     ReforgeTitleLabel.text = "[9BB5C6]" + TableManager.ParseUICode("Enchant_UI_7") + "[-]";
 
                     float level = TableManager.GetSpiritLevelPercent(spiritInfo, UseSpiritInfoGIDList);
-                    Spirit.DataSegment data = TableManager.GetSpiritByGroup_Grade(spiritInfo.group, spiritInfo.grade);
+                    RowDataContainer.Spirit.DataSegment data = TableManager.GetSpiritByGroup_Grade(spiritInfo.group, spiritInfo.grade);
 
                     float BaseLevel = Util.GetSpiritDataMainResultValue(spiritInfo.group, spiritInfo.grade, spiritInfo.level);
                     float NowLevel = Util.GetSpiritDataMainResultValue(spiritInfo.group, spiritInfo.grade, (int)level);

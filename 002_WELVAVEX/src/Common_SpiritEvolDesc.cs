@@ -1,5 +1,6 @@
 using WELVAVEX;
 using RowDataContainer;
+using Spirit = WELVAVEX.Spirit;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,9 +19,9 @@ public class Common_SpiritEvolDesc : BaseUIObject
     public UILabel LTLabel;
     public UIGrid UseSpiritGrid;
 
-    Spirit.DataSegment prevSpiritData;
+    RowDataContainer.Spirit.DataSegment prevSpiritData;
     int prevSpiritLevel;
-    Spirit.DataSegment nextSpiritData;
+    RowDataContainer.Spirit.DataSegment nextSpiritData;
     List<long> UseSpiritInfoGIDList;
 
     public override void Start()

@@ -1,6 +1,7 @@
 using InfiniteLoopScrollviewSample;
 using WELVAVEX;
 using  RowDataContainer;
+using Spirit = WELVAVEX.Spirit;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -33,7 +34,7 @@ public class Common_SpiritInfo : BaseUIObject
     [HideInInspector]
     public Spirit spiritInfo;
     [HideInInspector]
-    public Spirit.DataSegment spiritData;
+    public RowDataContainer.Spirit.DataSegment spiritData;
 
     public virtual void Init()
     {

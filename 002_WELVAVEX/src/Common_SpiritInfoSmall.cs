@@ -1,5 +1,6 @@
 using WELVAVEX;
 using  RowDataContainer;
+using Spirit = WELVAVEX.Spirit;
 
 public class Common_SpiritInfoSmall : Common_SpiritInfo
 {

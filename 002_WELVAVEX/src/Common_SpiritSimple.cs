@@ -1,5 +1,6 @@
 using WELVAVEX;
 using RowDataContainer;
+using Spirit = WELVAVEX.Spirit;
 
 /// <summary>
 /// List entry showing a spirit's grade, icon, name, stats, ability slots and selection marks.
@@ -24,7 +25,7 @@ public class Common_SpiritSimple : UnityEngine.MonoBehaviour
     [UnityEngine.HideInInspector]
     public Spirit spiritInfo;
     [UnityEngine.HideInInspector]
-    public Spirit.DataSegment spiritData;
+    public RowDataContainer.Spirit.DataSegment spiritData;
 
     [UnityEngine.HideInInspector]
     public State currentState;

@@ -1,5 +1,6 @@
 using WELVAVEX;
 using RowDataContainer;
+using Spirit = WELVAVEX.Spirit;
 
 /// <summary>
 /// Compact spirit icon with grade background, grade icon, thumbnail, level and selection marks.
@@ -17,7 +18,7 @@ public class Common_SpiritSmall : UnityEngine.MonoBehaviour
     [UnityEngine.HideInInspector]
     public Spirit spiritInfo;
     [UnityEngine.HideInInspector]
-    public Spirit.DataSegment spiritData;
+    public RowDataContainer.Spirit.DataSegment spiritData;
 
     [UnityEngine.HideInInspector]
     public State currentState;

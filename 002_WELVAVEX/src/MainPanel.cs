@@ -5,7 +5,7 @@ using System.Runtime;
 using Welmeza;
 using Welmeza.PlayGameService;
 using WELVAVEX;
-using static WELVAVEX.Account;
+using Training = WELVAVEX.Account.Training;
 using static WELVAVEX.Event;
 using LDSystem;
 using RowDataContainer;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using RowDataContainer;
 using WELVAVEX;
+using DailyQuest = RowDataContainer.DailyQuest;
 using UnityEngine;
 
 public class QuestManager

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using WELVAVEX;
 using RowDataContainer;
+using JewelTree = RowDataContainer.JewelTree;
 
 
 public partial class TableManager {

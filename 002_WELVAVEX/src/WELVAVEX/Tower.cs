@@ -3,20 +3,20 @@ using System.Collections.Generic;
 namespace WELVAVEX
 {
 	/// <summary>
-	/// One tower dungeon: the last stage cleared, today's entries and recharges, and the stars of
-	/// each stage keyed by stage id.
+	/// One tower dungeon: the last stage cleared and, keyed by stage id, each stage's stars and
+	/// today's entries and paid re-entries.
 	/// </summary>
 	public class Tower
 	{
 		public long dgIdx;
 		public long clearIdx;
-		public int count;
-		public int charge;
 		public Dictionary<long, Stage> stages = new Dictionary<long, Stage>();
 
 		public class Stage
 		{
 			public int stars;
+			public int count;
+			public int charge;
 		}
 
 		public Tower()
@@ -32,8 +32,6 @@ namespace WELVAVEX
 
 			dgIdx = kRead.dgIdx;
 			clearIdx = kRead.clearIdx;
-			count = kRead.count;
-			charge = kRead.charge;
 			stages = kRead.stages;
 		}
 	}
