@@ -38,7 +38,8 @@ namespace GameServer
 		public int iWithdrawStatus;
 		public DateTime kWithdrawDate;
 		public long lClanGid;
-		public JsonObject kDelegatee = new JsonObject { ["idx"] = 0, ["bg"] = 0, ["type"] = 0 };
+		// Profile image: Account_Image index and Account_BGColor index.
+		public JsonObject kDelegatee = new JsonObject { ["type"] = 0, ["idx"] = 1, ["bg"] = 1 };
 		// Keyed by "type:value"; value is 0 for plain currencies, the item or character id otherwise.
 		public Dictionary<string, long> dicCurrencies = new Dictionary<string, long>();
 		// Character wire objects keyed by charGrp.
@@ -128,14 +129,14 @@ namespace GameServer
 				["level"] = iLevel,
 				["exp"] = lExp,
 				["lastQuestIdx"] = iLastQuestIdx,
-				["quest"] = new JsonObject { ["idx"] = iQuestIdx, ["value1"] = iQuestValue1 },
+				["quest"] = new JsonObject { ["idx"] = iQuestIdx, ["value"] = 0, ["value1"] = iQuestValue1 },
 				["delegatee"] = kDelegatee.DeepClone(),
 				["charGrps"] = ltCharGrps,
 				["assets"] = ltAssets,
 				["team"] = new JsonObject { ["slots"] = ltSlots },
 				["joinClan"] = new JsonObject { ["gid"] = lClanGid, ["grade"] = 0, ["name"] = string.Empty, ["level"] = 0 },
 				["vip"] = new JsonObject { ["grade"] = 0, ["points"] = 0 },
-				["guide"] = new JsonObject { ["step"] = 0 },
+				["guide"] = new JsonObject { ["step"] = 0, ["list"] = new JsonArray() },
 			};
 		}
 	}
