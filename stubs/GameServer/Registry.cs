@@ -37,11 +37,6 @@ namespace GameServer
 			kAck["result"] = strResult;
 		}
 
-		public bool IsFailed()
-		{
-			return (string)kAck["result"] != "success";
-		}
-
 		public void Push(ChatSocket kTarget, string strName, JsonObject kPacketAck)
 		{
 			ltPushes.Add((kTarget, strName, kPacketAck.ToJsonString(Wire.kJsonOptions)));
