@@ -35,10 +35,20 @@ namespace GameServer
 			kCall.kAck["characters"] = dicCharacters;
 		}
 
-		// No level table here: the level stays as it is (bFlag 0).
+		// The level is the highest Account_Level row whose AccEXP the exp reaches; bFlag 1 when it rose.
 		public static void EFAccountLvlCheck(Call kCall)
 		{
-			kCall.kAck["bFlag"] = 0;
+			Player kPlayer = kCall.kPlayer;
+			int iLevel = kPlayer.iLevel;
+			foreach (Dictionary<string, string> dicRow in kCall.kWorld.kTables.Rows("Table_SubSystems", "Account_Level"))
+			{
+				if (long.Parse(dicRow["AccEXP"]) <= kPlayer.lExp && int.Parse(dicRow["Level"]) > iLevel)
+				{
+					iLevel = int.Parse(dicRow["Level"]);
+				}
+			}
+			kCall.kAck["bFlag"] = iLevel > kPlayer.iLevel ? 1 : 0;
+			kPlayer.iLevel = iLevel;
 			kCall.kAck["level"] = kCall.kPlayer.iLevel;
 			kCall.kAck["exp"] = kCall.kPlayer.lExp;
 			kCall.kAck["rewards"] = new JsonObject();
@@ -78,6 +88,24 @@ namespace GameServer
 			kCall.kAck["msgBox"] = new JsonObject { ["total"] = 0, ["unReadCnt"] = 0 };
 			kCall.kAck["giftBox"] = new JsonObject { ["total"] = 0, ["unReadCnt"] = 0 };
 			kCall.kAck["clanBox"] = new JsonObject { ["total"] = 0, ["unReadCnt"] = 0 };
+		}
+
+		// A main guide (Guide.GuideGrade 1, or index 0) becomes the tutorial step; a side guide is
+		// added to the list of those done.
+		public static void EFGuideSetStep(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			int iGuide = kCall.Int("guide");
+			Dictionary<string, string> dicGuide = kCall.kWorld.kTables.Find("Table_Guide", "Guide", "Index", iGuide.ToString());
+			if (iGuide == 0 || dicGuide == null || dicGuide["GuideGrade"] == "1")
+			{
+				kPlayer.iGuideStep = iGuide;
+			}
+			else if (!kPlayer.ltGuides.Contains(iGuide))
+			{
+				kPlayer.ltGuides.Add(iGuide);
+			}
+			kCall.kAck["guide"] = kPlayer.GuideNode();
 		}
 
 		public static void EFFriendsList(Call kCall)

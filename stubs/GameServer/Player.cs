@@ -38,6 +38,9 @@ namespace GameServer
 		public int iWithdrawStatus;
 		public DateTime kWithdrawDate;
 		public long lClanGid;
+		// Main tutorial step and the side guides done.
+		public int iGuideStep;
+		public List<int> ltGuides = new List<int>();
 		// Profile image: Account_Image index and Account_BGColor index.
 		public JsonObject kDelegatee = new JsonObject { ["type"] = 0, ["idx"] = 1, ["bg"] = 1 };
 		// Keyed by "type:value"; value is 0 for plain currencies, the item or character id otherwise.
@@ -99,6 +102,16 @@ namespace GameServer
 			return true;
 		}
 
+		public JsonObject GuideNode()
+		{
+			JsonArray ltList = new JsonArray();
+			foreach (int iGuide in ltGuides)
+			{
+				ltList.Add(iGuide);
+			}
+			return new JsonObject { ["step"] = iGuideStep, ["list"] = ltList };
+		}
+
 		public JsonObject AccountNode()
 		{
 			JsonArray ltAssets = new JsonArray();
@@ -136,7 +149,7 @@ namespace GameServer
 				["team"] = new JsonObject { ["slots"] = ltSlots },
 				["joinClan"] = new JsonObject { ["gid"] = lClanGid, ["grade"] = 0, ["name"] = string.Empty, ["level"] = 0 },
 				["vip"] = new JsonObject { ["grade"] = 0, ["points"] = 0 },
-				["guide"] = new JsonObject { ["step"] = 0, ["list"] = new JsonArray() },
+				["guide"] = GuideNode(),
 			};
 		}
 	}

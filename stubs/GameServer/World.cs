@@ -16,6 +16,7 @@ namespace GameServer
 	{
 		public readonly object kLock = new object();
 		public Settings kSettings;
+		public Tables kTables;
 		public Dictionary<string, Session> dicSessions = new Dictionary<string, Session>();
 		public Dictionary<string, Player> dicPlayersByKey = new Dictionary<string, Player>();
 		public Dictionary<long, Player> dicPlayers = new Dictionary<long, Player>();
@@ -31,6 +32,7 @@ namespace GameServer
 		public World(Settings kSettings)
 		{
 			this.kSettings = kSettings;
+			kTables = new Tables(kSettings.strRoot);
 		}
 
 		public Session NewSession()
