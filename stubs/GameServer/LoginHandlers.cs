@@ -99,7 +99,7 @@ namespace GameServer
 			kCall.kAck["bExisted"] = kOwner != null && kOwner != kCall.kPlayer ? 1 : 0;
 		}
 
-		// The client checks the name with EFNickCheck first; the first name costs nothing.
+		// The client checks the name with EFNickCheck first; it names no price for a name.
 		public static void EFNickUpdate(Call kCall)
 		{
 			string strNick = kCall.Str("nick");
