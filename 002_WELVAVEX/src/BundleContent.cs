@@ -301,7 +301,7 @@ public class BundleContent
             foreach (BundleData kBundle in arrBundles)
             {
                 if (kBundle == null 
-                    || kBundle.enBundleStyle == BundleData.eBundleStyle.Style_NormalBundle)
+                    || kBundle.enBundleStyle == BundleData.BundleStyle.Style_NormalBundle)
                 {
                     continue;
                 }

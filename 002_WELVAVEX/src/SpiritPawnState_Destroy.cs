@@ -11,6 +11,6 @@ public class SpiritPawnState_Destroy : SpiritPawnState
     public override void OnEnterState()
     {
         // Entering this state removes the whole spirit object; base.OnEnterState is not called.
-        Destroy(kSpiritOwner.gameObject);
+        Object.Destroy(kSpiritOwner.gameObject);
     }
 }

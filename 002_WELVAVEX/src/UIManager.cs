@@ -1998,7 +1998,7 @@ public class UIManager : MonoBehaviour
 	#region ToolTip 관련 Function
 	public Dictionary<Transform, LDBaseTooltip> TooltipList= new Dictionary<Transform, LDBaseTooltip>();
 
-	public void ShowToolTip(TOOLTIP_TYPE tooltipType, Transform pointTrs, Vector3 pointScale ,object[] Params = null)
+	public void ShowToolTip(TOOLTIP_TYPE tooltipType, Transform pointTrs, Vector3 pointScale ,params object[] Params)
 	{
 		switch (tooltipType)
 		{
