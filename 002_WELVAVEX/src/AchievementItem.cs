@@ -76,7 +76,7 @@ public class AchievementItem : MonoBehaviour
 					QuickButton.SetActive(true);
 					// A row with no direction type keeps the shortcut visible but greyed out and
 					// unclickable.
-					if(achievementTypeData.DirectionType == (int)QUICK_DIRECTION_TYPE.QUICK_DIRECT_TYPE_NONE)
+					if(achievementTypeData.DirectionType == (int)QUICK_DIRECTION_TYPE.TYPE_NONE)
 					{
 						QuickButton.collider.enabled = false;
 						QuickButton.GetComponent<UIButton>().EnableColor(false);
@@ -103,7 +103,7 @@ public class AchievementItem : MonoBehaviour
 			{
 				ProgressLabel.text = "0" + " / " + achievementData.Value;
 				QuickButton.SetActive(true);
-				if(achievementTypeData.DirectionType == (int)QUICK_DIRECTION_TYPE.QUICK_DIRECT_TYPE_NONE)
+				if(achievementTypeData.DirectionType == (int)QUICK_DIRECTION_TYPE.TYPE_NONE)
 				{
 					QuickButton.collider.enabled = false;
 					QuickButton.GetComponent<UIButton>().EnableColor(false);

@@ -289,7 +289,7 @@ public class AssetPanel : BasePanel
     /// </summary>
     void UpdateMailInfo()
     {
-        if (ContentOpenManager.IsUseableContennt((int)ContentOpenManager.CONTENT_TYPE.MAIL, false))
+        if (ContentOpenManager.IsUseableContennt(ContentOpenManager.ConentType.CONTENT_MAIL, false))
         {
             if (Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.MAIL_PANEL) == null)
             {
@@ -931,7 +931,7 @@ public class AssetPanel : BasePanel
         if (Singleton<GameManager>.instance.UIManager.UIReserveActionCheck() == true)
             return;
 
-        if (ContentOpenManager.IsUseableContennt((int)ContentOpenManager.CONTENT_TYPE.MAIL, true))
+        if (ContentOpenManager.IsUseableContennt(ContentOpenManager.ConentType.CONTENT_MAIL, true))
         {
             Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.MAIL_PANEL);
         }

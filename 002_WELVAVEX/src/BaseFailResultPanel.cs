@@ -86,7 +86,7 @@ public class BaseFailResultPanel : BasePanel
 	{
 		// Does nothing until the base hero list content is open; the true argument is passed
 		// through to that check.
-		if(ContentOpenManager.IsUseableContennt(ContentOpenManager.OPEN_MASK.BASE_CHAR_LIST, true) == false)
+		if(ContentOpenManager.IsUseableContennt(ContentOpenManager.ConentType.CONTENT_CHARACTER, true) == false)
 			return;
 
 		int gameMode = Singleton<GameManager>.instance.GamedataManager.GetDungeonMode();

@@ -66,10 +66,10 @@ public class BattleStatsPanel : BasePanel
         {
             // Without relay data the panel shows the live battle just played; only PvP and sanctum
             // battles have an opponent side to switch to.
-            if (Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().DungeonData.Type == (int)ED.DUNGEON_TYPE.PVP ||
-                Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().DungeonData.Type == (int)ED.DUNGEON_TYPE.SPIRIT_SANCTUM)
+            if (Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().DungeonData.Type == (int)DUNGEON_TYPE.PVP ||
+                Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().DungeonData.Type == (int)DUNGEON_TYPE.SPIRIT_SANCTUM)
             {
-                if (Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().DungeonData.Type == (int)ED.DUNGEON_TYPE.SPIRIT_SANCTUM)
+                if (Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().DungeonData.Type == (int)DUNGEON_TYPE.SPIRIT_SANCTUM)
                 {
                     titleLabel.text = Variable.GetString(Singleton<GameManager>.instance.NetdataManager.GetNickName(), " ", TableManager.ParseUICode("Battle_Stats_7"));
                     teamSelectButton.transform.FindChild("Label").GetComponent<UILabel>().text = Variable.GetString(Singleton<GameManager>.instance.GamedataManager.GetSpiritSanctumLickAck().opponent.nick, " ", TableManager.ParseUICode("Battle_Stats_7"));
@@ -600,11 +600,11 @@ public class BattleStatsPanel : BasePanel
         }
         else if (result == null && sanctumHistoryAck == null)
         {
-            if (Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().DungeonData.Type == (int)ED.DUNGEON_TYPE.PVP)
+            if (Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().DungeonData.Type == (int)DUNGEON_TYPE.PVP)
             {
                 ActionSelectButtonClickPVP(Singleton<GameManager>.instance.GamedataManager.GetPvpVersusData(), PVPReadyPanel.selectPVPMember.nick);
             }
-            else if (Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().DungeonData.Type == (int)ED.DUNGEON_TYPE.SPIRIT_SANCTUM)
+            else if (Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().DungeonData.Type == (int)DUNGEON_TYPE.SPIRIT_SANCTUM)
             {
                 string nick = Singleton<GameManager>.instance.GamedataManager.GetSpiritSanctumLickAck().opponent.nick;
                 Opponent opponentInfo = Singleton<GameManager>.instance.GamedataManager.GetSpiritSanctumLickAck().opponent.teams;

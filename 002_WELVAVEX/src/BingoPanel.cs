@@ -195,7 +195,7 @@ public class BingoPanel : BasePanel
 
 	public void SelectQuestion()
 	{
-		Singleton<GameManager>.instance.UIManager.ShowHelpPopup(HELP_TABLE_GROUP.EVENT_BINGO);
+		Singleton<GameManager>.instance.UIManager.ShowHelpPopup(HELP_POPUP.BINGO);
 	}
 
 	public void SelectReward()

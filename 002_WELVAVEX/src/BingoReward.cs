@@ -90,11 +90,11 @@ public class BingoReward : BaseUIObject
 	{
 		if (item.type == WELVAVEX.EFBingoInfo.Item.REWARD_TYPE_MATERIAL)
 		{
-			Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.ITEM_TOOLTIP_PANEL, new BaseUIRelayData(UI_PANEL.ITEM_TOOLTIP_PANEL, (int)Util.TOOLTIP_TYPE.ITEM_TABLE, Singleton<GameManager>.instance.NetdataManager.GetAccItemCountByItemID(item.value), (int)item.value));
+			Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.ITEM_TOOLTIP_PANEL, new BaseUIRelayData(UI_PANEL.ITEM_TOOLTIP_PANEL, CURRENCY.ITEM, Singleton<GameManager>.instance.NetdataManager.GetAccItemCountByItemID(item.value), (int)item.value));
 		}
 		else if (item.type == WELVAVEX.EFBingoInfo.Item.REWARD_TYPE_SOULSTONE)
 		{
-			Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SOULSTONE_TOOLTIP_PANEL, new BaseUIRelayData(UI_PANEL.SOULSTONE_TOOLTIP_PANEL, (int)Util.TOOLTIP_TYPE.SOULSTONE_TABLE, 1, (int)item.value));
+			Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SOULSTONE_TOOLTIP_PANEL, new BaseUIRelayData(UI_PANEL.SOULSTONE_TOOLTIP_PANEL, CURRENCY.SOUL_STONE, 1, (int)item.value));
 		}
 	}
 }

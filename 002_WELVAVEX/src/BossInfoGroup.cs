@@ -42,7 +42,7 @@ public class BossInfoGroup : MonoBehaviour
         NGUITools.RemoveAllChild(BuffRoot);
         // In raid mode the skill list is shown instead of buff icons, and affector events are not
         // subscribed.
-        if (Singleton<GameManager>.instance.GamedataManager.GetDungeonMode() == (int)EDUNGEON_MODE.EDUNGEON_MODE_RAID)
+        if (Singleton<GameManager>.instance.GamedataManager.GetDungeonMode() == DUNGEON_TYPE.GUILD_DUNGEON)
         {
             SetSkillUI();
         }
@@ -129,7 +129,7 @@ public class BossInfoGroup : MonoBehaviour
             }
 
 
-            if (Singleton<GameManager>.instance.GamedataManager.GetDungeonMode() == (int)EDUNGEON_MODE.EDUNGEON_MODE_RAID)
+            if (Singleton<GameManager>.instance.GamedataManager.GetDungeonMode() == DUNGEON_TYPE.GUILD_DUNGEON)
             {
                 // The next-skill label is cleared while the boss is in a skill or casting state.
                 if (playerController.GetCurrentState() is LDControlState_Skill == false && playerController.GetCurrentState() is LDControlState_SkillCast == false)

@@ -3,6 +3,7 @@ public struct CATEGORY_GROUP
 {
     // 원화
     public const int DIA = 1;
+    public const int CATEGORY_GROUP_DIA = DIA;
 
     /// <summary>
     /// The dungeon groups 7 to 10 follow the order of CATEGORY_TYPE 12 to 15, so CLAN is 8 here and

@@ -18,6 +18,8 @@ public enum MARKET_TYPE
 {
     AppStore,
     PlayStore,
+    OneStore,
+    OpenMarket,
 }
 
 /// <summary>
@@ -116,6 +118,7 @@ public enum STAGE_DIFFICULTY
     NORMAL = 2,
     HARD = 3,
     HELL = 4,
+    PERFECTION = HELL,
 }
 
 /// <summary>
@@ -131,6 +134,7 @@ public enum SortOptionType1
 {
     AscendingOrder,
     DescendingOrder,
+    HIGH_TO_LOW = DescendingOrder,
 }
 
 public enum SortOptionType2
@@ -280,6 +284,7 @@ public struct UISound
     public const int Item_pos_1 = 23;
 
     public const int Fanfare = 24;
+    public const int ITEM_THROW = Item_pos_1;
 
 
     // -------------------

@@ -24,6 +24,7 @@ public struct SKILL_COST_TYPE
 {
     public const int COST_MANA = 0;
     public const int COST_HP = 1;
+    public const int COST_COUNT = SKILL_COST_SUB_TYPE.COST_SUB_ABS, COST_DAMAGE = SKILL_COST_SUB_TYPE.COST_SUB_RATE;
 }
 
 public struct SKILL_COST_SUB_TYPE

@@ -269,7 +269,7 @@ public class CashShopPanel : BasePanel
 				
 				for (int i = 0; i < costumeDataArray.Count; ++i)
 				{
-					if (costumeDataArray[i].Costume_sort == (int)CostumeShopItem.COSTUME_TYPE.NOT_EQUIP)
+					if (costumeDataArray[i].Costume_sort == COSTUME_TYPE.NON_SHOP)
 						continue;
 
 					var item = NGUITools.AddChild(costumeGrid.gameObject, costumeShopItem).GetComponent<CostumeShopItem>();
@@ -322,7 +322,7 @@ public class CashShopPanel : BasePanel
 			DateTime EndData = DateTime.Parse(data.EndDate);
 			int CurCharLv = GameManager.instance.NetdataManager.GetAccount().level;
 
-			if (data.Start_Type == (int)InductionPaymentManager.START_TYPE.PLAY_LEVEL)
+			if (data.Start_Type == (int)InductionPaymentManager.START_TYPE.DATE_LEVEL)
 			{
 				if (CurCharLv < data.Start_Type_Value || CurCharLv > data.End_Type_Value)
 					continue;
@@ -510,7 +510,7 @@ public class CashShopPanel : BasePanel
 
 		for (int i = VipItem.NECESSARY_VIP_LEVEL; i < myVipData.Grade; i++)
 		{
-			goodsData = TableManager.GetGoodsByCategory_Sorting((int)CashShopItem.GOODS_CATEGORY_TYPE.VIP_POINT, i);
+			goodsData = TableManager.GetGoodsByCategory_Sorting(CATEGORY_TYPE.VIP_SPECIAL_SHOP, i);
 		
 			if (goodsData != null && GameManager.instance.NetdataManager.IsAbleBuyGoods(goodsData.Account_Limit))
 			{
@@ -557,7 +557,7 @@ public class CashShopPanel : BasePanel
 
 		for (int i = 0; i < list.Count; i++)
 		{
-			if (list[i].Costume_sort == (int)CostumeShopItem.COSTUME_TYPE.NOT_EQUIP)
+			if (list[i].Costume_sort == COSTUME_TYPE.NON_SHOP)
 				continue;
 
 			if (!ids.list.Contains(list[i].CostumeID))
@@ -579,7 +579,7 @@ public class CashShopPanel : BasePanel
 
 		foreach (var item in list)
 		{
-			if (item.Costume_sort == (int)CostumeShopItem.COSTUME_TYPE.NOT_EQUIP)
+			if (item.Costume_sort == COSTUME_TYPE.NON_SHOP)
 				continue;
 
 			if (!ids.list.Contains(item.CostumeID))

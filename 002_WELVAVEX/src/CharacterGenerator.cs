@@ -676,7 +676,7 @@ public class CharacterGenerator {
         {
             InitMaterialByGraphicLevel(pawn.transform.gameObject, Singleton<GameManager>.instance.OptionManager.enGraphicLevel);
 
-            if (Singleton<GameManager>.instance.OptionManager.enGraphicLevel != OptionManager.GraphicLevel.Level_OFF)
+            if (Singleton<GameManager>.instance.OptionManager.enGraphicLevel != OptionManager.GraphicLevel.Level_Low)
             {
                 ProjectionShadowProp.TextureSize enTexSizeByLOD = CalcShadowLevel(pawn.transform.gameObject);
 

@@ -178,8 +178,8 @@ public class CharacterInfoEvolutionPanel : BasePanel
             evolutionButton.GetComponent<UIButton>().EnableColor(true);
 
             int goldNow = TableManager.GetEvolution_GradeByGrade(charInfo.grade + 1).NeedGold;
-            Util.RegistCurrencyButton(DataType.DataDefine.CURRENCY.Gold, goldNow, 0, evolutionButton, EvolutionClick);
-            Singleton<GameManager>.instance.UIManager.SetCurrencyCountLabel(priceLabel, DataType.DataDefine.CURRENCY.Gold, goldNow, 0, false);
+            Util.RegistCurrencyButton(CURRENCY.GOLD, goldNow, 0, evolutionButton, EvolutionClick);
+            Singleton<GameManager>.instance.UIManager.SetCurrencyCountLabel(priceLabel, CURRENCY.GOLD, goldNow, 0, false);
         }
         else
         {
@@ -233,7 +233,7 @@ public class CharacterInfoEvolutionPanel : BasePanel
         Singleton<GameManager>.instance.ChatManager.GainCharacterNotice(ack.character.charGrp, ack.character.grade);
 
         Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.CHARACTER_GET_DIRECTION_PANEL, new BaseUIRelayData(UI_PANEL.CHARACTER_GET_DIRECTION_PANEL,
-            new object[] { ack.character.charGrp, 0, (int)Common_3dCharacter.Type.TITLE_CHARACTER_GET_DIRECTION_EVOLUTION }));
+            new object[] { ack.character.charGrp, 0, CharacterGetDirectionPanel.TYPE.EVOLUTION }));
 
         // The info panel must already exist, or GetComponent is called on null.
         Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.CHARACTER_INFO_PANEL).GetComponent<CharacterInfoPanel>()

@@ -44,7 +44,7 @@ public class CharacterInfoMapSimple : BaseUIObject
 
         // Tower stages show stars only when the account has a record for both the tower and the
         // stage.
-        if (DungeonInfoData.Type == (int)Util.DungeonType.TOWER)
+        if (DungeonInfoData.Type == DUNGEON_TYPE.HEROES_TOWER)
         {
             Dictionary<long, WELVAVEX.Tower> towers = Singleton<GameManager>.instance.NetdataManager.GetAccTowerDic();
             if (true == towers.ContainsKey(stageInfoData.DungeonID) && true == towers[stageInfoData.DungeonID].stages.ContainsKey(stageInfoData.StageID))
@@ -54,7 +54,7 @@ public class CharacterInfoMapSimple : BaseUIObject
 
             MapDifficulty.SetActive(true);
             MapDifficultyBG.gameObject.SetActive(false);
-            RowDataContainer.LinkInfo.DataSegment data = TableManager.GetLinkInfosByStageID_MonsterGrade(stageInfoData.StageID, (int)T_TYPE.BOSS);
+            RowDataContainer.LinkInfo.DataSegment data = TableManager.GetLinkInfosByStageID_MonsterGrade(stageInfoData.StageID, (int)MONSTER_GRADE.BOSS);
             LDCharacterProperty charData = new LDCharacterProperty(data.MonsterGroupID, data.Monster_Rank, 0);
             MapDifficultyName.text = charData.ClassName;
 
@@ -73,7 +73,7 @@ public class CharacterInfoMapSimple : BaseUIObject
                 DropName.text = TableManager.ParseUICode("Search_UI_2", true);
             }
         }
-        else if (DungeonInfoData.Type == (int)Util.DungeonType.DAILY)
+        else if (DungeonInfoData.Type == DUNGEON_TYPE.WEEKLY_DUNGEON)
         {
             if (true == Singleton<GameManager>.instance.NetdataManager.IsClearStage(StageInfoData))
             {

@@ -117,7 +117,7 @@ public class CharacterInfoMaterialSearchPanel : BasePanel
         else if ((int)com.DungeonInfoData.Type == 1001)     // 시련의 탑
         {
             // Stops without changes when the tower content isn't open.
-            if (ContentOpenManager.IsUseableContennt(ContentOpenManager.ContentsType.CHALANGE_TOWER, true) == false)
+            if (ContentOpenManager.IsUseableContennt(ContentOpenManager.ConentType.CONTENT_HERO_TOWER, true) == false)
             {
                 return; 
             }

@@ -60,7 +60,7 @@ public class CharacterInfoTabCharacter : CharacterInfoTabBase
 
         // FIRST_EVOLUTION is the owned state, where the count needed is the next grade's evolution
         // cost; otherwise it is the recruit cost at the start grade.
-        if (characterInfoPanel.curState == CharacterInfoPanel.CHARACTER_STATE.FIRST_EVOLUTION)
+        if (characterInfoPanel.curState == CharacterInfoPanel.STATE.HAVE_SOUL_STONE_CHARACTER)
         {
             // 다음 진화에 필요한 소울스톤 개수 계산
             if (TableManager.GetEvolution_GradeByGrade(nextGrade) == null)
@@ -94,7 +94,7 @@ public class CharacterInfoTabCharacter : CharacterInfoTabBase
 
 
         // 버튼 활성화 관련
-        if (characterInfoPanel.curState == CharacterInfoPanel.CHARACTER_STATE.FIRST_EVOLUTION)
+        if (characterInfoPanel.curState == CharacterInfoPanel.STATE.HAVE_SOUL_STONE_CHARACTER)
         {
             buttonLabel.text = TableManager.ParseUICode("Hero_UI_7"); // 진화
 
@@ -150,7 +150,7 @@ public class CharacterInfoTabCharacter : CharacterInfoTabBase
 
     public void SelectButton()
     {
-        if (characterInfoPanel.curState == CharacterInfoPanel.CHARACTER_STATE.FIRST_EVOLUTION)
+        if (characterInfoPanel.curState == CharacterInfoPanel.STATE.HAVE_SOUL_STONE_CHARACTER)
         {
             Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.CHARACTER_INFO_EVOLUTION_PANEL, new BaseUIRelayData(UI_PANEL.CHARACTER_INFO_EVOLUTION_PANEL, charProperty, charInfo));
         }

@@ -374,7 +374,7 @@ public class CharacterInfoTabEquipment : CharacterInfoTabBase
             characterInfoPanel.SetData(charProperty);
         };
 
-        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.UI_DIRECTION_PANEL, new BaseUIRelayData(UI_PANEL.UI_DIRECTION_PANEL, new object[] { UI_DIRECTION_TYPE.EVOL, skipAction, 0.7f }));
+        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.UI_DIRECTION_PANEL, new BaseUIRelayData(UI_PANEL.UI_DIRECTION_PANEL, new object[] { UIDirectionPanel.TYPE.EQUIP_MAKE, skipAction, 0.7f }));
     }
 
     void ItemAllEvolutionCallback(string data)
@@ -397,7 +397,7 @@ public class CharacterInfoTabEquipment : CharacterInfoTabBase
             characterInfoPanel.SetData(charProperty);
         };
 
-        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.UI_DIRECTION_PANEL, new BaseUIRelayData(UI_PANEL.UI_DIRECTION_PANEL, new object[] { UI_DIRECTION_TYPE.EVOL, skipAction }));
+        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.UI_DIRECTION_PANEL, new BaseUIRelayData(UI_PANEL.UI_DIRECTION_PANEL, new object[] { UIDirectionPanel.TYPE.EQUIP_MAKE, skipAction }));
     }
 
     void ItemFastEvolutionCallback(string data)
@@ -432,7 +432,7 @@ public class CharacterInfoTabEquipment : CharacterInfoTabBase
             characterInfoPanel.SetData(charProperty);
         };
 
-        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.UI_DIRECTION_PANEL, new BaseUIRelayData(UI_PANEL.UI_DIRECTION_PANEL, new object[] { UI_DIRECTION_TYPE.EVOL_ANT_BEAT, evolAction, charProperty, itemEvolAck.parts, characterInfoPanel.GetCharInfoEquipItem(itemEvolAck.parts).equipInfo }));
+        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.UI_DIRECTION_PANEL, new BaseUIRelayData(UI_PANEL.UI_DIRECTION_PANEL, new object[] { UIDirectionPanel.TYPE.EQUIP_FAST_EVOL, evolAction, charProperty, itemEvolAck.parts, characterInfoPanel.GetCharInfoEquipItem(itemEvolAck.parts).equipInfo }));
     }
 
     void ItemAllFastEvolutionCallback(string data)
@@ -461,7 +461,7 @@ public class CharacterInfoTabEquipment : CharacterInfoTabBase
             StartCoroutine(DelayCharacterInfoPanelSetData());
         };
 
-        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.UI_DIRECTION_PANEL, new BaseUIRelayData(UI_PANEL.UI_DIRECTION_PANEL, new object[] { UI_DIRECTION_TYPE.EVOL_ANT_BEAT, evolAction, charProperty, itemEvolAck.parts, characterInfoPanel.GetCharInfoEquipItem(itemEvolAck.parts).equipInfo }));
+        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.UI_DIRECTION_PANEL, new BaseUIRelayData(UI_PANEL.UI_DIRECTION_PANEL, new object[] { UIDirectionPanel.TYPE.EQUIP_FAST_EVOL, evolAction, charProperty, itemEvolAck.parts, characterInfoPanel.GetCharInfoEquipItem(itemEvolAck.parts).equipInfo }));
     }
 
     IEnumerator DelayCharacterInfoPanelSetData()
@@ -603,7 +603,7 @@ public class CharacterInfoTabEquipment : CharacterInfoTabBase
             characterInfoPanel.SetData(charProperty);
         };
 
-        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.UI_DIRECTION_PANEL, new BaseUIRelayData(UI_PANEL.UI_DIRECTION_PANEL, new object[] { UI_DIRECTION_TYPE.ADVANCE, skipAction }));
+        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.UI_DIRECTION_PANEL, new BaseUIRelayData(UI_PANEL.UI_DIRECTION_PANEL, new object[] { UIDirectionPanel.TYPE.ADVANCE_UP, skipAction }));
     }
 
     /// <summary>

@@ -177,11 +177,11 @@ public class CharacterInfoTabJewel : CharacterInfoTabBase
 		WELVAVEX.Jewel beforeJewel = Singleton<GameManager>.instance.NetdataManager.GetCharacterJewelSlot(charInfo.charGrp, selectedSlotNum);
 		if( beforeJewel == null )
 		{
-			Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.JEWEL_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.JEWEL_ADMIN_PANEL, AdminType.EQUIP, null, charInfo, selectedSlotNum));
+			Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.JEWEL_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.JEWEL_ADMIN_PANEL, JewelAdminPanel.Type.EQUIP, null, charInfo, selectedSlotNum));
 		}
 		else
 		{
-			Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.JEWEL_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.JEWEL_ADMIN_PANEL, AdminType.EXCHANGE, beforeJewel, charInfo, selectedSlotNum));
+			Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.JEWEL_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.JEWEL_ADMIN_PANEL, JewelAdminPanel.Type.CAHNGE, beforeJewel, charInfo, selectedSlotNum));
 		}
 	}
 	void SelectReforgeButton(GameObject go)
@@ -204,11 +204,11 @@ public class CharacterInfoTabJewel : CharacterInfoTabBase
 			}
 			
 			
-			Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.JEWEL_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.JEWEL_ADMIN_PANEL, AdminType.SUPERGRADEUP, beforeJewel, charInfo, selectedSlotNum));
+			Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.JEWEL_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.JEWEL_ADMIN_PANEL, JewelAdminPanel.Type.SUPER_GRADE_UP, beforeJewel, charInfo, selectedSlotNum));
 		}
 		else if( (botMask & (int)(1 << 0)) != (int)(1 << 0))
 		{
-			Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.JEWEL_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.JEWEL_ADMIN_PANEL, AdminType.GRADEUP, beforeJewel, charInfo, selectedSlotNum));
+			Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.JEWEL_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.JEWEL_ADMIN_PANEL, JewelAdminPanel.Type.REFORGE, beforeJewel, charInfo, selectedSlotNum));
 		}
 		return;
 	}

@@ -104,7 +104,7 @@ public class CharacterInfoTabSkill : CharacterInfoTabBase
 				// Level 0 is shown using level-1 data so an unlearned skill still gets a property.
 				LDSkillProperty skillInfo = PropertyGenerator.GenerateSkillProperty(skillSlot.skill_index, level == 0 ? 1 : level);
 				// Passive skills are left out of the list.
-				if( skillInfo.Type == Define.CharacterSkillType.Passive )
+				if( skillInfo.Type == SKILL_TYPE.SKILL_PASSIVEATTACK )
 				{
 					continue;
 				}
@@ -374,7 +374,7 @@ public class CharacterInfoTabSkill : CharacterInfoTabBase
 			{
 				int level = Singleton<GameManager>.instance.NetdataManager.GetMyCharacterSkillLevel(charInfo.charGrp, item.SkillIdx);
 				LDSkillProperty skillInfo = PropertyGenerator.GenerateSkillProperty(item.SkillIdx, level == 0 ? 1 : level);
-				if( skillInfo.Type == Define.CharacterSkillType.Passive )
+				if( skillInfo.Type == SKILL_TYPE.SKILL_PASSIVEATTACK )
 				{
 					continue;
 				}

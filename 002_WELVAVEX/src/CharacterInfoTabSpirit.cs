@@ -165,28 +165,28 @@ public class CharacterInfoTabSpirit : CharacterInfoTabBase
     {
         if (equippedSpiritInfo == null)
         {
-            Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_ADMIN_PANEL, (int)SPIRITADMIN_STATE.SHOW_SPIRIT_BELT, null, charInfo));
+            Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_ADMIN_PANEL, SpiritAdminPanel.Type.EQUIP, null, charInfo));
         }
         else
         {
-            Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_ADMIN_PANEL, (int)SPIRITADMIN_STATE.UNEQUIP_SPIRIT, equippedSpiritInfo, charInfo));
+            Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_ADMIN_PANEL, SpiritAdminPanel.Type.CAHNGE, equippedSpiritInfo, charInfo));
         }
     }
 
     void SelectReforgeButton(GameObject go)
     {
-        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_ADMIN_PANEL, (int)SPIRITADMIN_STATE.REFORGE_SPIRIT, equippedSpiritInfo, charInfo));
+        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_ADMIN_PANEL, SpiritAdminPanel.Type.REFORGE, equippedSpiritInfo, charInfo));
     }
 
     void SelectEvolutionButton(GameObject go)
     {
-        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_ADMIN_PANEL, (int)SPIRITADMIN_STATE.EVOLUTION_SPIRIT, equippedSpiritInfo, charInfo));
+        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_ADMIN_PANEL, SpiritAdminPanel.Type.EVOLUTION, equippedSpiritInfo, charInfo));
     }
 
 
     void SelectAwakenButton(GameObject go)
     {
-        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_AWAKE_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_AWAKE_PANEL, (int)SPIRIT_AWAKE_STATE.READY, equippedSpiritInfo, charInfo));
+        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_AWAKE_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_AWAKE_PANEL, SpiritAwakePanel.Type.AWAKE_EQUIP, equippedSpiritInfo, charInfo));
     }
 
 

@@ -142,7 +142,7 @@ public class CharacterListJewelInven : MonoBehaviour {
 
         // The storage extension is priced from the first goods entry of its category, so the
         // category needs at least one entry.
-        Goods.DataSegment extendGoods = TableManager.GetGoodsByCategory((int)WELVAVEX.GOODS_TYPE.JEWEL_INVEN_EXTENSION)[0];
+        Goods.DataSegment extendGoods = TableManager.GetGoodsByCategory((int)GOODS_TYPE.JEWEL_INVEN_EXTENSION)[0];
         int price = Singleton<GameManager>.instance.NetdataManager.GetGoodsPrice(extendGoods);
 
         // At or above the table's maximum size the button is disabled and shows MAX in place of a

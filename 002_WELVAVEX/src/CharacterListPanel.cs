@@ -55,7 +55,7 @@ public class CharacterListPanel : BasePanel
     /// One flag per element type, indexed in step with AttributeSortList; that array must not hold
     /// more toggles than ELEMENTAL_TYPE.MAX.
     /// </summary>
-    private static bool[] IsOnAttributeSortList = new bool[(int)ELEMENTAL_TYPE.MAX];
+    private static bool[] IsOnAttributeSortList = new bool[(int)ATTRIBUTE.MAX];
 
     /// <summary>
     /// Popups fire their change callback once when Init assigns their value; these flags swallow

@@ -351,7 +351,7 @@ public class ChatPanel : BasePanel
 				this.ChatInput.value = this.ChatInput.value.Substring(0, (int)TableManager.GetFixCByParameter("CHAT_LENGTH_MAX").Value);
 			}
 			
-			Singleton<GameManager>.instance.ChatManager.SendEFChannelMessage(TableManager.ParseProhibitByApply(this.ChatInput.value, (int)PROHIBIT_APPLY_TYPE.CHATTING));
+			Singleton<GameManager>.instance.ChatManager.SendEFChannelMessage(TableManager.ParseProhibitByApply(this.ChatInput.value, PROHIBIT.PROHIBIT_CHAT));
 			this.ChatInput.value = string.Empty;
 			
 			// The input has already been cleared, so this stores an empty string as the last

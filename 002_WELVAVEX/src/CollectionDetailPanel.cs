@@ -291,7 +291,7 @@ public class CollectionDetailPanel : BasePanel
                 // that resolve to aura type are skipped here; aura skills are listed from
                 // SkillType 2.
                 LDSkillProperty skillData = PropertyGenerator.GenerateSkillProperty(skillSegs[i].skill_index, (skillIndexer != 0 ? skillIndexer : 1));
-                if (skillData.Type == (int)ESkillType.AuraSkil)
+                if (skillData.Type == SKILL_TYPE.SKILL_PASSIVEATTACK)
                     continue;
                 var skill = NGUITools.AddChild(collectionSkillRoot.gameObject, collectionSkillitemObj).GetComponent<CollectionSkillItem>();
                 skill.SetActiveSkillIconAndInfo(charData, skillData);

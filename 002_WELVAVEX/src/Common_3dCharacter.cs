@@ -305,7 +305,7 @@ public class Common_3dCharacter : MonoBehaviour
 
                 // Low graphics levels use a projector blob prefab in place of a generated
                 // projection shadow.
-                if (Singleton<GameManager>.instance.OptionManager.enGraphicLevel != DefaultData.eGraphicLevel.Low)
+                if (Singleton<GameManager>.instance.OptionManager.enGraphicLevel != OptionManager.GraphicLevel.Level_Low)
                 {
                     CharacterGenerator.InitShadow(modelGameObject, ProjectionShadowProp.TextureSize.Tex_256, false, 0.25f);
                 }

@@ -418,7 +418,7 @@ public class Common_Character : MonoBehaviour
         gradeGroup.SetActive(true);
         botInfoGroup.SetActive(true);
 
-        if(characterData.Attribute == (int)ATTRIBUTE.ALL)
+        if(characterData.Attribute == (int)ATTRIBUTE.NONE)
         {
             attributeGroup.SetActive(false);
             attributeIconSprite.gameObject.SetActive(false);
@@ -464,7 +464,7 @@ public class Common_Character : MonoBehaviour
         gradeGroup.SetActive(true);
         botInfoGroup.SetActive(true);
 
-        if (characterData.Attribute == (int)ATTRIBUTE.ALL)
+        if (characterData.Attribute == (int)ATTRIBUTE.NONE)
         {
             attributeGroup.SetActive(false);
             attributeIconSprite.gameObject.SetActive(false);
@@ -614,7 +614,7 @@ public class Common_Character : MonoBehaviour
             if (skill.SkillType == 1)
             {
                 LDSkillProperty LdSkillData = PropertyGenerator.GenerateSkillProperty(skill.skill_index, 1);
-                if (LdSkillData.Type == LDSkillProperty.TYPES.ACTIVE || LdSkillData.Type == LDSkillProperty.TYPES.LEADERSKILL)
+                if (LdSkillData.Type == SKILL_TYPE.SKILL_ACTIVE || LdSkillData.Type == SKILL_TYPE.SKILL_SPECIAL)
                     continue;
                 GameObject skillObj = NGUITools.AddChild(skillGroup, skillPref);
                 skillObj.GetComponent<Common_SkillUI>().SetSkill(LdSkillData);

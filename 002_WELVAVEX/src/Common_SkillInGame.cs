@@ -241,7 +241,7 @@ public class Common_SkillInGame : MonoBehaviour
 			return;
 		}
 		// With no replay style set, clicks are ignored.
-		if (GameBase.GetInstance().GetReplayFuncStyle() == REPLAY_FUNC_STYLE.NONE)
+		if (GameBase.GetInstance().GetReplayFuncStyle() == GameBase.ReplayFuncStyle.Style_None)
 		{
 			return;
 		}

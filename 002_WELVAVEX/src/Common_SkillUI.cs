@@ -80,7 +80,7 @@ public class Common_SkillUI : MonoBehaviour {
         gameObject.name = skillID.ToString();
         charSkillType = 1;
 
-        if (skillData.Type == (int)SKILLTYPE.SPECIAL)
+        if (skillData.Type == SKILL_TYPE.SKILL_SPECIAL)
         {
             SpecialSkillIconSprite.gameObject.SetActive (true);
         }

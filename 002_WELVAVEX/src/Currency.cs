@@ -67,6 +67,7 @@ public struct CURRENCY
     /// excludes it.
     /// </summary>
     public const int GOODS_FREE_TICKET          = 38;                              //아이템 상점 무료 뽑기 티켓
+    public const int INAPP = CASH;
 
     //////////////////////////////////////////////////////////
     // 확장

@@ -128,8 +128,8 @@ public class FriendBossRuinsDepotPanel : BasePanel
 						// icebox.
 						kRuinsPackageListItem.SetBlessCurrencyType(
 							iTotalPrice < (iUnitPrice * (i + 1)) ? 
-							FriendBossRuinsPackageListItem.BlessType.BlessType_Icebox :
-							FriendBossRuinsPackageListItem.BlessType.BlessType_Material
+							FriendBossRuinsPackageListItem.BlessType.Type_Diamond :
+							FriendBossRuinsPackageListItem.BlessType.Type_Crystal
 						);
 					}
 				}

@@ -429,7 +429,7 @@ public class FriendMainPanel : BasePanel
 			FriendListItem item = friendGrid.transform.FindChild(friend.uid.ToString()).GetComponent<FriendListItem>();
 			item.Set(friend);
 			
-			NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[(int)UIManager.SOUND.RESORT]);
+			NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.SmallButton]);
 		}
 		SetHeartButton();
 		UpdateTabNewLabel();
@@ -451,7 +451,7 @@ public class FriendMainPanel : BasePanel
 				item.Set(friend);
 			}
 		}
-		NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[(int)UIManager.SOUND.RESORT]);
+		NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.SmallButton]);
 		SetHeartButton();
 		UpdateTabNewLabel();
 	}
@@ -471,7 +471,7 @@ public class FriendMainPanel : BasePanel
 			FriendListItem item = friendGrid.transform.FindChild(friend.uid.ToString()).GetComponent<FriendListItem>();
 			item.Set(friend);
 			
-			NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[(int)UIManager.SOUND.RESORT]);
+			NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.SmallButton]);
 		}
 		SetHeartButton();
 		UpdateTabNewLabel();
@@ -494,7 +494,7 @@ public class FriendMainPanel : BasePanel
 				item.Set(friend);
 			}
 		}
-		NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[(int)UIManager.SOUND.RESORT]);
+		NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.SmallButton]);
 		SetHeartButton();
 		UpdateTabNewLabel();
 	}

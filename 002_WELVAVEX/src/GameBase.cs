@@ -25,7 +25,11 @@ public class GameBase : MonoBehaviour
 		Style_Replays,
 		Style_Records,
 		Style_None,
+		Style_Live = Style_None,
+		Style_ReplayFirst = Style_Replays,
 	}
+
+	public const long REPLAY_KEY = GAME_KEY.MY_REPLAYGAME, REPLAY_YOURKEY = GAME_KEY.OTHER_REPLAYGAME;
 
 	protected int CurrentLink = 0;
 

@@ -38,7 +38,7 @@ public class GameManager : Singleton<GameManager>
 	public SDK_PLATFORM_TYPE CurPlatformType = SDK_PLATFORM_TYPE.WELMEZA;
 	public MARKET_TYPE CurMarketType = MARKET_TYPE.PlayStore; // 현재 앱의 마켓타입
 	public SERVER_TYPE CurServerType = SERVER_TYPE.ALPHA;
-	public LANGUAGE_TYPE CurLanguageType = LANGUAGE_TYPE.N_KOREAN;
+	public LANGUAGE_TYPE CurLanguageType = LANGUAGE_TYPE.KOR;
 	public bool bGlobalLanguage = false;	// 현재 DradevoLanguage 설정이 전역 설정인지 (true : 글로벌 언어 false : 국내 언어)
 
 	public bool IsInAppInitSucceed = false;
@@ -71,6 +71,11 @@ public class GameManager : Singleton<GameManager>
 		CONDITION_SHOW_CHARACTER_STAT = 0x00000002,
 		CONDITION_AUTO_CLEAR_LINK = 0x00000004,
 	}
+
+	/// <summary>
+	/// UIManager.UISoundList indices of the bingo board; the values are UISound's.
+	/// </summary>
+	public enum UI_SOUND_LIST { SLOT_RESULT = UISound.GetReward, SHOP_ITEM = UISound.Buy_Reward, BINGO_SLOT = UISound.Ring, BINGO_SLOT_RESULT = UISound.GetReward, BINGO_CHANGE = UISound.Ring }
 
 	public static bool bLive = false;
 

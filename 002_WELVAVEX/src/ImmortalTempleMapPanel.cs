@@ -366,6 +366,6 @@ public class ImmortalTempleMapPanel : BasePanel
 
     public void HelpClick()
     {
-        Singleton<GameManager>.instance.UIManager.ShowHelpPopup(Define.GameModeType.IMMORTAL, null);
+        Singleton<GameManager>.instance.UIManager.ShowHelpPopup(HELP_POPUP.IMMORTAL_DUNGEON, null);
     }
 }

@@ -12,6 +12,12 @@ using Protocol;
 public class InductionPaymentManager
 {
 	/// <summary>
+	/// InductionPayment categories: the sale shop and the cash shop.
+	/// </summary>
+	public enum GOODS_TYPE { NORMAL_SHOP = CATEGORY_GROUP.SALE }
+	public enum INDUCTION_TYPE { INAPP = CATEGORY_GROUP.DIA }
+
+	/// <summary>
 	/// Values match the table's Start_Type column; DATE_SALE_SHOP is always rejected by
 	/// CheckStartValue.
 	/// </summary>

@@ -9,6 +9,10 @@ using SharedData.RefData;
 /// </summary>
 public class IntroGameNew : GameBase
 {
+    /// <summary>
+    /// Dialogue event of CheckIntroDialogue: 0 at a link start, 1 after its clear.
+    /// </summary>
+    public enum DungeonType { DUNGEONTYPE_LINK = 1 }
     public GameObject introMoviePlayer;
 
     public System.Action endIntroDialougeAction;

@@ -39,7 +39,7 @@ public class ItemTooltipPanel : BasePanel
 		if(goodsGoodsType == (int)GOODS_TYPE.ITEM)
 		{
 			var item = TableManager.GetItemListByItemID(goodsId);
-			if ((item != null) && item.ItemType == ITEMTYPE.TICKET)
+			if ((item != null) && item.ItemType == ITEM_TYPE.TICKET)
 			{
 				// Tickets show no owned count, so the text set above is cleared after the fact.
 				hasCountLabel.text = string.Empty;

@@ -101,7 +101,7 @@ public class LDAffector_DotAttack : LDAffector_StatBuff
     /// </summary>
     void DotAttack()
     {
-        LDDamageResult kResult = kPlayerController.GetAttackDamage(Definer.ATTACK_TYPE.DOT_ATTACK, null, string.Empty, kProperty.Values[0] + (AttackerAttackDamage * kProperty.Buff_Constant) + (iDotApplyCount * kProperty.Values[1]), iAttributeIndex, 0, new float[] { AttackerAttributeBonus, AttackerDotRate, AttackerDefPen, AttackerLevel });
+        LDDamageResult kResult = kPlayerController.GetAttackDamage(ATTACK_TYPE.DOT_ATTACK, null, string.Empty, kProperty.Values[0] + (AttackerAttackDamage * kProperty.Buff_Constant) + (iDotApplyCount * kProperty.Values[1]), iAttributeIndex, 0, new float[] { AttackerAttributeBonus, AttackerDotRate, AttackerDefPen, AttackerLevel });
         kPlayerController.TakeDotDamage(kResult, iAttackerGid, iAttackerGroupIndex, iAttackerTeamNumber, kProperty.BuffID);
 
         iDotApplyCount++;

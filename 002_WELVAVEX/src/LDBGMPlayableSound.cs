@@ -35,7 +35,7 @@ public class LDBGMPlayableSound : PlayableSound
 
 			// Only the 2D path assigns a clip from ltAudioClips. The 3D path plays whatever clip
 			// kAudioSource3D already holds.
-			if (enSoundType == GameConstValue.AudioSourceType.AUDIO_SOURCE_2D)
+			if (enSoundType == SoundType.Type_Ambient)
 			{
 				AudioSource kAudioSource = kPlayableOwner.FindPlayableSourceFromPool();
 				if (kAudioSource == null || InitAudioAttributes(kAudioSource, iClipIndex) == false)

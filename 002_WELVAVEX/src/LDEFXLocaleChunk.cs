@@ -87,11 +87,11 @@ public class LDEFXLocaleChunk : EFXLocaleChunk
 		else
 		{
 			// 위치 보정...
-			kGameObject.transform.position = (kAttachment.enPositionAxis == LDEFXAttachment.AxisOption.Axis_Location)? kLocator.transform.position + kLocator.transform.rotation * kAttachment.vDeltaPosition : kLocator.transform.position + transform.rotation * kAttachment.vDeltaPosition;
+			kGameObject.transform.position = (kAttachment.enPositionAxis == LDEFXAttachment.AxisPivot.Axis_Parent)? kLocator.transform.position + kLocator.transform.rotation * kAttachment.vDeltaPosition : kLocator.transform.position + transform.rotation * kAttachment.vDeltaPosition;
 		}
 		
 		// 회전 보정...
-		kGameObject.transform.rotation = (kAttachment.enRotationAxis == LDEFXAttachment.AxisOption.Axis_Location)? kLocator.transform.rotation * Quaternion.Euler(kAttachment.vDeltaRotation) : transform.rotation * Quaternion.Euler(kAttachment.vDeltaRotation);
+		kGameObject.transform.rotation = (kAttachment.enRotationAxis == LDEFXAttachment.AxisPivot.Axis_Parent)? kLocator.transform.rotation * Quaternion.Euler(kAttachment.vDeltaRotation) : transform.rotation * Quaternion.Euler(kAttachment.vDeltaRotation);
 		
 		// 정면바라보기 보정...
 		if(kAttachment.bFaceToView)

@@ -10,6 +10,8 @@ using Com.LuisPedroFonseca.ProCamera2D;
 using Welmeza.Billing;
 public class LDNetworkManager : NetworkManager
 {
+	GameDataManager GamedataManager { get { return Singleton<GameManager>.instance.GamedataManager; } }
+	NetDataManager NetdataManager { get { return Singleton<GameManager>.instance.NetdataManager; } }
 	private System.Action<bool> LinkDataRecieve;
 	private int ImmortalStageOrder;
     private System.Action RecieveRetryBuyEndCallback;
@@ -104,7 +106,7 @@ public class LDNetworkManager : NetworkManager
 			Account.Immortal imInfo = NetdataManager.GetImmortalInfo((int)ReqParams[0]);
 
 			//이어하기
-			if( imInfo != null && NetdataManager.GetResetDate() <= imInfo.joinDate && (imInfo.state == (int)Define.Define.Act.State.WAIT_TIMEOUT || imInfo.state == (int)Define.Define.Act.State.PLAYING ))
+			if( imInfo != null && NetdataManager.GetResetDate() <= imInfo.joinDate && (imInfo.state == (int)Define.Act.State.WAIT_TIMEOUT || imInfo.state == (int)Define.Act.State.PLAYING ))
 				(baseLDPacket as EFImmortalGameStart.Req).resume = 1;
 			else if( imInfo != null && NetdataManager.IsReJoinAbleImmortal(imInfo.attribute) )
 				(baseLDPacket as EFImmortalGameStart.Req).retry = 1;
@@ -301,7 +303,7 @@ public class LDNetworkManager : NetworkManager
 					Account.Immortal imInfo = NetdataManager.GetImmortalInfo(stageData.StageOrder);
 
 					//이어하기
-					if (imInfo != null && NetdataManager.GetResetDate() <= imInfo.joinDate && (imInfo.state == (int)Define.Define.Act.State.WAIT_TIMEOUT || imInfo.state == (int)Define.Define.Act.State.PLAYING))
+					if (imInfo != null && NetdataManager.GetResetDate() <= imInfo.joinDate && (imInfo.state == (int)Define.Act.State.WAIT_TIMEOUT || imInfo.state == (int)Define.Act.State.PLAYING))
 					{
 						Singleton<GameManager>.instance.UIManager.pagePanelStack.Pop();
 					}
@@ -748,7 +750,7 @@ public class LDNetworkManager : NetworkManager
         Account.Immortal immor = Singleton<GameManager>.instance.NetdataManager.GetImmortalInfo(stageData.StageOrder);
         // GetImmortalInfo returns null when the stage is unknown, and the state write would then
         // throw.
-        immor.state = (int)Define.Define.Act.State.END;
+        immor.state = (int)Define.Act.State.END;
     }
 
 	public void SanctumGameSkipCallback(string data)
@@ -1725,7 +1727,7 @@ public class LDNetworkManager : NetworkManager
 		
         if (endAck.success == 1 )
         {
-			Singleton<GameManager>.instance.NetdataManager.SetTowerByClearIdx_Count_Charge(Singleton<GameManager>.instance.GamedataManager.GetSelectDungeonData((int)WELVAVEX.PopupModeDefine.TOWER_STAGE).DungeonID, endAck.clearIdx, endAck.count, endAck.charge, endAck.stars );
+			Singleton<GameManager>.instance.NetdataManager.SetTowerByClearIdx_Count_Charge(Singleton<GameManager>.instance.GamedataManager.GetSelectDungeonData((int)PopupModeDefine.TOWER_STAGE).DungeonID, endAck.clearIdx, endAck.count, endAck.charge, endAck.stars );
         }
 	}
 
@@ -1844,7 +1846,7 @@ public class LDNetworkManager : NetworkManager
 		Singleton<GameManager>.instance.NetdataManager.GetImmortalInfo(ImmortalStageOrder).retry = ack.retry;
 		// ImmortalStageOrder is the last value passed to ImmortalRetryBuy. A second purchase
 		// started before this reply would redirect it.
-		Singleton<GameManager>.instance.NetdataManager.GetImmortalInfo(ImmortalStageOrder).state = (int)Define.Define.Act.State.RETRY;
+		Singleton<GameManager>.instance.NetdataManager.GetImmortalInfo(ImmortalStageOrder).state = (int)Define.Act.State.RETRY;
         
         if(this.RecieveRetryBuyEndCallback != null)
         {
@@ -2139,7 +2141,7 @@ public class LDNetworkManager : NetworkManager
 		}
 		else // 보석으로 구입하는
 		{
-            NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[(int)Define.Define.UISOUND.BUTTON_L]);
+            NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[(int)Define.UISOUND.BUTTON_L]);
 
             WELVAVEX.EFShopGetGoods.Ack.Goods goodsInfo = Singleton<GameManager>.instance.NetdataManager.GetGoodsInfo(categoryType, goodsInfoIndex);
 			ShopBuyReqByGoodsInfo(categoryType, goodsInfo);
@@ -2185,12 +2187,12 @@ public class LDNetworkManager : NetworkManager
 		int actionType = 0;
 
 		if ( Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.VIP_INFO_PANEL) != null ) {
-			actionType = (int)Define.Define.REWARD_ACTION_TYPE.BUY_FROM_MARKETPLACE;
+			actionType = (int)Define.REWARD_ACTION_TYPE.BUY_FROM_MARKETPLACE;
 			// The reward action type depends on which panel is open: VIP info and cash shop count
 			// as marketplace purchases, and the cash shop also applies the account-limit benefit.
 			Singleton<GameManager>.instance.NetdataManager.SetGameRewardInfo(ack.gains, actionType);
 		} else if ( Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.CASH_SHOP_PANEL) != null ) {
-			actionType = (int)Define.Define.REWARD_ACTION_TYPE.BUY_FROM_MARKETPLACE;
+			actionType = (int)Define.REWARD_ACTION_TYPE.BUY_FROM_MARKETPLACE;
 			Singleton<GameManager>.instance.NetdataManager.SetGameRewardInfo( ack.gains, 
 				actionType, 0, (int)Define.BENEFIT_OTHER_TYPE.ACCOUNTLIMIT_CASH );
 		} else {
@@ -2344,8 +2346,8 @@ public class LDNetworkManager : NetworkManager
 		else
 		{
 
-			Singleton<GameManager>.instance.NetdataManager.SetGameRewardInfo(ack.basic, (int)Define.Define.REWARD_ACTION_TYPE.BUY_FROM_MARKETPLACE);
-			Singleton<GameManager>.instance.NetdataManager.SetGameRewardInfo(ack.benefit, (int)Define.Define.REWARD_ACTION_TYPE.BUY_FROM_MARKETPLACE);
+			Singleton<GameManager>.instance.NetdataManager.SetGameRewardInfo(ack.basic, (int)Define.REWARD_ACTION_TYPE.BUY_FROM_MARKETPLACE);
+			Singleton<GameManager>.instance.NetdataManager.SetGameRewardInfo(ack.benefit, (int)Define.REWARD_ACTION_TYPE.BUY_FROM_MARKETPLACE);
 		}
 		// A goodsId of 0 is a promotion, which has no goods row or purchase limit.
 		if( ack.goodsId != 0 ) //not Promotion
@@ -2500,9 +2502,9 @@ public class LDNetworkManager : NetworkManager
 		if(Singleton<GameManager>.instance.NetdataManager.CheckCurrency((int)one_data.Currency, Singleton<GameManager>.instance.NetdataManager.GetGoodsPrice(one_data), one_data.BuyID) == false)
 		{
 			Singleton<GameManager>.instance.PopupManager.ShowMessageByCode( StringDefine.STR_NOT_ENOUGH_MOVE_SHOP,
-			                                                               new object[]{Util.GetCurrencyName((int)RowData.Item.DIAMOND_ID),Util.GetCurrencyName((int)RowData.Item.DIAMOND_ID)},  
+			                                                               new object[]{Util.GetCurrencyName(CURRENCY.DIAMOND),Util.GetCurrencyName(CURRENCY.DIAMOND)},  
 			                                                               ()=>
-			                                                               {Util.ShowCurrencyShop((int)RowData.Item.DIAMOND_ID); },
+			                                                               {Util.ShowCurrencyShop(CURRENCY.DIAMOND); },
 			                                                               null
 			                                                               );
 			return;

@@ -877,6 +877,7 @@ public class LDPawnStatInfo : PawnStatInfo
     public enum APPLY_TYPE
     {
         TYPE_SKILL = 0,
+        COOLTIME = TYPE_SKILL,
     }
 
     #region Get Functions

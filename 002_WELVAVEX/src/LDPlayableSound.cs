@@ -128,12 +128,12 @@ public class LDPlayableSound : PlayableSound
     }
 
     /// <summary>
-    /// Selection voices play only when the current language is Afrikaans; in every other language
+    /// Selection voices play only when the current language is Korean; in every other language
     /// they are skipped.
     /// </summary>
     public bool ExceptInValidLocalizeSound(SoundKeyType enSoundKey)
     { 
-        if(Singleton<GameManager>.instance.CurLanguageType != SystemLanguage.Afrikaans)
+        if(Singleton<GameManager>.instance.CurLanguageType != LANGUAGE_TYPE.KOR)
         {
             if (enSoundKey == SoundKeyType.SndKey_SelectionVoice_01 || 
                 enSoundKey == SoundKeyType.SndKey_SelectionVoice_02 || 

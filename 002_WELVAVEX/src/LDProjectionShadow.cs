@@ -120,7 +120,7 @@ public class LDProjectionShadow : ProjectionShadow
 		kProjectionObj.camera.farClipPlane = fMaximumDist + fMaximumDist * 0.5f;
 		Projector kProjectorComp;
 		kProjectorComp = kProjectionObj.GetComponent(typeof(Projector)) as Projector;
-		kProjectorComp.orthoGraphicSize = fRadius;
+		kProjectorComp.orthographicSize = fRadius;
 		kProjectorComp.nearClipPlane = 0.1f;
 		kProjectorComp.farClipPlane = fMaximumDist * 2.0f;
 		kProjectorComp.material.SetTexture("_ShadowTex", kShadowTexture);

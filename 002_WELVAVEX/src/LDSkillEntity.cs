@@ -227,14 +227,14 @@ public class LDSkillEntity : SkillEntity
 							kLDPlayerController.MPHeal(Mathf.Abs(kLDAgentOwner.fManaCost),
 								kLDPlayerController.GetLDPawnStat().Gid,
 								kLDPlayerController.GetLDPawnStat().GroupIdx,
-								(int)MP_USE_TYPE.MP_USE_SKILL, 
+								MP_HEAL_TYPE.MP_HEAL_USE_SKILL, 
 								1, 
 								kProperty.GetSkillProperty().ID);
 						else if(kProperty.GetSkillProperty().Cost_Type2 == (int)SKILLCOST_TYPE2.SKILL_COST_TYPE2_RATIO)
 							kLDPlayerController.MPHeal(Mathf.Abs(kLDPlayerController.GetLDPawnStat().GetMaxMP() * kLDAgentOwner.fManaCost),
 								kLDPlayerController.GetLDPawnStat().Gid,
 								kLDPlayerController.GetLDPawnStat().GroupIdx,
-								(int)MP_USE_TYPE.MP_USE_SKILL, 
+								MP_HEAL_TYPE.MP_HEAL_USE_SKILL, 
 								1, 
 								kProperty.GetSkillProperty().ID);							
 					}

@@ -657,7 +657,7 @@ public class LinkGroup : MonoBehaviour
         {
             LinkTeam.OnLinkStart();
         }
-        if (GameBase.GetInstance().GetReplayFuncStyle() == GameBase.REPLAY_FUNC_STYLE.EMITER)
+        if (GameBase.GetInstance().GetReplayFuncStyle() == GameBase.ReplayFuncStyle.Style_Replays)
         {
             GameBase.GetInstance().SetReplayEmitterOperationStatus(true);
         }

@@ -661,7 +661,7 @@ public class ImmortalTempleGame : GameBase
         for (int i = 0; i < teamController.PlayerList.Count; i++)
         {
             teamController.PlayerList[i].OnInitDefaultState();
-            teamController.PlayerList[i].affectorController.RemoveAffector(LDAffector.RemoveType.BUFF);
+            teamController.PlayerList[i].affectorController.RemoveAffector((int)BUFF_TYPE.BUFF);
         }
 
         List<LDPlayerController> kList = new List<LDPlayerController>(teamController.SpawnedList.ToArray());

@@ -107,11 +107,11 @@ public class LuckyBoxResultItem : MonoBehaviour
 		if (ResultData is Asset)
 		{
 			Asset	assetInfo = ResultData as Asset;
-			// An INVEN_ITEM_TYPE value is compared against the currency field here. This is the
+			// An INVEN_ADD_TYPE value is compared against the currency field here. This is the
 			// same test used when the card opens, so the ready glow and the opening glow stay
 			// matched.
 			if (assetInfo.currency == (int)CONTENTS_TYPE.CRYSTAL ||
-			    assetInfo.currency == (int)INVEN_ITEM_TYPE.JEWEL)
+			    assetInfo.currency == INVEN_ADD_TYPE.JEWEL)
 			{
 				NGUITools.AddChild(WaitEffectRoot, GradeReadyEffect[2]);
 			}
@@ -208,7 +208,7 @@ public class LuckyBoxResultItem : MonoBehaviour
 		{
 			Asset	assetInfo = ResultData as Asset;
 			if (assetInfo.currency == (int)CONTENTS_TYPE.CRYSTAL ||
-			    assetInfo.currency == (int)INVEN_ITEM_TYPE.JEWEL)
+			    assetInfo.currency == INVEN_ADD_TYPE.JEWEL)
 			{
 				NGUITools.AddChild(WaitEffectRoot, GradeEffect[2]);
 			}
@@ -262,7 +262,7 @@ public class LuckyBoxResultItem : MonoBehaviour
 			Asset	assetInfo = ResultData as Asset;
 
 			if (assetInfo.currency == (int)CONTENTS_TYPE.CRYSTAL ||
-			    assetInfo.currency == (int)INVEN_ITEM_TYPE.JEWEL)
+			    assetInfo.currency == INVEN_ADD_TYPE.JEWEL)
 			{
 				Singleton<GameManager>.instance.UIManager.HidePanel(UI_PANEL.INPUT_BLOCK_PANEL);
 				// The handler removes itself when it fires, so each crystal card registers it once

@@ -97,7 +97,7 @@ public class MailReadPanel : BasePanel {
 
     public void SelectQuickMove()
     {
-        string strGoLink = ((int)QUICK_DIRECTION_BUTTON.EVENT_GUILD).ToString();
+        string strGoLink = ((int)QUICK_DIRECTION_UI.UI_GUILD).ToString();
         Singleton<GameManager>.instance.UIManager.QuickMove(QUICK_DIRECTION_TYPE.TYPE_UI, strGoLink);
         CloseClick();
     }

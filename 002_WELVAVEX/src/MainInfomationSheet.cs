@@ -64,6 +64,6 @@ public class MainInfomationSheet : MonoBehaviour
 
     public void Callback_ShowTipDialog()
     {
-        Singleton<GameManager>.instance.UIManager.ShowHelpPopup((long)NetDefine.HELP_MESSAGE.FRIEND_DUNGEON, null);
+        Singleton<GameManager>.instance.UIManager.ShowHelpPopup(HELP_POPUP.FRIEND_DUNGEON, null);
     }
 }

@@ -506,7 +506,7 @@ public class MainPanel : BasePanel
                     foreach (Friend friend in Singleton<GameManager>.instance.NetdataManager.GetFriendsList().friends.Values)
                     {
                         FRIEND_CP_STATE friendCPState = Util.GetFriendCPState(friend);
-                        if (friendCPState != FRIEND_CP_STATE.HAVE_CP)
+                        if (friendCPState != FRIEND_CP_STATE.NONE)
                         {
                             Singleton<GameManager>.instance.UIManager.friendNewLabel = 1;
                             return true;

@@ -148,7 +148,7 @@ public class MultiPVPBattleListPanel : BasePanel {
 
         if (remainTime.TotalSeconds < 0)
         {
-            UpdateOtherTeam((int)MultiPVPListRefreshType.NORMAL);
+            UpdateOtherTeam(PVP_BATTLE_LIST_TYPE.NORMAL);
         }
         else
         {
@@ -168,7 +168,7 @@ public class MultiPVPBattleListPanel : BasePanel {
                 }
                 else
                 {
-                    UpdateOtherTeam((int)MultiPVPListRefreshType.CASH);
+                    UpdateOtherTeam(PVP_BATTLE_LIST_TYPE.DIA);
                 }
             }, null, true);
         }

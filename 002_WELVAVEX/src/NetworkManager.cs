@@ -8,6 +8,11 @@ using ICSharpCode.SharpZipLib.GZip;
 
 public class NetworkManager
 {
+	public struct GAME_END_TYPE
+	{
+		public const int END_TYPE_CONTINUE = GAME_END_STATE.EXIT, END_TYPE_EXIT = GAME_END_STATE.MAIN;
+	}
+
 	public enum HTTPServerType
 	{
 		ServerType_Game,

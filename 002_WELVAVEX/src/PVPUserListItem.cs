@@ -233,14 +233,14 @@ public class PVPUserListItem : BaseUIObject
             // only if that content is unlocked.
             if (type == 6 || type == 11)    // 싱글PVP
             {
-                if (ContentOpenManager.IsUseableContennt(UserLevelTableManager.ContentField.PVP_COLLISION_MATCH_MODE, true))
+                if (ContentOpenManager.IsUseableContennt(ContentOpenManager.ConentType.CONTENT_PVP, true))
                 {
                     Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.PVP_VIEW_PANEL, new BaseUIRelayData(UI_PANEL.PVP_VIEW_PANEL, weeklyrankData, type));
                 }
             }
             else if(type == 16 || type == 18) // 멀티PVP
             {
-                if (ContentOpenManager.IsUseableContennt(UserLevelTableManager.ContentField.MULTIPVP_MODE, true))
+                if (ContentOpenManager.IsUseableContennt(ContentOpenManager.ConentType.CONTENT_MULTI_PVP, true))
                 {
                     Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.MULTI_PVP_VIEW_PANEL, new BaseUIRelayData(UI_PANEL.MULTI_PVP_VIEW_PANEL, weeklyrankData, type));
                 }

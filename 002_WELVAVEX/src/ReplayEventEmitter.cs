@@ -83,7 +83,7 @@ public class ReplayEventEmitter : SequentialEventEmitter
 					kInstigator = kIndexKeeper.GetController(kPlayerDamage.iInstigatorTeamNumber, kPlayerDamage.iInstigatorSlot);
 					if(kInstigator != null) {
 						switch(kPlayerDamage.enDamageType) {
-						case ReplayEvent_PlayerDamage.DamageType.Type_Attack:
+						case ReplayEvent_PlayerDamage.DamageType.Type_Normal:
 							kController.TakeDamage(Util.ConvEventResultToDamageResult(kPlayerDamage.kDamageResult), -1, -1, -1, kInstigator);
 							break;
 						case ReplayEvent_PlayerDamage.DamageType.Type_Skill:

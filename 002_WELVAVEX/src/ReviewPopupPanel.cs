@@ -89,7 +89,7 @@ public class ReviewPopupPanel : BasePanel
         {
             Application.OpenURL(TableManager.ParseUICode("Review_UI_4"));
         }
-        else if(GameManager.instance.CurMarketType == MARKET_TYPE.iPhone)
+        else if(GameManager.instance.CurMarketType == MARKET_TYPE.AppStore)
         {
             Application.OpenURL(TableManager.ParseUICode("Review_UI_5"));
         }

@@ -50,7 +50,7 @@ public class SaleShopPanel : BasePanel
 			
 			// Level-gated offers are shown only when the level is within Start_Type_Value to
 			// End_Type_Value, with both ends included.
-			if(seg.Start_Type == (int)InductionPaymentManager.START_TYPE.ACCOUNT_LEVEL)
+			if(seg.Start_Type == (int)InductionPaymentManager.START_TYPE.DATE_LEVEL)
 			{
 				if(seg.Start_Type_Value > level || seg.End_Type_Value < level)
 				{

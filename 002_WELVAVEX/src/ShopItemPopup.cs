@@ -45,7 +45,7 @@ public class ShopItemPopup : ShopBasePopup
 			{
 				// ItemType is compared for equality, so a flag combined with other bits will not
 				// match.
-				if(tableitem.ItemType == (int)ITEM_TYPE_BIT.SYNTHESIS_JEWEL)//잼이라면.
+				if(tableitem.ItemType == ITEM_TYPE.JEWEL)//잼이라면.
 				{
 					hasCountLabel.text = string.Empty;
 				}

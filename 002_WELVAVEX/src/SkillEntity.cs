@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class SkillEntity
 {
-    public enum StateType { State_Ready, State_Activate, State_Casting, State_Affecting, State_Finish };
+    public enum StateType { State_Ready, State_Activate, State_Casting, State_Affecting, State_Finish, State_Cooldown, Nonstate, Max };
 
     public class SequentialState
     {

@@ -566,7 +566,7 @@ public class SoulStoneSuctionPanel : BasePanel
 
     public void HelpClick()
     {
-        Singleton<GameManager>.instance.UIManager.ShowHelpPopup((int)HelpPopup.HELP_TYPE.CHANGE_SOULSTONE_2, null);
+        Singleton<GameManager>.instance.UIManager.ShowHelpPopup(HELP_POPUP.SOUL_STONE_SUCTION, null);
     }
 
     /// <summary>

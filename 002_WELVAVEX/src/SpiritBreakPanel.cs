@@ -116,7 +116,7 @@ public class SpiritBreakPanel : BasePanel
 		if(this.commonSpiritDesc == null)
 		{
 			this.commonSpiritDesc = NGUITools.AddChild(this.SpiritDescRoot, CommonSpiritDescPref).GetComponent<Common_SpiritDesc>();
-			this.commonSpiritDesc.SetShape((int)Common_SpiritDesc.Shape.COMMON);
+			this.commonSpiritDesc.SetShape(Common_SpiritDesc.ShapeType.SPIRIT_BREAK_PANEL);
 		}
 		this.commonSpiritDesc.SetSpiritInfo(this.selectSpiritInfo, null);
 		this.commonSpiritDesc.SetDesc(Common_SpiritDesc.DescType.BREAK, null);

@@ -104,7 +104,7 @@ public class SpiritInfoPanel : BasePanel
         if (null == commonSpiritDesc)
         {
             commonSpiritDesc = NGUITools.AddChild(SpiritDescRoot, CommonSpiritDescPref).GetComponent<Common_SpiritDesc>();
-            commonSpiritDesc.SetShape((int)Common_SpiritDesc.SpiritDescShape.SIMPLE);
+            commonSpiritDesc.SetShape(Common_SpiritDesc.ShapeType.SPIRIT_INFO_PANEL);
         }
 
         commonSpiritDesc.SetSpiritInfo(selectSpiritInfo);
@@ -188,7 +188,7 @@ public class SpiritInfoPanel : BasePanel
         int info = Util.GetSpiritState(selectSpiritInfo, null);
         // COUNT_MAX is checked before GRADE_UP, so a maxed spirit shows a disabled evolution
         // button even if GRADE_UP is also set.
-        if ((info & (int)Util.SpiritOption.COUNT_MAX) == (int)Util.SpiritOption.COUNT_MAX)
+        if ((info & SPIRIT_STATE.MAX_GRADE) == SPIRIT_STATE.MAX_GRADE)
         {
             UIEventListener.Get(LeftButton).onClick = SelectEvolutionButton;
             leftLabel.text = TableManager.ParseUICode("Hero_UI_7");
@@ -196,7 +196,7 @@ public class SpiritInfoPanel : BasePanel
             LeftButton.collider.enabled = false;
             LeftButton.GetComponent<UIButton>().EnableColor(false);
         }
-        else if ((info & (int)Util.SpiritOption.GRADE_UP) == (int)Util.SpiritOption.GRADE_UP)
+        else if ((info & SPIRIT_STATE.MAX_LEVEL) == SPIRIT_STATE.MAX_LEVEL)
         {
             UIEventListener.Get(LeftButton).onClick = SelectEvolutionButton;
             leftLabel.text = TableManager.ParseUICode("Hero_UI_7");
@@ -220,17 +220,17 @@ public class SpiritInfoPanel : BasePanel
 
     void SelectReforgeButton(GameObject go)
     {
-        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_ADMIN_PANEL, (int)SpiritAdminMode.SPIRIT_ADMIN_REFORGE, selectSpiritInfo));
+        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_ADMIN_PANEL, SpiritAdminPanel.Type.REFORGE_INVEN, selectSpiritInfo));
     }
 
     void SelectEvolutionButton(GameObject go)
     {
-        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_ADMIN_PANEL, (int)SpiritAdminMode.SPIRIT_ADMIN_EVOLUTION, selectSpiritInfo));
+        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_ADMIN_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_ADMIN_PANEL, SpiritAdminPanel.Type.EVOLUTION_INVEN, selectSpiritInfo));
     }
 
     void SelectAwakenButton(GameObject go)
     {
-        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_AWAKE_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_AWAKE_PANEL, (int)SpiritAwakeMode.SPIRIT_AWAKE_MAIN, selectSpiritInfo));
+        Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SPIRIT_AWAKE_PANEL, new BaseUIRelayData(UI_PANEL.SPIRIT_AWAKE_PANEL, SpiritAwakePanel.Type.AWAKE_INVEN, selectSpiritInfo));
     }
 
     void SelectBreakButton(GameObject go)

@@ -23,7 +23,7 @@ public class SpiritSanctumMapPanel : BasePanel
 	{
 		base.Init(panel, data);
 		// The panel is built only in the callback, after the list reply arrives.
-		Singleton<GameManager>.instance.GamedataManager.SpiritSanctumListReq((int)SpiritSanctumSystemError.CLEAR, () => SetSpiritSanctumMapPanel());
+		Singleton<GameManager>.instance.GamedataManager.SpiritSanctumListReq(SANCTUMLIST_RESET.NONE_RESET, () => SetSpiritSanctumMapPanel());
 
 		EventListener.RegistEvent(UpdateSanctumTicketInfo);
 
@@ -71,7 +71,7 @@ public class SpiritSanctumMapPanel : BasePanel
 		{
 			WELVAVEX.EFSanctumList.opInfo op = Singleton<GameManager>.instance.GamedataManager.GetSpiritSanctumLickAck().listInfo[key];
 			int stateFlag = Singleton<GameManager>.instance.GamedataManager.GetSanctumStageState(op, int.Parse(key));
-			if((stateFlag & (int)SanctumStateFlag.GET_THE_REWARDS) == (int)SanctumStateFlag.GET_THE_REWARDS)
+			if((stateFlag & SANCTUM_STAGE_STATE.REWARD_ABLE) == SANCTUM_STAGE_STATE.REWARD_ABLE)
 			{
 				Singleton<GameManager>.instance.PopupManager.ShowMessageByCode("Sanctum_Reward_Exist", null, null);
 				return;
@@ -87,7 +87,7 @@ public class SpiritSanctumMapPanel : BasePanel
 		{
 			Singleton<GameManager>.instance.PopupManager.ShowMessageByCode("Sanctum_Reset_Alert", null,
 			delegate () {
-				Singleton<GameManager>.instance.GamedataManager.SpiritSanctumListReq((int)SpiritSanctumSystemError.RESET, () => SetSpiritSanctumMapPanel());
+				Singleton<GameManager>.instance.GamedataManager.SpiritSanctumListReq(SANCTUMLIST_RESET.TICKET_RESET, () => SetSpiritSanctumMapPanel());
 				}, null);
 		}
 	}
@@ -113,13 +113,13 @@ public class SpiritSanctumMapPanel : BasePanel
 	{
 		SpiritSanctumStageButton ssButton = go.GetComponent<SpiritSanctumStageButton>();
 		int stateFlag = Singleton<GameManager>.instance.GamedataManager.GetSanctumStageState(ssButton.opInfo, ssButton.pos);
-		if((stateFlag & (int)SanctumStateFlag.ENEMY_LOST) == (int)SanctumStateFlag.ENEMY_LOST)
+		if((stateFlag & SANCTUM_STAGE_STATE.SECESSION) == SANCTUM_STAGE_STATE.SECESSION)
 		{
 			Singleton<GameManager>.instance.PopupManager.ShowMessageByCode("Sanctum_Enemy_Lost", null, null);
 			return;
 		}
 		
-		if((stateFlag & (int)SanctumStateFlag.HISTORY) == (int)SanctumStateFlag.HISTORY)
+		if((stateFlag & SANCTUM_STAGE_STATE.CLEAR) == SANCTUM_STAGE_STATE.CLEAR)
 		{
 			// "0" marks a history record that does not exist on the server.
 			if(ssButton.opInfo.historyKey == "0")
@@ -132,7 +132,7 @@ public class SpiritSanctumMapPanel : BasePanel
 				SanctumHistoryReq(ssButton.opInfo.historyKey, ssButton.opInfo.nick);
 			}
 		}
-		else if((stateFlag & (int)SanctumStateFlag.START) == (int)SanctumStateFlag.START)
+		else if((stateFlag & SANCTUM_STAGE_STATE.JOIN_ABLE) == SANCTUM_STAGE_STATE.JOIN_ABLE)
 		{
 			// The previous stage is at root index pos - 2. For pos 1 this would be -1, which
 			// depends on STAGE_1 excluding the first stage.
@@ -156,7 +156,7 @@ public class SpiritSanctumMapPanel : BasePanel
 	{
 		SpiritSanctumRewardBox ssrButton = go.GetComponent<SpiritSanctumRewardBox>();
 		int stateFlag = Singleton<GameManager>.instance.GamedataManager.GetSanctumStageState(ssrButton.opInfo, ssrButton.pos);
-		if((stateFlag & (int)SanctumStateFlag.GET_THE_REWARDS) == (int)SanctumStateFlag.GET_THE_REWARDS)
+		if((stateFlag & SANCTUM_STAGE_STATE.REWARD_ABLE) == SANCTUM_STAGE_STATE.REWARD_ABLE)
 		{
 			// The reward is claimed only when there is stash room, since it may grant spirits.
 			if(Util.CheckSpiritEnoughStash() == true)

@@ -64,7 +64,7 @@ public class StageFailAttributeItem : StageFailItem {
                 return "[F47F0F]" + text;
             case (int)ATTRIBUTE.LIGHT:
                 return "[E4FF00]" + text;
-            case (int)ATTRIBUTE.WATER:
+            case (int)ATTRIBUTE.AQUA:
                 return "[00FFEA]" + text;
             case (int)ATTRIBUTE.WIND:
                 return "[007EFF]" + text;
@@ -88,7 +88,7 @@ public class StageFailAttributeItem : StageFailItem {
                 return Variable.GetColor(109, 67, 26);
             case (int)ATTRIBUTE.LIGHT:
                 return Variable.GetColor(96, 89, 23);
-            case (int)ATTRIBUTE.WATER:
+            case (int)ATTRIBUTE.AQUA:
                 return Variable.GetColor(23, 96, 95);
             case (int)ATTRIBUTE.WIND:
                 return Variable.GetColor(32, 67, 110);

@@ -348,8 +348,8 @@ public class StageMapEnterPanel : BasePanel
         List<WELVAVEX.Character> selectCharacterDataList = Singleton<GameManager>.instance.GamedataManager.GetSelectCharaterTeam(SelectDungeonData, SelectStageData);
         StageAttributeInfo stageAttributeInfo = new StageAttributeInfo();
         stageAttributeInfo.multiAttribute = Util.IsMultiAttributeTankerDealer(Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData());
-        stageAttributeInfo.tankerAttribute = Util.GetAttributeRelationBit(Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData(), (int)LDPawnDB.ClassProperty.ClassAttribute.TANKER);
-        stageAttributeInfo.dealerAttribute = Util.GetAttributeRelationBit(Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData(), (int)LDPawnDB.ClassProperty.ClassAttribute.MAGE);
+        stageAttributeInfo.tankerAttribute = Util.GetAttributeRelationBit(Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData(), CHARACTER_TYPE_CLASS.TANKER);
+        stageAttributeInfo.dealerAttribute = Util.GetAttributeRelationBit(Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData(), CHARACTER_TYPE_CLASS.DEALER);
 
         // Members fill the slots in list order, and any members after the fifth are not shown.
         // Filled slots keep the SelectCharacterCard click set above.
@@ -531,8 +531,8 @@ public class StageMapEnterPanel : BasePanel
                 {
                     StageAttributeInfo stageAttributeInfo = new StageAttributeInfo();
                     stageAttributeInfo.multiAttribute = Util.IsMultiAttributeTankerDealer(Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData());
-                    stageAttributeInfo.tankerAttribute = Util.GetAttributeRelationBit(Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData(), (int)LDPawnDB.ClassProperty.ClassAttribute.TANKER);
-                    stageAttributeInfo.dealerAttribute = Util.GetAttributeRelationBit(Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData(), (int)LDPawnDB.ClassProperty.ClassAttribute.MAGE);
+                    stageAttributeInfo.tankerAttribute = Util.GetAttributeRelationBit(Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData(), CHARACTER_TYPE_CLASS.TANKER);
+                    stageAttributeInfo.dealerAttribute = Util.GetAttributeRelationBit(Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData(), CHARACTER_TYPE_CLASS.DEALER);
 
                     cardGo.GetComponent<Common_Character>().SetAttribute_Grade_BotInfo(selectCharacterDataList[0]);
                     cardGo.GetComponent<Common_Character>().SetAttributeRelation(Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData(), stageAttributeInfo);

@@ -64,7 +64,7 @@ public class StagePanel : BasePanel
         // numeric.
         long stageID = long.Parse( Singleton<GameManager>.instance.GamedataManager.GetLastEnterNormalStageID() );
         RowDataContainer.StageInfo.DataSegment data2 = TableManager.GetStageInfoByStageID(stageID);
-		dungeonDataAarry = TableManager.GetDungeonInfoByType((int) DUNGEON_TYPE_ID.GENERAL);
+		dungeonDataAarry = TableManager.GetDungeonInfoByType(DUNGEON_TYPE.NORMAL_DUNGEON);
 		SetDungeon(data2.DungeonID, data2.StageDifficulty);
         SetDungeonDirection(nextButton, preButton);
 		
@@ -94,7 +94,7 @@ public class StagePanel : BasePanel
 		}
 	}
 
-	void SetDungeon(long dungeonID, int difficulty = (int)DUNGEON_DIFFICULTY_TYPE.NORMAL)
+	void SetDungeon(long dungeonID, int difficulty = (int)STAGE_DIFFICULTY.NORMAL)
 	{
 		SetStage(dungeonID);
         // stageMap[2] is always the focused dungeon; moving the root by the negative of its local

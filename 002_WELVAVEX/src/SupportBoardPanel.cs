@@ -136,7 +136,7 @@ public class SupportBoardPanel : BasePanel
         req.charGrp = this.charData.Evolution_Group_Index;
         req.level = Singleton<GameManager>.instance.NetdataManager.GetAccLevel();
         // Prohibited words are filtered on the client before sending.
-        req.context = TableManager.ParseProhibitByApply(this.ChatInput.value, (int)PROHIBIT_TYPE.NEW_BBS);
+        req.context = TableManager.ParseProhibitByApply(this.ChatInput.value, PROHIBIT.PROHIBIT_CHAT);
         req.SetCallBack(SendGuestBookWriteAck);
         Singleton<GameManager>.instance.NetworkManager.Send(NetworkManager.HTTPServerType.ServerType_GuestBook, req);
         // The input is cleared as soon as the request is sent, without waiting for the reply.

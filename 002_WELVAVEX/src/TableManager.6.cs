@@ -3,6 +3,35 @@ using System;
 public partial class TableManager
 {
 	/// <summary>
+	/// DungeonInfo.Type values, as the dungeon modes of the global DUNGEON_TYPE.
+	/// </summary>
+	public enum DUNGEON_TYPE
+	{
+		NORMAL = global::DUNGEON_TYPE.NORMAL_DUNGEON,
+		DAILY_STAGE = global::DUNGEON_TYPE.HEROES_TOWER,
+		WORLD_BOSS = global::DUNGEON_TYPE.GUILD_DUNGEON,
+		ANCIENT_DUNGEON = global::DUNGEON_TYPE.WEEKLY_DUNGEON,
+		HERO_SPARE_RING = global::DUNGEON_TYPE.HEROES_BATTLE,
+	}
+
+	/// <summary>
+	/// DungeonInfo.Difficulty, as STAGE_DIFFICULTY.
+	/// </summary>
+	public enum DUNGEON_DIFFICULTY { EASY = STAGE_DIFFICULTY.EAZY, MIDDLE = STAGE_DIFFICULTY.NORMAL, HARD = STAGE_DIFFICULTY.HARD, NIGHTMARE = STAGE_DIFFICULTY.HELL }
+
+	public enum CURRENCY_INDEX { TRAINING_TICKET = CURRENCY.TRAIN_TICKET, SKIP_TICKET = CURRENCY.SKIP_TICKET }
+
+	public enum NORMAL_DUNGEON_FIX_VALUE { STAGE_FIRST = 1 }
+
+	/// <summary>
+	/// Apply codes of IsErrorLengthByApply and IsProhibitByApply.
+	/// </summary>
+	public struct TABLE_CODE_CHECK_APPLY
+	{
+		public const int GUILD_NAME = PROHIBIT.PROHIBIT_GUILD_NAME;
+	}
+
+	/// <summary>
 	/// Returns the integer rate for a price type at the given purchase count, falling back to the
 	/// last tier as described below.
 	/// </summary>

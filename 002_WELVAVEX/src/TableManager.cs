@@ -159,7 +159,7 @@ public partial class TableManager
             DungeonInfo.DataSegment hDungeonInfo = GetDungeonInfoByDungeonID(hData.Value);
             // Returns the first weekly dungeon in table order; others scheduled for the same day
             // are ignored.
-            if (hDungeonInfo != null && hDungeonInfo.Type == (int)EDungeonType.Weekly)
+            if (hDungeonInfo != null && hDungeonInfo.Type == (int)DUNGEON_TYPE.ANCIENT_DUNGEON)
                 return hDungeonInfo;
         }
 
@@ -473,7 +473,7 @@ public partial class TableManager
     {
         bool result = false;
 
-        List<DailyStage.DataSegment> dataImmortal = GetDailyStageByType_DayOfWeek((int)CommonConstants.DailyStageType.Immortal, dayOfWeek);
+        List<DailyStage.DataSegment> dataImmortal = GetDailyStageByType_DayOfWeek(DAILY_STAGE_TYPE.IMMORTAL, dayOfWeek);
         // The null check is defensive only; GetDailyStageByType_DayOfWeek always returns a list.
         for (int i = 0; dataImmortal != null && i < dataImmortal.Count; i++)
         {
@@ -758,7 +758,7 @@ public partial class TableManager
     public static bool IsErrorLengthByApply(string strData, int apply)
     {
         // 글자 수 체크
-        if (apply == (int)CommonConstants.ProhibitApply.GuildName)
+        if (apply == (int)PROHIBIT.PROHIBIT_GUILD_NAME)
         {
             // Needs the FixC rows for these keys; if a row is missing, .Value dereferences null.
             int nMin = (int)TableManager.GetFixCByParameter("GUILD_MIN_NAME_LEN").Value;
@@ -769,7 +769,7 @@ public partial class TableManager
                 return true;
         }
 
-        if (apply == (int)CommonConstants.ProhibitApply.UserName)
+        if (apply == (int)PROHIBIT.PROHIBIT_NICK_NAME)
         {
             int nMin = (int)TableManager.GetFixCByParameter("USER_MIN_NAME_LEN").Value;
             int nMax = (int)TableManager.GetFixCByParameter("USER_MAX_NAME_LEN").Value;
@@ -794,8 +794,8 @@ public partial class TableManager
             LoadProhibit();
 
         // 특수 문자 체크
-        if (apply == (int)CommonConstants.ProhibitApply.GuildName ||
-            apply == (int)CommonConstants.ProhibitApply.UserName)
+        if (apply == (int)PROHIBIT.PROHIBIT_GUILD_NAME ||
+            apply == (int)PROHIBIT.PROHIBIT_NICK_NAME)
         {
             for (int i = 0; i < strData.Length; i++)
             {
@@ -877,7 +877,7 @@ public partial class TableManager
 
                         // Chat gets bare stars; every other apply value gets the red colour tag
                         // around them.
-                        if (apply != (int)CommonConstants.ProhibitApply.Chat)
+                        if (apply != (int)PROHIBIT.PROHIBIT_CHAT)
                             changeStr += "[FF0000]";
 
                         for (int j = 0; j < ProhibitDic[key][i].Length; j++)
@@ -885,7 +885,7 @@ public partial class TableManager
                             changeStr += "*";
                         }
 
-                        if (apply != (int)CommonConstants.ProhibitApply.Chat)
+                        if (apply != (int)PROHIBIT.PROHIBIT_CHAT)
                             changeStr += "[-]";
 
                         // The match is case-insensitive and the whole result is lowercased, so any

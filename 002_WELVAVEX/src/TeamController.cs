@@ -245,7 +245,7 @@ public class TeamController : MonoBehaviour
             else
             {
                 // Guild raid waits 0.35 s; all other modes, PVP included, wait 0.5 s.
-                if (Singleton<GameManager>.instance.GamedataManager.GetDungeonMode() == (int)DungeonMode.GUILD_RAID)
+                if (Singleton<GameManager>.instance.GamedataManager.GetDungeonMode() == DUNGEON_TYPE.GUILD_DUNGEON)
                 {
                     StartCoroutine(DelayEnterLink(0.35f));
                 }
@@ -288,7 +288,7 @@ public class TeamController : MonoBehaviour
                 0);
 
             // 영웅난투극은 퀘스트 다 돌리고 호출
-            if (Singleton<GameManager>.instance.GamedataManager.GetDungeonMode() == (int)DungeonMode.INTRO)
+            if (Singleton<GameManager>.instance.GamedataManager.GetDungeonMode() == DUNGEON_TYPE.INTRO)
             {
                 IntroGameNew introGame = (Singleton<GameManager>.instance.AppStateManager.GetAppStateBase() as APP_STATE_GAME).GB as IntroGameNew;
                 introGame.CheckIntroDialogue((int)IntroGameNew.DungeonType.DUNGEONTYPE_LINK);
@@ -452,7 +452,7 @@ public class TeamController : MonoBehaviour
 
             if (!GameBase.GetInstance().IsLinkLift())
             {
-                NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UIManager.UI_SOUND_INDEX.CEREMONY]);
+                NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.Fanfare]);
                 PlayerList[a].SetControlState(EnumUtility.GetEnumNameByType(LDPlayerStateCollection.LDControlState_Ceremony), true);
             }
         }

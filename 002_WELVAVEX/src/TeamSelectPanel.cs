@@ -95,8 +95,8 @@ public class TeamSelectPanel : BasePanel
         // 팀 속성 정보
         AttributeGroup.GetComponent<UIPanel>().depth = gameObject.GetComponent<UIPanel>().depth + 3;
         stageAttributeInfo.multiAttribute = Util.IsMultiAttributeTankerDealer(GameManager.instance.GamedataManager.GetLastSelectDungeonStageData());
-        stageAttributeInfo.tankerAttribute = Util.GetAttributeRelationBit(GameManager.instance.GamedataManager.GetLastSelectDungeonStageData(), (int)PowerMode.TANKER);
-        stageAttributeInfo.dealerAttribute = Util.GetAttributeRelationBit(GameManager.instance.GamedataManager.GetLastSelectDungeonStageData(), (int)PowerMode.DEALER);
+        stageAttributeInfo.tankerAttribute = Util.GetAttributeRelationBit(GameManager.instance.GamedataManager.GetLastSelectDungeonStageData(), CHARACTER_TYPE_CLASS.TANKER);
+        stageAttributeInfo.dealerAttribute = Util.GetAttributeRelationBit(GameManager.instance.GamedataManager.GetLastSelectDungeonStageData(), CHARACTER_TYPE_CLASS.DEALER);
 
         for (int i = 1; i <= 3; i++)
         {
@@ -509,7 +509,7 @@ public class TeamSelectPanel : BasePanel
         GameManager.instance.NetdataManager.SetCharacter(ack.character);
         GameManager.instance.UIManager.AddEvolutionCharacter(ack.character);
         GameManager.instance.UIManager.ShowPanel(UI_PANEL.CHARACTER_GET_DIRECTION_PANEL, new BaseUIRelayData(UI_PANEL.CHARACTER_GET_DIRECTION_PANEL,
-                                                                                                                     new object[] { ack.character.charGrp, (int)EvolutionGradeType.NONE,(int)EvolutionGradeType.NORMAL}));
+                                                                                                                     new object[] { ack.character.charGrp, 0, CharacterGetDirectionPanel.TYPE.SUMMON}));
         UpdateCharacterList();
     }
 
@@ -566,9 +566,9 @@ public class TeamSelectPanel : BasePanel
             posSumDic.Clear();
             // Keys are added in this order on purpose: the insert loop below walks Keys in this
             // order to find each group's end index.
-            posSumDic.Add((int)CHARACTER_POSITION.BOTTOM, 0);
-            posSumDic.Add((int)CHARACTER_POSITION.MID, 0);
-            posSumDic.Add((int)CHARACTER_POSITION.TOP, 0);
+            posSumDic.Add((int)CHARACTER_POSITION.THIRD, 0);
+            posSumDic.Add((int)CHARACTER_POSITION.SECOND, 0);
+            posSumDic.Add((int)CHARACTER_POSITION.FIRST, 0);
 
             // posSumDic에 추가
             for (int i = 0; i < TeamCharInfoList.Count; i++)

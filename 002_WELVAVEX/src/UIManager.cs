@@ -1825,10 +1825,10 @@ public class UIManager : MonoBehaviour
 				}
 				break;
 			case QUICK_DIRECTION_UI.UI_ITEM_BAG:
-				Singleton<GameManager>.instance.UIManager.ShowPanel (UI_PANEL.INVEN_PANEL, new BaseUIRelayData(UI_PANEL.INVEN_PANEL, (int)BASIC_INVENTORY_TYPE.ITEM));
+				Singleton<GameManager>.instance.UIManager.ShowPanel (UI_PANEL.INVEN_PANEL, new BaseUIRelayData(UI_PANEL.INVEN_PANEL, InvenPanel.InvenType.ITEM));
 				break;
 			case QUICK_DIRECTION_UI.UI_JEWEL_BAG:
-				Singleton<GameManager>.instance.UIManager.ShowPanel (UI_PANEL.INVEN_PANEL, new BaseUIRelayData(UI_PANEL.INVEN_PANEL, (int)BASIC_INVENTORY_TYPE.JEWEL));
+				Singleton<GameManager>.instance.UIManager.ShowPanel (UI_PANEL.INVEN_PANEL, new BaseUIRelayData(UI_PANEL.INVEN_PANEL, InvenPanel.InvenType.JEWEL));
 				break;
 			default:
 				ShowPanel (UI_PANEL.STAGE_MAP_PANEL);
@@ -2711,11 +2711,11 @@ public class UIManager : MonoBehaviour
 		int i=0;
 		for(; i<characterGetDirAssetList.Count; i--, i++)
 		{
-			int GetDirType = (int)CHARACTER_GET_DIRECTIONT_TYPE.GET;
+			int GetDirType = CharacterGetDirectionPanel.TYPE.GET_GAIN_CHAR;
 						
 			if (characterGetDirAssetList[i].currency == (int)CURRENCY_TYPE.CHARACTER_ADVANCE)
 			{
-				GetDirType = (int)CHARACTER_GET_DIRECTIONT_TYPE.ADVANCE;
+				GetDirType = CharacterGetDirectionPanel.TYPE.GET_GAIN_CHAR_EX;
 			}
 			
 			// If the animation panel is already open, it is fed the asset directly instead of
@@ -3192,8 +3192,9 @@ public class UIManager : MonoBehaviour
 
 	#region Spirit
 	private List<SpiritGetDirectionPanel.SpiritDir> GetDirSpiritList = new List<SpiritGetDirectionPanel.SpiritDir>();
+	public enum ShowSpiritGetFadeDir { GET, FADE_OUT_COMPLETE }
 	
-	public void ShowSpiritGetDirection(WELVAVEX.Spirit spiritInfo = null, int dirType = (int)SPIRIT_GET_DIRECTIONT_TYPE.GET)
+	public void ShowSpiritGetDirection(WELVAVEX.Spirit spiritInfo = null, int dirType = (int)ShowSpiritGetFadeDir.GET)
 	{
 		// Calling with no spirit moves the queue on. The next queued animation plays in the open
 		// panel, and nothing happens if the panel is closed or the queue is empty.

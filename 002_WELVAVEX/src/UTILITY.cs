@@ -3,6 +3,13 @@ public struct ITEM_TYPE
     public const int EQUIP = 1;
     public const int BOX = 6;
     public const int JEWEL = 14;
+    public const int ITEM_TYPE_CHARACTER = 15;
+    public const int TICKET = 16;
+    /// <summary>
+    /// Currency codes of rewards and prices under item-type names.
+    /// </summary>
+    public const int ITEM_Gold = global::CURRENCY.GOLD, CURRENCY = global::CURRENCY.DIAMOND, ITEM = global::CURRENCY.ITEM;
+    public const int ENCHANT_RUINS = global::CURRENCY.NORMAL_RELIC, RUINS_CREATE_STAND_ON = global::CURRENCY.NORMAL_RELIC, ENCHANT_RUINS_BLESS = global::CURRENCY.HOLY_RELIC;
 }
 
 public struct PART_TYPE

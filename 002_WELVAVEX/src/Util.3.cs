@@ -28,9 +28,9 @@ public partial class Util
         // keeps a reference to it will see the contents change.
         equipAbleJewelSlotDic.Clear();
 
-        equipAbleJewelSlotDic.Add((int)JewelType.RED, true);
-        equipAbleJewelSlotDic.Add((int)JewelType.BLUE, true);
-        equipAbleJewelSlotDic.Add((int)JewelType.GREEN, true);
+        equipAbleJewelSlotDic.Add((int)JEWEL_TYPE.RED, true);
+        equipAbleJewelSlotDic.Add((int)JEWEL_TYPE.BLUE, true);
+        equipAbleJewelSlotDic.Add((int)JEWEL_TYPE.GREEN, true);
 
         bool isEmptySlot = false;
 
@@ -89,7 +89,7 @@ public partial class Util
         foreach (var item in jewelList)
         {
             // This line has no null guard, unlike the lookup above it. The indexer on the next
-            // line also needs JewelType to be one of the three keys added above, or it throws.
+            // line also needs JEWEL_TYPE to be one of the three keys added above, or it throws.
             int type = TableManager.GetJewelStatusByIndex(item.idx).JewelType;
 
             if (equipAbleJewelSlotDic[type])
@@ -275,13 +275,13 @@ public partial class Util
 
     public static Color GetJewelColor(int jewelType)
     {
-        switch ((JewelType)jewelType)
+        switch ((JEWEL_TYPE)jewelType)
         {
-            case JewelType.RED:
+            case JEWEL_TYPE.RED:
                 return Variable.GetColor(255, 189, 189);
-            case JewelType.BLUE:
+            case JEWEL_TYPE.BLUE:
                 return Variable.GetColor(115, 207, 255);
-            case JewelType.GREEN:
+            case JEWEL_TYPE.GREEN:
                 return Variable.GetColor(155, 255, 115);
         }
 
@@ -408,12 +408,12 @@ public partial class Util
     /// </summary>
     public static string GetJewelIconName(int jewelType, int shine, int superGrade)
     {
-        if (jewelType == (int)JewelType.NONE || shine == (int)JewelIsShine.NONE)
+        if (jewelType == (int)JEWEL_TYPE.NONE || shine == (int)JewelIsShine.NONE)
             return "icon_big_jewel_empty";
 
-        switch ((JewelType)jewelType)
+        switch ((JEWEL_TYPE)jewelType)
         {
-            case JewelType.RED:
+            case JEWEL_TYPE.RED:
                 if (shine == (int)JewelIsShine.TRUE)
                 {
                     if (0 < superGrade)
@@ -423,7 +423,7 @@ public partial class Util
                 }
                 else
                     return "icon_big_jewel_red";
-            case JewelType.BLUE:
+            case JEWEL_TYPE.BLUE:
                 if (shine == (int)JewelIsShine.TRUE)
                 {
                     if (0 < superGrade)
@@ -433,7 +433,7 @@ public partial class Util
                 }
                 else
                     return "icon_big_jewel_blue";
-            case JewelType.GREEN:
+            case JEWEL_TYPE.GREEN:
                 if (shine == (int)JewelIsShine.TRUE)
                 {
                     if (0 < superGrade)
@@ -454,12 +454,12 @@ public partial class Util
     /// </summary>
     public static string GetJewelSmallIconName(int jewelType, int shine, int superGrade)
     {
-        if (jewelType == (int)JewelType.NONE || shine == (int)JewelIsShine.NONE)
+        if (jewelType == (int)JEWEL_TYPE.NONE || shine == (int)JewelIsShine.NONE)
             return "icon_big_jewel_empty";
 
-        switch ((JewelType)jewelType)
+        switch ((JEWEL_TYPE)jewelType)
         {
-            case JewelType.RED:
+            case JEWEL_TYPE.RED:
                 if (shine == (int)JewelIsShine.TRUE)
                 {
                     if (0 < superGrade)
@@ -469,7 +469,7 @@ public partial class Util
                 }
                 else
                     return "icon_jewel_red";
-            case JewelType.BLUE:
+            case JEWEL_TYPE.BLUE:
                 if (shine == (int)JewelIsShine.TRUE)
                 {
                     if (0 < superGrade)
@@ -479,7 +479,7 @@ public partial class Util
                 }
                 else
                     return "icon_jewel_blue";
-            case JewelType.GREEN:
+            case JEWEL_TYPE.GREEN:
                 if (shine == (int)JewelIsShine.TRUE)
                 {
                     if (0 < superGrade)

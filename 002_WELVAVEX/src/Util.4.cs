@@ -114,19 +114,19 @@ public partial class Util
 		}
 		else if(stageAttributeInfo.tankerAttribute == (uint)MOB_ATT.MOB_ATT_NONE && stageAttributeInfo.dealerAttribute != (uint)MOB_ATT.MOB_ATT_NONE)
 		{
-			recoProperty = TableManager.GetRecoPropertyByMobTypeMobProperty((int)FIELD_TYPE.ALL, (int)stageAttributeInfo.dealerAttribute);
+			recoProperty = TableManager.GetRecoPropertyByMobTypeMobProperty(CHARACTER_TYPE_CLASS.COMMON, (int)stageAttributeInfo.dealerAttribute);
 		}
 		else if(stageAttributeInfo.tankerAttribute != (uint)MOB_ATT.MOB_ATT_NONE && stageAttributeInfo.dealerAttribute == (uint)MOB_ATT.MOB_ATT_NONE)
 		{
-			recoProperty = TableManager.GetRecoPropertyByMobTypeMobProperty((int)FIELD_TYPE.ALL, (int)stageAttributeInfo.tankerAttribute);
+			recoProperty = TableManager.GetRecoPropertyByMobTypeMobProperty(CHARACTER_TYPE_CLASS.COMMON, (int)stageAttributeInfo.tankerAttribute);
 		}
 		else if(typeInfo.Type_Class == (int)RowDataContainer.CommonProperty.TYPE_CLASS.PC)
 		{
-			recoProperty = TableManager.GetRecoPropertyByMobTypeMobProperty((int)FIELD_TYPE.DEALER, (int)stageAttributeInfo.dealerAttribute);
+			recoProperty = TableManager.GetRecoPropertyByMobTypeMobProperty(CHARACTER_TYPE_CLASS.DEALER, (int)stageAttributeInfo.dealerAttribute);
 		}
 		else if(typeInfo.Type_Class == (int)RowDataContainer.CommonProperty.TYPE_CLASS.NPC)
 		{
-			recoProperty = TableManager.GetRecoPropertyByMobTypeMobProperty((int)FIELD_TYPE.TANKER, (int)stageAttributeInfo.tankerAttribute);
+			recoProperty = TableManager.GetRecoPropertyByMobTypeMobProperty(CHARACTER_TYPE_CLASS.TANKER, (int)stageAttributeInfo.tankerAttribute);
 		}
 
 		if(recoProperty == null)
@@ -155,7 +155,7 @@ public partial class Util
 		int attribute = 0;
 		// The result is an OR of attribute bits over the stage's monsters in the caller's range
 		// band. Light and dark are skipped only for this dungeon type.
-		if(dungeonData.DungeonData.Type == (int)DOCENT_TYPE.IMMOTAL_TEMPLE)
+		if(dungeonData.DungeonData.Type == DUNGEON_TYPE.IMMORTAL_DUNGEON)
 		{
 			RowDataContainer.ImmotalTempleMob.DataSegment[] mobDataSegment = TableManager.GetImmotalTempleMobByAttribute(dungeonData.StageData.StageOrder);
 			if(mobDataSegment == null)
@@ -168,7 +168,7 @@ public partial class Util
 				if(characterData.Attribute == (int)ATTRIBUTE.LIGHT || characterData.Attribute == (int)ATTRIBUTE.DARK)
 					continue;
 
-				if(characterTypeClass == (int)CLASS_TYPE.MELEE)
+				if(characterTypeClass == CHARACTER_TYPE_CLASS.TANKER)
 				{
 					// In ImmotalTempleMob, the distance comes from the Distance field. In LinkInfo
 					// it comes from ColumnDistance.
@@ -178,7 +178,7 @@ public partial class Util
 					Util.AddAttributeBit(ref attribute, Util.ToAttributeBit((ATTRIBUTE)characterData.Attribute));
 					continue;
 				}
-				else if(characterTypeClass == (int)CLASS_TYPE.RANGE)
+				else if(characterTypeClass == CHARACTER_TYPE_CLASS.DEALER)
 				{
 					if(data.Distance == (int)DISTANCE.MELEE)
 						continue;
@@ -195,7 +195,7 @@ public partial class Util
 	
 			foreach(RowDataContainer.LinkInfo.DataSegment data in linkInfos)
 			{
-				if(characterTypeClass == (int)CLASS_TYPE.MELEE)
+				if(characterTypeClass == CHARACTER_TYPE_CLASS.TANKER)
 				{
 					if(data.ColumnDistance != (int)DISTANCE.MELEE)
 						continue;
@@ -203,7 +203,7 @@ public partial class Util
 					LDCharacterProperty characterData = new LDCharacterProperty(data.MonsterGroupID, data.Monster_Rank, 0);
 					Util.AddAttributeBit(ref attribute, Util.ToAttributeBit((ATTRIBUTE)characterData.Attribute));
 				}
-				else if(characterTypeClass == (int)CLASS_TYPE.RANGE)
+				else if(characterTypeClass == CHARACTER_TYPE_CLASS.DEALER)
 				{
 					if(data.ColumnDistance == (int)DISTANCE.MELEE)
 						continue;
@@ -227,11 +227,11 @@ public partial class Util
 		foreach(RowDataContainer.LinkInfo.DataSegment linkInfo in linkInfos)
 		{
 			// Type classes other than MELEE and RANGE get an empty list.
-			if(typeClass == (int)CLASS_TYPE.MELEE && linkInfo.ColumnDistance == (int)DISTANCE.MELEE)
+			if(typeClass == CHARACTER_TYPE_CLASS.TANKER && linkInfo.ColumnDistance == (int)DISTANCE.MELEE)
 			{
 				result.Add(linkInfo);
 			}
-			else if(typeClass == (int)CLASS_TYPE.RANGE && linkInfo.ColumnDistance != (int)DISTANCE.MELEE)
+			else if(typeClass == CHARACTER_TYPE_CLASS.DEALER && linkInfo.ColumnDistance != (int)DISTANCE.MELEE)
 			{
 				result.Add(linkInfo);
 			}
@@ -273,7 +273,7 @@ public partial class Util
 		// Int32.MaxValue marks "not yet seen". This works because no attribute value equals it.
 		int dealerAttribute = Int32.MaxValue;
 		int tankerAttribute = Int32.MaxValue;
-		if(dungeonData.DungeonData.Type == (int)DOCENT_TYPE.IMMOTAL_TEMPLE)
+		if(dungeonData.DungeonData.Type == DUNGEON_TYPE.IMMORTAL_DUNGEON)
 		{
 			RowDataContainer.ImmotalTempleMob.DataSegment[] mobDataSegment = TableManager.GetImmotalTempleMobByAttribute(dungeonData.StageData.StageOrder);
 			if(mobDataSegment == null)

@@ -492,7 +492,7 @@ public partial class Util {
         var noneList = new List<WELVAVEX.Character>();
         // With NONE, baseList is the caller's list itself and not a copy. No sort below runs on
         // it, though; only proList and noneList are sorted.
-        if (position == CHARACTER_POSITION.NONE) {
+        if (position == CHARACTER_POSITION.ALL) {
             baseList = list;
         } else {
             foreach (WELVAVEX.Character c in list) {
@@ -635,7 +635,7 @@ public partial class Util {
             {
                 if ((ToAttributeBit((ATTRIBUTE)det.Attribute) & AvaliableAttirbuteBit) != ToAttributeBit((ATTRIBUTE)det.Attribute)) continue;
             }
-            if (position == CHARACTER_POSITION.NONE) {
+            if (position == CHARACTER_POSITION.ALL) {
                 baseList.Add(c);
             } else {
                 // This is the same row as det, fetched again. det is already known to be non-null

@@ -36,7 +36,7 @@ public partial class Util
                     continue;
             }
 
-            if (eAttribute != ATTRIBUTE.ALL && eAttribute != (ATTRIBUTE)charData.Attribute)
+            if (eAttribute != ATTRIBUTE.NONE && eAttribute != (ATTRIBUTE)charData.Attribute)
                 continue;
 
             if (ePosition != CHARACTER_POSITION.ALL && ePosition != (CHARACTER_POSITION)charData.Position)

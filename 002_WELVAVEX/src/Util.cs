@@ -773,7 +773,7 @@ public partial class Util
 
 	public static bool EnterAbleWeeklyStageCheck(RowDataContainer.StageInfo.DataSegment stageData)
 	{
-		if (!ContentOpenManager.IsUseableContennt(ContentOpenManager.CONTENT.WEEKLYDUNGEON))
+		if (!ContentOpenManager.IsUseableContennt(ContentOpenManager.ConentType.CONTENT_WEELKY_DUNGEON))
 			return false;
 
 		// Type 3 rows active for the current week; only the first row's dungeon is enterable.

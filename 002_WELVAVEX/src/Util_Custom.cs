@@ -681,7 +681,7 @@ public partial class Util
 
         switch (dungeonData.Type)
         {
-            case (int) Define.COOP_TYPE.PVP:
+            case DUNGEON_TYPE.PVP_SINGLE:
                 if (PVPReadyPanel.selectPVPMember == null)
                 {
                     foreach (var character in Singleton<GameManager>.instance.NetdataManager.GetPVPTeamInfo().slots)

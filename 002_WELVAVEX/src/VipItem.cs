@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public class VipItem : MonoBehaviour {
+	public const int NECESSARY_VIP_LEVEL = 2;
 
 	public UISprite Icon;
 	public UILabel Label;

@@ -72,7 +72,7 @@ public class WeeklyGachaPanel : BasePanel {
 
 	public void SelectHelp()
 	{
-		Singleton<GameManager>.instance.UIManager.ShowHelpPopup(ELEMENT_TYPE.E_WEEKLY_SOULBOX);
+		Singleton<GameManager>.instance.UIManager.ShowHelpPopup(HELP_POPUP.WEEKLYGACHA);
 	}
 
 	/// <summary>

@@ -1,0 +1,24 @@
+// Constant holders that screens address inside namespace WELVAVEX.
+namespace WELVAVEX
+{
+	public class Const : global::Const { }
+
+	public struct Constant
+	{
+		/// <summary>
+		/// Prohibit apply code of a guild notice; only PROHIBIT_CHAT leaves markup out.
+		/// </summary>
+		public enum eApplyType { eCLAN_NOTICE = 16 }
+	}
+
+	public enum DungeonType { GUILD_DUNGEON = global::DUNGEON_TYPE.GUILD_DUNGEON }
+
+	public enum MAIL_STATE { MAIL_STATE_NEW = global::MAIL_VIEW.TYPE_READY }
+
+	public enum ClanRankerListType { CLAN_DUNGEON = 2 }
+
+	/// <summary>
+	/// What a character or spirit broadcast in chat was won from.
+	/// </summary>
+	public enum GAMBLING { CHARACTER = 1, PARTS, COSTUME }
+}
