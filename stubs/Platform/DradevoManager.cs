@@ -37,9 +37,9 @@ namespace Welmeza
 
 		public DradevoPluginManager PluginManager { get; } = new DradevoPluginManager();
 
+		// Market and log level are the game's enums. Nothing here depends on them.
 		public static void ConfigurSDKWithGlobalInfo(string clientSecretKey, int gameCode, Enum market, Enum logLevel)
 		{
-			Debug.Log("Dradevo SDK configured: game code " + gameCode + ", market " + market + ", log level " + logLevel);
 		}
 
 		public static void SetGameLanguage(LanguageType languageType)
