@@ -1,18 +1,30 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Welmeza.Billing;
 using Xunit;
 
-[Collection("Engine")]
-public class PlatformTests
+public class PlatformTests : IDisposable
 {
+	readonly string strRoot = Path.Combine(Path.GetTempPath(), "platform-tests-" + Guid.NewGuid().ToString("N"));
+
+	public PlatformTests()
+	{
+		UnityHost.Init(strRoot);
+	}
+
+	public void Dispose()
+	{
+		UnityHost.Init(strRoot);
+		Directory.Delete(strRoot, true);
+	}
+
 	// The cash shop's path: the product query must let the purchase go ahead, and the purchase
 	// must come back on a later frame without a payment key and with the SDK's error.
 	[Fact]
 	public void CashShopPurchaseEndsUnpaid()
 	{
-		UnityHost.Init(Path.Combine(Path.GetTempPath(), "PlatformTests"));
 		DradevoInventory kInventory = null;
 		DradevoException kQueryError = new DradevoException(0, "not answered");
 		DradevoInAppManager.QueryInventory(new List<string> { "diamond_60" }, (DradevoInventory inventory, DradevoException exception) =>
