@@ -621,9 +621,9 @@ public class TrainingPanel_N : BasePanel
             Singleton<GameManager>.instance.NetworkManager.Send(NetworkManager.HTTPServerType.ServerType_Game, req);
         }
     }
-    public void UpdateTrainSkipExpAck(string data)
+    public void UpdateTrainSkipExpAck(string strData)
     {
-        EFTrainSkipExp.Ack ack = NJson.Decode<EFTrainSkipExp.Ack>(data);
+        EFTrainSkipExp.Ack ack = NJson.Decode<EFTrainSkipExp.Ack>(strData);
         Singleton<GameManager>.instance.NetdataManager.SetAssetInfo(ack.asset, true);
 
 
