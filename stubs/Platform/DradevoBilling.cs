@@ -114,11 +114,6 @@ namespace Welmeza.Billing
 		{
 			return strName.GetHashCode();
 		}
-
-		public override string ToString()
-		{
-			return strName;
-		}
 	}
 
 	public class DradevoInventory
