@@ -73,8 +73,8 @@ namespace Welmeza
 			DradevoDispatch.Post(callback, true, permission);
 		}
 
-		// Answers (true, JSON with sys/bill/account/content/push and game_server/game_cdn) from the
-		// settings file, or (false, reason) when it cannot be read.
+		// Answers (true, JSON with sys/bill/account/content/push, all the settings' PlatformURL, and
+		// game_server/game_cdn) from the settings file, or (false, reason) when it cannot be read.
 		public static void GetGlobalServerInfo(string branchURL, Delegate callback)
 		{
 			string strInfo;
@@ -102,7 +102,7 @@ namespace Welmeza
 			JsonObject kInfo = new JsonObject();
 			foreach (string strService in new[] { "sys", "bill", "account", "content", "push" })
 			{
-				kInfo[strService] = strPlatform + "/" + strService;
+				kInfo[strService] = strPlatform;
 			}
 			kInfo["game_server"] = "http://" + dicSettings["IPAddress"] + ":" + dicSettings["Port"];
 			kInfo["game_cdn"] = dicSettings["CDNAddress"] + ":" + dicSettings["CDNPort"];
