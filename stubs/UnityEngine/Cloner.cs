@@ -12,7 +12,7 @@ namespace UnityEngine
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		const int MaxDepth = 7;
 
-		internal static Object Instantiate(Object original, Transform kParent)
+		internal static Object Instantiate(Object original)
 		{
 			if (Object.IsNull(original))
 				throw new ArgumentException("The Object you want to instantiate is null.");
@@ -34,10 +34,7 @@ namespace UnityEngine
 			goClone.transform.localPosition = goSource.transform.position;
 			goClone.transform.localRotation = goSource.transform.rotation;
 			goClone.transform.localScale = goSource.transform.localScale;
-			if (kParent != null)
-				Engine.SetParent(goClone.transform, kParent);
-			else
-				Engine.EnterWorld(goClone);
+			Engine.EnterWorld(goClone);
 			return (Object)dicMap[original];
 		}
 

@@ -56,7 +56,7 @@ namespace UnityEngine
 		public byte b;
 		public byte a;
 
-		public Color32(byte r, byte g, byte b, byte a)
+		internal Color32(byte r, byte g, byte b, byte a)
 		{
 			this.r = r;
 			this.g = g;

@@ -94,10 +94,6 @@ namespace UnityEngine
 			m_kGameObject.SendMessage(methodName, options);
 		}
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			m_kGameObject.SendMessage(methodName, value, options);
-		}
 	}
 
 	public class Behaviour : Component

@@ -6,18 +6,12 @@ namespace UnityEngine
 {
 	public enum FullScreenMovieControlMode
 	{
-		Full,
-		Minimal,
-		CancelOnInput,
-		Hidden
+		CancelOnInput = 2
 	}
 
 	public enum FullScreenMovieScalingMode
 	{
-		None,
-		AspectFit,
-		AspectFill,
-		Fill
+		AspectFit = 1
 	}
 
 	public static class Handheld
@@ -42,7 +36,7 @@ namespace UnityEngine
 			return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default(T);
 		}
 
-		public AndroidJavaObject(string className, params object[] args)
+		internal AndroidJavaObject(string className)
 		{
 		}
 

@@ -65,10 +65,10 @@ namespace UnityEngine
 
 	public struct Ray
 	{
-		public Vector3 origin;
-		public Vector3 direction;
+		internal Vector3 origin;
+		internal Vector3 direction;
 
-		public Ray(Vector3 origin, Vector3 direction)
+		internal Ray(Vector3 origin, Vector3 direction)
 		{
 			this.origin = origin;
 			this.direction = Vector3.Normalize(direction);
@@ -126,11 +126,6 @@ namespace UnityEngine
 			return new LayerMask { m_iMask = intVal };
 		}
 
-		public static implicit operator int(LayerMask mask)
-		{
-			return mask.m_iMask;
-		}
-
 		// Built-in layers keep Unity's numbers; the project's own layer names get the next free number from 8 on.
 		public static int NameToLayer(string layerName)
 		{
@@ -146,10 +141,10 @@ namespace UnityEngine
 
 	public struct Keyframe
 	{
-		public float time;
-		public float value;
-		public float inTangent;
-		public float outTangent;
+		internal float time;
+		internal float value;
+		internal float inTangent;
+		internal float outTangent;
 
 		public Keyframe(float time, float value) : this(time, value, 0f, 0f)
 		{
@@ -167,7 +162,7 @@ namespace UnityEngine
 	[Serializable]
 	public class AnimationCurve
 	{
-		public Keyframe[] keys;
+		internal Keyframe[] keys;
 
 		public AnimationCurve(params Keyframe[] keys)
 		{

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
 		Backspace = 8,
 		Return = 13,
 		Escape = 27,
@@ -17,11 +16,7 @@ namespace UnityEngine
 
 	public enum TouchPhase
 	{
-		Began,
-		Moved,
-		Stationary,
-		Ended,
-		Canceled
+		Moved = 1
 	}
 
 	public struct Touch

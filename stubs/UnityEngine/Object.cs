@@ -6,11 +6,8 @@ namespace UnityEngine
 {
 	public enum HideFlags
 	{
-		None = 0,
 		HideInHierarchy = 1,
-		HideInInspector = 2,
 		DontSave = 4,
-		NotEditable = 8,
 		HideAndDontSave = 13
 	}
 
@@ -87,12 +84,12 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			return Cloner.Instantiate(original, null);
+			return Cloner.Instantiate(original);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object kClone = Cloner.Instantiate(original, null);
+			Object kClone = Cloner.Instantiate(original);
 			GameObject go = kClone as GameObject ?? (kClone as Component)?.gameObject;
 			if (go != null)
 			{
@@ -104,7 +101,7 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)Cloner.Instantiate(original, null);
+			return (T)Cloner.Instantiate(original);
 		}
 
 		public static void Destroy(Object obj)

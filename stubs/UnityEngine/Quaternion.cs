@@ -73,7 +73,7 @@ namespace UnityEngine
 			return fDegrees < 0f ? fDegrees + 360f : fDegrees;
 		}
 
-		public static Quaternion Inverse(Quaternion q)
+		internal static Quaternion Inverse(Quaternion q)
 		{
 			float fNorm = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
 			if (fNorm < 1e-12f)

@@ -6,10 +6,7 @@ namespace UnityEngine
 {
 	public enum CameraClearFlags
 	{
-		Skybox = 1,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
+		Depth = 3
 	}
 
 	public class Camera : Behaviour
@@ -18,7 +15,7 @@ namespace UnityEngine
 		public RenderTexture targetTexture { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public float depth { get; set; }
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+		public CameraClearFlags clearFlags { get; set; }
 
 		// The enabled camera tagged MainCamera, or else the first enabled camera of an active object.
 		public static Camera main
@@ -111,7 +108,7 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> m_dicProperties = new Dictionary<string, object>();
 
-		public Material()
+		internal Material()
 		{
 		}
 

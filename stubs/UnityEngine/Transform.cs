@@ -6,8 +6,7 @@ namespace UnityEngine
 {
 	public enum Space
 	{
-		World,
-		Self
+		World
 	}
 
 	public class Transform : Component, IEnumerable
