@@ -5,8 +5,8 @@ using System.Runtime;
 using Welmeza;
 using Welmeza.PlayGameService;
 using WELVAVEX;
-using LD.Account;
-using LD.Event;
+using Training = WELVAVEX.Account.Training;
+using static WELVAVEX.Event;
 using LDSystem;
 using RowDataContainer;
 using TextInterpretor;
@@ -506,7 +506,7 @@ public class MainPanel : BasePanel
                     foreach (Friend friend in Singleton<GameManager>.instance.NetdataManager.GetFriendsList().friends.Values)
                     {
                         FRIEND_CP_STATE friendCPState = Util.GetFriendCPState(friend);
-                        if (friendCPState != FRIEND_CP_STATE.HAVE_CP)
+                        if (friendCPState != FRIEND_CP_STATE.NONE)
                         {
                             Singleton<GameManager>.instance.UIManager.friendNewLabel = 1;
                             return true;

@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Linq;
+using RowDataContainer;
+using Xunit;
+
+public class TableTests
+{
+	static readonly string strRoot = FindRoot();
+
+	static string FindRoot()
+	{
+		string strDirectory = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(strDirectory, "Game.sln")))
+			strDirectory = Path.GetDirectoryName(strDirectory);
+		return strDirectory;
+	}
+
+	static string NewFolder()
+	{
+		string strFolder = Path.Combine(Path.GetTempPath(), "tables-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(strFolder);
+		return strFolder;
+	}
+
+	static void WriteSheet(string strSources, string strTable, string strSheet, params string[] arrLines)
+	{
+		Directory.CreateDirectory(Path.Combine(strSources, strTable));
+		File.WriteAllLines(Path.Combine(strSources, strTable, strSheet + ".csv"), arrLines);
+	}
+
+	[Fact]
+	public void SheetSourceBuildsIntoTableFileThatLoadsWithItsIndex()
+	{
+		string strSources = NewFolder(), strOut = NewFolder();
+		WriteSheet(strSources, "TableManagement", "Collection", "Table,Sheet,ArrangeOption", "Table_General,UI,Dictionary<Code>:ParseUICodeByCode", ",LDColor,Dictionary<ID>:LDColorByID");
+		WriteSheet(strSources, "TableManagement", "Declaration", "TypeName,Keyword", "System.Int32,int", "System.String,string");
+		WriteSheet(strSources, "TableManagement", "Exception", "Table,Sheet,Type,Name,Value", ",,,Note,#");
+		WriteSheet(strSources, "Table_General", "UI", "Code,String,Note", "string,string,string", "", "", "Hello,\"Hi, there\",x", "#Skipped,No,x", "Bye,See you", "EOF", "After,End");
+		WriteSheet(strSources, "Table_General", "LDColor", "ID,Red,Green,Blue", "int,int,int,int", "", "", "7,1,2,3");
+
+		RowDataCache kCache = new RowDataCache();
+		Assert.True(kCache.LoadFromRepository(strSources, RowStreamManager.StreamType.Type_RowStreamCSV));
+		Assert.True(SerializeAssetBuilder.BuildTableAsset(kCache.GetRowTableData("Table_General"), strOut, RowStreamManager.GetStream(RowConfiguration.enUseStreamType)));
+
+		Repository kRepository = new Repository();
+		Assert.True(kRepository.LoadTableFromPath(strOut, "Table_General"));
+		UI kUI = kRepository.GetSheetData(Repository.TableType.Table_General, "UI") as UI;
+		Assert.Equal(2, kUI.GetDataUnitCount());
+		Assert.Equal("Hi, there", kUI.GetParseUICodeByCode("Hello").GetDataUnitByType<UI.DataSegment>(0).String);
+		Assert.Equal("See you", kUI.GetParseUICodeByCode("Bye").GetDataUnitByType<UI.DataSegment>(0).String);
+		Assert.Null(kUI.GetParseUICodeByCode("After"));
+		Assert.Equal(3, (kRepository.GetSheetData(Repository.TableType.Table_General, "LDColor") as LDColor).GetLDColorByID(7).GetDataUnitByType<LDColor.DataSegment>(0).Blue);
+	}
+
+	[Fact]
+	public void ShippedSourcesBuildEveryTableWithManifest()
+	{
+		string strOut = NewFolder();
+		Assert.Equal(0, TableTool.Main(new[] { "build", Path.Combine(strRoot, "Data", "Tables"), strOut, "KOR" }));
+
+		// The manifest lists every table the game asks for (the localization table stays in the
+		// builder's cache), each with the hash and size of its file.
+		DataContent kContent = DataContentLoader.LoadContentFromFile(Path.Combine(strOut, RowConfiguration.strDataContentName));
+		Repository kRepository = new Repository();
+		Assert.Equal(kRepository.GetTableNamesToArray().Select(x => Path.GetFileNameWithoutExtension(x)).OrderBy(x => x), kContent.GetContentUnitNamesToArray().OrderBy(x => x));
+		foreach (DataContent.ContentsUnit kUnit in kContent.GetContentUnitsToArray())
+		{
+			string strFile = Path.Combine(strOut, kUnit.strName + RowConfiguration.strDataStorageExtension);
+			Assert.Equal(EncryptionUtility.CreateEncryptionHashByFile(EncryptionUtility.EncryptType.Type_MD5, strFile), kUnit.strHash);
+			Assert.Equal(new FileInfo(strFile).Length, kUnit.iSize);
+			Assert.True(kRepository.LoadTableFromPath(strOut, kUnit.strName));
+			TableData kTable = kRepository.GetTableData(kUnit.strName);
+			Type kSheetType = kTable.GetType().GetNestedType("SheetType");
+			foreach (string strSheet in Enum.GetNames(kSheetType))
+				Assert.True(kTable.GetSheetData(strSheet).GetDataUnitCount() > 0, kUnit.strName + "::" + strSheet);
+		}
+	}
+
+	[Fact]
+	public void GeneratorWritesTheCommittedTableClassesFromTheShippedSources()
+	{
+		string strOut = NewFolder();
+		Assert.Equal(0, TableTool.Main(new[] { "code", Path.Combine(strRoot, "Data", "Tables"), strOut }));
+
+		string strCommitted = Path.Combine(strRoot, "002_WELVAVEX", "src", "RowDataContainer");
+		foreach (string strFile in Directory.GetFiles(strOut))
+			Assert.Equal(File.ReadAllText(Path.Combine(strCommitted, Path.GetFileName(strFile))), File.ReadAllText(strFile));
+		Assert.Equal(20, Directory.GetFiles(strOut).Length);
+	}
+}
