@@ -9,11 +9,6 @@ namespace Spine
 	public class ExposedList<T>
 	{
 		public T[] Items;
-
-		public ExposedList(int capacity)
-		{
-			Items = new T[capacity];
-		}
 	}
 
 	public class BoneData
@@ -25,22 +20,11 @@ namespace Spine
 	{
 		public BoneData data;
 		public float rotation;
-
-		public Bone(BoneData data)
-		{
-			this.data = data;
-			rotation = data.rotation;
-		}
 	}
 
 	public class Skeleton
 	{
 		public ExposedList<Bone> bones;
-
-		public Skeleton(ExposedList<Bone> bones)
-		{
-			this.bones = bones;
-		}
 	}
 
 	public class Event
