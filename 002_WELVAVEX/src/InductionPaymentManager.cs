@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using Defines;
 using RowDataContainer;
-using Protocol;
+using WELVAVEX;
 
 /// <summary>
 /// Chooses which paid-offer popups from the InductionPayment table to show, and records shown ones
@@ -11,6 +11,12 @@ using Protocol;
 /// </summary>
 public class InductionPaymentManager
 {
+	/// <summary>
+	/// InductionPayment categories: the sale shop and the cash shop.
+	/// </summary>
+	public enum GOODS_TYPE { NORMAL_SHOP = CATEGORY_GROUP.SALE }
+	public enum INDUCTION_TYPE { INAPP = CATEGORY_GROUP.DIA }
+
 	/// <summary>
 	/// Values match the table's Start_Type column; DATE_SALE_SHOP is always rejected by
 	/// CheckStartValue.
