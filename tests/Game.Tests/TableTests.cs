@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using RowDataContainer;
+using UnityEngine;
 using Xunit;
 
 public class TableTests
@@ -87,5 +88,26 @@ public class TableTests
 		foreach (string strFile in Directory.GetFiles(strOut))
 			Assert.Equal(File.ReadAllText(Path.Combine(strCommitted, Path.GetFileName(strFile))), File.ReadAllText(strFile));
 		Assert.Equal(20, Directory.GetFiles(strOut).Length);
+	}
+
+	[Fact]
+	public void RepositoryDownloadsTheBuiltTablesIntoItsCacheAndLoadsThem()
+	{
+		string strOut = NewFolder(), strPersistent = NewFolder();
+		Assert.Equal(0, TableTool.Main(new[] { "build", Path.Combine(strRoot, "Data", "Tables"), strOut, "KOR" }));
+		UnityHost.Init(strRoot, strPersistent);
+
+		Repository kRepository = new Repository();
+		bool bLoaded = false;
+		string strError = null;
+		kRepository.LoadTableFromURL(new Uri(strOut).AbsoluteUri, true, () => bLoaded = true, null, x => strError = x);
+		for (int i = 0; i < 200 && !bLoaded && strError == null; i++)
+			UnityHost.RunFrame();
+
+		Assert.Null(strError);
+		Assert.True(bLoaded);
+		Assert.Equal("OK", (kRepository.GetSheetData(Repository.TableType.Table_General, "UI") as UI).GetParseUICodeByCode("OK_String_01").GetDataUnitByType<UI.DataSegment>(0).String);
+		Assert.True(File.Exists(Path.Combine(strPersistent, RowConfiguration.strDataContentName)));
+		Assert.Equal(kRepository.GetTableNamesToArray().OrderBy(x => x), Directory.GetFiles(Repository.GetContentCachePath()).Select(x => Path.GetFileName(x)).OrderBy(x => x));
 	}
 }
