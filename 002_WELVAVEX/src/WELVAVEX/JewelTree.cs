@@ -4,8 +4,8 @@ using System.Globalization;
 namespace WELVAVEX
 {
 	/// <summary>
-	/// One jewel tree, sent as the line "idx,type,level,enable,count,date" with date in ISO 8601
-	/// (the time of the last harvest).
+	/// One jewel tree: an object inside the account, the line "idx,type,level,enable,count,date"
+	/// (date in ISO 8601, the time of the last harvest) in EFJewelTreeInfo.
 	/// </summary>
 	public class JewelTree
 	{
@@ -15,6 +15,10 @@ namespace WELVAVEX
 		public int enable;
 		public int count;
 		public DateTime date;
+
+		public JewelTree()
+		{
+		}
 
 		public JewelTree(string line)
 		{
