@@ -9,6 +9,11 @@ using LitJson;
 
 public class NetworkManager
 {
+	public struct GAME_END_TYPE
+	{
+		public const int END_TYPE_CONTINUE = GAME_END_STATE.EXIT, END_TYPE_EXIT = GAME_END_STATE.MAIN;
+	}
+
 	public enum HTTPServerType
 	{
 		ServerType_Game,

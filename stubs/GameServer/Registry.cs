@@ -37,11 +37,6 @@ namespace GameServer
 			kAck["result"] = strResult;
 		}
 
-		public bool IsFailed()
-		{
-			return (string)kAck["result"] != "success";
-		}
-
 		public void Push(ChatSocket kTarget, string strName, JsonObject kPacketAck)
 		{
 			ltPushes.Add((kTarget, strName, kPacketAck.ToJsonString(Wire.kJsonOptions)));
@@ -72,6 +67,7 @@ namespace GameServer
 			typeof(LoginHandlers),
 			typeof(LobbyHandlers),
 			typeof(ChatHandlers),
+			typeof(GuestBookHandlers),
 		};
 
 		static readonly Dictionary<string, MethodInfo> dicHandlers = Collect();

@@ -16,6 +16,7 @@ namespace GameServer
 	{
 		public readonly object kLock = new object();
 		public Settings kSettings;
+		public Tables kTables;
 		public Dictionary<string, Session> dicSessions = new Dictionary<string, Session>();
 		public Dictionary<string, Player> dicPlayersByKey = new Dictionary<string, Player>();
 		public Dictionary<long, Player> dicPlayers = new Dictionary<long, Player>();
@@ -23,11 +24,15 @@ namespace GameServer
 		// Clan chat history by clan gid, oldest first.
 		public Dictionary<long, List<JsonObject>> dicClanMessages = new Dictionary<long, List<JsonObject>>();
 		public long lLastMsgId;
+		// Guest-book posts by character group, oldest first.
+		public Dictionary<int, List<GuestBookPost>> dicGuestBooks = new Dictionary<int, List<GuestBookPost>>();
+		public long lLastSeqNo;
 		long lLastUid = 10000;
 
 		public World(Settings kSettings)
 		{
 			this.kSettings = kSettings;
+			kTables = new Tables(kSettings.strRoot);
 		}
 
 		public Session NewSession()
