@@ -657,7 +657,7 @@ public class LDNetworkManager : NetworkManager
 		
 		// 몬스터 정보 남겨둠
 		for(int i = 0; i < ack.monsters.Count; ++i)
-			Singleton<GameManager>.instance.GamedataManager.AddMonsterInfo((int)ack.monsters[i].idx, (long)ack.monsters[i].gid);
+			Singleton<GameManager>.instance.GamedataManager.AddMonsterInfo((long)ack.monsters[i].idx, (int)ack.monsters[i].gid);
 
 		Singleton<GameManager>.instance.NetdataManager.SetTimeGenAsset((int)Define.Asset.STAMINA, ack.energy);
 
@@ -828,7 +828,7 @@ public class LDNetworkManager : NetworkManager
 		
 		// 몬스터 정보 남겨둠
 		for(int i = 0; i < ack.monsters.Count; ++i)
-			Singleton<GameManager>.instance.GamedataManager.AddMonsterInfo((int)ack.monsters[i].idx, (long)ack.monsters[i].gid);
+			Singleton<GameManager>.instance.GamedataManager.AddMonsterInfo((long)ack.monsters[i].idx, (int)ack.monsters[i].gid);
 
 		Singleton<GameManager>.instance.GamedataManager.SetSpiritSanctumOpponent(ack.opponent);
 
