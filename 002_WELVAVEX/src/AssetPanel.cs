@@ -764,19 +764,19 @@ public class AssetPanel : BasePanel
                     {
                         switch(teamSelectPanel.SelectDungeonData.Type)
                         {
-                            case (long)DUNGEON_TYPE.STORY:
-                            case (long)DUNGEON_TYPE.GUILD:
-                            case (long)DUNGEON_TYPE.IMMORTAL:
-                            case (long)DUNGEON_TYPE.WEEKLY:
-                            case (long)DUNGEON_TYPE.HEROES_TOWER:
-                            case (long)DUNGEON_TYPE.TOWER_OF_VALOR:
-                            case (long)DUNGEON_TYPE.SUMMON_SPIRIT:
+                            case DUNGEON_TYPE.STORY:
+                            case DUNGEON_TYPE.GUILD:
+                            case DUNGEON_TYPE.IMMORTAL:
+                            case DUNGEON_TYPE.WEEKLY:
+                            case DUNGEON_TYPE.HEROES_TOWER:
+                            case DUNGEON_TYPE.TOWER_OF_VALOR:
+                            case DUNGEON_TYPE.SUMMON_SPIRIT:
                                 currencySort = (int)CURRENCY_SORT.TICKET_GUILD_DUNGEON;
                                 break;
-                            case (long)DUNGEON_TYPE.PVP_FRIEND: 
+                            case DUNGEON_TYPE.PVP_FRIEND: 
                                 currencySort = (int)CURRENCY_SORT.PVP_POINT; 
                                 break;
-                            case (long)DUNGEON_TYPE.PVP_FRIEND_MULTI: 
+                            case DUNGEON_TYPE.PVP_FRIEND_MULTI: 
                                 currencySort = (int)CURRENCY_SORT.MULTI_PVP_POINT; 
                                 break;
                             default:
@@ -807,13 +807,13 @@ public class AssetPanel : BasePanel
                 {
                     switch (obj.GetComponent<ShopPanel>().curCategoryGroup)
                     {
-                        case (int)Goods.GROUP.HEROES_MASTER_SHOP:
+                        case CATEGORY_GROUP.PVP:
                             currencySort = (int)CURRENCY_SORT.PVP_POINT;
                             break;
-                        case (int)Goods.GROUP.GUILD_MASTER_SHOP:
+                        case CATEGORY_GROUP.CLAN:
                             currencySort = (int)CURRENCY_SORT.GUILD_POINT;
                             break;
-                        case (int)Goods.GROUP.MULTIPVP_MASTER_SHOP:
+                        case CATEGORY_GROUP.MULTI_PVP:
                             currencySort = (int)CURRENCY_SORT.MULTI_PVP_POINT;
                             break;
                         default:
@@ -1227,7 +1227,7 @@ public class AssetPanel : BasePanel
         // the badge as new at the first one that can still be bought.
         for (int i = 2; i < vp.Grade; i++)
         {
-            data = TableManager.GetGoodsByCategory_Sorting((int)Goods.GROUP.VIP_LEVEL_SHOP, i);
+            data = TableManager.GetGoodsByCategory_Sorting(CATEGORY_TYPE.VIP_SPECIAL_SHOP, i);
             if (data != null)
             {
                 bool result = Singleton<GameManager>.instance.NetdataManager.IsAbleBuyGoods(data.Account_Limit);

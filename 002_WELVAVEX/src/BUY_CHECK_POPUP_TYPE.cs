@@ -7,4 +7,5 @@ public struct BUY_CHECK_POPUP_TYPE
     public const int LuckyBoxDia = 1;
     public const int SpiritLuckyBoxDia = 2;
     public const int VIPBoxDia = 3;
+    public const int DIA = LuckyBoxDia, SPIRIT = SpiritLuckyBoxDia, VIP_SPECIAL = VIPBoxDia;
 }

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 /// </summary>
 public class BasePanel : MonoBehaviour
 {
+    protected GameManager myGM { get { return Singleton<GameManager>.instance; } }
     public enum PANEL_TYPE
     {
         NONE = 0,

@@ -6,6 +6,7 @@ using UnityEngine;
 /// </summary>
 public class BaseUIObject : MonoBehaviour
 {
+    protected GameManager myGM { get { return Singleton<GameManager>.instance; } }
     protected bool bDestroy = false;
 
     public virtual void Start()

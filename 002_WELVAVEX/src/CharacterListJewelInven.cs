@@ -305,7 +305,7 @@ public class CharacterListJewelInven : MonoBehaviour {
             else
             {
                 WELVAVEX.EFInventoryAdd.Req r = new WELVAVEX.EFInventoryAdd.Req();
-                r.type = (int)INVENTYPE.INVENTORY_JEWEL;
+                r.type = INVEN_ADD_TYPE.JEWEL;
                 r.SetCallBack(ExtendCallback);
                 Singleton<GameManager>.instance.NetworkManager.Send(NetworkManager.HTTPServerType.ServerType_Game, r);
             }

@@ -502,7 +502,7 @@ public class CharacterListPanel : BasePanel
         GameObject pob = Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.CHARACTER_LIST_PANEL);
         // Clicks are ignored while this panel is opening or closing, so an info panel cannot be
         // opened during a transition.
-        if (null == pob || pob.GetComponent<BasePanel>().panelState != BasePanel.PanelState.IDLE)
+        if (null == pob || pob.GetComponent<BasePanel>().panelState != BasePanel.PANEL_STATE.SHOW)
         {
             return;
         }

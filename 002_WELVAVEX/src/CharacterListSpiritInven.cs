@@ -232,8 +232,8 @@ public class CharacterListSpiritInven : MonoBehaviour
         {
             extendButton.collider.enabled = true;
             extendButton.GetComponent<UIButton>().EnableColor(true);
-            Singleton<GameManager>.instance.UIManager.SetIcon(extendCurrencyIconSprite, Util.GetCurrencyIconSpriteName((CURRENCY_TYPE)extendGoods.Currency, 0, ICON_SPRITE_SIZE.SMALL_SPRITE));
-            Singleton<GameManager>.instance.UIManager.SetCurrencyCountLabel(extendCurrencyCountLabel, (CURRENCY_TYPE)extendGoods.Currency, extendPrice);
+            Singleton<GameManager>.instance.UIManager.SetIcon(extendCurrencyIconSprite, Util.GetCurrencyIconSpriteName(extendGoods.Currency, 0, ICON_SPRITE_SIZE.SMALL_SPRITE));
+            Singleton<GameManager>.instance.UIManager.SetCurrencyCountLabel(extendCurrencyCountLabel, extendGoods.Currency, extendPrice);
 
         }
     
@@ -255,18 +255,18 @@ public class CharacterListSpiritInven : MonoBehaviour
         {
             // Currency is checked only after the buy prompt is confirmed; when it is short, the
             // player is sent to the shop instead of a request being sent.
-            if (!Singleton<GameManager>.instance.NetdataManager.CheckCurrency((CURRENCY_TYPE)extendGoods.Currency, extendPrice))
+            if (!Singleton<GameManager>.instance.NetdataManager.CheckCurrency(extendGoods.Currency, extendPrice))
             {
                 Singleton<GameManager>.instance.PopupManager.ShowMessageByCode("Not_Enough_Move_Shop",
                 new object[] { Util.GetCurrencyName(extendGoods.Currency), Util.GetCurrencyName(extendGoods.Currency) }, () =>
                 {
-                    Util.ShowCurrencyShop((CURRENCY_TYPE)extendGoods.Currency);
+                    Util.ShowCurrencyShop(extendGoods.Currency);
                 });
             }
             else
             {
                 WELVAVEX.EFInventoryAdd.Req msg = new WELVAVEX.EFInventoryAdd.Req();
-                msg.type = (int)INVENTORY_TYPE.SPIRIT;
+                msg.type = INVEN_ADD_TYPE.SPIRIT;
                 msg.SetCallBack(ExtendCallback);
                 Singleton<GameManager>.instance.NetworkManager.Send(NetworkManager.HTTPServerType.ServerType_Game, msg, false);
             }

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Rowdata;
 
 /// <summary>
 /// Square character portrait whose background and circle are tinted by grade colour.
@@ -18,9 +17,9 @@ public class Common_IconSimple : BaseUIObject
     /// </summary>
     public void Set(WELVAVEX.Character charInfo)
     {
-        Rowdata.RowDataContainer.Equipment_Grade.DataSegment gradeInfo   = TableManager.GetEquipmentGradeByGrade(charInfo.itemAdvance);
-        Rowdata.RowDataContainer.LDColor.DataSegment         gradeColor  = TableManager.GetLDColorByID(gradeInfo.BGColor);
-        Rowdata.RowDataContainer.CharacterCostume.DataSegment costumeData = TableManager.GetCharacterDefaultCostumeByGroupIndex(charInfo.charGrp);
+        RowDataContainer.Equipment_Grade.DataSegment gradeInfo   = TableManager.GetEquipmentGradeByGrade(charInfo.itemAdvance);
+        RowDataContainer.LDColor.DataSegment         gradeColor  = TableManager.GetLDColorByID(gradeInfo.BGColor);
+        RowDataContainer.CharacterCostume.DataSegment costumeData = TableManager.GetCharacterDefaultCostumeByGroupIndex(charInfo.charGrp);
 
         Singleton<GameManager>.instance.UIManager.SetIcon(icon, costumeData.CharacterIcon_Sq);
         Color color = Util.GetLDColor(gradeColor);
@@ -36,8 +35,8 @@ public class Common_IconSimple : BaseUIObject
     /// </summary>
     public void Set(int groupIndex, int costumeID = 0, bool isCollection = false)
     {
-        Rowdata.RowDataContainer.LDColor.DataSegment colorData    = TableManager.GetLDColorByID(1);
-        Rowdata.RowDataContainer.CharacterCostume.DataSegment costumeData = TableManager.GetCharacterCostumeByCostumeID(groupIndex, costumeID);
+        RowDataContainer.LDColor.DataSegment colorData    = TableManager.GetLDColorByID(1);
+        RowDataContainer.CharacterCostume.DataSegment costumeData = TableManager.GetCharacterCostumeByCostumeID(groupIndex, costumeID);
 
         Singleton<GameManager>.instance.UIManager.SetIcon(icon, costumeData.CharacterIcon_Sq);
         Color color = Util.GetLDColor(colorData);

@@ -76,9 +76,9 @@ public class Common_SpiritAwakeItem : BaseUIObject
             AwakeButton.transform.Find("Label").GetComponent<UILabel>().text = TableManager.ParseUICode("Spirit_UI_29");
             // Registers the gold-cost button with AwakeClick as its callback; the awakening itself
             // is handled by whoever listens for the event.
-            Util.RegistCurrencyButton((int)eCURRENCY.GOLD, awakenData.Need_Coin, 0, AwakeButton, this.AwakeClick);
+            Util.RegistCurrencyButton(CURRENCY.GOLD, awakenData.Need_Coin, 0, AwakeButton, this.AwakeClick);
             UILabel countLabel = AwakeButton.transform.Find("CountLabel").GetComponent<UILabel>();
-            GameManager.instance.UIManager.SetCurrencyCountLabel(countLabel, (int)eCURRENCY.GOLD, awakenData.Need_Coin, 0);
+            GameManager.instance.UIManager.SetCurrencyCountLabel(countLabel, CURRENCY.GOLD, awakenData.Need_Coin, 0);
         }
         else
         {

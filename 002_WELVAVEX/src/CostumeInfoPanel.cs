@@ -6,6 +6,11 @@ using System.Collections.Generic;
 /// </summary>
 public class CostumeInfoPanel : BasePanel
 {
+	/// <summary>
+	/// NetDataManager.GetCostumeState values, as COSTUME_STATE: 5 can be bought.
+	/// </summary>
+	public enum BuyState { NoCondition, NoGrade, NoGradeBuy, HasCostume, NoNotshow, CanBuy, None }
+
 	public UILabel titleLabel;
 	public UILabel condLabel;
 	public UILabel statLabel;

@@ -24,18 +24,18 @@ public enum DungeonType
 /// <summary>
 /// Dungeon modes of the result screen.
 /// </summary>
-public enum Mode_Dungeon_Server
+public struct Mode_Dungeon_Server
 {
-	Mode_Dungeon = DUNGEON_TYPE.NORMAL_DUNGEON,
-	Mode_ToH = DUNGEON_TYPE.HEROES_TOWER,
-	Mode_ImmortalTemple = DUNGEON_TYPE.IMMORTAL_DUNGEON,
-	Mode_FriendBoss = DUNGEON_TYPE.FRIENDBOSS_DUNGEON,
-	Mode_MultiPVP = DUNGEON_TYPE.PVP_MULTI,
-	Mode_Guild = DUNGEON_TYPE.GUILD_DUNGEON,
-	Mode_ClanDungeonSkip = DUNGEON_TYPE.GUILD_DUNGEON_SKIP,
-	Mode_Weekly = DUNGEON_TYPE.WEEKLY_DUNGEON,
-	Mode_STDungeon = DUNGEON_TYPE.HEROES_BATTLE,
-	Mode_Sanctum = DUNGEON_TYPE.SPIRIT_SANCTUM,
+	public const int Mode_Dungeon = DUNGEON_TYPE.NORMAL_DUNGEON;
+	public const int Mode_ToH = DUNGEON_TYPE.HEROES_TOWER;
+	public const int Mode_ImmortalTemple = DUNGEON_TYPE.IMMORTAL_DUNGEON;
+	public const int Mode_FriendBoss = DUNGEON_TYPE.FRIENDBOSS_DUNGEON;
+	public const int Mode_MultiPVP = DUNGEON_TYPE.PVP_MULTI;
+	public const int Mode_Guild = DUNGEON_TYPE.GUILD_DUNGEON;
+	public const int Mode_ClanDungeonSkip = DUNGEON_TYPE.GUILD_DUNGEON_SKIP;
+	public const int Mode_Weekly = DUNGEON_TYPE.WEEKLY_DUNGEON;
+	public const int Mode_STDungeon = DUNGEON_TYPE.HEROES_BATTLE;
+	public const int Mode_Sanctum = DUNGEON_TYPE.SPIRIT_SANCTUM;
 }
 
 /// <summary>

@@ -22,7 +22,7 @@ public class EnumUtility
     /// <typeparam name="T"></typeparam>
     /// <param name="enValue"></param>
     /// <returns></returns>
-    public static string GetEnumNameByType<T>(object enValue)
+    public static string GetEnumNameByType<T>(T enValue)
     {
 		return Enum.GetName(typeof(T), enValue);
     }

@@ -146,3 +146,32 @@ namespace LDEnum
 
 	public enum EF_ITEM_TYPE { MASTERY_EXP = CURRENCY.CHARACTER_EXP, RANKPOINT = CURRENCY.HONOR_POINT }
 }
+
+/// <summary>
+/// The three multi PvP teams.
+/// </summary>
+public enum TeamIndex { ONE = 1, TWO, THREE }
+
+/// <summary>
+/// Places of a team.
+/// </summary>
+public enum Position { Count = 5 }
+
+public struct NetworkIndicatorManager
+{
+	/// <summary>
+	/// NetworkManager.AddIndicator types: 3 counts the request without showing the indicator.
+	/// </summary>
+	public struct INDICATE_TYPE
+	{
+		public const int NONE = 3;
+	}
+}
+
+public struct LDUserCostume
+{
+	/// <summary>
+	/// Costume 0 is the hero's own look.
+	/// </summary>
+	public const int BASE_COSTUME_ID = 0;
+}

@@ -25,7 +25,7 @@ public class HeroesBattleList : MonoBehaviour {
 	{
 		this.stageInfo = stageInfo;
 		// A stage without a boss link hides the whole slot.
-		RowDataContainer.LinkInfo.DataSegment linkInfo = TableManager.GetLinkInfosByStageID_MonsterGrade(stageInfo.StageID, (int)TableData.MonsterGrade.BOSS);
+		RowDataContainer.LinkInfo.DataSegment linkInfo = TableManager.GetLinkInfosByStageID_MonsterGrade(stageInfo.StageID, (int)MONSTER_GRADE.BOSS);
 		if(linkInfo != null)
 		{
 			LDCharacterProperty charData = new LDCharacterProperty(linkInfo.MonsterGroupID, linkInfo.Monster_Rank, 0);

@@ -35,7 +35,7 @@ public class HeroesBattleMainPanel : BasePanel {
 	
 	void ShowPanel()
 	{
-		RowDataContainer.DailyStage.DataSegment[] dailyStageList = TableManager.GetDailyStageByWeekAndType(Singleton<GameManager>.instance.NetdataManager.GetWeekID(), (int)TableData.DailyStageType.HERO_DUNGEON);
+		RowDataContainer.DailyStage.DataSegment[] dailyStageList = TableManager.GetDailyStageByWeekAndType(Singleton<GameManager>.instance.NetdataManager.GetWeekID(), DAILY_STAGE_TYPE.HEROES_BATTLE);
 		// With no hero dungeon for this week the screen backs out at once.
 		if(dailyStageList.Length == 0)
 		{
@@ -60,7 +60,7 @@ public class HeroesBattleMainPanel : BasePanel {
 		UpdateResetTime();
 		
 		// The preview boss is taken from the first stage, shown at grade 6.
-		RowDataContainer.LinkInfo.DataSegment bossLinkInfo = TableManager.GetLinkInfosByStageID_MonsterGrade(tempStageInfo[0].StageID, (int)TableData.MonsterGrade.BOSS);
+		RowDataContainer.LinkInfo.DataSegment bossLinkInfo = TableManager.GetLinkInfosByStageID_MonsterGrade(tempStageInfo[0].StageID, (int)MONSTER_GRADE.BOSS);
 		LDCharacterProperty charData = new LDCharacterProperty(bossLinkInfo.MonsterGroupID, bossLinkInfo.Monster_Rank, 0);
 		WELVAVEX.Character charInfo = new WELVAVEX.Character();
 		charInfo.charGrp = charData.Evolution_Group_Index;

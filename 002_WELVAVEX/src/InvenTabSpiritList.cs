@@ -173,7 +173,7 @@ public class InvenTabSpiritList : InvenTabBase
 		UILabel CurrencyCount = ExtendButton.transform.Find( "CurrencyCount" ).GetComponent< UILabel >();
 
 		// Only the first goods entry of the Spirit_Stash category is used for price and currency.
-		RowDataContainer.Goods.DataSegment goodsData = TableManager.GetGoodsByCategory( ( int )ShopCategory.Spirit_Stash )[ 0 ];
+		RowDataContainer.Goods.DataSegment goodsData = TableManager.GetGoodsByCategory( CATEGORY_TYPE.ADD_SPIRIT_STASH )[ 0 ];
 		int extendPrice = Singleton< GameManager >.instance.NetdataManager.GetGoodsPrice( goodsData );
 
 		// At or above the SPIRIT_STASH_MAX limit the button is disabled and shows MAX instead of a
@@ -201,7 +201,7 @@ public class InvenTabSpiritList : InvenTabBase
 
 	void ExtendButtonClicked( GameObject go )
 	{
-		RowDataContainer.Goods.DataSegment spiritExtendGoods = TableManager.GetGoodsByCategory( ( int )ShopCategory.Spirit_Stash )[ 0 ];
+		RowDataContainer.Goods.DataSegment spiritExtendGoods = TableManager.GetGoodsByCategory( CATEGORY_TYPE.ADD_SPIRIT_STASH )[ 0 ];
 		int extendPrice = Singleton< GameManager >.instance.NetdataManager.GetGoodsPrice( spiritExtendGoods );
 
 		Singleton< GameManager >.instance.PopupManager.ShowBuyMessageByCode( "Expand_Spirit_Stash", spiritExtendGoods.Currency, extendPrice, new object[] { spiritExtendGoods.Count_Max },

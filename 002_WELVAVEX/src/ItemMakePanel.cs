@@ -202,7 +202,7 @@ public class ItemMakePanel : BasePanel
 			
 			// Gain, spent materials and assets are stored before the reward panel opens, so it
 			// reads the updated values.
-			Singleton<GameManager>.instance.UIManager.ShowPanel( UI_PANEL.COMMON_REWARD_PANEL, new BaseUIRelayData( UI_PANEL.COMMON_REWARD_PANEL, new object[] { ( int )ShopCategory.Material, result.gain } ) );
+			Singleton<GameManager>.instance.UIManager.ShowPanel( UI_PANEL.COMMON_REWARD_PANEL, new BaseUIRelayData( UI_PANEL.COMMON_REWARD_PANEL, new object[] { CURRENCY.ITEM, result.gain } ) );
 			
 			CloseClick();
 		}

@@ -59,7 +59,7 @@ public class JewelForestPanel : BasePanel {
 
         UIEventListener.Get(JewelInvenButton).onClick = (go)=>
         {
-            Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.INVEN_PANEL, new BaseUIRelayData(UI_PANEL.INVEN_PANEL, (int)INVEN_TYPE.JEWEL));
+            Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.INVEN_PANEL, new BaseUIRelayData(UI_PANEL.INVEN_PANEL, InvenPanel.InvenType.JEWEL));
         };
 
         // Draw the flying gain effects 50 above this panel's own depth so they are not covered by

@@ -4,7 +4,6 @@ using JsonFx.Json;
 using UnityEngine;
 using WELVAVEX;
 using RowDataContainer;
-using MelraTix.Asset;
 using Com.LuisPedroFonseca.ProCamera2D;
 
 using Welmeza.Billing;
@@ -240,9 +239,9 @@ public class LDNetworkManager : NetworkManager
 			// modes save per dungeon, so those three can keep a different team for every stage.
 			switch(dungeonData.Type)
 			{
-			case (long)Define.PopupModeDefine.IMMORTAL_TEMPLE:
-			case (long)Define.PopupModeDefine.FRIEND_BOSS:
-			case (long)Define.PopupModeDefine.CLAN_DUNGEON:
+			case Define.PopupModeDefine.IMMORTAL_TEMPLE:
+			case Define.PopupModeDefine.FRIEND_BOSS:
+			case Define.PopupModeDefine.CLAN_DUNGEON:
 				GamedataManager.SetSelectCharacterList(gidArray.ToArray(), stageData.StageID.ToString());
 				break;
 				
@@ -1797,7 +1796,7 @@ public class LDNetworkManager : NetworkManager
 
         // The first goods row in the immortal-temple category sets the retry price. The category
         // must have at least one row.
-        RowDataContainer.Goods.DataSegment goods = TableManager.GetGoodsByCategory((uint)Define.Shop.GOODS_IMMORTAL_TEMPLE)[0];
+        RowDataContainer.Goods.DataSegment goods = TableManager.GetGoodsByCategory((int)Define.Shop.GOODS_IMMORTAL_TEMPLE)[0];
 		
 		int currency = (int)goods.Currency;
 		int price = Singleton<GameManager>.instance.NetdataManager.GetGoodsPrice(goods);
@@ -2095,7 +2094,7 @@ public class LDNetworkManager : NetworkManager
 		// 인앱 구매... table에서 값을 얻어 구매...
 		if( goodsInfoIndex == -1 )
 		{
-			RowDataContainer.Goods.DataSegment goodsData = TableManager.GetGoodsByIndex( (uint)goodsDataIndex );
+			RowDataContainer.Goods.DataSegment goodsData = TableManager.GetGoodsByIndex( goodsDataIndex );
 
 			if ( goodsData.Currency == (uint)Define.RESOURCE_DIAMOND_TYPE_USD ) 
 			{
@@ -2352,7 +2351,7 @@ public class LDNetworkManager : NetworkManager
 		// A goodsId of 0 is a promotion, which has no goods row or purchase limit.
 		if( ack.goodsId != 0 ) //not Promotion
 		{
-			RowDataContainer.Goods.DataSegment goodsData = TableManager.GetGoodsByIndex((uint)ack.goodsId);
+			RowDataContainer.Goods.DataSegment goodsData = TableManager.GetGoodsByIndex((int)ack.goodsId);
 			if( goodsData != null )
 			{
 				Singleton<GameManager>.instance.NetdataManager.BuyGoodsAccLimit( goodsData.Account_Limit, ack.limit );
@@ -2498,7 +2497,7 @@ public class LDNetworkManager : NetworkManager
 	public void BuySkillPoint()
 	{
 		// Uses the first skill-point goods row. The category must not be empty.
-		RowDataContainer.Goods.DataSegment one_data = TableManager.GetGoodsByCategory((uint)Define.Shop.GOODS_SP)[0];
+		RowDataContainer.Goods.DataSegment one_data = TableManager.GetGoodsByCategory((int)Define.Shop.GOODS_SP)[0];
 		if(Singleton<GameManager>.instance.NetdataManager.CheckCurrency((int)one_data.Currency, Singleton<GameManager>.instance.NetdataManager.GetGoodsPrice(one_data), one_data.BuyID) == false)
 		{
 			Singleton<GameManager>.instance.PopupManager.ShowMessageByCode( StringDefine.STR_NOT_ENOUGH_MOVE_SHOP,

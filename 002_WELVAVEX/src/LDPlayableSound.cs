@@ -64,7 +64,7 @@ public class LDPlayableSound : PlayableSound
             // An index past the clip list fails without playing.
             if (ltAudioClips.Count <= iClipIndex) return false;
 
-            if (enSoundType == AudioType.Sfx)
+            if (enSoundType == SoundType.Type_Ambient)
             {
                 AudioSource kPlayableSource = kPlayableOwner.FindPlayableSourceFromPool();
                 if (kPlayableSource == null || InitAudioAttributes(kPlayableSource, iClipIndex) == false)

@@ -163,7 +163,7 @@ public class MultiPVPPanel : BasePanel {
 					teamCharInfo.grade		= chProperty.Evolution_Grade;
 					teamCharInfo.costume	= ch.costume;
 
-					WELVAVEX.LDPawnStatInfo	stat = CharacterGenerator.GenerateStatInfo(chProperty, ch);
+					LDPawnStatInfo	stat = CharacterGenerator.GenerateStatInfo(chProperty, ch);
 					teamCharInfo.stats.AddRange(Util.GetCharacterVerifyStat(ch, chProperty, stat));
 
 					List<GameStart.Req.Team.Character>	slotCharList = req.teams[j.ToString()].slots;

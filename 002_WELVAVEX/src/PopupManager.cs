@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using WELVAVEX;
 using TextInterpretor;
-using LDNetwork;
 using ugui = UnityEngine.UI;
 
 /// <summary>

@@ -5,7 +5,6 @@ using WELVAVEX;
 using LDEnum;
 using RowDataContainer;
 using LDSystem;
-using LDNative;
 using TextInterpretor;
 using Welmeza.Billing;
 

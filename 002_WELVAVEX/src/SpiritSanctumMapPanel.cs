@@ -164,7 +164,7 @@ public class SpiritSanctumMapPanel : BasePanel
 		}
 		else
 		{
-			RowDataContainer.StageInfo.DataSegment stageInfo = TableManager.GetStageInfoByDungeonIDStageOrder((int)DungeonID.SPIRIT_SMCTUM, ssrButton.pos);
+			RowDataContainer.StageInfo.DataSegment stageInfo = TableManager.GetStageInfoByDungeonIDStageOrder(DUNGEON_TYPE.SPIRIT_SANCTUM, ssrButton.pos);
 			RowDataContainer.StageItem.DataSegment itemInfo = TableManager.GetStageItemByStageID(stageInfo.StageID);
 			
 			Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.ITEM_PREVIEW_PANEL).GetComponent<ItemPreviewPanel>().SetStageItem(itemInfo);
@@ -201,7 +201,7 @@ public class SpiritSanctumMapPanel : BasePanel
 		WELVAVEX.EFSanctumReward.Ack ack = NJson.Decode<WELVAVEX.EFSanctumReward.Ack>(data);
 		
 		Singleton<GameManager>.instance.NetdataManager.SetGameRewardInfo(ack.rewards, (int)DungeonType.SPIRIT_SANCTUM, (int)DifficultyType.NORMAL, (int)StageType.BATTLE, 
-		(int)TableManager.GetStageInfoByDungeonIDStageOrder((int)DungeonID.SPIRIT_SMCTUM, ack.pos).StageID);
+		(int)TableManager.GetStageInfoByDungeonIDStageOrder(DUNGEON_TYPE.SPIRIT_SANCTUM, ack.pos).StageID);
 
 		// Marks the reward as taken locally and rebuilds the boxes without asking for the list
 		// again.

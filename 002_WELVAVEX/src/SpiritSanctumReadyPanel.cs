@@ -16,7 +16,7 @@ public class SpiritSanctumReadyPanel : BasePanel{
 
 	public void ShowPanel()
 	{
-		RowDataContainer.StageInfo.DataSegment curStageInfo = TableManager.GetStageInfoByDungeonIDStageOrder((int)DungeonID.SPIRIT_SMCTUM, Singleton<GameManager>.instance.GamedataManager.GetSpiritSanctumLickAck().pos);
+		RowDataContainer.StageInfo.DataSegment curStageInfo = TableManager.GetStageInfoByDungeonIDStageOrder(DUNGEON_TYPE.SPIRIT_SANCTUM, Singleton<GameManager>.instance.GamedataManager.GetSpiritSanctumLickAck().pos);
 		Singleton<GameManager>.instance.GamedataManager.SetSelectDungeonData(TableManager.GetDungeonInfoByDungeonID(curStageInfo.DungeonID));
 		Singleton<GameManager>.instance.GamedataManager.SetSelectStageData(curStageInfo);
         SetPVPMember(Singleton<GameManager>.instance.GamedataManager.GetSpiritSanctumLickAck().opponent);
@@ -33,7 +33,7 @@ public class SpiritSanctumReadyPanel : BasePanel{
 	/// </summary>
 	public void SelectReady()
 	{
-		RowDataContainer.StageInfo.DataSegment curStageInfo = TableManager.GetStageInfoByDungeonIDStageOrder((int)DungeonID.SPIRIT_SMCTUM, Singleton<GameManager>.instance.GamedataManager.GetSpiritSanctumLickAck().pos);
+		RowDataContainer.StageInfo.DataSegment curStageInfo = TableManager.GetStageInfoByDungeonIDStageOrder(DUNGEON_TYPE.SPIRIT_SANCTUM, Singleton<GameManager>.instance.GamedataManager.GetSpiritSanctumLickAck().pos);
 		Singleton<GameManager>.instance.GamedataManager.SetSelectDungeonData(TableManager.GetDungeonInfoByDungeonID(curStageInfo.DungeonID));
 		Singleton<GameManager>.instance.GamedataManager.SetSelectStageData(curStageInfo);
 		Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.TEAM_SELECT_PANEL);

@@ -9,6 +9,7 @@ using UnityEngine;
 /// </summary>
 public class StageButton : MonoBehaviour
 {
+    protected GameManager myGM { get { return Singleton<GameManager>.instance; } }
 
 
     enum STAGETPYE

@@ -6,6 +6,7 @@ using UnityEngine;
 /// Base for defeat advice cards; stores the advice and sends clicks to ButtonClick.
 /// </summary>
 public class StageFailItem : MonoBehaviour {
+    protected GameManager myGM { get { return Singleton<GameManager>.instance; } }
 
     public GameObject Button;
     public UILabel titleLabel;

@@ -3,7 +3,6 @@ using WELVAVEX;
 using System;
 using TextInterpretor;
 using System.Linq;
-using Event;
 using UnityEngine;
 
 public class TeamSelectPanel : BasePanel

@@ -3,8 +3,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using TextInterpretor;
-using UI.CommonUI;
-using MultiPartyInfo;
 
 public partial class Util
 {

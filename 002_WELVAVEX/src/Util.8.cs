@@ -6,12 +6,7 @@ using WELVAVEX;
 using LD.Opponent;
 using LD.Account;
 using LD.Event;
-using Bingo;
-using BiomigData;
-using LC.Biomig;
-using BiomigStatisticsManager;
 using TextInterpretor;
-using DataContainerPrimitives;
 using UnityEngine;
 
 public partial class Util
@@ -522,12 +517,6 @@ public partial class Util
         return string.Format("{0:00}:{1:00}:{2:00}", ts.Hours, ts.Minutes, ts.Seconds);
     }
 
-    public enum REMAINTIME_LIMIT
-    {
-        LIMIT_DAY = 0,
-        LIMIT_HOUR,
-        LIMIT_MINUTE
-    }
     /// <summary>
     /// Units are appended largest first until the limit unit, and only non-zero units are shown. If
     /// nothing was added, the result falls back to "1" of the limit unit, so the string is never

@@ -11,7 +11,6 @@ using System.CodeDom.Compiler;
 using Microsoft.CSharp;
 using WELVAVEX;
 using UnityEngine.SocialPlatforms.GameCenter;
-using SONetwork;
 
 public partial class Util
 {

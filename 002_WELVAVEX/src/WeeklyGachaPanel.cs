@@ -181,12 +181,12 @@ public class WeeklyGachaPanel : BasePanel {
 
 			CharacterNameLabel.text = Util.GetCharacterName(data);
 			CharacterName = data.ClassName;
-			CharacterTypeImage.spriteName = Util.GetCharacterTypeIconSpriteName(data.Hero);
-			CharacterTypeLabel.text = Util.GetCharacterTypeString(data.Hero);
-			Singleton<GameManager>.instance.UIManager.SetIcon(CharacterAttributeImage, Util.GetAttributeIconName(data.Attribute));
-			CharacterAttributeLabel.text = Util.GetAttriduteString(data.Attribute);
-			CharacterPositionImage.spriteName = Util.GetPositionIconSpriteName(data.Position);
-			CharacterPositionLabel.text = Util.GetPositionString(data.Position);
+			CharacterTypeImage.spriteName = Util.GetCharacterTypeIconSpriteName((CHARACTER_TYPE)data.Hero);
+			CharacterTypeLabel.text = Util.GetCharacterTypeString((CHARACTER_TYPE)data.Hero);
+			Singleton<GameManager>.instance.UIManager.SetIcon(CharacterAttributeImage, Util.GetAttributeIconName((ATTRIBUTE)data.Attribute));
+			CharacterAttributeLabel.text = Util.GetAttriduteString((ATTRIBUTE)data.Attribute);
+			CharacterPositionImage.spriteName = Util.GetPositionIconSpriteName((CHARACTER_POSITION)data.Position);
+			CharacterPositionLabel.text = Util.GetPositionString((CHARACTER_POSITION)data.Position);
 			Singleton<GameManager>.instance.UIManager.SetIcon(CharacterRangeImage, Util.GetCharacterRangeTypeSpriteName(data.TypeID));
 			CharacterRangeLabel.text = LDStringParser.Format(Util.GetCharacterRangeTypeString(data.TypeID));
 		}
