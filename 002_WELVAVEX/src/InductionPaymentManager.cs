@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using RowDataContainer;
-using Protocol;
+using WELVAVEX;
 
 /// <summary>
 /// Chooses which paid-offer popups from the InductionPayment table to show, and records shown ones

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Text;
 using RowDataContainer;
 using WELVAVEX;
-using LD.Opponent;
-using LD.Account;
-using LD.Event;
+using static WELVAVEX.Opponent;
+using static WELVAVEX.Account;
+using static WELVAVEX.Event;
 using TextInterpretor;
 using UnityEngine;
 
