@@ -323,7 +323,7 @@ public partial class TableManager
   {
     // The payload is AES-encrypted Base64 text of a GZip stream; the steps must run in this order:
     // decrypt, Base64-decode, decompress, then JSON-decode.
-    string encodedText = Singleton<GameManager>.instance.NetworkManager.DecryptAES(NewBpData, "BP_TABLE_AES_KEY_PLACEHOLDER");
+    string encodedText = Singleton<GameManager>.instance.NetworkManager.DecryptAES(NewBpData);
     byte[] encodedBytes = new Byte[encodedText.Length];
     encodedBytes = Convert.FromBase64String(encodedText);
     MemoryStream ms = new MemoryStream();
