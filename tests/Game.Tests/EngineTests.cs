@@ -69,9 +69,6 @@ public class EngineTests : IDisposable
 		Assert.NotNull(UnityHost.Find("Title/Hidden"));
 	}
 
-#if MOVIE_PLAYER_BUILDS
-	// Waits for MoviePlayer.cs, MobileMoviePlayer.cs and TestPlayCode_Mobile.cs to leave the not-compiling-yet
-	// block (they need Singleton<T> through MovieManager); then drop the #if.
 	[Fact]
 	public void CoroutineWaitingForSecondsResumesOnlyAfterThatTime()
 	{
@@ -90,5 +87,4 @@ public class EngineTests : IDisposable
 		UnityHost.RunFrame(0.1f);
 		Assert.True(bFinished);
 	}
-#endif
 }
