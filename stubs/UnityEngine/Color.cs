@@ -63,5 +63,10 @@ namespace UnityEngine
 			this.b = b;
 			this.a = a;
 		}
+
+		public static implicit operator Color(Color32 c)
+		{
+			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+		}
 	}
 }

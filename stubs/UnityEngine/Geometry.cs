@@ -28,6 +28,12 @@ namespace UnityEngine
 		public float xMax { get { return x + width; } }
 		public float yMax { get { return y + height; } }
 
+		// Whether the two rectangles share some area.
+		public bool Overlaps(Rect other)
+		{
+			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
+		}
+
 		public Vector2 center
 		{
 			get { return new Vector2(x + width / 2f, y + height / 2f); }

@@ -15,6 +15,8 @@ namespace UnityEngine
 		public RenderTexture targetTexture { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public float depth { get; set; }
+		public float orthographicSize { get; set; } = 5f;
+		public float farClipPlane { get; set; } = 1000f;
 		public CameraClearFlags clearFlags { get; set; }
 
 		// The enabled camera tagged MainCamera, or else the first enabled camera of an active object.

@@ -117,7 +117,7 @@ namespace UnityEngine
 			return current + vDelta / fDistance * maxDistanceDelta;
 		}
 
-		internal static Vector3 Scale(Vector3 a, Vector3 b)
+		public static Vector3 Scale(Vector3 a, Vector3 b)
 		{
 			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		}
