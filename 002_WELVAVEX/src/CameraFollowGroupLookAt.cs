@@ -62,7 +62,8 @@ public class CameraFollowGroupLookAt : CameraFollowLookAt
 		if (!IsBlockUpdate && GroupTarget != null)
 		{
 			Vector3 vCurrent = GroupTarget.transform.position;
-			Vector3 vMove = Vector3.Scale(GetGroupCenter(vCurrent) - vCurrent, GroupTargetMoveSensitivity);
+			Vector3 vGap = GetGroupCenter(vCurrent) - vCurrent;
+			Vector3 vMove = new Vector3(vGap.x * GroupTargetMoveSensitivity.x, vGap.y * GroupTargetMoveSensitivity.y, vGap.z * GroupTargetMoveSensitivity.z);
 			GroupTarget.transform.position = vCurrent + vMove * Mathf.Clamp01(ViewportMoveSpeed * Time.deltaTime);
 
 			if (IsAutoDistance)

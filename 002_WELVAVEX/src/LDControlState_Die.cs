@@ -37,7 +37,7 @@ public class LDControlState_Die : LDControlState
         LDPawn.OverrideClipInfo kOverrideClipInfo = kLDPawn.ltOverrideClipInfos.Find(x => x.enAnimationState == AnimationState.State_Die);
         // Destroy delay is the first die clip length plus 0.5 s, or only 0.5 s when no clip is
         // set.
-        Destroy(kLDPawn.gameObject, ((kOverrideClipInfo == null || kOverrideClipInfo.ltOverrideClips.Count <= 0) ? 0.5f : kOverrideClipInfo.ltOverrideClips[0].length + 0.5f));
+        UnityEngine.Object.Destroy(kLDPawn.gameObject, ((kOverrideClipInfo == null || kOverrideClipInfo.ltOverrideClips.Count <= 0) ? 0.5f : kOverrideClipInfo.ltOverrideClips[0].length + 0.5f));
     }
 
     public override void OnLeaveState()
