@@ -8,11 +8,11 @@ using UnityEngine;
 public static class Variable
 {
 	/// <summary>
-	/// Goods table categories looked up by VipInfoPanel; the value is the Goods row's Category.
+	/// Goods categories looked up by VipInfoPanel (one VIP goods row per grade, sorted by grade).
 	/// </summary>
 	public enum GOODS_TYPE
 	{
-		VIP = 7,
+		VIP = CATEGORY_TYPE.VIP_SPECIAL_SHOP,
 	}
 
 	public static string GetString(params string[] arrStrings)

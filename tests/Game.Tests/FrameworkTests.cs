@@ -113,6 +113,40 @@ public class FrameworkTests : IDisposable
 		Assert.Single(Array.FindAll(UnityHost.Roots(), go => go.GetComponent<StringParser>() != null));
 	}
 
+	[Fact]
+	public void WrapContentFillsRowsFromTheListAndHidesRowsPastItsEnd()
+	{
+		GameObject goScroll = new GameObject("ScrollView");
+		goScroll.SetActive(false);
+		goScroll.AddComponent<UIPanel>();
+		goScroll.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
+		GameObject goWrap = new GameObject("Wrap");
+		goWrap.transform.parent = goScroll.transform;
+		EFUIWrapContent kWrap = goWrap.AddComponent<EFUIWrapContent>();
+		for (int i = 0; i < 5; i++)
+		{
+			GameObject goRow = new GameObject("Row" + i);
+			goRow.transform.parent = goWrap.transform;
+			goRow.transform.localPosition = new Vector3(0f, -100f * i, 0f);
+			GameObject goLabel = new GameObject("Label");
+			goLabel.transform.parent = goRow.transform;
+			goLabel.AddComponent<UILabel>();
+		}
+		EFUIWrapContent_Sample_Grid kSample = goScroll.AddComponent<EFUIWrapContent_Sample_Grid>();
+		kSample.ArrData = new string[] { "a", "b", "c" };
+		kSample.WrapContent = kWrap;
+		goScroll.SetActive(true);
+
+		UnityHost.RunFrame();
+
+		// Downward rows have indexes 0, -1, -2...; the sample reads them back as list positions.
+		Assert.Equal("a", goWrap.transform.GetChild(0).GetComponentInChildren<UILabel>().text);
+		Assert.Equal("c", goWrap.transform.GetChild(2).name);
+		Assert.False(goWrap.transform.GetChild(3).gameObject.activeSelf);
+		Assert.False(goWrap.transform.GetChild(4).gameObject.activeSelf);
+		Assert.Equal(-2, kWrap.GetRealindex(goWrap.transform.GetChild(2)));
+	}
+
 #if GAME_MANAGER_BUILDS
 	// Waits for GameManager.cs to leave the not-compiling-yet block (it needs NetDataManager); then drop
 	// the #if.
