@@ -4,7 +4,7 @@ using UnityEngine;
 /// The project's wrap content: a few pooled rows under a scroll view show a list of any length.
 /// SetMinMaxIndex gives the list length (indexes run 0..n-1 to the right, or 0..-(n-1) downwards);
 /// a row whose index falls outside the list is hidden instead of being handed to
-/// onInitializeItem. It can also keep a rank tooltip (Common_RankDescTooltip) beside the row of
+/// onInitializeItem, and shown again when it comes back into it. It can also keep a rank tooltip (Common_RankDescTooltip) beside the row of
 /// one list index: beside that row while the row is in view, pinned to the panel's edge
 /// otherwise.
 /// </summary>
@@ -103,6 +103,8 @@ public class EFUIWrapContent : UIWrapContent
 			kItem.gameObject.SetActive(false);
 			return;
 		}
+		// A row hidden while out of range shows again once it comes back into it.
+		kItem.gameObject.SetActive(true);
 		base.UpdateItem(kItem, iIndex);
 	}
 
