@@ -38,7 +38,7 @@ public class AppStateManager
 	/// <summary>
 	/// Calling this again for the same state adds to its queue rather than replacing it.
 	/// </summary>
-	public void SetReserve(APP_STATE reserveState, object[] parameters)
+	public void SetReserve(APP_STATE reserveState, params object[] parameters)
 	{
 		if(!StateReserveParameters.ContainsKey(reserveState))
 			StateReserveParameters.Add(reserveState, new List<object>());

@@ -24,6 +24,13 @@ public class BaseUIRelayData
         mRelayValue = _relayValue;
     }
 
+    /// <summary>
+    /// Several values arrive as one object array.
+    /// </summary>
+    public BaseUIRelayData(UI_PANEL _panel, params object[] _relayValues) : this(_panel, (object)_relayValues)
+    {
+    }
+
     #region Properties
     public UI_PANEL panel
     {

@@ -491,7 +491,7 @@ public class BundleManager : Singleton<BundleManager>
 		return true;
 	}
 
-	public virtual bool LoadBundleContent( string strBundleContentName , bool bWithVerification , OnEvent_LoadFinished kCallback_VerificationFinished , OnEvent_LoadingProgress kCallback_VerificationProgress )
+	public virtual bool LoadBundleContent( string strBundleContentName , bool bWithVerification , OnEvent_LoadFinished kCallback_VerificationFinished , OnEvent_LoadingProgress kCallback_VerificationProgress = null )
 	{
 		return LoadBundleContent( strBundleContentName , bWithVerification , false , kCallback_VerificationFinished , kCallback_VerificationProgress );
 	}

@@ -177,7 +177,7 @@ public class Common_3dCharacter : MonoBehaviour
     /// Loading is asynchronous. The type-specific layout, the pawn setup and LoadDone only run
     /// after the model arrives, and LoadDone is skipped when the load is dropped or returns null.
     /// </summary>
-    public void Set3dCharacter(Type type, int CharGroupID, int charGrade, long costumeID, int icharLevel, WELVAVEX.Spirit spirit, System.Action LoadDone = null)
+    public void Set3dCharacter(Type type, int CharGroupID, int charGrade, long costumeID = 0, int icharLevel = 0, WELVAVEX.Spirit spirit = null, System.Action LoadDone = null)
     {
         if (modelGameObject != null)
         {

@@ -282,7 +282,7 @@ public class Common_Character : MonoBehaviour
         Singleton<GameManager>.instance.UIManager.SetIcon(attributeBackgroundSprite, Util.GetAttriduteCircleBGSpriteName((CHARACTER_TYPE)characterData.Hero));
     }
 
-    public void SetAttribute_Grade_BotInfo_ExpType(WELVAVEX.Character characterInfo, int addExp, int addLevel)
+    public void SetAttribute_Grade_BotInfo_ExpType(WELVAVEX.Character characterInfo, int addExp = 0, int addLevel = 0)
     {
         this.characterInfo = characterInfo;
 

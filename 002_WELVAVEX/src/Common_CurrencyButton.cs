@@ -88,7 +88,7 @@ public class Common_CurrencyButton : MonoBehaviour
     /// Title-only layout. A null OnClick disables the collider and greys the button, so it cannot
     /// be clicked.
     /// </summary>
-    public void SetNoCurrency(string title, UIEventListener.VoidDelegate OnClick, int shapeType, bool FontSize = false)
+    public void SetNoCurrency(string title, UIEventListener.VoidDelegate OnClick, int shapeType = Shape_Type.BLUE_SERIF, bool FontSize = false)
     {
         // Shape is applied before activation; layout 0 is the no-currency variant.
         SetShapeType(0, shapeType);

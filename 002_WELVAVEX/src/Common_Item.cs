@@ -212,7 +212,7 @@ public class Common_Item : MonoBehaviour
     /// own way. All other types use the generic icon with the count. noneName is applied last, so
     /// it hides the name in every branch.
     /// </summary>
-    public void SetCurrency(int currencyType, int count, int value, ICON_SPRITE_SIZE iconSpriteSize, bool noneCount = false, bool noneName = false, bool isGray = false)
+    public void SetCurrency(int currencyType, int count, int value, ICON_SPRITE_SIZE iconSpriteSize = ICON_SPRITE_SIZE.SMALL_SPRITE, bool noneCount = false, bool noneName = false, bool isGray = false)
     {
 		Init();
 

@@ -11,6 +11,15 @@ namespace WELVAVEX
 		public enum eApplyType { eCLAN_NOTICE = 16 }
 	}
 
+	public struct Ranking
+	{
+		/// <summary>
+		/// RankReward RankType of a guild dungeon stage's rank rewards, as GuildDungeonRewardPanel
+		/// lists them.
+		/// </summary>
+		public enum eTYPE_VALUE { eCLAN = 3 }
+	}
+
 	public enum DungeonType { GUILD_DUNGEON = global::DUNGEON_TYPE.GUILD_DUNGEON }
 
 	public enum MAIL_STATE { MAIL_STATE_NEW = global::MAIL_VIEW.TYPE_READY }

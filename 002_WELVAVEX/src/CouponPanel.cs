@@ -41,7 +41,7 @@ public class CouponPanel : BasePanel
         code = code.Replace("-", string.Empty);
         if (code.Length < 16)
         {
-            Singleton<GameManager>.instance.PopupManager.ShowMessageByCode("UNKNOWN_COUPON", null);
+            Singleton<GameManager>.instance.PopupManager.ShowMessageByCode("UNKNOWN_COUPON", (object[])null);
             return;
         }
 

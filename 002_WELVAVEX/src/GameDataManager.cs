@@ -273,7 +273,7 @@ public class GameDataManager
 		return TableManager.GetStageInfoByDungeonID(long.Parse(dungeonID))[0].StageID.ToString();
 	}
 
-	public void SetSelectCharacterList(List<WELVAVEX.Opponent.Character> SelectCharInfoList, string dungeonID, bool bSaveToPrefs = true)
+	public void SetSelectCharacterList(List<WELVAVEX.Opponent.Character> SelectCharInfoList, string dungeonID = "", bool bSaveToPrefs = true)
 	{
 		List<WELVAVEX.Character> list = new List<WELVAVEX.Character>();
 		WELVAVEX.Opponent.Character[] array = SelectCharInfoList.ToArray();

@@ -256,7 +256,7 @@ public class GuildDungeonEnterPanel : BasePanel
 
 
         //캐릭터 프리팹 생성
-        LDCharacterProperty property = new LDCharacterProperty((long)linkInfo.MonsterGroupID, (int)linkInfo.Monster_Rank, 0);
+        LDCharacterProperty property = new LDCharacterProperty((int)linkInfo.MonsterGroupID, (int)linkInfo.Monster_Rank, 0);
         // A new boss model is added on every call without removing earlier ones, and this runs
         // again after each refresh event.
         GameObject go = NGUITools.AddChild(bossCharInfoRoot, characterPref);

@@ -43,7 +43,7 @@ public class InvenTabItemList : InvenTabBase
 	#endregion
 	
 	#region List Update
-	protected override void UpdateList(bool IsResetClipping)
+	protected override void UpdateList(bool IsResetClipping = false)
 	{
 		base.UpdateList(IsResetClipping);
 		

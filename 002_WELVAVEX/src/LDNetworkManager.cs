@@ -18,7 +18,7 @@ public class LDNetworkManager : NetworkManager
 	private bool bReceiveSTDungeonData = true;
 
 	#region GameStart
-	public void GameStartReq(int dungeonMode, List<WELVAVEX.Character> selectCharList, object[] ReqParams = null)
+	public void GameStartReq(int dungeonMode, List<WELVAVEX.Character> selectCharList, params object[] ReqParams)
 	{
 		GamedataManager.SetDungeonMode(dungeonMode);
 		NetdataManager.SetGameEndState(Define.GAME_END_STATE.STATE_NONE);
@@ -2034,7 +2034,7 @@ public class LDNetworkManager : NetworkManager
 
 	}
 
-	public void ShopGetGoodsReqByCategoryGroup(int categoryGroup, int isRefresh)
+	public void ShopGetGoodsReqByCategoryGroup(int categoryGroup, int isRefresh = 0)
 	{
 		RowDataContainer.ShopCategory.DataSegment[] datasegslot = TableManager.GetShopCategoryByCategoryGroup(categoryGroup);
 		for(int i=0;i<datasegslot.Length;i++)

@@ -1601,7 +1601,7 @@ public class LDPlayerController : LDController
         return fResultDamage;
     }
 
-    public void PlayDie(int iKillerGroupIdx, long lKillerSkillID, bool bForce = false)
+    public void PlayDie(int iKillerGroupIdx = 0, long lKillerSkillID = 0L, bool bForce = false)
     {
         // 죽일 수 있습니다.
         if (Singleton<GameManager>.instance.GamedataManager.GetReplayFuncStyle() == 0 && bForce == false)

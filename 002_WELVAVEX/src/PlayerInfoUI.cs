@@ -378,7 +378,7 @@ public class PlayerInfoUI : MonoBehaviour
 		}
 	}
 
-	public static Vector3 WorldToUIPosition( Vector3 worldobject, Transform uitr, float depth )
+	public static Vector3 WorldToUIPosition( Vector3 worldobject, Transform uitr, float depth = 0.0f )
 	{
 		if( Camera.main == null )
 			return Variable.GetVector3( 0.0f,0.0f,0.0f );

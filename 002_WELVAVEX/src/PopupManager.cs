@@ -76,7 +76,7 @@ public class PopupManager
     /// bExceptPrefix defaults to true, which drops the "Network ERROR" prefix; pass false to show
     /// it. The OK button quits.
     /// </summary>
-    public void ShowMessageByBaseNetworkError(string Msg, string title, bool bExceptPrefix = true)
+    public void ShowMessageByBaseNetworkError(string Msg, string title = "", bool bExceptPrefix = true)
     {
         PopupData popupData = new PopupData();
         popupData.title = title;

@@ -240,7 +240,7 @@ public class RecommendCharacterPanel : BasePanel
 		}
 		else
 		{
-			Singleton<GameManager>.instance.PopupManager.ShowMessageByCode("SoulTower_Enter_Error", null);		
+			Singleton<GameManager>.instance.PopupManager.ShowMessageByCode("SoulTower_Enter_Error", (object[])null);		
 		}
 	}
 
@@ -264,7 +264,7 @@ public class RecommendCharacterPanel : BasePanel
 		}
 		else
 		{
-			Singleton<GameManager>.instance.PopupManager.ShowMessageByCode("SoulTower_Enter_Error", null);		
+			Singleton<GameManager>.instance.PopupManager.ShowMessageByCode("SoulTower_Enter_Error", (object[])null);		
 		}
 	}
 

@@ -1362,7 +1362,7 @@ public class ResultPanel : BasePanel
 		{
 			Singleton<GameManager>.instance.NetworkManager.SetTowerGameEndInfo(stageData.StageID, GameEndAck as WELVAVEX.EFTowerGameEnd.Ack);
 
-			string replayMapType = TableManager.GetDailyStageByValue(stageData.DungeonID).Attribute;
+			int replayMapType = TableManager.GetDailyStageByValue(stageData.DungeonID).Attribute;
 			if(Singleton<GameManager>.instance.GamedataManager.GetGameData().materialData != null && 
 			   Singleton<GameManager>.instance.GamedataManager.GetGameData().materialData.itemListData.ID != 0)
 			{	
@@ -1475,11 +1475,12 @@ public class ResultPanel : BasePanel
 		}
 		case (int)Mode_Dungeon_Server.Mode_FriendBoss:
 		{		
-			// A friend-boss game that was not cleared and ended with FRIENDBOSS_END goes to the
-			// main panel. Every other outcome returns to the friend-boss panel.
+			// A friend-boss game that was not cleared and ended from the pause menu's main button
+			// (END_TYPE_EXIT) goes to the main panel. Every other outcome returns to the friend-boss
+			// panel.
 			if(!(Singleton<GameManager>.instance.AppStateManager.stateBase as APP_STATE_GAME).GB.IsGameClear())
 			{
-				if(Singleton<GameManager>.instance.NetdataManager.GetGameEndState() == Exception.ErrorCode.FRIENDBOSS_END)
+				if(Singleton<GameManager>.instance.NetdataManager.GetGameEndState() == NetworkManager.GAME_END_TYPE.END_TYPE_EXIT)
 				{
 					object[] temp = {
 						"Lobby",

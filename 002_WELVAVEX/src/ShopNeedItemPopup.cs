@@ -96,7 +96,7 @@ public class ShopNeedItemPopup : ShopBasePopup
             Common_Item charitem = go.GetComponent<Common_Item>();
             // Abs turns a negative realIndex into a positive one. The check above only stops
             // indexes that are too large.
-            charitem.SetCurrency((long)CURRENCY_TYPE.CHAR_GRP, 0, charGrpList[Mathf.Abs(realIndex)], ICON_SPRITE_SIZE.SMALL_SPRITE, false, false, false);
+            charitem.SetCurrency((int)CURRENCY_TYPE.CHAR_GRP, 0, charGrpList[Mathf.Abs(realIndex)], ICON_SPRITE_SIZE.SMALL_SPRITE, false, false, false);
             charitem.itemNameGroup.SetActive(false);
         }
         else

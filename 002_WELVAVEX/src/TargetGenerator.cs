@@ -8,7 +8,7 @@ public class TargetGenerator
     /// Maps a table type name to a targeting class; unknown names fall back to TargetBase, which
     /// returns all living enemies.
     /// </summary>
-    public static TargetBase GenerateTarget(string TargetType, int TargetCount, string[] Values = null)
+    public static TargetBase GenerateTarget(string TargetType, int TargetCount = 1, string[] Values = null)
     {
         TargetBase ret = null;
 

@@ -62,7 +62,7 @@ public class TrainingSlotUpgradePanel : BasePanel
         // Re-checked at click time because the balance may have changed since the panel opened.
         if (!Singleton<GameManager>.instance.NetdataManager.CheckCurrency(nextTraining.Currency_Type, nextTraining.Upgrade_Price, 0))
         {
-            Singleton<GameManager>.instance.PopupManager.ShowMessageByCode("Not_Enough_Move_Shop", Util.GetCurrencyName(nextTraining.Currency_Type), Util.GetCurrencyName(nextTraining.Currency_Type),
+            Singleton<GameManager>.instance.PopupManager.ShowMessageByCode("Not_Enough_Move_Shop", new object[] { Util.GetCurrencyName(nextTraining.Currency_Type), Util.GetCurrencyName(nextTraining.Currency_Type) },
                 () =>
                 { Util.ShowCurrencyShop(nextTraining.Currency_Type); });
             return;

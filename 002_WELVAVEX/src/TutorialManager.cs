@@ -32,7 +32,7 @@ public class TutorialManager
     /// </summary>
     public void CheckTutorialByPanel(UI_PANEL panel)
     {
-        List<RowDataContainer.Guide.DataSegment> ListDatas = TableManager.GetGuideDatasByGrade(2);
+        RowDataContainer.Guide.DataSegment[] ListDatas = TableManager.GetGuideDatasByGrade(2);
         foreach (RowDataContainer.Guide.DataSegment guideData in ListDatas)
         {
             if (Singleton<GameManager>.instance.NetdataManager.GetGuide().list != null && Singleton<GameManager>.instance.NetdataManager.GetGuide().list.Contains(guideData.Index) == true) continue;
@@ -65,7 +65,7 @@ public class TutorialManager
         if (CheckGuideData(guidData, CurrentCheckType, StageID, LinkID, LinkEvent) == true) return true;
         else
         {
-            List<RowDataContainer.Guide.DataSegment> ListDatas = TableManager.GetGuideDatasByGrade(2);
+            RowDataContainer.Guide.DataSegment[] ListDatas = TableManager.GetGuideDatasByGrade(2);
             foreach (RowDataContainer.Guide.DataSegment guideData_Si in ListDatas)
             {
                 if (Singleton<GameManager>.instance.NetdataManager.GetGuide().list != null && Singleton<GameManager>.instance.NetdataManager.GetGuide().list.Contains(guideData_Si.Index) == true) continue;

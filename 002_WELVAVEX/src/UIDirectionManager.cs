@@ -674,7 +674,7 @@ public class UIDirectionManager : MonoBehaviour
     /// Reuses a smoothing component already on the slider, so calling again restarts it instead of
     /// stacking a second one.
     /// </summary>
-    public static void StartSliderSmoothValue(UISlider slider, float startValue, float endValue, float duration, bool _isFullShow = false)
+    public static void StartSliderSmoothValue(UISlider slider, float startValue, float endValue, float duration = 2f, bool _isFullShow = false)
     {
         UISliderSmoothValue var = slider.gameObject.GetComponent<UISliderSmoothValue>();
         if (var == null)
@@ -887,7 +887,7 @@ public class UIDirectionManager : MonoBehaviour
     }
 
     // UI용 이펙트 생성하는 함수 (카메라 뎁스조정 / 로컬좌표 / 로컬각도 / 스케일)
-    public static GameObject ShowUIEff(GameObject parent, GameObject NewEffect, Vector3 localPosition, Vector3 localEuler, float fScale, int OverDepth = 0)
+    public static GameObject ShowUIEff(GameObject parent, GameObject NewEffect, Vector3 localPosition, Vector3 localEuler, float fScale = 1f, int OverDepth = 0)
     {
         // The child is attached before the local transform is set, so the values below are
         // relative to parent.

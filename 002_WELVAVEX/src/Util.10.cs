@@ -660,7 +660,7 @@ public partial class Util
     /// <summary>
     /// 공용 www 오류 표시 함수
     /// </summary>
-    public static void ShowWWWError(string wwwError, int wwwErrorPopupType)
+    public static void ShowWWWError(string wwwError, int wwwErrorPopupType = 0)
     {
         string sErrorPopupCode = string.Empty; ;
 

@@ -406,7 +406,7 @@ public partial class Util
     /// A NONE type or NONE shine gives the empty icon. Shine TRUE picks _fx, or _s when superGrade
     /// is positive, and any other shine value picks the plain icon.
     /// </summary>
-    public static string GetJewelIconName(int jewelType, int shine, int superGrade)
+    public static string GetJewelIconName(int jewelType, int shine, int superGrade = 0)
     {
         if (jewelType == (int)JEWEL_TYPE.NONE || shine == (int)JewelIsShine.NONE)
             return "icon_big_jewel_empty";

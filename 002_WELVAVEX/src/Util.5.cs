@@ -5,7 +5,7 @@ public partial class Util {
     /// Params[0] as an int remaining count, so for those Params must be non-null with a boxed int
     /// first.
     /// </summary>
-    public static bool ShowCannotAbleVipButton(int vipAbleButtonType, object[] Params = null) {
+    public static bool ShowCannotAbleVipButton(int vipAbleButtonType, params object[] Params) {
         RowDataContainer.VIP.DataSegment myVip = Singleton<GameManager>.instance.NetdataManager.GetMyVipData();
         // Remaining-use types (1, 2, 8, 19, 13) pass while any use is left. Shop-renew and flag
         // types pass only when the tier's flag equals exactly 1.
@@ -427,7 +427,7 @@ public partial class Util {
     /// Replaces Otherlist's contents with its own items sorted by battle power. Pool entries are
     /// returned at the end, so no reference to them may outlive this call. Level 0 heroes score 0.
     /// </summary>
-    public static void SortCharBattlePoints(System.Collections.Generic.List<WELVAVEX.Character> Otherlist, bool isHigh) {
+    public static void SortCharBattlePoints(System.Collections.Generic.List<WELVAVEX.Character> Otherlist, bool isHigh = true) {
         System.Collections.Generic.List<Util.CharBattlePoints> pointsList = new System.Collections.Generic.List<Util.CharBattlePoints>();
         for (int i = 0; i < Otherlist.Count; i++) {
             Util.CharBattlePoints entry = Singleton<GameManager>.instance.LDPoolManager.GetPoolObject<Util.CharBattlePoints>();

@@ -9,7 +9,7 @@ public partial class Util {
     /// order is: unowned entries with enough soul stones, then owned ones, then null padding, then
     /// unowned entries short of soul stones.
     /// </summary>
-    public static List<LDCharacterProperty> SortCharacterInfo(List<LDCharacterProperty> baseList, UIToggle[] attributeSortList, SortOptionType1 option1, SortOptionType3 option2, bool IsClearBase, string type = "") {
+    public static List<LDCharacterProperty> SortCharacterInfo(List<LDCharacterProperty> baseList, UIToggle[] attributeSortList, SortOptionType1 option1, SortOptionType3 option2, bool IsClearBase = false, string type = "") {
         var createNewList = new List<LDCharacterProperty>();
         List<LDCharacterProperty> buyList = new List<LDCharacterProperty>();
         List<LDCharacterProperty> noneBuyMaxGradeList = new List<LDCharacterProperty>();
@@ -173,7 +173,7 @@ public partial class Util {
     /// == 1 unowned entries with enough stones, other unowned entries with enough stones, owned
     /// entries, null padding, then the entries short of stones (Hero == 1 first).
     /// </summary>
-    public static List<LDCharacterProperty> SortCharacterInfo(List<WELVAVEX.Character> charList, List<LDCharacterProperty> baseList, UIToggle[] attributeSortList, SortOptionType1 option1, SortOptionType3 option2, bool IsClearBase, string type = "") {
+    public static List<LDCharacterProperty> SortCharacterInfo(List<WELVAVEX.Character> charList, List<LDCharacterProperty> baseList, UIToggle[] attributeSortList, SortOptionType1 option1, SortOptionType3 option2, bool IsClearBase = false, string type = "") {
         var createNewList = new List<LDCharacterProperty>();
         var buyList = new List<LDCharacterProperty>();
         var buyMaxGradeList = new List<LDCharacterProperty>();

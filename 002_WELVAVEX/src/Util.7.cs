@@ -600,7 +600,7 @@ public partial class Util
     /// only once the character has a grade. With null data this returns a level 1, grade 0
     /// character.
     /// </summary>
-    public static Character GetDefaultCharacterInfo(int charGrp, Character data)
+    public static Character GetDefaultCharacterInfo(int charGrp, Character data = null)
     {
         Character tmpChar = new Character();
         tmpChar.charGrp = charGrp;

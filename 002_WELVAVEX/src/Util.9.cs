@@ -941,7 +941,7 @@ public partial class Util
     /// Size type 0 gives the small icons and 1 the big ones. Awake grade 0 shares one icon in both
     /// sizes. Anything else returns an empty string.
     /// </summary>
-    public static string GetSpiritAwakeGradeIcon(int awakeGrade, int awakeGradeSizeType)
+    public static string GetSpiritAwakeGradeIcon(int awakeGrade, int awakeGradeSizeType = 0)
     {
         if (awakeGradeSizeType == 0)
         {

@@ -121,6 +121,11 @@ public partial class Util
 		return (int)Math.Floor(diff.TotalSeconds);
 	}
 
+	public static void AttatchChild(GameObject child, GameObject parent)
+	{
+		AttatchChild(child, parent, Vector3.one);
+	}
+
 	public static void AttatchChild(GameObject child, GameObject parent, Vector3 scale)
 	{
 		child.transform.parent = parent.transform;
@@ -177,7 +182,7 @@ public partial class Util
 			return GetEquipPartDataResultValue(partsCategory, statValue, upgradeIndex, 1, 1);
 	}
 
-	public static float GetEquipPartDataResultValue(int partsCategory, int statValue, int upgradeIndex, int grade, int level)
+	public static float GetEquipPartDataResultValue(int partsCategory, int statValue, int upgradeIndex, int grade, int level = 0)
 	{
 		float retValue = 0f;
 		// Base value comes from the part status table for the given grade; a null row here throws,
@@ -445,7 +450,7 @@ public partial class Util
 		return retValue;
 	}
 
-	public static string GetJewelDataSubString(string jewelAbility, long jewelIdx, int superGrade)
+	public static string GetJewelDataSubString(string jewelAbility, long jewelIdx, int superGrade = 0)
 	{
 		return GetStatValueString(jewelAbility) + ": " + TypeConverter.GetValToTypeString(jewelAbility, GetJewelDataSubResultValue(jewelIdx, superGrade), true);
 	}

@@ -123,6 +123,15 @@ namespace UnityEngine
 		}
 	}
 
+	// Native crash reports of earlier runs; the stand-in never crashes natively, so there are none.
+	public sealed class CrashReport
+	{
+		public DateTime time;
+		public string text;
+		public static CrashReport[] reports { get { return new CrashReport[0]; } }
+		public void Remove() { }
+	}
+
 	public static class Debug
 	{
 		public static bool isDebugBuild

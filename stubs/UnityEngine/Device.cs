@@ -26,6 +26,13 @@ namespace UnityEngine
 		}
 	}
 
+	public static class AndroidJNI
+	{
+		public static IntPtr FindClass(string name) { return IntPtr.Zero; }
+		public static IntPtr GetStaticFieldID(IntPtr clazz, string name, string sig) { return IntPtr.Zero; }
+		public static int GetStaticIntField(IntPtr clazz, IntPtr fieldID) { return 0; }
+	}
+
 	public delegate void AndroidJavaRunnable();
 
 	public class AndroidJavaObject : IDisposable

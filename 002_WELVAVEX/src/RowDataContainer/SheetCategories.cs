@@ -25,4 +25,17 @@ namespace RowDataContainer
 			FriendBossRank	= 4,
 		}
 	}
+
+	public class CommonProperty
+	{
+		/// <summary>
+		/// Char_Type_ID Type_Class values: PC types fight on the dealer side, NPC types on the tanker
+		/// side (CHARACTER_TYPE_CLASS.DEALER and TANKER).
+		/// </summary>
+		public enum TYPE_CLASS
+		{
+			PC	= 1,
+			NPC	= 2,
+		}
+	}
 }

@@ -229,6 +229,12 @@ namespace RowDataContainer
             public int[] AdviceValue2 = new System.Int32[0];
             [ProtoMember(24)]
             public int Guild_D_Toll;
+            [ProtoMember(25)]
+            public int RecoveryMPType;
+            [ProtoMember(26)]
+            public float RecoveryMP;
+            [ProtoMember(27)]
+            public int Level_Theme;
             public override void SetFieldValueByName(string strName, object kValue)
             {
                 try {
@@ -362,6 +368,8 @@ namespace RowDataContainer
             public string Background;
             [ProtoMember(8)]
             public string Icon;
+            [ProtoMember(9)]
+            public int TimeLimit;
             public override void SetFieldValueByName(string strName, object kValue)
             {
                 try {

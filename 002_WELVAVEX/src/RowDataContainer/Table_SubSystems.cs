@@ -392,7 +392,7 @@ namespace RowDataContainer
             [ProtoMember(6)]
             public string Icon;
             [ProtoMember(7)]
-            public float Count;
+            public int Count;
             [ProtoMember(8)]
             public int DailyReward;
             [ProtoMember(9)]
@@ -401,6 +401,8 @@ namespace RowDataContainer
             public string DirectionValue;
             [ProtoMember(11)]
             public string DirectionValue2;
+            [ProtoMember(12)]
+            public int Condition1;
             public override void SetFieldValueByName(string strName, object kValue)
             {
                 try {
