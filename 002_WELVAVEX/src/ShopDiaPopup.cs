@@ -114,7 +114,7 @@ public class ShopDiaPopup : ShopBasePopup
         // NetdataManager.GetGoodsPrice.
         if (goodsData.Currency != (int)CURRENCY_TYPE.CRASH_CASH)
         {
-            Singleton<GameManager>.instance.UIManager.SetCurrencyCountLabel(currencyCountLabel, goodsData.Currency, (long)Singleton<GameManager>.instance.NetdataManager.GetGoodsPrice(goodsData));
+            Singleton<GameManager>.instance.UIManager.SetCurrencyCountLabel(currencyCountLabel, goodsData.Currency, Singleton<GameManager>.instance.NetdataManager.GetGoodsPrice(goodsData));
         }
         else
         {

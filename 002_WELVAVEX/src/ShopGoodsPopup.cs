@@ -38,8 +38,6 @@ public class ShopGoodsPopup : ShopBasePopup
 
         Singleton<GameManager>.instance.UIManager.SetIcon(currencyIconSprite, Util.GetCurrencyIconSpriteName(goodsData.Currency, 0, ICON_SPRITE_SIZE.SMALL_SPRITE));
       
-        // BuyID is passed only here. ShopDiaPopup leaves it out, and it also casts the price to
-        // long.
-        Singleton<GameManager>.instance.UIManager.SetCurrencyCountLabel(currencyCountLabel, goodsData.Currency, Singleton<GameManager>.instance.NetdataManager.GetGoodsPrice(goodsData), BuyID: goodsData.BuyID);
+        Singleton<GameManager>.instance.UIManager.SetCurrencyCountLabel(currencyCountLabel, goodsData.Currency, Singleton<GameManager>.instance.NetdataManager.GetGoodsPrice(goodsData));
         }
 }

@@ -78,7 +78,7 @@ namespace RowDataContainer
             [ProtoMember(7)]
             public int Upgrade_Price;
             [ProtoMember(8)]
-            public float Training_EXP_Period;
+            public int Training_EXP_Period;
             [ProtoMember(9)]
             public int Training_Ticket_EXP;
             [ProtoMember(10)]

@@ -119,6 +119,14 @@ namespace RowDataContainer
             public int Ancient_ReEnter;
             [ProtoMember(28)]
             public int Spirit_Sanctum;
+            [ProtoMember(29)]
+            public int VIP_RandomBox_View;
+            [ProtoMember(30)]
+            public int Multiple_Gold_Buy;
+            [ProtoMember(31)]
+            public int Auto_Battle;
+            [ProtoMember(32)]
+            public int Add_Flat_Things;
             public override void SetFieldValueByName(string strName, object kValue)
             {
                 try {

@@ -19,7 +19,7 @@ namespace WELVAVEX
 		public string name;
 		public int level;
 		public long exp;
-		public int points;
+		public long points;
 		public string master;
 		public int joinType;
 		public int joinNum;
