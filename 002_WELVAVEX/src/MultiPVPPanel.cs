@@ -122,7 +122,7 @@ public class MultiPVPPanel : BasePanel {
 			// Only characters with grade above zero are candidates, taken strongest first after
 			// the sort.
 			List<Character>	charList = new List<Character>();
-			foreach(Character	ch in GameManager.instance.NetdataManager.GetCharacterList().Values)
+			foreach(Character	ch in GameManager.instance.NetdataManager.GetCharacterList())
 			{
 				if(ch.grade > 0)
 				{
