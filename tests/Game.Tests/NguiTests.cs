@@ -103,4 +103,32 @@ public class NguiTests : IDisposable
 		Assert.Equal("e", goRow0.name);
 		Assert.Equal("b", goWrap.transform.GetChild(1).name);
 	}
+
+#if MAIL_WRITE_PANEL_BUILDS
+	// Kept out until MailWritePanel leaves the not-compiling-yet block (it needs BasePanel and
+	// GameManager); then drop the #if.
+	[Fact]
+	public void MailWritePanelCountsTypedCharactersAndItsSubmitCutsTheText()
+	{
+		GameObject goPanel = new GameObject("MailWritePanel");
+		goPanel.SetActive(false);
+		MailWritePanel kPanel = goPanel.AddComponent<MailWritePanel>();
+		kPanel.ContextInput = Child(goPanel, "ContextInput").AddComponent<UIInput>();
+		kPanel.CountLabel = Child(goPanel, "CountLabel").AddComponent<UILabel>();
+		goPanel.SetActive(true);
+		kPanel.Init(UI_PANEL.MAIL_WRITE_PANEL, null);
+
+		kPanel.ContextInput.value = "Hello there";
+		Assert.Equal("11 / 45", kPanel.CountLabel.text);
+
+		// The scene wires the input's submit to the panel's OnSubmit by name.
+		EventDelegate kSubmit = new EventDelegate();
+		kSubmit.Set(kPanel, "OnSubmit");
+		kPanel.ContextInput.onSubmit.Add(kSubmit);
+		kPanel.ContextInput.value = new string('x', 50);
+		kPanel.ContextInput.Submit();
+		Assert.Equal(45, kPanel.ContextInput.value.Length);
+		Assert.Equal("45 / 45", kPanel.CountLabel.text);
+	}
+#endif
 }
