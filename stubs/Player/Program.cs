@@ -1,7 +1,149 @@
-// The player: plays Unity's part for the game's classes. To be filled by the start issue.
+// The player: plays Unity's part for the game's classes. It starts the engine stand-in at the repository root,
+// loads the first scene and runs the frame loop on typed commands, one a line, from standard input or a file:
+//   frames N          runs N frames
+//   ui                the active objects under the UI roots, with label texts, sprite names and input values
+//   click PATH        a tap on the object at PATH (a path from a root, or its end)
+//   type PATH TEXT    sets the input at PATH to TEXT and submits it
+//   quit
+// Arguments: [command file] [--data DIR]; without --data the persistent data folder is a new temporary folder.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
 public static class Program
 {
-	public static void Main(string[] args)
+	public const string FirstScene = "Boot";
+
+	public static int Main(string[] args)
 	{
+		string strFile = null;
+		string strData = null;
+		for (int i = 0; i < args.Length; ++i)
+		{
+			if (args[i] == "--data" && i + 1 < args.Length)
+				strData = args[++i];
+			else
+				strFile = args[i];
+		}
+		bool bTemporary = strData == null;
+		if (bTemporary)
+			strData = Path.Combine(Path.GetTempPath(), "game-player-" + Guid.NewGuid().ToString("N"));
+		Start(FindRoot(), strData);
+		using (TextReader reader = strFile != null ? new StreamReader(strFile) : Console.In)
+		{
+			string strLine;
+			while ((strLine = reader.ReadLine()) != null && Execute(strLine, Console.Out))
+			{
+			}
+		}
+		UnityHost.Quit();
+		if (bTemporary)
+			Directory.Delete(strData, true);
+		return 0;
+	}
+
+	// The folder holding Scenes/ and Resources/: above the program, else the current one.
+	static string FindRoot()
+	{
+		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+		{
+			if (Directory.Exists(Path.Combine(dir.FullName, "Scenes")) && Directory.Exists(Path.Combine(dir.FullName, "Resources")))
+				return dir.FullName;
+		}
+		return Directory.GetCurrentDirectory();
+	}
+
+	public static void Start(string strRoot, string strData)
+	{
+		// The game's scripts, which the scenes name.
+		Assembly.Load("Game");
+		UnityHost.Init(strRoot, strData);
+		UnityHost.LoadScene(FirstScene);
+	}
+
+	// Runs one command line and prints its result; false after quit.
+	public static bool Execute(string strLine, TextWriter output)
+	{
+		string[] astrWords = strLine.Trim().Split(new char[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+		if (astrWords.Length == 0)
+			return true;
+		string strArgument = astrWords.Length > 1 ? astrWords[1].Trim() : "";
+		switch (astrWords[0])
+		{
+			case "frames":
+				int iCount;
+				if (!int.TryParse(strArgument, NumberStyles.Integer, CultureInfo.InvariantCulture, out iCount))
+					iCount = 1;
+				for (int i = 0; i < iCount && !UnityHost.QuitRequested; ++i)
+					UnityHost.RunFrame();
+				output.WriteLine("ran " + iCount + " frames, scene " + Application.loadedLevelName + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture));
+				break;
+			case "ui":
+				foreach (UIRoot root in Object.FindObjectsOfType<UIRoot>())
+					Print(root.transform, 0, output);
+				break;
+			case "click":
+				GameObject goClick = Find(strArgument);
+				if (goClick == null)
+					output.WriteLine("no object at " + strArgument);
+				else
+					output.WriteLine((UICamera.Click(goClick) ? "clicked " : "takes no input: ") + strArgument);
+				break;
+			case "type":
+				string[] astrParts = strArgument.Split(new char[] { ' ' }, 2);
+				GameObject goInput = Find(astrParts[0]);
+				UIInput input = goInput != null ? goInput.GetComponent<UIInput>() : null;
+				if (input == null)
+				{
+					output.WriteLine("no input at " + astrParts[0]);
+					break;
+				}
+				input.value = astrParts.Length > 1 ? astrParts[1] : "";
+				input.Submit();
+				output.WriteLine("typed " + input.value + " into " + astrParts[0]);
+				break;
+			case "quit":
+				UnityHost.Quit();
+				return false;
+			default:
+				output.WriteLine("unknown command " + astrWords[0] + " (frames N, ui, click PATH, type PATH TEXT, quit)");
+				break;
+		}
+		return true;
+	}
+
+	// The object at a path from a root, else the first active object whose path ends with it.
+	static GameObject Find(string strPath)
+	{
+		return UnityHost.Find(strPath) ?? GameObject.Find(strPath);
+	}
+
+	static void Print(Transform t, int iDepth, TextWriter output)
+	{
+		GameObject go = t.gameObject;
+		if (!go.activeSelf || (go.hideFlags & HideFlags.HideInHierarchy) != 0)
+			return;
+		string strLine = new string(' ', iDepth * 2) + go.name;
+		UILabel label = go.GetComponent<UILabel>();
+		if (label != null)
+			strLine += " \"" + label.text + "\"";
+		UISprite sprite = go.GetComponent<UISprite>();
+		if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
+			strLine += " [" + sprite.spriteName + "]";
+		UIInput input = go.GetComponent<UIInput>();
+		if (input != null)
+			strLine += " input \"" + input.value + "\"";
+		UIToggle toggle = go.GetComponent<UIToggle>();
+		if (toggle != null)
+			strLine += toggle.value ? " on" : " off";
+		UIProgressBar bar = go.GetComponent<UIProgressBar>();
+		if (bar != null)
+			strLine += " value " + bar.value.ToString("0.##", CultureInfo.InvariantCulture);
+		output.WriteLine(strLine);
+		for (int i = 0; i < t.childCount; ++i)
+			Print(t.GetChild(i), iDepth + 1, output);
 	}
 }

@@ -6,6 +6,9 @@
 //   - a line reads   [!]Name[: Component, Component, ...]
 //     '!' makes the object start inactive; components are type names (namespace-qualified or plain), looked up in
 //     every loaded assembly (engine, UI stand-ins, the game); an unknown name is logged and skipped;
+//   - a line reading   .field = value   gives a serialized field of the object above it (its first component that has
+//     the field) its value as the prefab would hold it: text, number, true/false or enum member name as such, an
+//     array, list or serializable class as JSON (enum members by name);
 //   - a scene may have several top-level lines (its root objects); a prefab has one, its root, which takes the
 //     file's name.
 // Example:
@@ -21,7 +24,11 @@
 // every live script; index is the scene's place among the sorted Scenes/*.scene names (-1 when it has no file).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 
 namespace UnityEngine
 {
@@ -105,6 +112,39 @@ namespace UnityEngine
 			return ltRoots[0];
 		}
 
+		// ".field = value" of a placeholder line, set on the first component of go that has the field.
+		static void SetField(GameObject go, string strSetting, string strFile)
+		{
+			int iEquals = strSetting.IndexOf('=');
+			string strField = (iEquals < 0 ? strSetting : strSetting.Substring(0, iEquals)).Trim();
+			string strValue = iEquals < 0 ? "" : strSetting.Substring(iEquals + 1).Trim();
+			foreach (Component c in go.m_ltComponents)
+			{
+				for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+				{
+					FieldInfo f = t.GetField(strField, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+					if (f == null)
+						continue;
+					f.SetValue(c, Parse(f.FieldType, strValue));
+					return;
+				}
+			}
+			Debug.LogWarning(Path.GetFileName(strFile) + ": " + go.name + " has no field named " + strField);
+		}
+
+		static readonly JsonSerializerOptions s_kJsonOptions = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
+
+		static object Parse(Type t, string strValue)
+		{
+			if (t == typeof(string))
+				return strValue;
+			if (t.IsEnum)
+				return Enum.Parse(t, strValue);
+			if (t.IsPrimitive)
+				return Convert.ChangeType(strValue, t, CultureInfo.InvariantCulture);
+			return JsonSerializer.Deserialize(strValue, t, s_kJsonOptions);
+		}
+
 		// Builds the objects of a placeholder file as assets (outside the world, no messages yet) and returns the roots.
 		static List<GameObject> Build(string strFile)
 		{
@@ -117,6 +157,11 @@ namespace UnityEngine
 				string strTrimmed = strLine.Trim();
 				if (strTrimmed.Length == 0 || strTrimmed.StartsWith("#"))
 					continue;
+				if (strTrimmed.StartsWith(".") && ltStack.Count > 0)
+				{
+					SetField(ltStack[ltStack.Count - 1], strTrimmed.Substring(1), strFile);
+					continue;
+				}
 				int iDepth = 0;
 				while (strLine[iDepth] == '\t')
 					++iDepth;
