@@ -7,8 +7,9 @@
 //     '!' makes the object start inactive; components are type names (namespace-qualified or plain), looked up in
 //     every loaded assembly (engine, UI stand-ins, the game); an unknown name is logged and skipped;
 //   - a line reading   .field = value   gives a serialized field of the object above it (its first component that has
-//     the field) its value as the prefab would hold it: text, number, true/false or enum member name as such, an
-//     array, list or serializable class as JSON (enum members by name);
+//     the field) its value as the prefab would hold it: text, number, true/false or enum member name as such; for an
+//     object or component, its path of names below that object (made blank where no line names it); an array or list
+//     of these as a JSON array of paths; any other array, list or serializable class as JSON (enum members by name);
 //   - a scene may have several top-level lines (its root objects); a prefab has one, its root, which takes the
 //     file's name.
 // Example:
@@ -125,7 +126,7 @@ namespace UnityEngine
 					FieldInfo f = t.GetField(strField, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
 					if (f == null)
 						continue;
-					f.SetValue(c, Parse(f.FieldType, strValue));
+					f.SetValue(c, Parse(go, f.FieldType, strValue));
 					return;
 				}
 			}
@@ -134,7 +135,7 @@ namespace UnityEngine
 
 		static readonly JsonSerializerOptions s_kJsonOptions = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
 
-		static object Parse(Type t, string strValue)
+		static object Parse(GameObject go, Type t, string strValue)
 		{
 			if (t == typeof(string))
 				return strValue;
@@ -142,7 +143,38 @@ namespace UnityEngine
 				return Enum.Parse(t, strValue);
 			if (t.IsPrimitive)
 				return Convert.ChangeType(strValue, t, CultureInfo.InvariantCulture);
+			if (typeof(Object).IsAssignableFrom(t))
+				return Reference(go, t, strValue);
+			Type tElement = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+			if (tElement != null && typeof(Object).IsAssignableFrom(tElement))
+			{
+				string[] astrPaths = JsonSerializer.Deserialize<string[]>(strValue);
+				Array a = Array.CreateInstance(tElement, astrPaths.Length);
+				for (int i = 0; i < astrPaths.Length; ++i)
+					a.SetValue(astrPaths[i] == null ? null : Reference(go, tElement, astrPaths[i]), i);
+				return t.IsArray ? a : Activator.CreateInstance(t, a);
+			}
 			return JsonSerializer.Deserialize(strValue, t, s_kJsonOptions);
+		}
+
+		// The object at a path of names below go (made blank where missing), or its component of type t.
+		static Object Reference(GameObject go, Type t, string strPath)
+		{
+			Transform kAt = go.transform;
+			foreach (string strName in strPath.Split('/'))
+			{
+				Transform kChild = kAt.Find(strName);
+				if (kChild == null)
+				{
+					kChild = new GameObject(strName, false).transform;
+					kChild.m_kParent = kAt;
+					kAt.m_ltChildren.Add(kChild);
+				}
+				kAt = kChild;
+			}
+			if (t == typeof(GameObject))
+				return kAt.gameObject;
+			return kAt.GetComponent(t) ?? kAt.gameObject.AddComponent(t);
 		}
 
 		// Builds the objects of a placeholder file as assets (outside the world, no messages yet) and returns the roots.
@@ -151,6 +183,7 @@ namespace UnityEngine
 			List<GameObject> ltRoots = new List<GameObject>();
 			List<GameObject> ltStack = new List<GameObject>();
 			List<Component> ltNamed = new List<Component>();
+			List<KeyValuePair<GameObject, string>> ltSettings = new List<KeyValuePair<GameObject, string>>();
 			foreach (string strRaw in File.ReadAllLines(strFile))
 			{
 				string strLine = strRaw.TrimEnd();
@@ -159,7 +192,7 @@ namespace UnityEngine
 					continue;
 				if (strTrimmed.StartsWith(".") && ltStack.Count > 0)
 				{
-					SetField(ltStack[ltStack.Count - 1], strTrimmed.Substring(1), strFile);
+					ltSettings.Add(new KeyValuePair<GameObject, string>(ltStack[ltStack.Count - 1], strTrimmed.Substring(1)));
 					continue;
 				}
 				int iDepth = 0;
@@ -198,6 +231,8 @@ namespace UnityEngine
 						ltNamed.Add(go.AddComponent(type));
 				}
 			}
+			foreach (KeyValuePair<GameObject, string> kv in ltSettings)
+				SetField(kv.Key, kv.Value, strFile);
 			foreach (Component c in ltNamed)
 				Cloner.FillBlankFields(c);
 			if (strFile.EndsWith(".prefab") && ltRoots.Count > 0)
