@@ -14,7 +14,7 @@ namespace GameServer
 		public const int Energy = 8;
 	}
 
-	public class Player
+	public partial class Player
 	{
 		// What a new account starts with: character groups (Char_List Evolution_Group_Index) and
 		// currencies by type.

@@ -1,5 +1,6 @@
 // Stands in for the game server: the message registry. Each feature file holds a static class with
-// one public static method per message name taking a Call; list the class in ltFeatures to add it.
+// one public static method per message name taking a Call; every class whose name ends in
+// "Handlers" is registered.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -62,21 +63,17 @@ namespace GameServer
 
 	public static class Registry
 	{
-		static readonly Type[] ltFeatures =
-		{
-			typeof(LoginHandlers),
-			typeof(LobbyHandlers),
-			typeof(ChatHandlers),
-			typeof(GuestBookHandlers),
-		};
-
 		static readonly Dictionary<string, MethodInfo> dicHandlers = Collect();
 
 		static Dictionary<string, MethodInfo> Collect()
 		{
 			Dictionary<string, MethodInfo> dicFound = new Dictionary<string, MethodInfo>();
-			foreach (Type kType in ltFeatures)
+			foreach (Type kType in typeof(Registry).Assembly.GetTypes())
 			{
+				if (!kType.Name.EndsWith("Handlers"))
+				{
+					continue;
+				}
 				foreach (MethodInfo kMethod in kType.GetMethods(BindingFlags.Public | BindingFlags.Static))
 				{
 					ParameterInfo[] ltParams = kMethod.GetParameters();

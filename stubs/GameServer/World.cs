@@ -12,7 +12,7 @@ namespace GameServer
 		public Player kPlayer;
 	}
 
-	public class World
+	public partial class World
 	{
 		public readonly object kLock = new object();
 		public Settings kSettings;
