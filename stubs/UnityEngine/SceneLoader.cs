@@ -6,6 +6,10 @@
 //   - a line reads   [!]Name[: Component, Component, ...]
 //     '!' makes the object start inactive; components are type names (namespace-qualified or plain), looked up in
 //     every loaded assembly (engine, UI stand-ins, the game); an unknown name is logged and skipped;
+//   - a line reading   .field = value   gives a serialized field of the object above it (its first component that has
+//     the field) its value as the prefab would hold it: text, number, true/false or enum member name as such; for an
+//     object or component, its path of names below that object (made blank where no line names it); an array or list
+//     of these as a JSON array of paths; any other array, list or serializable class as JSON (enum members by name);
 //   - a scene may have several top-level lines (its root objects); a prefab has one, its root, which takes the
 //     file's name.
 // Example:
@@ -21,7 +25,11 @@
 // every live script; index is the scene's place among the sorted Scenes/*.scene names (-1 when it has no file).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 
 namespace UnityEngine
 {
@@ -105,18 +113,88 @@ namespace UnityEngine
 			return ltRoots[0];
 		}
 
+		// ".field = value" of a placeholder line, set on the first component of go that has the field.
+		static void SetField(GameObject go, string strSetting, string strFile)
+		{
+			int iEquals = strSetting.IndexOf('=');
+			string strField = (iEquals < 0 ? strSetting : strSetting.Substring(0, iEquals)).Trim();
+			string strValue = iEquals < 0 ? "" : strSetting.Substring(iEquals + 1).Trim();
+			foreach (Component c in go.m_ltComponents)
+			{
+				for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+				{
+					FieldInfo f = t.GetField(strField, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+					if (f == null)
+						continue;
+					f.SetValue(c, Parse(go, f.FieldType, strValue));
+					return;
+				}
+			}
+			Debug.LogWarning(Path.GetFileName(strFile) + ": " + go.name + " has no field named " + strField);
+		}
+
+		static readonly JsonSerializerOptions s_kJsonOptions = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
+
+		static object Parse(GameObject go, Type t, string strValue)
+		{
+			if (t == typeof(string))
+				return strValue;
+			if (t.IsEnum)
+				return Enum.Parse(t, strValue);
+			if (t.IsPrimitive)
+				return Convert.ChangeType(strValue, t, CultureInfo.InvariantCulture);
+			if (typeof(Object).IsAssignableFrom(t))
+				return Reference(go, t, strValue);
+			Type tElement = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+			if (tElement != null && typeof(Object).IsAssignableFrom(tElement))
+			{
+				string[] astrPaths = JsonSerializer.Deserialize<string[]>(strValue);
+				Array a = Array.CreateInstance(tElement, astrPaths.Length);
+				for (int i = 0; i < astrPaths.Length; ++i)
+					a.SetValue(astrPaths[i] == null ? null : Reference(go, tElement, astrPaths[i]), i);
+				return t.IsArray ? a : Activator.CreateInstance(t, a);
+			}
+			return JsonSerializer.Deserialize(strValue, t, s_kJsonOptions);
+		}
+
+		// The object at a path of names below go (made blank where missing), or its component of type t.
+		static Object Reference(GameObject go, Type t, string strPath)
+		{
+			Transform kAt = go.transform;
+			foreach (string strName in strPath.Split('/'))
+			{
+				Transform kChild = kAt.Find(strName);
+				if (kChild == null)
+				{
+					kChild = new GameObject(strName, false).transform;
+					kChild.m_kParent = kAt;
+					kAt.m_ltChildren.Add(kChild);
+				}
+				kAt = kChild;
+			}
+			if (t == typeof(GameObject))
+				return kAt.gameObject;
+			return kAt.GetComponent(t) ?? kAt.gameObject.AddComponent(t);
+		}
+
 		// Builds the objects of a placeholder file as assets (outside the world, no messages yet) and returns the roots.
 		static List<GameObject> Build(string strFile)
 		{
 			List<GameObject> ltRoots = new List<GameObject>();
 			List<GameObject> ltStack = new List<GameObject>();
 			List<Component> ltNamed = new List<Component>();
+			List<KeyValuePair<GameObject, string>> ltSettings = new List<KeyValuePair<GameObject, string>>();
 			foreach (string strRaw in File.ReadAllLines(strFile))
 			{
 				string strLine = strRaw.TrimEnd();
 				string strTrimmed = strLine.Trim();
 				if (strTrimmed.Length == 0 || strTrimmed.StartsWith("#"))
 					continue;
+				if (strTrimmed.StartsWith(".") && ltStack.Count > 0)
+				{
+					ltSettings.Add(new KeyValuePair<GameObject, string>(ltStack[ltStack.Count - 1], strTrimmed.Substring(1)));
+					continue;
+				}
 				int iDepth = 0;
 				while (strLine[iDepth] == '\t')
 					++iDepth;
@@ -153,6 +231,8 @@ namespace UnityEngine
 						ltNamed.Add(go.AddComponent(type));
 				}
 			}
+			foreach (KeyValuePair<GameObject, string> kv in ltSettings)
+				SetField(kv.Key, kv.Value, strFile);
 			foreach (Component c in ltNamed)
 				Cloner.FillBlankFields(c);
 			if (strFile.EndsWith(".prefab") && ltRoots.Count > 0)
