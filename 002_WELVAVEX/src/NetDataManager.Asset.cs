@@ -9,9 +9,17 @@ public partial class NetDataManager
 {
 	#region Currencies
 
+	// Currencies held per item, character or shop category; the others ignore the value (a goods'
+	// BuyID names none for them).
+	static bool IsValuedCurrency(long lCurrency)
+	{
+		return lCurrency == CURRENCY.ITEM || lCurrency == CURRENCY.SOUL_STONE || lCurrency == CURRENCY.GOODS_FREE_TICKET
+			|| lCurrency == CURRENCY.GAIN_CHR || lCurrency == CURRENCY.GAIN_CHR_EX;
+	}
+
 	static string CurrencyKey(long lCurrency, long lValue)
 	{
-		return lCurrency + ":" + lValue;
+		return lCurrency + ":" + (IsValuedCurrency(lCurrency) ? lValue : 0);
 	}
 
 	/// <summary>
@@ -32,7 +40,7 @@ public partial class NetDataManager
 				return kCharacter.soulStone;
 			}
 		}
-		if (lValue == 0 && netData.dicTimeGenAsset.ContainsKey((int)lCurrency))
+		if (!IsValuedCurrency(lCurrency) && netData.dicTimeGenAsset.ContainsKey((int)lCurrency))
 		{
 			return GetTimeGetAssetCount(lCurrency);
 		}
@@ -102,8 +110,13 @@ public partial class NetDataManager
 			EventListener.TriggerEvent("UpdateGoodsFreeTicket");
 		}
 		Account.TimeGenAsset kTimeGen;
-		if (lValue == 0 && netData.dicTimeGenAsset.TryGetValue(iCurrency, out kTimeGen))
+		RowDataContainer.Currency_Charge.DataSegment kCharge;
+		int iRefills = GetTimeGenRefills(iCurrency, out kTimeGen, out kCharge);
+		if (kTimeGen != null)
 		{
+			// The server's count holds the refills since the last one, and the timer runs on; at
+			// the cap it was stopped and starts now.
+			kTimeGen.date = kCharge != null && kTimeGen.count >= kCharge.Stack_Max ? GetServerTime() : kTimeGen.date.AddSeconds((double)iRefills * (kCharge == null ? 0 : kCharge.Charge_Time));
 			kTimeGen.count = iRemain;
 		}
 	}

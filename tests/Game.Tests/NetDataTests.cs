@@ -1,0 +1,174 @@
+#if GAME_MANAGER_BUILDS
+// Waits for NetDataManager.cs and GameManager.cs to leave the not-compiling-yet block; then drop
+// the #if.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using RowDataContainer;
+using UnityEngine;
+using WELVAVEX;
+using Xunit;
+
+/// <summary>
+/// The player's server data as the network callbacks store it (the server's answers decoded as
+/// they decode them) and as the game's screens ask for it.
+/// </summary>
+public class NetDataTests
+{
+	static Repository kTables;
+
+	static string FindRoot()
+	{
+		string strDirectory = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(strDirectory, "Game.sln")))
+			strDirectory = Path.GetDirectoryName(strDirectory);
+		return strDirectory;
+	}
+
+	static string NewFolder()
+	{
+		string strFolder = Path.Combine(Path.GetTempPath(), "netdata-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(strFolder);
+		return strFolder;
+	}
+
+	// Tables of the shipped sources, with the diamond shop's first-purchase offer (account limit 1)
+	// beside its plain goods.
+	static Repository BuildTables()
+	{
+		string strRoot = FindRoot(), strSources = NewFolder(), strOut = NewFolder();
+		foreach (string strFile in Directory.GetFiles(Path.Combine(strRoot, "Data", "Tables"), "*.csv", SearchOption.AllDirectories))
+		{
+			string strTarget = Path.Combine(strSources, Path.GetRelativePath(Path.Combine(strRoot, "Data", "Tables"), strFile));
+			Directory.CreateDirectory(Path.GetDirectoryName(strTarget));
+			File.Copy(strFile, strTarget);
+		}
+		string strShop = Path.Combine(strSources, "Table_Shop");
+		File.AppendAllLines(Path.Combine(strShop, "Goods.csv"), new[]
+		{
+			"1,41,1,3,1,First Diamonds,1,First Diamonds,2,1,41,icon_dia,-,-,0,first purchase,0,1",
+			"0,42,2,3,1,Diamonds,1,Diamonds,2,3,42,icon_dia,-,-,0,diamonds,0,1",
+		});
+		File.AppendAllLines(Path.Combine(strShop, "ShopCategory.csv"), new[] { "3,1,2,1,3,0" });
+		Assert.Equal(0, TableTool.Main(new[] { "build", strSources, strOut, "KOR" }));
+		UnityHost.Init(strRoot, NewFolder());
+		Repository kRepository = new Repository();
+		foreach (string strTable in kRepository.GetTableNamesToArray())
+			Assert.True(kRepository.LoadTableFromPath(strOut, Path.GetFileNameWithoutExtension(strTable)));
+		return kRepository;
+	}
+
+	// The game with the test tables and nothing yet stored or sent.
+	static GameManager Game()
+	{
+		if (kTables == null)
+			kTables = BuildTables();
+		GameManager kGame = Singleton<GameManager>.instance;
+		kGame.LDRepository.kRepository = kTables;
+		kGame.NetdataManager.Init();
+		return kGame;
+	}
+
+	[Fact]
+	public void LoginAccountAndCharacterAnswersFeedLevelExpAndCharacterList()
+	{
+		NetDataManager kNetData = Game().NetdataManager;
+
+		// LoginPanel.AccountData
+		kNetData.SetAccount(NJson.Decode<EFAccountData.Ack>("{\"result\":\"success\",\"account\":{\"uid\":7,\"nick\":\"Tester\",\"level\":3,"
+			+ "\"exp\":450,\"charGrps\":[101,102],\"assets\":[{\"currency\":1,\"value\":0,\"count\":500,\"remain\":500}]}}").account);
+
+		Assert.Equal(7, kNetData.GetAccountUID());
+		Assert.Equal(3, kNetData.GetAccLevel());
+		Assert.Equal(500, kNetData.GetAccGold());
+		// Account_Level: level 3 is reached at 300 exp and level 4 at 600.
+		Assert.Equal(50f, kNetData.GetAccExpPercent());
+		// What LDNetworkManager.CharacterListReq asks the server for.
+		Assert.Equal(new[] { 101, 102 }, kNetData.GetCharacterGroupIndexList());
+
+		// LDNetworkManager.CharacterList
+		kNetData.SetCharacterList(NJson.Decode<EFCharacterDetail.Ack>("{\"result\":\"success\",\"characters\":{"
+			+ "\"101\":{\"charGrp\":101,\"grade\":2,\"level\":5},\"102\":{\"charGrp\":102,\"grade\":0,\"soulStone\":4}}}").characters);
+
+		Assert.Equal(new List<int> { 101, 102 }, kNetData.GetCharacterList().ConvertAll(x => x.charGrp));
+		Assert.Equal(5, kNetData.GetCharacter(101).level);
+		// Grade 0: only the character's soul stones are held.
+		Assert.Equal(new[] { "101" }, new List<string>(kNetData.GetUseAbleCharacterList().Keys));
+		Assert.Equal(4, kNetData.GetCurrency(CURRENCY.SOUL_STONE, 102));
+	}
+
+	[Fact]
+	public void PriceThePlayerCannotPayShowsRefusedUntilTheCurrencyArrives()
+	{
+		NetDataManager kNetData = Game().NetdataManager;
+		kNetData.SetAccount(NJson.Decode<Account>("{\"uid\":7,\"assets\":[{\"currency\":2,\"value\":0,\"count\":49,\"remain\":49}]}"));
+		UIManager kUI = new GameObject("UI").AddComponent<UIManager>();
+		UILabel kPrice = new GameObject("Price").AddComponent<UILabel>();
+		Color kPayable = kPrice.color;
+
+		Assert.False(kNetData.CheckCurrency(CURRENCY.DIAMOND, 50));
+		kUI.SetCurrencyCountLabel(kPrice, CURRENCY.DIAMOND, 50);
+		Assert.Equal(Variable.GetColor(255, 36, 36), kPrice.color);
+
+		// A purchase's answer leaves 50 diamonds; the goods' buy value (its BuyID) names no item.
+		kNetData.SetAssetInfo(NJson.Decode<Asset>("{\"currency\":2,\"value\":0,\"count\":1,\"remain\":50}"));
+		Assert.True(kNetData.CheckCurrency(CURRENCY.DIAMOND, 50, 41));
+		kUI.SetCurrencyCountLabel(kPrice, CURRENCY.DIAMOND, 50);
+		Assert.Equal(kPayable, kPrice.color);
+		UnityEngine.Object.Destroy(kUI.gameObject);
+		UnityEngine.Object.Destroy(kPrice.gameObject);
+	}
+
+	[Fact]
+	public void ServerTimeRunsOnRealTimeWithTheServerGroupOffset()
+	{
+		NetDataManager kNetData = Game().NetdataManager;
+		DateTime kServer = new DateTime(2024, 3, 1, 10, 0, 0);
+
+		// Every successful answer's time (NetworkManager), then EFUserServerListIn's offset in
+		// milliseconds (LoginPanel).
+		kNetData.SetServerTime(kServer);
+		Assert.Equal(kServer, kNetData.GetServerTime());
+		kNetData.SetTimeOffset(2 * 60 * 60 * 1000);
+		UnityHost.RunFrame(1.5f);
+
+		Assert.Equal(kServer.AddHours(2).AddSeconds(1.5), kNetData.GetServerTime());
+	}
+
+	// Hears the shop's purchase-limit event, which is keyed by the handler's name.
+	class LimitListener
+	{
+		public int iCount;
+
+		public void BuyGoodsAccLimit()
+		{
+			iCount++;
+		}
+	}
+
+	[Fact]
+	public void FirstPurchaseOfferGivesWayToThePlainGoodsOnceItsLimitIsUsed()
+	{
+		NetDataManager kNetData = Game().NetdataManager;
+		Goods.DataSegment kFirst = TableManager.GetGoodsByIndex(41);
+		LimitListener kListener = new LimitListener();
+		EventListener.RegistEvent(kListener.BuyGoodsAccLimit);
+
+		Assert.True(kNetData.IsAbleBuyGoods(kFirst.Account_Limit));
+		Assert.Equal(41, kNetData.GetGoodsByBuyAble_AccLimit(3, 1).Index);
+		// Nothing bought yet: the category's sell count.
+		Assert.Equal(1, kNetData.GetAbleBuyGoodsCount(kFirst));
+
+		// LDNetworkManager.ShopBuyCallback
+		EFShopBuyGoods.Ack kAck = NJson.Decode<EFShopBuyGoods.Ack>("{\"result\":\"success\",\"category\":3,\"idx\":41,\"limit\":{\"count\":0}}");
+		kNetData.BuyGoodsAccLimit(kAck.category, kAck.idx, kAck.limit, true);
+		EventListener.RemoveEvent(kListener.BuyGoodsAccLimit);
+
+		Assert.Equal(1, kListener.iCount);
+		Assert.False(kNetData.IsAbleBuyGoods(kFirst.Account_Limit));
+		Assert.Equal(0, kNetData.GetAbleBuyGoodsCount(kFirst));
+		Assert.Equal(42, kNetData.GetGoodsByBuyAble_AccLimit(3, 1).Index);
+		Assert.Equal(int.MaxValue, kNetData.GetAbleBuyGoodsCount(TableManager.GetGoodsByIndex(42)));
+	}
+}
+#endif
