@@ -51,21 +51,21 @@ public class NetDataTests
 		});
 		File.AppendAllLines(Path.Combine(strShop, "ShopCategory.csv"), new[] { "3,1,2,1,3,0" });
 		Assert.Equal(0, TableTool.Main(new[] { "build", strSources, strOut, "KOR" }));
-		UnityHost.Init(strRoot, NewFolder());
 		Repository kRepository = new Repository();
 		foreach (string strTable in kRepository.GetTableNamesToArray())
 			Assert.True(kRepository.LoadTableFromPath(strOut, Path.GetFileNameWithoutExtension(strTable)));
 		return kRepository;
 	}
 
-	// The game with the test tables and nothing yet stored or sent.
+	// A fresh game (other tests reset the engine's world) with the test tables and nothing stored.
 	static GameManager Game()
 	{
 		if (kTables == null)
 			kTables = BuildTables();
-		GameManager kGame = Singleton<GameManager>.instance;
+		UnityHost.Init(FindRoot(), NewFolder());
+		GameManager kGame = new GameObject("GameManager").AddComponent<GameManager>();
+		Assert.Same(kGame, Singleton<GameManager>.instance);
 		kGame.LDRepository.kRepository = kTables;
-		kGame.NetdataManager.Init();
 		return kGame;
 	}
 
@@ -115,8 +115,6 @@ public class NetDataTests
 		Assert.True(kNetData.CheckCurrency(CURRENCY.DIAMOND, 50, 41));
 		kUI.SetCurrencyCountLabel(kPrice, CURRENCY.DIAMOND, 50);
 		Assert.Equal(kPayable, kPrice.color);
-		UnityEngine.Object.Destroy(kUI.gameObject);
-		UnityEngine.Object.Destroy(kPrice.gameObject);
 	}
 
 	[Fact]
