@@ -1,6 +1,3 @@
-#if GAME_MANAGER_BUILDS
-// Waits for NetDataManager.cs and GameManager.cs to leave the not-compiling-yet block; then drop
-// the #if.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -169,4 +166,3 @@ public class NetDataTests
 		Assert.Equal(int.MaxValue, kNetData.GetAbleBuyGoodsCount(TableManager.GetGoodsByIndex(42)));
 	}
 }
-#endif
