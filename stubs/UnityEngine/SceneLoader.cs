@@ -7,9 +7,13 @@
 //     '!' makes the object start inactive; components are type names (namespace-qualified or plain), looked up in
 //     every loaded assembly (engine, UI stand-ins, the game); an unknown name is logged and skipped;
 //   - a line reading   .field = value   gives a serialized field of the object above it (its first component that has
-//     the field) its value as the prefab would hold it: text, number, true/false or enum member name as such; for an
-//     object or component, its path of names below that object (made blank where no line names it); an array or list
-//     of these as a JSON array of paths; any other array, list or serializable class as JSON (enum members by name);
+//     the field) its value as the prefab would hold it:
+//       text, number, true/false or enum member name as such;
+//       an object or component: its path of names below that object, or below the file's root when it starts with
+//       '/' (made blank where no line names it), or '@' and the Resources path of a prefab;
+//       an asset (material, texture...): its Resources path (blank when no file is there);
+//       an array, list or serializable class: JSON, with serialized fields by name, enum members by name and objects
+//       and assets by path as above;
 //   - a scene may have several top-level lines (its root objects); a prefab has one, its root, which takes the
 //     file's name.
 // Example:
@@ -17,6 +21,8 @@
 //   UI Root: UIRoot
 //   	Camera: Camera, UICamera
 //   	!Popup: PopupPanel
+//   	.panelType = POPUP
+//   	.buttons = ["Buttons/Ok", "Buttons/Cancel"]
 // After building, each script of the game named in the file gets blank values for its empty serialized fields
 // (see Cloner.FillBlankFields): a GameObject or component field gets the child named after the field (a line
 // of the file can name it, and give it components) or else a new blank child with that name and component.
@@ -29,7 +35,7 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text.Json;
-using System.Text.Json.Serialization;
+using System.Text.Json.Nodes;
 
 namespace UnityEngine
 {
@@ -113,6 +119,8 @@ namespace UnityEngine
 			return ltRoots[0];
 		}
 
+		const BindingFlags FieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
 		// ".field = value" of a placeholder line, set on the first component of go that has the field.
 		static void SetField(GameObject go, string strSetting, string strFile)
 		{
@@ -121,19 +129,27 @@ namespace UnityEngine
 			string strValue = iEquals < 0 ? "" : strSetting.Substring(iEquals + 1).Trim();
 			foreach (Component c in go.m_ltComponents)
 			{
-				for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
-				{
-					FieldInfo f = t.GetField(strField, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-					if (f == null)
-						continue;
-					f.SetValue(c, Parse(go, f.FieldType, strValue));
-					return;
-				}
+				FieldInfo f = FindField(c.GetType(), strField);
+				if (f == null)
+					continue;
+				Type t = f.FieldType;
+				bool bPlain = t == typeof(string) || t.IsEnum || t.IsPrimitive || typeof(Object).IsAssignableFrom(t);
+				f.SetValue(c, bPlain ? Parse(go, t, strValue) : FromJson(go, t, JsonNode.Parse(strValue)));
+				return;
 			}
 			Debug.LogWarning(Path.GetFileName(strFile) + ": " + go.name + " has no field named " + strField);
 		}
 
-		static readonly JsonSerializerOptions s_kJsonOptions = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
+		static FieldInfo FindField(Type type, string strField)
+		{
+			for (Type t = type; t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(strField, FieldFlags);
+				if (f != null)
+					return f;
+			}
+			return null;
+		}
 
 		static object Parse(GameObject go, Type t, string strValue)
 		{
@@ -143,25 +159,61 @@ namespace UnityEngine
 				return Enum.Parse(t, strValue);
 			if (t.IsPrimitive)
 				return Convert.ChangeType(strValue, t, CultureInfo.InvariantCulture);
-			if (typeof(Object).IsAssignableFrom(t))
-				return Reference(go, t, strValue);
-			Type tElement = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
-			if (tElement != null && typeof(Object).IsAssignableFrom(tElement))
-			{
-				string[] astrPaths = JsonSerializer.Deserialize<string[]>(strValue);
-				Array a = Array.CreateInstance(tElement, astrPaths.Length);
-				for (int i = 0; i < astrPaths.Length; ++i)
-					a.SetValue(astrPaths[i] == null ? null : Reference(go, tElement, astrPaths[i]), i);
-				return t.IsArray ? a : Activator.CreateInstance(t, a);
-			}
-			return JsonSerializer.Deserialize(strValue, t, s_kJsonOptions);
+			return Reference(go, t, strValue);
 		}
 
-		// The object at a path of names below go (made blank where missing), or its component of type t.
+		// A JSON value as Unity's serialization would give it to a field of type t: objects by their serialized fields,
+		// arrays and lists by their items, engine objects by path.
+		static object FromJson(GameObject go, Type t, JsonNode kNode)
+		{
+			if (kNode == null)
+				return null;
+			if (kNode is JsonValue)
+				return Parse(go, t, kNode.GetValueKind() == JsonValueKind.String ? kNode.GetValue<string>() : kNode.ToJsonString());
+			Type tElement = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+			if (tElement != null)
+			{
+				JsonArray kArray = kNode.AsArray();
+				Array a = Array.CreateInstance(tElement, kArray.Count);
+				for (int i = 0; i < kArray.Count; ++i)
+					a.SetValue(FromJson(go, tElement, kArray[i]), i);
+				return t.IsArray ? a : Activator.CreateInstance(t, a);
+			}
+			object kValue = Activator.CreateInstance(t, true);
+			foreach (KeyValuePair<string, JsonNode> kv in kNode.AsObject())
+			{
+				FieldInfo f = FindField(t, kv.Key);
+				if (f != null)
+					f.SetValue(kValue, FromJson(go, f.FieldType, kv.Value));
+			}
+			return kValue;
+		}
+
+		// The object at a path of names below go, or below its root for a path starting with '/' (made blank where
+		// missing), or its component of type t; '@' and a Resources path names a prefab; an asset (material,
+		// texture...) is found by its Resources path, else blank.
 		static Object Reference(GameObject go, Type t, string strPath)
 		{
+			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t))
+			{
+				Object kAsset = Resources.Load(strPath, t) ?? (Object)Activator.CreateInstance(t, true);
+				kAsset.name = Path.GetFileName(strPath);
+				return kAsset;
+			}
+			if (strPath.StartsWith("@"))
+			{
+				GameObject goPrefab = Resources.Load(strPath.Substring(1), typeof(GameObject)) as GameObject;
+				if (goPrefab == null)
+					Debug.LogWarning("no prefab at Resources/" + strPath.Substring(1));
+				return goPrefab == null || t == typeof(GameObject) ? goPrefab : goPrefab.GetComponent(t);
+			}
 			Transform kAt = go.transform;
-			foreach (string strName in strPath.Split('/'))
+			if (strPath.StartsWith("/"))
+			{
+				while (kAt.m_kParent != null)
+					kAt = kAt.m_kParent;
+			}
+			foreach (string strName in strPath.Split('/', StringSplitOptions.RemoveEmptyEntries))
 			{
 				Transform kChild = kAt.Find(strName);
 				if (kChild == null)
