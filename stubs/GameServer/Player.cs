@@ -60,6 +60,7 @@ namespace GameServer
 			{
 				dicCharacters[iCharGrp] = NewCharacter(iCharGrp);
 			}
+			StartCharacterStock();
 		}
 
 		public static JsonObject NewCharacter(int iCharGrp)

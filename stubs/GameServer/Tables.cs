@@ -6,7 +6,7 @@ using System.Text;
 
 namespace GameServer
 {
-	public class Tables
+	public partial class Tables
 	{
 		string strDir;
 		Dictionary<string, List<Dictionary<string, string>>> dicSheets = new Dictionary<string, List<Dictionary<string, string>>>();

@@ -10,7 +10,8 @@
 //     the field) its value as the prefab would hold it:
 //       text, number, true/false or enum member name as such;
 //       an object or component: its path of names below that object, or below the file's root when it starts with
-//       '/' (made blank where no line names it), or '@' and the Resources path of a prefab;
+//       '/' (made blank where no line names it), or '@' and the Resources path of a prefab; ':Type' after a path
+//       names the component (or GameObject) meant where the field's type does not (an event delegate's parameter);
 //       an asset (material, texture...): its Resources path (blank when no file is there);
 //       an array, list or serializable class: JSON, with serialized fields by name, enum members by name and objects
 //       and assets by path as above;
@@ -194,6 +195,13 @@ namespace UnityEngine
 		// texture...) is found by its Resources path, else blank.
 		static Object Reference(GameObject go, Type t, string strPath)
 		{
+			int iType = strPath.LastIndexOf(':');
+			if (iType >= 0)
+			{
+				string strType = strPath.Substring(iType + 1);
+				t = strType == "GameObject" ? typeof(GameObject) : TypeRegistry.Find(strType) ?? t;
+				strPath = strPath.Substring(0, iType);
+			}
 			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t))
 			{
 				Object kAsset = Resources.Load(strPath, t) ?? (Object)Activator.CreateInstance(t, true);
