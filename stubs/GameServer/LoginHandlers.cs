@@ -99,12 +99,17 @@ namespace GameServer
 			kCall.kAck["bExisted"] = kOwner != null && kOwner != kCall.kPlayer ? 1 : 0;
 		}
 
-		// The client checks the name with EFNickCheck first; it names no price for a name.
+		// The client checks the name with EFNickCheck first. The first name is free; a change
+		// costs what the options screen shows.
 		public static void EFNickUpdate(Call kCall)
 		{
 			string strNick = kCall.Str("nick");
 			JsonObject kAsset;
-			kCall.kPlayer.Change(Currency.Dia, 0, out kAsset);
+			if (!(kCall.kPlayer.strNick.Length == 0 ? kCall.kPlayer.Change(Currency.Dia, 0, out kAsset) : OptionHandlers.PayNickChange(kCall, out kAsset)))
+			{
+				kCall.Fail("__lack_currency");
+				return;
+			}
 			kCall.kPlayer.strNick = strNick;
 			kCall.kAck["nick"] = strNick;
 			kCall.kAck["asset"] = kAsset;

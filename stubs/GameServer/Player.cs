@@ -60,6 +60,10 @@ namespace GameServer
 			{
 				dicCharacters[iCharGrp] = NewCharacter(iCharGrp);
 			}
+			foreach (KeyValuePair<long, long> kv in dicStartItems)
+			{
+				dicCurrencies[ItemCurrency + ":" + kv.Key] = kv.Value;
+			}
 		}
 
 		public static JsonObject NewCharacter(int iCharGrp)
