@@ -60,10 +60,7 @@ namespace GameServer
 			{
 				dicCharacters[iCharGrp] = NewCharacter(iCharGrp);
 			}
-			foreach (KeyValuePair<long, long> kv in dicStartItems)
-			{
-				dicCurrencies[ItemCurrency + ":" + kv.Key] = kv.Value;
-			}
+			StartCharacterStock();
 		}
 
 		public static JsonObject NewCharacter(int iCharGrp)
