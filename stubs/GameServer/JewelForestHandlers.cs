@@ -179,10 +179,10 @@ namespace GameServer
 			}
 		}
 
-		// The jewel stash (bought with EFInventoryAdd) has room for iCount more.
+		// The jewel stash has room for iCount more.
 		static bool HasRoom(Call kCall, int iCount)
 		{
-			return kCall.kPlayer.dicJewels.Count + iCount <= kCall.kPlayer.iJewelStash;
+			return kCall.kPlayer.dicJewels.Count + iCount <= CharacterHandlers.InventorySize(kCall.kPlayer, 5);
 		}
 
 		// The JewelTreePrice row as the client picks it: the last row whose TimeInterval (minutes)
@@ -219,7 +219,9 @@ namespace GameServer
 
 		static JsonObject Jewel(Call kCall, List<long> ltPool)
 		{
-			return kCall.kPlayer.AddJewel(kCall.kWorld, ltPool.Count == 0 ? 0 : ltPool[kRandom.Next(ltPool.Count)]);
+			JsonObject kJewel = kCall.kPlayer.NewJewel(ltPool.Count == 0 ? 0 : ltPool[kRandom.Next(ltPool.Count)]);
+			kCall.kPlayer.dicJewels[(long)kJewel["gid"]] = kJewel;
+			return (JsonObject)kJewel.DeepClone();
 		}
 
 		static void TreeAck(Call kCall, JewelTreeState kTree)
