@@ -8,8 +8,9 @@
 //     every loaded assembly (engine, UI stand-ins, the game); an unknown name is logged and skipped;
 //   - a line reading   .field = value   gives a serialized field of the object above it (its first component that has
 //     the field) its value as the prefab would hold it: text, number, true/false or enum member name as such; for an
-//     object or component, its path of names below that object (made blank where no line names it); an array or list
-//     of these as a JSON array of paths; any other array, list or serializable class as JSON (enum members by name);
+//     object or component, its path of names from that object (made blank where no line names it; ".." is the
+//     parent), or a prefab asset as Resources/<path> (a template the script instantiates); an array or list of these
+//     as a JSON array of paths; any other array, list or serializable class as JSON (enum members by name);
 //   - a scene may have several top-level lines (its root objects); a prefab has one, its root, which takes the
 //     file's name.
 // Example:
@@ -157,12 +158,23 @@ namespace UnityEngine
 			return JsonSerializer.Deserialize(strValue, t, s_kJsonOptions);
 		}
 
-		// The object at a path of names below go (made blank where missing), or its component of type t.
+		// The object at a path of names below go (made blank where missing; ".." goes up one), or its component of
+		// type t; a path starting with Resources/ names the prefab asset there (a template the script instantiates).
 		static Object Reference(GameObject go, Type t, string strPath)
 		{
+			if (strPath.StartsWith("Resources/"))
+			{
+				GameObject goAsset = Resources.Load(strPath.Substring("Resources/".Length)) as GameObject;
+				return t == typeof(GameObject) || goAsset == null ? goAsset : goAsset.GetComponent(t);
+			}
 			Transform kAt = go.transform;
 			foreach (string strName in strPath.Split('/'))
 			{
+				if (strName == ".." && kAt.m_kParent != null)
+				{
+					kAt = kAt.m_kParent;
+					continue;
+				}
 				Transform kChild = kAt.Find(strName);
 				if (kChild == null)
 				{
