@@ -148,7 +148,8 @@ namespace GameServer
 				["assets"] = ltAssets,
 				["team"] = new JsonObject { ["slots"] = ltSlots },
 				["joinClan"] = new JsonObject { ["gid"] = lClanGid, ["grade"] = 0, ["name"] = string.Empty, ["level"] = 0 },
-				["vip"] = new JsonObject { ["grade"] = 0, ["points"] = 0 },
+				["vip"] = VipNode(),
+				["funds"] = FundsNode(),
 				["guide"] = GuideNode(),
 			};
 		}
