@@ -266,6 +266,8 @@ namespace RowDataContainer
             public int Index;
             [ProtoMember(2)]
             public int EpisodeIndex;
+            [ProtoMember(3)]
+            public int RewardID;
             public override void SetFieldValueByName(string strName, object kValue)
             {
                 try {
