@@ -1,5 +1,5 @@
 // Stands in for the game server: the messages sent on the way into the lobby and on lobby entry
-// (characters, account level, quest, events, mail box counts, friends list).
+// (characters, account level, guide steps, friends list).
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -52,42 +52,6 @@ namespace GameServer
 			kCall.kAck["level"] = kCall.kPlayer.iLevel;
 			kCall.kAck["exp"] = kCall.kPlayer.lExp;
 			kCall.kAck["rewards"] = new JsonObject();
-		}
-
-		// Steps the current quest; another quest's index leaves it as it is.
-		public static void EFQuestUpdate(Call kCall)
-		{
-			Player kPlayer = kCall.kPlayer;
-			if (kCall.Int("idx") == kPlayer.iQuestIdx)
-			{
-				kPlayer.iQuestValue1 = kCall.Int("value");
-			}
-			kCall.kAck["value"] = kPlayer.iQuestValue1;
-		}
-
-		// Closes the quest and opens the next index.
-		public static void EFQuestReward(Call kCall)
-		{
-			Player kPlayer = kCall.kPlayer;
-			kPlayer.iLastQuestIdx = kCall.Int("idx");
-			kPlayer.iQuestIdx = kPlayer.iLastQuestIdx + 1;
-			kPlayer.iQuestValue1 = 0;
-			kCall.kAck["lastQuestIdx"] = kPlayer.iLastQuestIdx;
-			kCall.kAck["reward"] = new JsonObject();
-			kCall.kAck["quest"] = new JsonObject { ["idx"] = kPlayer.iQuestIdx, ["value1"] = kPlayer.iQuestValue1 };
-		}
-
-		// No event runs on this server.
-		public static void EFEventList(Call kCall)
-		{
-			kCall.kAck["iList"] = new JsonArray();
-		}
-
-		public static void EFMailBoxInfo(Call kCall)
-		{
-			kCall.kAck["msgBox"] = new JsonObject { ["total"] = 0, ["unReadCnt"] = 0 };
-			kCall.kAck["giftBox"] = new JsonObject { ["total"] = 0, ["unReadCnt"] = 0 };
-			kCall.kAck["clanBox"] = new JsonObject { ["total"] = 0, ["unReadCnt"] = 0 };
 		}
 
 		// A main guide (Guide.GuideGrade 1, or index 0) becomes the tutorial step; a side guide is

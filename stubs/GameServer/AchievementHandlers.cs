@@ -1,0 +1,89 @@
+// Stands in for the game server: achievements. Each AchievementType row is worked on one
+// Achievement level at a time; taking a level's reward moves it to the next level.
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public static class AchievementHandlers
+	{
+		// AchievementType Type: 3300 is the account level reached, 1400 counts the action named in
+		// Type_Condition1 (Player.Progress*).
+		const int LevelType = 3300;
+		const int CountType = 1400;
+
+		// Lines "idx,level,value".
+		public static void EFAchieveList(Call kCall)
+		{
+			kCall.kAck["_list"] = Lines(kCall);
+		}
+
+		// idx 0 takes every reached level; another idx only that achievement's.
+		public static void EFAchieveReward(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			Tables kTables = kCall.kWorld.kTables;
+			JsonObject kReward = Player.NewGameReward();
+			int iTaken = 0;
+			foreach (Dictionary<string, string> dicType in kTables.Rows("Table_SubSystems", "AchievementType"))
+			{
+				int iID = int.Parse(dicType["ID"]);
+				if (kCall.Int("idx") != 0 && kCall.Int("idx") != iID)
+				{
+					continue;
+				}
+				Dictionary<string, string> dicLevel = LevelRow(kTables, iID, Level(kPlayer, iID));
+				if (dicLevel != null && Value(kPlayer, dicType) >= long.Parse(dicLevel["Value"]))
+				{
+					kPlayer.GiveRewardRows(kTables, int.Parse(dicLevel["RewardID"]), kReward);
+					kPlayer.dicAchievementLevels[iID] = Level(kPlayer, iID) + 1;
+					++iTaken;
+				}
+			}
+			if (iTaken == 0)
+			{
+				kCall.Fail("Not_Available_Anymore");
+				return;
+			}
+			kCall.kAck["_list"] = Lines(kCall);
+			kCall.kAck["rewards"] = kReward;
+		}
+
+		static JsonArray Lines(Call kCall)
+		{
+			JsonArray ltLines = new JsonArray();
+			foreach (Dictionary<string, string> dicType in kCall.kWorld.kTables.Rows("Table_SubSystems", "AchievementType"))
+			{
+				int iID = int.Parse(dicType["ID"]);
+				ltLines.Add(iID + "," + Level(kCall.kPlayer, iID) + "," + Value(kCall.kPlayer, dicType));
+			}
+			return ltLines;
+		}
+
+		static int Level(Player kPlayer, int iID)
+		{
+			int iLevel;
+			return kPlayer.dicAchievementLevels.TryGetValue(iID, out iLevel) ? iLevel : 1;
+		}
+
+		// Null past the last level.
+		static Dictionary<string, string> LevelRow(Tables kTables, int iID, int iLevel)
+		{
+			return kTables.Rows("Table_SubSystems", "Achievement").Find(dicRow => dicRow["MstID"] == iID.ToString() && dicRow["Level"] == iLevel.ToString());
+		}
+
+		static long Value(Player kPlayer, Dictionary<string, string> dicType)
+		{
+			long lValue = 0;
+			if (int.Parse(dicType["Type"]) == LevelType)
+			{
+				lValue = kPlayer.iLevel;
+			}
+			else if (int.Parse(dicType["Type"]) == CountType)
+			{
+				kPlayer.dicTotalProgress.TryGetValue(dicType["Type_Condition1"], out lValue);
+			}
+			return lValue;
+		}
+	}
+}

@@ -1,0 +1,124 @@
+// Stands in for the game server: the mail box messages (counts, lists, reading, deleting, writing
+// to another player, taking gifts) and the nickname search the writing screen starts from.
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public static class MailHandlers
+	{
+		const int CharacterSelectBox = 24;
+		const int GainCharacter = 21;
+
+		public static void EFMailBoxInfo(Call kCall)
+		{
+			kCall.kAck["msgBox"] = kCall.kPlayer.MailCounts(kCall.kWorld, Player.MessageBox);
+			kCall.kAck["giftBox"] = kCall.kPlayer.MailCounts(kCall.kWorld, Player.GiftBox);
+			kCall.kAck["clanBox"] = kCall.kPlayer.MailCounts(kCall.kWorld, Player.ClanBox);
+		}
+
+		// count items of a box from startIdx (1 is the first).
+		public static void EFMailBoxList(Call kCall)
+		{
+			List<JsonObject> ltBox = kCall.kPlayer.MailBox(kCall.kWorld, kCall.Int("category"));
+			JsonArray ltItems = new JsonArray();
+			for (int i = kCall.Int("startIdx") - 1; i >= 0 && i < ltBox.Count && ltItems.Count < kCall.Int("count"); ++i)
+			{
+				ltItems.Add(ltBox[i].DeepClone());
+			}
+			JsonObject kCounts = kCall.kPlayer.MailCounts(kCall.kWorld, kCall.Int("category"));
+			kCall.kAck["total"] = kCounts["total"].DeepClone();
+			kCall.kAck["unReadCnt"] = kCounts["unReadCnt"].DeepClone();
+			kCall.kAck["items"] = ltItems;
+		}
+
+		public static void EFMailBoxRead(Call kCall)
+		{
+			JsonObject kMail = kCall.kPlayer.FindMail(kCall.kWorld, kCall.Int("category"), kCall.Long("idx"));
+			if (kMail != null)
+			{
+				kMail["state"] = 2;
+			}
+			kCall.kAck["category"] = kCall.Int("category");
+			kCall.kAck["idx"] = kCall.Long("idx");
+		}
+
+		// idx -1 empties the box.
+		public static void EFMsgBoxDel(Call kCall)
+		{
+			long lIdx = kCall.Long("idx");
+			kCall.kPlayer.MailBox(kCall.kWorld, kCall.Int("category")).RemoveAll(kMail => lIdx == -1 || (long)kMail["idx"] == lIdx);
+			kCall.kAck["category"] = kCall.Int("category");
+			kCall.kAck["idx"] = lIdx;
+		}
+
+		// The context comes base64-encoded and is kept so for the reader.
+		public static void EFMsgBoxSend(Call kCall)
+		{
+			Player kTarget = kCall.kWorld.FindByNick(kCall.Str("nick"));
+			if (kTarget == null || string.IsNullOrEmpty(kCall.Str("nick")))
+			{
+				kCall.Fail("Search_Error");
+				return;
+			}
+			if (kTarget == kCall.kPlayer)
+			{
+				kCall.Fail("Search_Myself");
+				return;
+			}
+			kTarget.SendMessage(kCall.kWorld, kCall.kPlayer, kCall.Str("context"));
+			kCall.kPlayer.CountProgress(Player.ProgressMailSent);
+		}
+
+		// A character select box gives the character the player picked (rewardIdx names one of the
+		// box's Reward_Character rows); other gifts give all their items.
+		public static void EFGiftBoxAccept(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			JsonObject kGift = kPlayer.FindMail(kCall.kWorld, Player.GiftBox, kCall.Long("idx"));
+			if (kGift == null)
+			{
+				kCall.Fail("Not_Available_Anymore");
+				return;
+			}
+			JsonArray ltItems = kGift["items"].AsArray();
+			JsonObject kReward = Player.NewGameReward();
+			if (ltItems.Count > 0 && (int)ltItems[0]["type"] == CharacterSelectBox)
+			{
+				int iPicked = kCall.Int("rewardIdx");
+				if (kCall.kWorld.kTables.Rows("Table_Reward", "Reward_Character").Find(dicRow => dicRow["ItemID"] == ltItems[0]["value"].ToString() && dicRow["Value"] == iPicked.ToString()) == null)
+				{
+					kCall.Fail("Not_Available_Anymore");
+					return;
+				}
+				kPlayer.GiveReward(kCall.kWorld.kTables, GainCharacter, iPicked, (int)ltItems[0]["count"], kReward);
+			}
+			else
+			{
+				foreach (JsonNode kItem in ltItems)
+				{
+					kPlayer.GiveReward(kCall.kWorld.kTables, (int)kItem["type"], (long)kItem["value"], (int)kItem["count"], kReward);
+				}
+			}
+			kPlayer.dicMailBoxes[Player.GiftBox].Remove(kGift);
+			kPlayer.CountProgress(Player.ProgressGiftTaken);
+			kCall.kAck["idx"] = kCall.Long("idx");
+			kCall.kAck["rewards"] = kReward;
+		}
+
+		// bFlag 0 when no player has the nickname.
+		public static void EFFriendFind(Call kCall)
+		{
+			Player kFound = kCall.kWorld.FindByNick(kCall.Str("nick"));
+			kCall.kAck["bFlag"] = kFound == null ? 0 : 1;
+			kCall.kAck["friend"] = kFound == null ? new JsonObject() : new JsonObject
+			{
+				["uid"] = kFound.lUid,
+				["nick"] = kFound.strNick,
+				["level"] = kFound.iLevel,
+				["accessTime"] = Wire.Now(),
+				["delegatee"] = kFound.kDelegatee.DeepClone(),
+			};
+		}
+	}
+}
