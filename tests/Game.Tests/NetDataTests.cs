@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using RowDataContainer;
 using UnityEngine;
 using WELVAVEX;
@@ -29,8 +30,8 @@ public class NetDataTests
 		return strFolder;
 	}
 
-	// Tables of the shipped sources, with the diamond shop's first-purchase offer (account limit 1)
-	// beside its plain goods.
+	// Tables of the shipped sources, with skill points for 50 diamonds (category 63) and the diamond
+	// shop's first-purchase offer (account limit 1) beside its plain goods.
 	static Repository BuildTables()
 	{
 		string strRoot = FindRoot(), strSources = NewFolder(), strOut = NewFolder();
@@ -43,10 +44,13 @@ public class NetDataTests
 		string strShop = Path.Combine(strSources, "Table_Shop");
 		File.AppendAllLines(Path.Combine(strShop, "Goods.csv"), new[]
 		{
+			"0,40,1,63,1,Skill Points,10,Skill Points,2,50,40,icon_sp,-,-,0,10 skill points,0,1",
 			"1,41,1,3,1,First Diamonds,1,First Diamonds,2,1,41,icon_dia,-,-,0,first purchase,0,1",
 			"0,42,2,3,1,Diamonds,1,Diamonds,2,3,42,icon_dia,-,-,0,diamonds,0,1",
 		});
-		File.AppendAllLines(Path.Combine(strShop, "ShopCategory.csv"), new[] { "3,1,2,1,3,0" });
+		File.AppendAllLines(Path.Combine(strShop, "ShopCategory.csv"), new[] { "3,1,2,1,3,0", "63,1,2,1,63,0" });
+		// A side guide (grade 2) that no condition starts, as panels look for one when they open.
+		File.AppendAllLines(Path.Combine(strSources, "Table_Guide", "Guide.csv"), new[] { "2,2,0,0,NONE,Guide,0" });
 		Assert.Equal(0, TableTool.Main(new[] { "build", strSources, strOut, "KOR" }));
 		Repository kRepository = new Repository();
 		foreach (string strTable in kRepository.GetTableNamesToArray())
@@ -60,32 +64,68 @@ public class NetDataTests
 		if (kTables == null)
 			kTables = BuildTables();
 		UnityHost.Init(FindRoot(), NewFolder());
-		GameManager kGame = new GameObject("GameManager").AddComponent<GameManager>();
+		// As the Start scene holds them: the managers' object with the UI manager, and the UI root.
+		GameObject goManager = new GameObject("GameManager");
+		goManager.AddComponent<UIManager>();
+		GameManager kGame = goManager.AddComponent<GameManager>();
+		GameObject goUIRoot = new GameObject("UIRoot");
+		goUIRoot.AddComponent<UIRoot>();
+		GameObject goCamera = new GameObject("UICamera");
+		goCamera.transform.parent = goUIRoot.transform;
+		goCamera.AddComponent<Camera>();
+		goCamera.AddComponent<UICamera>();
 		Assert.Same(kGame, Singleton<GameManager>.instance);
 		kGame.LDRepository.kRepository = kTables;
 		return kGame;
 	}
 
-	[Fact]
-	public void LoginAccountAndCharacterAnswersFeedLevelExpAndCharacterList()
+	// The next request of type T the game queued for the game server.
+	static T Sent<T>(GameManager kGame) where T : ReqBase
 	{
-		NetDataManager kNetData = Game().NetdataManager;
+		while (kGame.NetworkManager.queueMessages.Count > 0)
+		{
+			NetworkManager.HttpMessageUnit kUnit = kGame.NetworkManager.queueMessages.Dequeue() as NetworkManager.HttpMessageUnit;
+			if (kUnit.kMessageUnit is T)
+				return (T)kUnit.kMessageUnit;
+		}
+		Assert.Fail("no " + typeof(T).Name + " was sent");
+		return null;
+	}
 
-		// LoginPanel.AccountData
-		kNetData.SetAccount(NJson.Decode<EFAccountData.Ack>("{\"result\":\"success\",\"account\":{\"uid\":7,\"nick\":\"Tester\",\"level\":3,"
-			+ "\"exp\":450,\"charGrps\":[101,102],\"assets\":[{\"currency\":1,\"value\":0,\"count\":500,\"remain\":500}]}}").account);
+	// The server's answer, handed to the request's callback as NetworkManager does.
+	static void Answer(ReqBase kRequest, string strJson)
+	{
+		kRequest.GetCallBack()(strJson);
+	}
+
+	[Fact]
+	public void LoginChainStoresTheAccountThenAsksForAndStoresItsCharacters()
+	{
+		GameManager kGame = Game();
+		NetDataManager kNetData = kGame.NetdataManager;
+		PlayerPrefs.SetString("ShowIntro_7", "1");
+		LoginPanel kLogin = new GameObject("LoginPanel").AddComponent<LoginPanel>();
+
+		typeof(LoginPanel).GetMethod("AccountData", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(kLogin, new object[]
+		{
+			"{\"result\":\"success\",\"account\":{\"uid\":7,\"nick\":\"Tester\",\"level\":3,\"exp\":450,\"charGrps\":[101,102],"
+			+ "\"assets\":[{\"currency\":1,\"value\":0,\"count\":500,\"remain\":500}]}}"
+		});
 
 		Assert.Equal(7, kNetData.GetAccountUID());
 		Assert.Equal(3, kNetData.GetAccLevel());
 		Assert.Equal(500, kNetData.GetAccGold());
 		// Account_Level: level 3 is reached at 300 exp and level 4 at 600.
 		Assert.Equal(50f, kNetData.GetAccExpPercent());
-		// What LDNetworkManager.CharacterListReq asks the server for.
-		Assert.Equal(new[] { 101, 102 }, kNetData.GetCharacterGroupIndexList());
 
-		// LDNetworkManager.CharacterList
-		kNetData.SetCharacterList(NJson.Decode<EFCharacterDetail.Ack>("{\"result\":\"success\",\"characters\":{"
-			+ "\"101\":{\"charGrp\":101,\"grade\":2,\"level\":5},\"102\":{\"charGrp\":102,\"grade\":0,\"soulStone\":4}}}").characters);
+		// With a nickname and the intro seen, the friend list's answer leads to the characters the
+		// account names.
+		Answer(Sent<EFFriendsList.Req>(kGame), "{\"result\":\"success\",\"version\":3,\"friends\":{}}");
+		Assert.Equal(3, kNetData.GetFriendsList().version);
+		EFCharacterDetail.Req kDetail = Sent<EFCharacterDetail.Req>(kGame);
+		Assert.Equal(new List<int> { 101, 102 }, kDetail.charGrps);
+		Answer(kDetail, "{\"result\":\"success\",\"characters\":{"
+			+ "\"101\":{\"charGrp\":101,\"grade\":2,\"level\":5},\"102\":{\"charGrp\":102,\"grade\":0,\"soulStone\":4}}}");
 
 		Assert.Equal(new List<int> { 101, 102 }, kNetData.GetCharacterList().ConvertAll(x => x.charGrp));
 		Assert.Equal(5, kNetData.GetCharacter(101).level);
@@ -95,23 +135,24 @@ public class NetDataTests
 	}
 
 	[Fact]
-	public void PriceThePlayerCannotPayShowsRefusedUntilTheCurrencyArrives()
+	public void SkillPointPriceShowsRefusedUntilTheDiamondsPayForItThenThePurchaseIsSent()
 	{
-		NetDataManager kNetData = Game().NetdataManager;
+		GameManager kGame = Game();
+		NetDataManager kNetData = kGame.NetdataManager;
 		kNetData.SetAccount(NJson.Decode<Account>("{\"uid\":7,\"assets\":[{\"currency\":2,\"value\":0,\"count\":49,\"remain\":49}]}"));
-		UIManager kUI = new GameObject("UI").AddComponent<UIManager>();
+		Goods.DataSegment kSkillPoints = TableManager.GetGoodsByIndex(40);
 		UILabel kPrice = new GameObject("Price").AddComponent<UILabel>();
 		Color kPayable = kPrice.color;
 
-		Assert.False(kNetData.CheckCurrency(CURRENCY.DIAMOND, 50));
-		kUI.SetCurrencyCountLabel(kPrice, CURRENCY.DIAMOND, 50);
+		kGame.UIManager.SetCurrencyCountLabel(kPrice, kSkillPoints.Currency, kNetData.GetGoodsPrice(kSkillPoints), kSkillPoints.BuyID);
 		Assert.Equal(Variable.GetColor(255, 36, 36), kPrice.color);
 
-		// A purchase's answer leaves 50 diamonds; the goods' buy value (its BuyID) names no item.
+		// A purchase's answer leaves 50 diamonds.
 		kNetData.SetAssetInfo(NJson.Decode<Asset>("{\"currency\":2,\"value\":0,\"count\":1,\"remain\":50}"));
-		Assert.True(kNetData.CheckCurrency(CURRENCY.DIAMOND, 50, 41));
-		kUI.SetCurrencyCountLabel(kPrice, CURRENCY.DIAMOND, 50);
+		kGame.UIManager.SetCurrencyCountLabel(kPrice, kSkillPoints.Currency, kNetData.GetGoodsPrice(kSkillPoints), kSkillPoints.BuyID);
 		Assert.Equal(kPayable, kPrice.color);
+		kGame.NetworkManager.BuySkillPoint();
+		Sent<EFSkillPointBuy.Req>(kGame);
 	}
 
 	[Fact]
@@ -144,7 +185,9 @@ public class NetDataTests
 	[Fact]
 	public void FirstPurchaseOfferGivesWayToThePlainGoodsOnceItsLimitIsUsed()
 	{
-		NetDataManager kNetData = Game().NetdataManager;
+		GameManager kGame = Game();
+		NetDataManager kNetData = kGame.NetdataManager;
+		kNetData.SetAccount(NJson.Decode<Account>("{\"uid\":7}"));
 		Goods.DataSegment kFirst = TableManager.GetGoodsByIndex(41);
 		LimitListener kListener = new LimitListener();
 		EventListener.RegistEvent(kListener.BuyGoodsAccLimit);
@@ -154,9 +197,8 @@ public class NetDataTests
 		// Nothing bought yet: the category's sell count.
 		Assert.Equal(1, kNetData.GetAbleBuyGoodsCount(kFirst));
 
-		// LDNetworkManager.ShopBuyCallback
-		EFShopBuyGoods.Ack kAck = NJson.Decode<EFShopBuyGoods.Ack>("{\"result\":\"success\",\"category\":3,\"idx\":41,\"limit\":{\"count\":0}}");
-		kNetData.BuyGoodsAccLimit(kAck.category, kAck.idx, kAck.limit, true);
+		kGame.NetworkManager.ShopBuy(3, 41);
+		Answer(Sent<EFShopBuyGoods.Req>(kGame), "{\"result\":\"success\",\"category\":3,\"idx\":41,\"limit\":{\"count\":0}}");
 		EventListener.RemoveEvent(kListener.BuyGoodsAccLimit);
 
 		Assert.Equal(1, kListener.iCount);
