@@ -11,7 +11,7 @@ LOG=${SERVER_LOG:-$(mktemp)}
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll >"$LOG" 2>&1 &
 SERVER=$!
 trap 'kill $SERVER 2>/dev/null' EXIT INT TERM
-until grep -q "game server on" "$LOG"; do
+until grep -q "game server on" "$LOG" 2>/dev/null; do
 	kill -0 $SERVER 2>/dev/null || { cat "$LOG"; exit 1; }
 	sleep 0.2
 done

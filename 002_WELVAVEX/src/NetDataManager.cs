@@ -352,10 +352,20 @@ public partial class NetDataManager
 		return null;
 	}
 
+	/// <summary>
+	/// The server of that index; for an index no group holds (-1: none chosen yet), the first server listed, which
+	/// the login and server select panels show as the one to enter.
+	/// </summary>
 	public ServerGroup.ServerList.Item GetServerListItem(int iServerIndex)
 	{
 		ServerGroup.ServerList kList = GetServerList(iServerIndex);
-		return kList == null ? null : kList.items.Find(x => x.idx == iServerIndex);
+		if (kList == null)
+		{
+			foreach (ServerGroup.ServerList kFirst in netData.kServerGroup.group.Values)
+				return kFirst.items.Count > 0 ? kFirst.items[0] : null;
+			return null;
+		}
+		return kList.items.Find(x => x.idx == iServerIndex);
 	}
 
 	/// <summary>

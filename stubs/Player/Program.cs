@@ -2,11 +2,12 @@
 // loads the first scene and runs the frame loop on typed commands, one a line, from standard input or a file:
 //   frames N          runs N frames
 //   ui                the active objects under the UI roots, with label texts, sprite names and input values
-//   click PATH        a tap on the object at PATH (a path from a root, or its end)
+//   click PATH        a tap on the object at PATH (a path from a root, or its end; PATH#N: the N-th such object)
 //   type PATH TEXT    sets the input at PATH to TEXT and submits it
 //   quit
 // Arguments: [command file] [--data DIR]; without --data the persistent data folder is a new temporary folder.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
@@ -115,10 +116,34 @@ public static class Program
 		return true;
 	}
 
-	// The object at a path from a root, else the first active object whose path ends with it.
+	// The object at a path from a root, else an active object whose path ends with it: the first, or the N-th for a
+	// path ending in "#N" (objects made by the game often share a name).
 	static GameObject Find(string strPath)
 	{
-		return UnityHost.Find(strPath) ?? GameObject.Find(strPath);
+		int iHash = strPath.LastIndexOf('#');
+		int iWanted = 1;
+		if (iHash > 0 && int.TryParse(strPath.Substring(iHash + 1), out iWanted))
+			strPath = strPath.Substring(0, iHash);
+		else
+			iWanted = 1;
+		GameObject go = iWanted == 1 ? UnityHost.Find(strPath) : null;
+		if (go != null)
+			return go;
+		List<GameObject> ltFound = new List<GameObject>();
+		foreach (GameObject goRoot in UnityHost.Roots())
+			FindEnd(goRoot.transform, "", "/" + strPath.Trim('/'), ltFound);
+		return ltFound.Count >= iWanted ? ltFound[iWanted - 1] : null;
+	}
+
+	static void FindEnd(Transform t, string strParent, string strEnd, List<GameObject> ltFound)
+	{
+		if (!t.gameObject.activeSelf)
+			return;
+		string strPath = strParent + "/" + t.name;
+		if (strPath.EndsWith(strEnd, StringComparison.Ordinal))
+			ltFound.Add(t.gameObject);
+		for (int i = 0; i < t.childCount; ++i)
+			FindEnd(t.GetChild(i), strPath, strEnd, ltFound);
 	}
 
 	static void Print(Transform t, int iDepth, TextWriter output)

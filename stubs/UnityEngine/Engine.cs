@@ -29,6 +29,18 @@ namespace UnityEngine
 				Activate(go);
 		}
 
+		// A scene's roots: all of them are in the world before the first Awake, as a loaded scene is.
+		internal static void EnterWorld(List<GameObject> ltRoots)
+		{
+			foreach (GameObject go in ltRoots)
+				Register(go);
+			foreach (GameObject go in ltRoots)
+			{
+				if (go.activeInHierarchy)
+					Activate(go);
+			}
+		}
+
 		static void Register(GameObject go)
 		{
 			if (go.m_bInWorld)

@@ -85,8 +85,7 @@ namespace UnityEngine
 			string strFile = Path.Combine(ScenesFolder, strName + ".scene");
 			if (File.Exists(strFile))
 			{
-				foreach (GameObject go in Build(strFile))
-					Engine.EnterWorld(go);
+				Engine.EnterWorld(Build(strFile));
 			}
 			else
 			{
