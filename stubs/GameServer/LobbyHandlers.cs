@@ -1,5 +1,6 @@
 // Stands in for the game server: the messages sent on the way into the lobby and on lobby entry
 // (characters, account level, quest, events, mail box counts, friends list).
+using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -81,6 +82,14 @@ namespace GameServer
 		public static void EFEventList(Call kCall)
 		{
 			kCall.kAck["iList"] = new JsonArray();
+		}
+
+		// The day's tower dungeons (none on this server) and the day they were reset: today.
+		public static void EFTowerInfo(Call kCall)
+		{
+			kCall.kAck["resetDate"] = DateTime.Today.ToString(Wire.TimeFormat);
+			kCall.kAck["weekIdx"] = 0;
+			kCall.kAck["_towers"] = new JsonArray();
 		}
 
 		public static void EFMailBoxInfo(Call kCall)
