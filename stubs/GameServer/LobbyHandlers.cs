@@ -1,5 +1,6 @@
 // Stands in for the game server: the messages sent on the way into the lobby and on lobby entry
-// (characters, account level, guide steps, friends list).
+// (characters, account level, guide steps, towers, friends list).
+using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -52,6 +53,14 @@ namespace GameServer
 			kCall.kAck["level"] = kCall.kPlayer.iLevel;
 			kCall.kAck["exp"] = kCall.kPlayer.lExp;
 			kCall.kAck["rewards"] = new JsonObject();
+		}
+
+		// The day's tower dungeons (none on this server) and the day they were reset: today.
+		public static void EFTowerInfo(Call kCall)
+		{
+			kCall.kAck["resetDate"] = DateTime.Today.ToString(Wire.TimeFormat);
+			kCall.kAck["weekIdx"] = 0;
+			kCall.kAck["_towers"] = new JsonArray();
 		}
 
 		// A main guide (Guide.GuideGrade 1, or index 0) becomes the tutorial step; a side guide is
