@@ -59,9 +59,9 @@ public class CharacterInfoTabCharacter : CharacterInfoTabBase
         int nextGrade = charInfo.grade + 1;
         int nextNeedStone = 0;
 
-        // FIRST_EVOLUTION is the owned state, where the count needed is the next grade's evolution
-        // cost; otherwise it is the recruit cost at the start grade.
-        if (characterInfoPanel.curState == CharacterInfoPanel.STATE.HAVE_SOUL_STONE_CHARACTER)
+        // An owned character needs the next grade's evolution cost; otherwise the count needed is
+        // the recruit cost at the start grade.
+        if (characterInfoPanel.curState == CharacterInfoPanel.STATE.HAVE_CHARACTER)
         {
             // 다음 진화에 필요한 소울스톤 개수 계산
             if (TableManager.GetEvolution_GradeByGrade(nextGrade) == null)
@@ -95,7 +95,7 @@ public class CharacterInfoTabCharacter : CharacterInfoTabBase
 
 
         // 버튼 활성화 관련
-        if (characterInfoPanel.curState == CharacterInfoPanel.STATE.HAVE_SOUL_STONE_CHARACTER)
+        if (characterInfoPanel.curState == CharacterInfoPanel.STATE.HAVE_CHARACTER)
         {
             buttonLabel.text = TableManager.ParseUICode("Hero_UI_7"); // 진화
 
@@ -151,7 +151,7 @@ public class CharacterInfoTabCharacter : CharacterInfoTabBase
 
     public void SelectButton()
     {
-        if (characterInfoPanel.curState == CharacterInfoPanel.STATE.HAVE_SOUL_STONE_CHARACTER)
+        if (characterInfoPanel.curState == CharacterInfoPanel.STATE.HAVE_CHARACTER)
         {
             Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.CHARACTER_INFO_EVOLUTION_PANEL, new BaseUIRelayData(UI_PANEL.CHARACTER_INFO_EVOLUTION_PANEL, charProperty, charInfo));
         }
