@@ -172,6 +172,9 @@ namespace UnityEngine
 				{
 					if (!IsSerialized(f) || f.GetValue(c) is object kValue && !(kValue is Object o && Object.IsNull(o)))
 						continue;
+					// A field hidden from the inspector is never wired there: an object or component stays null.
+					if (f.IsDefined(typeof(HideInInspector), true) && typeof(Object).IsAssignableFrom(f.FieldType))
+						continue;
 					object kBlank = Blank(c.gameObject, f);
 					if (kBlank != null)
 						f.SetValue(c, kBlank);
