@@ -14,6 +14,8 @@ namespace GameServer
 		public const int CurrencySkillPoint = 37;
 		// Character groups held as soul stones only at the start (level 0) and their count.
 		static readonly Dictionary<int, int> dicStartSoulStones = new Dictionary<int, int> { { 104, 10 } };
+		// Starting characters above level 1: group, level and the Char_EXP total it took.
+		static readonly (int, int, long)[] arrStartLevels = { (101, 5, 1000) };
 		// Soul stones the starting characters hold, by group.
 		static readonly Dictionary<int, int> dicStartOwnedSoulStones = new Dictionary<int, int> { { 101, 40 }, { 102, 5 } };
 		// Materials (ItemList IDs) and counts at the start.
@@ -64,6 +66,11 @@ namespace GameServer
 			foreach (int iCharGrp in ltStartCharacters)
 			{
 				dicCharacters[iCharGrp]["itemAdvance"] = 1;
+			}
+			foreach ((int iCharGrp, int iLevel, long lExp) in arrStartLevels)
+			{
+				dicCharacters[iCharGrp]["level"] = iLevel;
+				dicCharacters[iCharGrp]["exp"] = lExp;
 			}
 		}
 
