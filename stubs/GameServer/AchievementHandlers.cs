@@ -35,7 +35,7 @@ namespace GameServer
 				Dictionary<string, string> dicLevel = LevelRow(kTables, iID, Level(kPlayer, iID));
 				if (dicLevel != null && Value(kPlayer, dicType) >= long.Parse(dicLevel["Value"]))
 				{
-					kPlayer.GiveRewardRows(kTables, int.Parse(dicLevel["RewardID"]), kReward);
+					kPlayer.GiveRewardRows(kCall.kWorld, int.Parse(dicLevel["RewardID"]), kReward);
 					kPlayer.dicAchievementLevels[iID] = Level(kPlayer, iID) + 1;
 					++iTaken;
 				}

@@ -187,7 +187,7 @@ namespace GameServer
 			JsonObject kReward = Player.NewGameReward();
 			JsonObject kCell = Cell(kPlayer, iCell);
 			kCell["enable"] = 1;
-			kPlayer.GiveReward(kTables, (int)kCell["type"], (long)kCell["value"], (int)kCell["count"], kReward);
+			kPlayer.GiveReward(kCall.kWorld, (int)kCell["type"], (long)kCell["value"], (int)kCell["count"], kReward);
 			JsonArray ltBingo = new JsonArray();
 			for (int i = 0; i < arrLines.Length; ++i)
 			{
@@ -197,12 +197,12 @@ namespace GameServer
 					continue;
 				}
 				kLine["enable"] = 1;
-				kPlayer.GiveReward(kTables, (int)kLine["type"], (long)kLine["value"], (int)kLine["count"], kReward);
+				kPlayer.GiveReward(kCall.kWorld, (int)kLine["type"], (long)kLine["value"], (int)kLine["count"], kReward);
 				ltBingo.Add(i);
 			}
 			if (ltBingo.Count > 0 && AllClear(kPlayer))
 			{
-				kPlayer.GiveReward(kTables, (int)kPlayer.kBingoClear["type"], (long)kPlayer.kBingoClear["value"], (int)kPlayer.kBingoClear["count"], kReward);
+				kPlayer.GiveReward(kCall.kWorld, (int)kPlayer.kBingoClear["type"], (long)kPlayer.kBingoClear["value"], (int)kPlayer.kBingoClear["count"], kReward);
 			}
 			kPlayer.CountProgress(Player.ProgressBingoRun);
 			kCall.kAck["board"] = new JsonObject { ["x"] = iCell / Size, ["y"] = iCell % Size };

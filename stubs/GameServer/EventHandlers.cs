@@ -83,7 +83,7 @@ namespace GameServer
 			}
 			foreach (JsonNode kItem in VipRewards(kCall.kPlayer, ltRewards))
 			{
-				kCall.kPlayer.GiveReward(kCall.kWorld.kTables, (int)kItem["type"], (long)kItem["value"], (int)kItem["count"], kReward);
+				kCall.kPlayer.GiveReward(kCall.kWorld, (int)kItem["type"], (long)kItem["value"], (int)kItem["count"], kReward);
 			}
 			kCall.kAck["item"] = Item(kCall, kEvent);
 			kCall.kAck["rewards"] = kReward;
@@ -144,7 +144,7 @@ namespace GameServer
 				return;
 			}
 			JsonObject kGains = Player.NewGameReward();
-			kPlayer.GiveReward(kCall.kWorld.kTables, int.Parse(dicGoods["Kind"]), long.Parse(dicGoods["ID"]), int.Parse(dicGoods["Count_Max"]), kGains);
+			kPlayer.GiveReward(kCall.kWorld, int.Parse(dicGoods["Kind"]), long.Parse(dicGoods["ID"]), int.Parse(dicGoods["Count_Max"]), kGains);
 			kCall.kWorld.dicFirstServedSold[strKey] = iSold + 1;
 			EventProgress kProgress = kPlayer.EventOf(kCall.Long("idx"));
 			string strBought = kCond["seqNo"] + ":" + kCond["num"];
@@ -182,7 +182,7 @@ namespace GameServer
 				return;
 			}
 			JsonObject kReward = Player.NewGameReward();
-			kCall.kPlayer.GiveRewardRows(kCall.kWorld.kTables, iRewardID, kReward);
+			kCall.kPlayer.GiveRewardRows(kCall.kWorld, iRewardID, kReward);
 			long lIdx = 0;
 			foreach (KeyValuePair<string, JsonNode> kv in kCall.kWorld.Events())
 			{

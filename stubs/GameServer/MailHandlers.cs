@@ -1,5 +1,6 @@
 // Stands in for the game server: the mail box messages (counts, lists, reading, deleting, writing
 // to another player, taking gifts) and the nickname search the writing screen starts from.
+using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -7,8 +8,11 @@ namespace GameServer
 {
 	public static class MailHandlers
 	{
+		const int CharacterRandomBox = 23;
 		const int CharacterSelectBox = 24;
 		const int GainCharacter = 21;
+		// Jewel and spirit boxes, which this server does not open.
+		static readonly int[] arrOtherBoxes = { 29, 30, 34, 35 };
 
 		public static void EFMailBoxInfo(Call kCall)
 		{
@@ -71,7 +75,8 @@ namespace GameServer
 		}
 
 		// A character select box gives the character the player picked (rewardIdx names one of the
-		// box's Reward_Character rows); other gifts give all their items.
+		// box's Reward_Character rows), a character random box one of them by chance; other gifts
+		// give all their items.
 		public static void EFGiftBoxAccept(Call kCall)
 		{
 			Player kPlayer = kCall.kPlayer;
@@ -83,21 +88,30 @@ namespace GameServer
 			}
 			JsonArray ltItems = kGift["items"].AsArray();
 			JsonObject kReward = Player.NewGameReward();
-			if (ltItems.Count > 0 && (int)ltItems[0]["type"] == CharacterSelectBox)
+			int iFirstType = ltItems.Count == 0 ? 0 : (int)ltItems[0]["type"];
+			if (iFirstType == CharacterSelectBox || iFirstType == CharacterRandomBox)
 			{
-				int iPicked = kCall.Int("rewardIdx");
-				if (kCall.kWorld.kTables.Rows("Table_Reward", "Reward_Character").Find(dicRow => dicRow["ItemID"] == ltItems[0]["value"].ToString() && dicRow["Value"] == iPicked.ToString()) == null)
+				List<Dictionary<string, string>> ltContents = kCall.kWorld.kTables.Rows("Table_Reward", "Reward_Character").FindAll(dicRow => dicRow["ItemID"] == ltItems[0]["value"].ToString());
+				Dictionary<string, string> dicPicked = iFirstType == CharacterSelectBox
+					? ltContents.Find(dicRow => dicRow["Value"] == kCall.Str("rewardIdx"))
+					: ltContents.Count == 0 ? null : ltContents[Random.Shared.Next(ltContents.Count)];
+				if (dicPicked == null)
 				{
 					kCall.Fail("Not_Available_Anymore");
 					return;
 				}
-				kPlayer.GiveReward(kCall.kWorld.kTables, GainCharacter, iPicked, (int)ltItems[0]["count"], kReward);
+				kPlayer.GiveReward(kCall.kWorld, GainCharacter, long.Parse(dicPicked["Value"]), (int)ltItems[0]["count"], kReward);
+			}
+			else if (Array.IndexOf(arrOtherBoxes, iFirstType) >= 0)
+			{
+				kCall.Fail("Not_Available_Anymore");
+				return;
 			}
 			else
 			{
 				foreach (JsonNode kItem in ltItems)
 				{
-					kPlayer.GiveReward(kCall.kWorld.kTables, (int)kItem["type"], (long)kItem["value"], (int)kItem["count"], kReward);
+					kPlayer.GiveReward(kCall.kWorld, (int)kItem["type"], (long)kItem["value"], (int)kItem["count"], kReward);
 				}
 			}
 			kPlayer.dicMailBoxes[Player.GiftBox].Remove(kGift);

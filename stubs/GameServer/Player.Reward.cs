@@ -1,5 +1,6 @@
 // Stands in for the game server: rewards given by mail, quests, achievements, events and bingo,
 // in the GameReward wire form (assets, energy) the client applies.
+using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -9,6 +10,7 @@ namespace GameServer
 	{
 		const int iSoulStoneType = 9;
 		const int iGainCharacterType = 21;
+		static readonly int[] arrBoxTypes = { 23, 24, 29, 30, 34, 35 };
 
 		public static JsonObject NewGameReward()
 		{
@@ -26,8 +28,8 @@ namespace GameServer
 
 		// One reward of a currency type (CURRENCY numbering); value names the item or character.
 		// A character (GAIN_CHR) joins the player's characters; one already owned turns into its
-		// soul stones (Char_List TransValue each).
-		public void GiveReward(Tables kTables, int iType, long lValue, long lCount, JsonObject kReward)
+		// soul stones (Char_List TransValue each). A random or select box goes to the gift box.
+		public void GiveReward(World kWorld, int iType, long lValue, long lCount, JsonObject kReward)
 		{
 			JsonObject kAsset;
 			if (iType == Currency.Energy)
@@ -38,6 +40,12 @@ namespace GameServer
 				kEnergy["count"] = GetCurrency(iType);
 				return;
 			}
+			if (Array.IndexOf(arrBoxTypes, iType) >= 0)
+			{
+				SendGift(kWorld, CodeGift, "Mail_Gift_Box", new JsonArray(new JsonObject { ["type"] = iType, ["value"] = lValue, ["count"] = lCount }));
+				kReward["assets"].AsArray().Add(new JsonObject { ["currency"] = iType, ["value"] = lValue, ["count"] = lCount, ["remain"] = 0 });
+				return;
+			}
 			if (iType == iGainCharacterType && !dicCharacters.ContainsKey((int)lValue))
 			{
 				dicCharacters[(int)lValue] = NewCharacter((int)lValue);
@@ -46,7 +54,7 @@ namespace GameServer
 			}
 			if (iType == iGainCharacterType)
 			{
-				Dictionary<string, string> dicCharacter = kTables.Find("Table_Character", "Char_List", "Evolution_Group_Index", lValue.ToString());
+				Dictionary<string, string> dicCharacter = kWorld.kTables.Find("Table_Character", "Char_List", "Evolution_Group_Index", lValue.ToString());
 				iType = iSoulStoneType;
 				lCount *= dicCharacter == null ? 0 : long.Parse(dicCharacter["TransValue"]);
 			}
@@ -59,13 +67,13 @@ namespace GameServer
 		}
 
 		// Every Reward row of a RewardID (Table_Reward/Reward: Type, Value, Count).
-		public void GiveRewardRows(Tables kTables, int iRewardID, JsonObject kReward)
+		public void GiveRewardRows(World kWorld, int iRewardID, JsonObject kReward)
 		{
-			foreach (Dictionary<string, string> dicRow in kTables.Rows("Table_Reward", "Reward"))
+			foreach (Dictionary<string, string> dicRow in kWorld.kTables.Rows("Table_Reward", "Reward"))
 			{
 				if (dicRow["RewardID"] == iRewardID.ToString())
 				{
-					GiveReward(kTables, int.Parse(dicRow["Type"]), long.Parse(dicRow["Value"]), long.Parse(dicRow["Count"]), kReward);
+					GiveReward(kWorld, int.Parse(dicRow["Type"]), long.Parse(dicRow["Value"]), long.Parse(dicRow["Count"]), kReward);
 				}
 			}
 		}

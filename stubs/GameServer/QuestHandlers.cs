@@ -40,7 +40,7 @@ namespace GameServer
 				return;
 			}
 			JsonObject kReward = Player.NewGameReward();
-			kPlayer.GiveRewardRows(kCall.kWorld.kTables, int.Parse(dicQuest["RewardID"]), kReward);
+			kPlayer.GiveRewardRows(kCall.kWorld, int.Parse(dicQuest["RewardID"]), kReward);
 			kPlayer.iLastQuestIdx = kPlayer.iQuestIdx;
 			kPlayer.iQuestIdx = kPlayer.iLastQuestIdx + 1;
 			kPlayer.iQuestValue1 = 0;
@@ -81,7 +81,7 @@ namespace GameServer
 				Dictionary<string, string> dicDailyReward = kCall.kWorld.kTables.Find("Table_SubSystems", "DailyQuestReward", "DailyReward", dicQuest["DailyReward"]);
 				if (dicDailyReward != null)
 				{
-					kPlayer.GiveRewardRows(kCall.kWorld.kTables, int.Parse(dicDailyReward["RewardID"]), kReward);
+					kPlayer.GiveRewardRows(kCall.kWorld, int.Parse(dicDailyReward["RewardID"]), kReward);
 				}
 				kPlayer.ltDailyQuestsTaken.Add(iIdx);
 				ltTaken.Add(iIdx);
