@@ -23,7 +23,7 @@ namespace GameServer
 		{
 			Player kPlayer = kCall.kPlayer;
 			Tables kTables = kCall.kWorld.kTables;
-			JsonObject kReward = Player.NewGameReward();
+			JsonObject kReward = Shop.NewReward();
 			int iTaken = 0;
 			foreach (Dictionary<string, string> dicType in kTables.Rows("Table_SubSystems", "AchievementType"))
 			{

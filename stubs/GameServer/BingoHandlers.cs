@@ -184,7 +184,7 @@ namespace GameServer
 		{
 			Player kPlayer = kCall.kPlayer;
 			Tables kTables = kCall.kWorld.kTables;
-			JsonObject kReward = Player.NewGameReward();
+			JsonObject kReward = Shop.NewReward();
 			JsonObject kCell = Cell(kPlayer, iCell);
 			kCell["enable"] = 1;
 			kPlayer.GiveReward(kCall.kWorld, (int)kCell["type"], (long)kCell["value"], (int)kCell["count"], kReward);

@@ -58,7 +58,7 @@ namespace GameServer
 				return;
 			}
 			EventProgress kProgress = kCall.kPlayer.EventOf(kCall.Long("idx"));
-			JsonObject kReward = Player.NewGameReward();
+			JsonObject kReward = Shop.NewReward();
 			JsonArray ltRewards;
 			if (kCall.Int("seqNo") == -1)
 			{
@@ -123,7 +123,7 @@ namespace GameServer
 				kCall.Fail("Not_Available_Anymore");
 				return;
 			}
-			if ((int)kPlayer.AccountNode()["vip"]["grade"] < (int)kCond["type3"])
+			if (kPlayer.iVipGrade < (int)kCond["type3"])
 			{
 				kCall.Fail("__vip_grade");
 				return;
@@ -143,7 +143,7 @@ namespace GameServer
 				kCall.Fail("Not_Enough_Capital");
 				return;
 			}
-			JsonObject kGains = Player.NewGameReward();
+			JsonObject kGains = Shop.NewReward();
 			kPlayer.GiveReward(kCall.kWorld, int.Parse(dicGoods["Kind"]), long.Parse(dicGoods["ID"]), int.Parse(dicGoods["Count_Max"]), kGains);
 			kCall.kWorld.dicFirstServedSold[strKey] = iSold + 1;
 			EventProgress kProgress = kPlayer.EventOf(kCall.Long("idx"));
@@ -159,9 +159,9 @@ namespace GameServer
 				["category"] = int.Parse(dicGoods["Category"]),
 				["idx"] = int.Parse(dicGoods["Index"]),
 				["evt"] = Item(kCall, kEvent),
-				["basic"] = Player.NewGameReward(),
+				["basic"] = Shop.NewReward(),
 				["gains"] = kGains,
-				["vip"] = kPlayer.AccountNode()["vip"].DeepClone(),
+				["vip"] = kPlayer.VipNode(),
 				["asset"] = kPrice,
 			};
 		}
@@ -181,7 +181,7 @@ namespace GameServer
 				kCall.Fail("USED_COUPON");
 				return;
 			}
-			JsonObject kReward = Player.NewGameReward();
+			JsonObject kReward = Shop.NewReward();
 			kCall.kPlayer.GiveRewardRows(kCall.kWorld, iRewardID, kReward);
 			long lIdx = 0;
 			foreach (KeyValuePair<string, JsonNode> kv in kCall.kWorld.Events())
@@ -235,7 +235,7 @@ namespace GameServer
 		// The rewards for the player's VIP grade, in the gift item form.
 		static JsonArray VipRewards(Player kPlayer, JsonArray ltRewards)
 		{
-			int iGrade = (int)kPlayer.AccountNode()["vip"]["grade"];
+			int iGrade = kPlayer.iVipGrade;
 			JsonArray ltItems = new JsonArray();
 			foreach (JsonNode kReward in ltRewards)
 			{

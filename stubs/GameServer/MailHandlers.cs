@@ -87,7 +87,7 @@ namespace GameServer
 				return;
 			}
 			JsonArray ltItems = kGift["items"].AsArray();
-			JsonObject kReward = Player.NewGameReward();
+			JsonObject kReward = Shop.NewReward();
 			int iFirstType = ltItems.Count == 0 ? 0 : (int)ltItems[0]["type"];
 			if (iFirstType == CharacterSelectBox || iFirstType == CharacterRandomBox)
 			{

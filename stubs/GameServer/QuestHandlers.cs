@@ -39,7 +39,7 @@ namespace GameServer
 				kCall.Fail("Not_Available_Anymore");
 				return;
 			}
-			JsonObject kReward = Player.NewGameReward();
+			JsonObject kReward = Shop.NewReward();
 			kPlayer.GiveRewardRows(kCall.kWorld, int.Parse(dicQuest["RewardID"]), kReward);
 			kPlayer.iLastQuestIdx = kPlayer.iQuestIdx;
 			kPlayer.iQuestIdx = kPlayer.iLastQuestIdx + 1;
@@ -67,7 +67,7 @@ namespace GameServer
 		{
 			Player kPlayer = kCall.kPlayer;
 			Dictionary<int, int[]> dicQuests = DailyQuests(kCall);
-			JsonObject kReward = Player.NewGameReward();
+			JsonObject kReward = Shop.NewReward();
 			JsonArray ltTaken = new JsonArray();
 			foreach (JsonNode kIdx in kCall.kReq["idxList"] as JsonArray ?? new JsonArray())
 			{
@@ -88,7 +88,7 @@ namespace GameServer
 			}
 			kCall.kAck["idxList"] = ltTaken;
 			kCall.kAck["reward"] = kReward;
-			kCall.kAck["vip"] = new JsonObject { ["points"] = 0, ["grade"] = 0 };
+			kCall.kAck["vip"] = kPlayer.VipNode();
 		}
 
 		// Index -> { value, state } of every DailyQuest row for today.
