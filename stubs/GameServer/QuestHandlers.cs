@@ -39,8 +39,8 @@ namespace GameServer
 				kCall.Fail("Not_Available_Anymore");
 				return;
 			}
-			JsonObject kReward = Player.NewGameReward();
-			kPlayer.GiveRewardRows(kCall.kWorld.kTables, int.Parse(dicQuest["RewardID"]), kReward);
+			JsonObject kReward = Shop.NewReward();
+			kPlayer.GiveRewardRows(kCall.kWorld, int.Parse(dicQuest["RewardID"]), kReward);
 			kPlayer.iLastQuestIdx = kPlayer.iQuestIdx;
 			kPlayer.iQuestIdx = kPlayer.iLastQuestIdx + 1;
 			kPlayer.iQuestValue1 = 0;
@@ -67,7 +67,7 @@ namespace GameServer
 		{
 			Player kPlayer = kCall.kPlayer;
 			Dictionary<int, int[]> dicQuests = DailyQuests(kCall);
-			JsonObject kReward = Player.NewGameReward();
+			JsonObject kReward = Shop.NewReward();
 			JsonArray ltTaken = new JsonArray();
 			foreach (JsonNode kIdx in kCall.kReq["idxList"] as JsonArray ?? new JsonArray())
 			{
@@ -81,14 +81,14 @@ namespace GameServer
 				Dictionary<string, string> dicDailyReward = kCall.kWorld.kTables.Find("Table_SubSystems", "DailyQuestReward", "DailyReward", dicQuest["DailyReward"]);
 				if (dicDailyReward != null)
 				{
-					kPlayer.GiveRewardRows(kCall.kWorld.kTables, int.Parse(dicDailyReward["RewardID"]), kReward);
+					kPlayer.GiveRewardRows(kCall.kWorld, int.Parse(dicDailyReward["RewardID"]), kReward);
 				}
 				kPlayer.ltDailyQuestsTaken.Add(iIdx);
 				ltTaken.Add(iIdx);
 			}
 			kCall.kAck["idxList"] = ltTaken;
 			kCall.kAck["reward"] = kReward;
-			kCall.kAck["vip"] = new JsonObject { ["points"] = 0, ["grade"] = 0 };
+			kCall.kAck["vip"] = kPlayer.VipNode();
 		}
 
 		// Index -> { value, state } of every DailyQuest row for today.
