@@ -1,5 +1,5 @@
 // Stands in for the game server: the messages sent on the way into the lobby and on lobby entry
-// (characters, account level, quest, events, mail box counts, friends list).
+// (characters, account level, quest, events, mail box counts).
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -106,17 +106,6 @@ namespace GameServer
 				kPlayer.ltGuides.Add(iGuide);
 			}
 			kCall.kAck["guide"] = kPlayer.GuideNode();
-		}
-
-		public static void EFFriendsList(Call kCall)
-		{
-			kCall.kAck["version"] = 0;
-			kCall.kAck["friends"] = new JsonObject();
-			kCall.kAck["request"] = new JsonObject();
-			kCall.kAck["receive"] = new JsonObject();
-			kCall.kAck["cpDayRecv"] = 0;
-			kCall.kAck["cpDaySend"] = 0;
-			kCall.kAck["dayDelNum"] = 0;
 		}
 	}
 }

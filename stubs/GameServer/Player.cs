@@ -147,7 +147,7 @@ namespace GameServer
 				["charGrps"] = ltCharGrps,
 				["assets"] = ltAssets,
 				["team"] = new JsonObject { ["slots"] = ltSlots },
-				["joinClan"] = new JsonObject { ["gid"] = lClanGid, ["grade"] = 0, ["name"] = string.Empty, ["level"] = 0 },
+				["joinClan"] = JoinClanNode(),
 				["vip"] = new JsonObject { ["grade"] = 0, ["points"] = 0 },
 				["guide"] = GuideNode(),
 			};
