@@ -140,11 +140,6 @@ namespace GameServer
 			}
 		}
 
-		public static void EFClanMyInfo(Call kCall)
-		{
-			kCall.kAck["joinClan"] = kCall.kPlayer.JoinClanNode();
-		}
-
 		// flag 1 lets the applicant in as a normal member, 2 turns it away.
 		public static void EFClanApprove(Call kCall)
 		{

@@ -44,14 +44,6 @@ namespace GameServer
 			kCall.kAck["request"] = kCall.Int("version") == kCall.kPlayer.iFriendsVersion ? 0 : 1;
 		}
 
-		public static void EFFriendFind(Call kCall)
-		{
-			Player kFound = kCall.kWorld.FindByNick(kCall.Str("nick"));
-			bool bFound = kFound != null && kFound.strNick.Length > 0;
-			kCall.kAck["bFlag"] = bFound ? 1 : 0;
-			kCall.kAck["friend"] = bFound ? kFound.FriendBaseNode() : new JsonObject();
-		}
-
 		// Named players other than the asker and those already linked to it, nearest level first.
 		public static void EFGetRecommendFriend(Call kCall)
 		{

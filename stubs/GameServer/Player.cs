@@ -60,6 +60,7 @@ namespace GameServer
 			{
 				dicCharacters[iCharGrp] = NewCharacter(iCharGrp);
 			}
+			StartCharacterStock();
 		}
 
 		public static JsonObject NewCharacter(int iCharGrp)
@@ -148,7 +149,8 @@ namespace GameServer
 				["assets"] = ltAssets,
 				["team"] = new JsonObject { ["slots"] = ltSlots },
 				["joinClan"] = JoinClanNode(),
-				["vip"] = new JsonObject { ["grade"] = 0, ["points"] = 0 },
+				["vip"] = VipNode(),
+				["funds"] = FundsNode(),
 				["guide"] = GuideNode(),
 			};
 		}

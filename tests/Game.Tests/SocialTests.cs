@@ -156,14 +156,21 @@ public class SocialTests : IClassFixture<SocialServer>
 
 	static string Text(string strPath)
 	{
-		return UnityHost.Find(strPath).GetComponent<UILabel>().text;
+		return Find(strPath).GetComponent<UILabel>().text;
+	}
+
+	// The object at a path from a root, else the first active one whose path ends with it, as the
+	// player finds it.
+	static GameObject Find(string strPath)
+	{
+		GameObject go = UnityHost.Find(strPath) ?? GameObject.Find(strPath);
+		Assert.True(go != null, "no object at " + strPath);
+		return go;
 	}
 
 	static void Click(string strPath)
 	{
-		GameObject go = UnityHost.Find(strPath) ?? GameObject.Find(strPath);
-		Assert.NotNull(go);
-		Assert.True(UICamera.Click(go));
+		Assert.True(UICamera.Click(Find(strPath)));
 	}
 
 	static void Dump(string strFile)
