@@ -148,7 +148,7 @@ namespace GameServer
 				["charGrps"] = ltCharGrps,
 				["assets"] = ltAssets,
 				["team"] = new JsonObject { ["slots"] = ltSlots },
-				["joinClan"] = new JsonObject { ["gid"] = lClanGid, ["grade"] = 0, ["name"] = string.Empty, ["level"] = 0 },
+				["joinClan"] = JoinClanNode(),
 				["vip"] = VipNode(),
 				["funds"] = FundsNode(),
 				["guide"] = GuideNode(),
