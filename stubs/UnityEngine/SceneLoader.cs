@@ -193,6 +193,8 @@ namespace UnityEngine
 		// texture...) is found by its Resources path, else blank.
 		static Object Reference(GameObject go, Type t, string strPath)
 		{
+			if (t == typeof(Object))
+				t = typeof(GameObject);
 			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t))
 			{
 				Object kAsset = Resources.Load(strPath, t) ?? (Object)Activator.CreateInstance(t, true);

@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json.Nodes;
+using Xunit;
+
+// The start: the player's loop from the first scene to the lobby, as a new player types it, against a server
+// stand-in of the test's own on free ports.
+public class StartTests : IDisposable
+{
+	readonly string strRoot = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
+
+	public StartTests()
+	{
+		string strRepo = FindRepo();
+		int iPort = FreePort();
+		int iGuestBookPort = FreePort();
+		// The repository's scenes, prefabs and table sources, with settings pointing at the test's ports.
+		Directory.CreateDirectory(Path.Combine(strRoot, "Resources"));
+		Directory.CreateSymbolicLink(Path.Combine(strRoot, "Scenes"), Path.Combine(strRepo, "Scenes"));
+		foreach (string strEntry in Directory.GetFileSystemEntries(Path.Combine(strRepo, "Resources")))
+		{
+			if (Path.GetFileName(strEntry) != "NetworkSettings.json")
+				Directory.CreateSymbolicLink(Path.Combine(strRoot, "Resources", Path.GetFileName(strEntry)), strEntry);
+		}
+		JsonObject kSettings = JsonNode.Parse(File.ReadAllText(Path.Combine(strRepo, "Resources", "NetworkSettings.json"))).AsObject();
+		foreach (string strKey in new[] { "Port", "WebsocketPort", "CDNPort" })
+			kSettings[strKey] = iPort.ToString();
+		kSettings["GuestBookPort"] = iGuestBookPort.ToString();
+		kSettings["PlatformURL"] = "http://127.0.0.1:" + iPort + new Uri(kSettings["PlatformURL"].ToString()).AbsolutePath;
+		File.WriteAllText(Path.Combine(strRoot, "Resources", "NetworkSettings.json"), kSettings.ToJsonString());
+		Directory.CreateDirectory(Path.Combine(strRoot, "Data", "CDN", "Dev"));
+		Directory.CreateSymbolicLink(Path.Combine(strRoot, "Data", "Tables"), Path.Combine(strRepo, "Data", "Tables"));
+		foreach (string strEntry in Directory.GetDirectories(Path.Combine(strRepo, "Data", "CDN", "Dev")))
+		{
+			if (Path.GetFileName(strEntry) != "GameTable")
+				Directory.CreateSymbolicLink(Path.Combine(strRoot, "Data", "CDN", "Dev", Path.GetFileName(strEntry)), strEntry);
+		}
+		Assert.Equal(0, TableTool.Main(new[] { "build", Path.Combine(strRoot, "Data", "Tables"), Path.Combine(strRoot, "Data", "CDN", "Dev", "GameTable", "PlayStore", "KOR"), "KOR" }));
+		new GameServer.Server(GameServer.Settings.Load(new[] { "--port", iPort.ToString(), "--guestbook-port", iGuestBookPort.ToString(), "--root", strRoot })).Start();
+		// The game's addresses are read once per process (from the engine's root); this run's are the test's.
+		UnityEngine.UnityHost.Init(strRoot);
+		NetworkMessenger.Settings = NJson.Decode<System.Collections.Generic.Dictionary<string, string>>(kSettings.ToJsonString());
+		NetworkMessenger.Port = NetworkMessenger.WebsocketPort = NetworkMessenger.CDNPort = iPort.ToString();
+		NetworkMessenger.GuestBookPort = iGuestBookPort.ToString();
+	}
+
+	public void Dispose()
+	{
+		UnityEngine.UnityHost.Init(strRoot);
+		Directory.Delete(strRoot, true);
+	}
+
+	static string FindRepo()
+	{
+		string strDir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(strDir, "Game.sln")))
+			strDir = Path.GetDirectoryName(strDir.TrimEnd(Path.DirectorySeparatorChar));
+		return strDir;
+	}
+
+	static int FreePort()
+	{
+		TcpListener kListener = new TcpListener(IPAddress.Loopback, 0);
+		kListener.Start();
+		int iPort = ((IPEndPoint)kListener.LocalEndpoint).Port;
+		kListener.Stop();
+		return iPort;
+	}
+
+	static string Run(params string[] astrCommands)
+	{
+		StringWriter output = new StringWriter();
+		foreach (string strCommand in astrCommands)
+			Assert.True(Program.Execute(strCommand, output));
+		return output.ToString();
+	}
+
+	// Logos, tables from the CDN, guest sign-in, the first server, a nickname, the intro skipped: the lobby's main
+	// panel with the asset bar showing the new account as the server holds it.
+	[Fact]
+	public void NewPlayerReachesTheLobby()
+	{
+		Program.Start(strRoot, Path.Combine(strRoot, "PersistentData"));
+		Assert.Contains("ServerLabel \"Local 1\"", Run("frames 400", "ui"));
+		Run("click ServerSelectButton", "frames 30", "click EnterButton", "frames 60");
+		Run("type nickInput Tester", "click checkButton", "frames 30", "click okButton", "frames 150");
+		Run("click SkipButton", "frames 10", "click buttonRoot/Common_LabelButton(Clone)", "frames 120");
+		string strScreen = Run("click SkipButton", "frames 150", "ui");
+
+		Assert.Equal("Lobby_02", UnityEngine.Application.loadedLevelName);
+		Assert.NotNull(Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.MAIN_PANEL));
+		Assert.Contains("accountNickLabel \"Tester\"", strScreen);
+		Assert.Contains("accountLevelLabel \"1\"", strScreen);
+		Assert.Contains("goldCountLabel \"10,000\"", strScreen);
+		Assert.Contains("diaCountLabel \"100\"", strScreen);
+	}
+}
