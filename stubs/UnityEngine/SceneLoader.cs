@@ -201,6 +201,8 @@ namespace UnityEngine
 				t = strType == "GameObject" ? typeof(GameObject) : TypeRegistry.Find(strType) ?? t;
 				strPath = strPath.Substring(0, iType);
 			}
+			if (t == typeof(Object))
+				t = typeof(GameObject);
 			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t))
 			{
 				Object kAsset = Resources.Load(strPath, t) ?? (Object)Activator.CreateInstance(t, true);
