@@ -164,13 +164,13 @@ namespace UnityEngine
 		// A placeholder object's script gets what Unity's loading would give its empty serialized fields: "" for strings,
 		// empty arrays and lists, new instances of serializable classes, and for a GameObject or component field a blank
 		// child object named after the field carrying that component. Only scripts outside the engine and UI stand-ins.
-		internal static void FillBlankFields(Component c)
+		internal static void FillBlankFields(Component c, HashSet<(Component, string)> setLeftEmpty)
 		{
 			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component) && !IsStandIn(t); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(Flags))
 				{
-					if (!IsSerialized(f) || f.GetValue(c) is object kValue && !(kValue is Object o && Object.IsNull(o)))
+					if (!IsSerialized(f) || f.GetValue(c) is object kValue && !(kValue is Object o && Object.IsNull(o)) || setLeftEmpty.Contains((c, f.Name)))
 						continue;
 					object kBlank = Blank(c.gameObject, f);
 					if (kBlank != null)

@@ -296,10 +296,26 @@ namespace UnityEngine
 			CallAll("Update", true);
 			Scheduler.Resume(false);
 			Scheduler.RunInvokes();
+			StepAnimators(Time.deltaTime);
 			CallAll("LateUpdate", false);
 			Scheduler.Resume(true);
 			ProcessDestroys();
 			SceneLoader.ProcessPending();
+		}
+
+		// The animation update between Update and LateUpdate: each enabled Animator of an active object.
+		static void StepAnimators(float fDelta)
+		{
+			foreach (GameObject go in s_ltWorld.ToArray())
+			{
+				if (go.m_bDestroyed || !go.activeInHierarchy)
+					continue;
+				foreach (Component c in go.m_ltComponents.ToArray())
+				{
+					if (c is Animator a && a.enabled && !a.m_bDestroyed)
+						a.Step(fDelta);
+				}
+			}
 		}
 
 		static void ProcessDestroys()

@@ -35,7 +35,11 @@ namespace UnityEngine
 		{
 			try
 			{
-				return m.Invoke(mb, m.GetParameters().Length == 0 ? null : new object[] { arg });
+				ParameterInfo[] akParams = m.GetParameters();
+				// An animation event names an enum parameter's member by its text.
+				if (akParams.Length == 1 && akParams[0].ParameterType.IsEnum && arg is string strMember)
+					arg = Enum.Parse(akParams[0].ParameterType, strMember);
+				return m.Invoke(mb, akParams.Length == 0 ? null : new object[] { arg });
 			}
 			catch (TargetInvocationException e)
 			{

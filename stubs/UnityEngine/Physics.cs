@@ -58,7 +58,7 @@ namespace UnityEngine
 		public Vector3[] corners { get; internal set; } = new Vector3[0];
 	}
 
-	// Without a baked nav mesh no path is found.
+	// The nav mesh is an open plane: a path runs straight from the agent to the target.
 	public class NavMeshAgent : Behaviour
 	{
 		public float radius { get; set; } = 0.5f;
@@ -66,10 +66,16 @@ namespace UnityEngine
 		public Vector3 velocity { get; set; }
 		public float acceleration { get; set; } = 8f;
 
+		// Only an enabled agent of an active object finds a path, as in Unity.
 		public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
 		{
-			path.corners = new Vector3[0];
-			return false;
+			if (!enabled || !gameObject.activeInHierarchy)
+			{
+				path.corners = new Vector3[0];
+				return false;
+			}
+			path.corners = new Vector3[] { transform.position, targetPosition };
+			return true;
 		}
 
 		public void Stop()

@@ -68,6 +68,10 @@ namespace UnityEngine
 				kAsset = SceneLoader.LoadPrefab(strFile);
 			else if (typeAsset == typeof(TextAsset))
 				kAsset = new TextAsset { m_abyBytes = File.ReadAllBytes(strFile) };
+			else if (typeAsset == typeof(RuntimeAnimatorController))
+				kAsset = AnimatorController.Read(strFile);
+			else if (typeAsset == typeof(AnimationClip))
+				kAsset = AnimationClip.Read(strFile);
 			else
 				kAsset = (Object)Activator.CreateInstance(typeAsset, true);
 			kAsset.name = Path.GetFileNameWithoutExtension(strFile);

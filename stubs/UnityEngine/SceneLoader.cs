@@ -14,6 +14,9 @@
 //       an asset (material, texture...): its Resources path (blank when no file is there);
 //       an array, list or serializable class: JSON, with serialized fields by name, enum members by name and objects
 //       and assets by path as above;
+//     "none" leaves an object or component field empty, as a scene leaves a reference nobody assigned;
+//     a property of an engine component takes the same forms, a vector as "x, y, z" (".localPosition = 0, 0, 20"
+//     places the object, ".size = 4, 2, 10" sizes its BoxCollider);
 //   - a scene may have several top-level lines (its root objects); a prefab has one, its root, which takes the
 //     file's name.
 // Example:
@@ -122,6 +125,9 @@ namespace UnityEngine
 		const BindingFlags FieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		// ".field = value" of a placeholder line, set on the first component of go that has the field.
+		// Fields a placeholder line left empty ("none"), which the blank filling passes over.
+		static readonly HashSet<(Component, string)> s_setLeftEmpty = new HashSet<(Component, string)>();
+
 		static void SetField(GameObject go, string strSetting, string strFile)
 		{
 			int iEquals = strSetting.IndexOf('=');
@@ -133,11 +139,30 @@ namespace UnityEngine
 				if (f == null)
 					continue;
 				Type t = f.FieldType;
+				if (strValue == "none" && typeof(Object).IsAssignableFrom(t))
+				{
+					s_setLeftEmpty.Add((c, f.Name));
+					return;
+				}
 				bool bPlain = t == typeof(string) || t.IsEnum || t.IsPrimitive || typeof(Object).IsAssignableFrom(t);
 				f.SetValue(c, bPlain ? Parse(go, t, strValue) : FromJson(go, t, JsonNode.Parse(strValue)));
 				return;
 			}
+			foreach (Component c in go.m_ltComponents)
+			{
+				PropertyInfo p = c.GetType().Assembly == typeof(Component).Assembly ? c.GetType().GetProperty(strField) : null;
+				if (p == null || !p.CanWrite)
+					continue;
+				p.SetValue(c, p.PropertyType == typeof(Vector3) ? ParseVector3(strValue) : Parse(go, p.PropertyType, strValue));
+				return;
+			}
 			Debug.LogWarning(Path.GetFileName(strFile) + ": " + go.name + " has no field named " + strField);
+		}
+
+		static Vector3 ParseVector3(string strValue)
+		{
+			string[] astrXYZ = strValue.Split(',');
+			return new Vector3(float.Parse(astrXYZ[0], CultureInfo.InvariantCulture), float.Parse(astrXYZ[1], CultureInfo.InvariantCulture), float.Parse(astrXYZ[2], CultureInfo.InvariantCulture));
 		}
 
 		static FieldInfo FindField(Type type, string strField)
@@ -286,7 +311,8 @@ namespace UnityEngine
 			foreach (KeyValuePair<GameObject, string> kv in ltSettings)
 				SetField(kv.Key, kv.Value, strFile);
 			foreach (Component c in ltNamed)
-				Cloner.FillBlankFields(c);
+				Cloner.FillBlankFields(c, s_setLeftEmpty);
+			s_setLeftEmpty.Clear();
 			if (strFile.EndsWith(".prefab") && ltRoots.Count > 0)
 				ltRoots[0].name = Path.GetFileNameWithoutExtension(strFile);
 			return ltRoots;
