@@ -1,5 +1,6 @@
 // Stands in for the game server: the messages sent on the way into the lobby and on lobby entry
-// (characters, account level, quest, events, mail box counts, friends list).
+// (characters, account level, guide steps, towers).
+using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -54,40 +55,12 @@ namespace GameServer
 			kCall.kAck["rewards"] = new JsonObject();
 		}
 
-		// Steps the current quest; another quest's index leaves it as it is.
-		public static void EFQuestUpdate(Call kCall)
+		// The day's tower dungeons (none on this server) and the day they were reset: today.
+		public static void EFTowerInfo(Call kCall)
 		{
-			Player kPlayer = kCall.kPlayer;
-			if (kCall.Int("idx") == kPlayer.iQuestIdx)
-			{
-				kPlayer.iQuestValue1 = kCall.Int("value");
-			}
-			kCall.kAck["value"] = kPlayer.iQuestValue1;
-		}
-
-		// Closes the quest and opens the next index.
-		public static void EFQuestReward(Call kCall)
-		{
-			Player kPlayer = kCall.kPlayer;
-			kPlayer.iLastQuestIdx = kCall.Int("idx");
-			kPlayer.iQuestIdx = kPlayer.iLastQuestIdx + 1;
-			kPlayer.iQuestValue1 = 0;
-			kCall.kAck["lastQuestIdx"] = kPlayer.iLastQuestIdx;
-			kCall.kAck["reward"] = new JsonObject();
-			kCall.kAck["quest"] = new JsonObject { ["idx"] = kPlayer.iQuestIdx, ["value1"] = kPlayer.iQuestValue1 };
-		}
-
-		// No event runs on this server.
-		public static void EFEventList(Call kCall)
-		{
-			kCall.kAck["iList"] = new JsonArray();
-		}
-
-		public static void EFMailBoxInfo(Call kCall)
-		{
-			kCall.kAck["msgBox"] = new JsonObject { ["total"] = 0, ["unReadCnt"] = 0 };
-			kCall.kAck["giftBox"] = new JsonObject { ["total"] = 0, ["unReadCnt"] = 0 };
-			kCall.kAck["clanBox"] = new JsonObject { ["total"] = 0, ["unReadCnt"] = 0 };
+			kCall.kAck["resetDate"] = DateTime.Today.ToString(Wire.TimeFormat);
+			kCall.kAck["weekIdx"] = 0;
+			kCall.kAck["_towers"] = new JsonArray();
 		}
 
 		// A main guide (Guide.GuideGrade 1, or index 0) becomes the tutorial step; a side guide is
@@ -106,17 +79,6 @@ namespace GameServer
 				kPlayer.ltGuides.Add(iGuide);
 			}
 			kCall.kAck["guide"] = kPlayer.GuideNode();
-		}
-
-		public static void EFFriendsList(Call kCall)
-		{
-			kCall.kAck["version"] = 0;
-			kCall.kAck["friends"] = new JsonObject();
-			kCall.kAck["request"] = new JsonObject();
-			kCall.kAck["receive"] = new JsonObject();
-			kCall.kAck["cpDayRecv"] = 0;
-			kCall.kAck["cpDaySend"] = 0;
-			kCall.kAck["dayDelNum"] = 0;
 		}
 	}
 }

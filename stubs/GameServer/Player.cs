@@ -60,6 +60,7 @@ namespace GameServer
 			{
 				dicCharacters[iCharGrp] = NewCharacter(iCharGrp);
 			}
+			StartCharacterStock();
 		}
 
 		public static JsonObject NewCharacter(int iCharGrp)
@@ -147,8 +148,9 @@ namespace GameServer
 				["charGrps"] = ltCharGrps,
 				["assets"] = ltAssets,
 				["team"] = new JsonObject { ["slots"] = ltSlots },
-				["joinClan"] = new JsonObject { ["gid"] = lClanGid, ["grade"] = 0, ["name"] = string.Empty, ["level"] = 0 },
-				["vip"] = new JsonObject { ["grade"] = 0, ["points"] = 0 },
+				["joinClan"] = JoinClanNode(),
+				["vip"] = VipNode(),
+				["funds"] = FundsNode(),
 				["guide"] = GuideNode(),
 			};
 		}
