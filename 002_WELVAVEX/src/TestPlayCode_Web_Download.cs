@@ -7,13 +7,13 @@ public class TestPlayCode_Web_Download : MonoBehaviour
 		// These NetworkMessenger fields are static, so every later use of NetworkMessenger sees
 		// the values set here.
 		NetworkMessenger.IPAddress = NetworkMessenger.Settings["IPAddress"];
-		NetworkMessenger.Port = "8030";
+		NetworkMessenger.Port = NetworkMessenger.Settings["Port"];
 		NetworkMessenger.WebsocketAddress = NetworkMessenger.Settings["WebsocketAddress"];
-		NetworkMessenger.WebsocketPort = "8030";
+		NetworkMessenger.WebsocketPort = NetworkMessenger.Settings["WebsocketPort"];
 		
 		NetworkMessenger.CDNAddress = NetworkMessenger.Settings["CDNAddress"];
-		NetworkMessenger.CDNPort = "8030";
-		NetworkMessenger.CDNRoot = "/cdn";
+		NetworkMessenger.CDNPort = NetworkMessenger.Settings["CDNPort"];
+		NetworkMessenger.CDNRoot = NetworkMessenger.Settings["CDNRoot"];
 		NetworkMessenger.CDNServType = "Dev";
 	}
 	

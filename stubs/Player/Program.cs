@@ -2,10 +2,12 @@
 // loads the first scene and runs the frame loop on typed commands, one a line, from standard input or a file:
 //   frames N          runs N frames
 //   ui                the active objects under the UI roots, with label texts, sprite names and input values
-//   click PATH        a tap on the object at PATH (a path from a root, or its end; PATH#N: the N-th such object)
+//   click PATH        a tap on the object at PATH (a path from a root, or its end; PATH#N: the N-th such object), else
+//                     on the OnGUI button labelled PATH
 //   type PATH TEXT    sets the input at PATH to TEXT and submits it
 //   quit
-// Arguments: [command file] [--data DIR]; without --data the persistent data folder is a new temporary folder.
+// Arguments: [command file] [--data DIR] [--scene NAME]; without --data the persistent data folder is a new temporary
+// folder; --scene names the first scene (default Boot), e.g. a sample scene.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -22,17 +24,20 @@ public static class Program
 	{
 		string strFile = null;
 		string strData = null;
+		string strScene = FirstScene;
 		for (int i = 0; i < args.Length; ++i)
 		{
 			if (args[i] == "--data" && i + 1 < args.Length)
 				strData = args[++i];
+			else if (args[i] == "--scene" && i + 1 < args.Length)
+				strScene = args[++i];
 			else
 				strFile = args[i];
 		}
 		bool bTemporary = strData == null;
 		if (bTemporary)
 			strData = Path.Combine(Path.GetTempPath(), "game-player-" + Guid.NewGuid().ToString("N"));
-		Start(FindRoot(), strData);
+		Start(FindRoot(), strData, strScene);
 		using (TextReader reader = strFile != null ? new StreamReader(strFile) : Console.In)
 		{
 			string strLine;
@@ -57,12 +62,12 @@ public static class Program
 		return Directory.GetCurrentDirectory();
 	}
 
-	public static void Start(string strRoot, string strData)
+	public static void Start(string strRoot, string strData, string strScene = FirstScene)
 	{
 		// The game's scripts, which the scenes name.
 		Assembly.Load("Game");
 		UnityHost.Init(strRoot, strData);
-		UnityHost.LoadScene(FirstScene);
+		UnityHost.LoadScene(strScene);
 	}
 
 	// Runs one command line and prints its result; false after quit.
@@ -85,10 +90,17 @@ public static class Program
 			case "ui":
 				foreach (UIRoot root in Object.FindObjectsOfType<UIRoot>())
 					Print(root.transform, 0, output);
+				if (UnityHost.GUIButtons.Count > 0)
+					output.WriteLine("OnGUI buttons: " + string.Join(", ", UnityHost.GUIButtons));
 				break;
 			case "click":
 				GameObject goClick = Find(strArgument);
-				if (goClick == null)
+				if (goClick == null && new List<string>(UnityHost.GUIButtons).Contains(strArgument))
+				{
+					UnityHost.PressGUIButton(strArgument);
+					output.WriteLine("clicked " + strArgument);
+				}
+				else if (goClick == null)
 					output.WriteLine("no object at " + strArgument);
 				else
 					output.WriteLine((UICamera.Click(goClick) ? "clicked " : "takes no input: ") + strArgument);
@@ -155,6 +167,9 @@ public static class Program
 		UILabel label = go.GetComponent<UILabel>();
 		if (label != null)
 			strLine += " \"" + label.text + "\"";
+		UnityEngine.UI.Text text = go.GetComponent<UnityEngine.UI.Text>();
+		if (text != null)
+			strLine += " \"" + text.text + "\"";
 		UISprite sprite = go.GetComponent<UISprite>();
 		if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
 			strLine += " [" + sprite.spriteName + "]";

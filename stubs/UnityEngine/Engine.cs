@@ -309,6 +309,9 @@ namespace UnityEngine
 			Scheduler.Resume(false);
 			Scheduler.RunInvokes();
 			CallAll("LateUpdate", false);
+			GUI.s_ltDrawn.Clear();
+			CallAll("OnGUI", false);
+			GUI.s_strPressed = null;
 			Scheduler.Resume(true);
 			ProcessDestroys();
 			SceneLoader.ProcessPending();

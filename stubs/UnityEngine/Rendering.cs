@@ -251,18 +251,26 @@ namespace UnityEngine
 		public GUIStyle button { get; set; } = new GUIStyle();
 	}
 
+	// Immediate-mode buttons: each OnGUI pass records the labels it draws; a button the host pressed answers true once.
 	public class GUI
 	{
+		internal static readonly List<string> s_ltDrawn = new List<string>();
+		internal static string s_strPressed;
+
 		public static GUISkin skin { get; set; } = new GUISkin();
 
 		public static bool Button(Rect position, string text)
 		{
-			return false;
+			s_ltDrawn.Add(text);
+			if (text != s_strPressed)
+				return false;
+			s_strPressed = null;
+			return true;
 		}
 
 		public static bool Button(Rect position, string text, GUIStyle style)
 		{
-			return false;
+			return Button(position, text);
 		}
 	}
 }

@@ -8,6 +8,8 @@
 //   UnityHost.RunFrame() / RunFrame(delta)   one frame: time advances by delta seconds (default 1/targetFrameRate,
 //                                            30 frames a second while the game leaves it unset)
 //   UnityHost.PressKey(key)                  the next frame sees Input.GetKeyDown/GetKeyUp(key)
+//   UnityHost.GUIButtons, PressGUIButton(label)   the labels of the GUI.Button calls of the last OnGUI pass; in the
+//                                            next pass the button with that label answers true
 //   UnityHost.Roots()                        the root objects of the running world (active or not)
 //   UnityHost.Find(path)                     an object by its path of names from a root, inactive ones included
 //   UnityHost.Pause(paused)                  OnApplicationFocus(!paused) and OnApplicationPause(paused) to every script
@@ -77,6 +79,16 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key)
 		{
 			Input.s_setKeysDown.Add(key);
+		}
+
+		public static IReadOnlyList<string> GUIButtons
+		{
+			get { return GUI.s_ltDrawn; }
+		}
+
+		public static void PressGUIButton(string strLabel)
+		{
+			GUI.s_strPressed = strLabel;
 		}
 
 		public static GameObject[] Roots()
