@@ -310,6 +310,9 @@ namespace UnityEngine
 			Scheduler.RunInvokes();
 			StepAnimators(Time.deltaTime);
 			CallAll("LateUpdate", false);
+			GUI.s_ltDrawn.Clear();
+			CallAll("OnGUI", false);
+			GUI.s_strPressed = null;
 			Scheduler.Resume(true);
 			ProcessDestroys();
 			SceneLoader.ProcessPending();
