@@ -1122,7 +1122,7 @@ public class EventManager
 		}
 		else
 		{
-			foreach(WELVAVEX.EFEventList.Item item in eventList)
+			foreach(WELVAVEX.EFEventList.Item item in eventList ?? new List<WELVAVEX.EFEventList.Item>())
 			{
 				if(item.idx == eventItem.idx)
 				{

@@ -77,7 +77,7 @@ public class StartTests : IDisposable
 		return output.ToString();
 	}
 
-	// Logos, tables from the CDN, guest sign-in, the first server, a nickname, the intro skipped: the lobby's main
+	// Logos, tables from the CDN, guest sign-in, the first server, a nickname, the intro's dialogue read and the intro skipped: the lobby's main
 	// panel with the asset bar showing the new account as the server holds it.
 	[Fact]
 	public void NewPlayerReachesTheLobby()
@@ -86,8 +86,10 @@ public class StartTests : IDisposable
 		Assert.Contains("ServerLabel \"Local 1\"", Run("frames 400", "ui"));
 		Run("click ServerSelectButton", "frames 30", "click EnterButton", "frames 60");
 		Run("type nickInput Tester", "click checkButton", "frames 30", "click okButton", "frames 150");
-		Run("click SkipButton", "frames 10", "click buttonRoot/Common_LabelButton(Clone)", "frames 120");
-		string strScreen = Run("click SkipButton", "frames 150", "ui");
+		Run("click NextButton", "frames 10", "click NextButton", "frames 10", "click NextButton", "frames 10", "click NextButton", "frames 40");
+		Run("click BaseGamePanel(Clone)/SkipButton", "frames 10", "click buttonRoot/Common_LabelButton(Clone)", "frames 150");
+		Run("click IntroEndPanel(Clone)/SkipButton", "frames 150", "click IntroEndPanel(Clone)/EventButton", "frames 30");
+		string strScreen = Run("click IntroEndPanel(Clone)/EventButton", "frames 200", "ui");
 
 		Assert.Equal("Lobby_02", UnityEngine.Application.loadedLevelName);
 		Assert.NotNull(Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.MAIN_PANEL));
