@@ -358,7 +358,10 @@ namespace UnityEngine
 		// Forgets everything (a fresh start for the host).
 		internal static void Reset()
 		{
-			foreach (GameObject go in s_ltWorld.ToArray())
+			// Newest first, so that what the first objects made goes while they are still there.
+			GameObject[] aWorld = s_ltWorld.ToArray();
+			System.Array.Reverse(aWorld);
+			foreach (GameObject go in aWorld)
 			{
 				if (!go.m_bDestroyed && go.transform.m_kParent == null)
 					DestroyNow(go);
