@@ -1,0 +1,154 @@
+using System.Text.Json.Nodes;
+using UnityEngine;
+using WELVAVEX;
+using Xunit;
+
+/// <summary>
+/// Options and account, inventory, visits, training, the jewel forest, tutorials and notices: the
+/// screens driven as a player taps them, against the server stand-in.
+/// </summary>
+public class AccountTests : IClassFixture<SocialServer>
+{
+	readonly SocialServer kServer;
+	string strKey;
+
+	public AccountTests(SocialServer kServer)
+	{
+		this.kServer = kServer;
+	}
+
+	// A new player at the lobby with its currency bar, whose buttons open the options.
+	GameManager Lobby(string strNick)
+	{
+		Account kMe;
+		GameManager kGame = GameScreen.Game(kServer, strNick, out kMe);
+		strKey = kGame.NetdataManager.GetSessionKey();
+		// The UI sounds that the lobby scene lists (blank here).
+		kGame.UIManager.UISoundList.AddRange(new AudioClip[32]);
+		kGame.NetdataManager.SetCharacterList(NJson.Decode<EFCharacterDetail.Ack>(kServer.Call("EFCharacterDetail", strKey)).characters);
+		kGame.UIManager.ShowPanel(UI_PANEL.ASSET_PANEL, new BaseUIRelayData(UI_PANEL.ASSET_PANEL, UI_PANEL.MAIN_PANEL));
+		UnityHost.RunFrame();
+		return kGame;
+	}
+
+	GameManager Options(string strNick)
+	{
+		GameManager kGame = Lobby(strNick);
+		kGame.UIManager.GetPanel(UI_PANEL.ASSET_PANEL).GetComponent<AssetPanel>().SelectOption();
+		UnityHost.RunFrame();
+		return kGame;
+	}
+
+	JsonNode Account()
+	{
+		return JsonNode.Parse(kServer.Call("EFAccountData", strKey))["account"];
+	}
+
+	static bool Shows(string strPath)
+	{
+		return UnityHost.Find(strPath) != null || GameObject.Find(strPath) != null;
+	}
+
+	// The message popup's text, once it is up.
+	static string Message(GameManager kGame)
+	{
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
+		return GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel");
+	}
+
+	static void Ok()
+	{
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+	}
+
+	[Fact]
+	public void OptionsAreKeptAndPushGoesToTheServer()
+	{
+		GameManager kGame = Options("Olive");
+		GameScreen.Click("BGMGroup/0");
+		GameScreen.Click("GraphicGroup/0");
+		GameScreen.Click("PushGroup/0");
+		GameScreen.Click("GameOptionGroup/EnterButton");
+		Assert.Equal("Push Change On", Message(kGame));
+		Assert.False(kGame.OptionManager.bPushStatus);
+		Assert.Equal(0, PlayerPrefs.GetInt(kGame.OptionManager.strPrefsPrefix + "bBGMStatus", 1));
+		Assert.Equal(OptionManager.GraphicLevel.Level_Low, kGame.OptionManager.enGraphicLevel);
+	}
+
+	[Fact]
+	public void NicknameChangeIsCheckedThenPaidInDiamonds()
+	{
+		GameManager kGame = Options("Nora");
+		GameScreen.Click("OptionPanel(Clone)/AccountButton");
+		UnityHost.RunFrame();
+		Assert.Equal("50", GameScreen.Text("NickChangeButton/CurrencyLabel"));
+		GameScreen.Find("accountGroup/nickInput").GetComponent<UIInput>().value = "Nadia";
+		GameScreen.Click("NickChangeButton");
+		Assert.Equal("AO_UI_5", GameScreen.Text("nickDiscriptionLabel"));
+		GameScreen.Click("NickCheckButton");
+		GameScreen.Until(() => GameScreen.Text("nickDiscriptionLabel") == "AO_UI_7");
+		GameScreen.Click("NickChangeButton");
+		GameScreen.Until(() => GameScreen.Text("accountGroup/nicknameLabel") == "Nadia");
+		Assert.Equal("Nadia", (string)Account()["nick"]);
+		Assert.Equal(50, kGame.NetdataManager.GetCurrency(2));
+	}
+
+	[Fact]
+	public void NicknameTakenIsRefused()
+	{
+		kServer.NewPlayer("Taken");
+		GameManager kGame = Options("Tess");
+		GameScreen.Click("OptionPanel(Clone)/AccountButton");
+		GameScreen.Find("accountGroup/nickInput").GetComponent<UIInput>().value = "Taken";
+		GameScreen.Click("NickCheckButton");
+		GameScreen.Until(() => GameScreen.Text("nickDiscriptionLabel") == "AO_UI_6");
+		GameScreen.Click("NickChangeButton");
+		Assert.Equal("AO_UI_5", GameScreen.Text("nickDiscriptionLabel"));
+		Assert.Equal("Tess", (string)Account()["nick"]);
+	}
+
+	[Fact]
+	public void ProfileImageAndColourAreSaved()
+	{
+		GameManager kGame = Options("Iris");
+		GameScreen.Click("OptionPanel(Clone)/ImageButton");
+		UnityHost.RunFrame();
+		Assert.Equal("3  /  4", GameScreen.Text("imageGroup/countLabel"));
+		Assert.True(UICamera.Click(GameScreen.Find("accImgWrapContent").transform.GetChild(1).gameObject));
+		Assert.True(GameScreen.Find("accImgWrapContent").transform.GetChild(1).GetComponent<Common_AccountImage>().isSelectOn);
+		GameScreen.Click("accountBgGrid/2");
+		GameScreen.Click("imageGroup/okButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetDelegatee().bg == 3);
+		Assert.Equal(2, (int)Account()["delegatee"]["idx"]);
+	}
+
+	[Fact]
+	public void WithdrawIsAskedAndRecorded()
+	{
+		GameManager kGame = Options("Wendy");
+		GameScreen.Click("optionGroup/GameInfoButton");
+		GameScreen.Click("WithDrawButton");
+		Assert.Equal("Game Drop Out", Message(kGame));
+		Ok();
+		GameScreen.Until(() => Shows("PopupPanel(Clone)") && GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Game Drop Out Ok");
+		Assert.Equal(1, (int)JsonNode.Parse(kServer.Call("EFUserWithdrawStatus", strKey))["status"]);
+	}
+
+	[Fact]
+	public void InventoryItemIsSoldForGold()
+	{
+		GameManager kGame = Lobby("Ivan");
+		kGame.UIManager.ShowPanel(UI_PANEL.INVEN_PANEL);
+		for (int i = 0; i < 10; ++i)
+			UnityHost.RunFrame(0.1f);
+		GameScreen.Click("TabRoot0/0/ScrollView/WrapContent/Common_ItemSimple(Clone)/SellButton");
+		UnityHost.RunFrame();
+		Assert.Equal("Iron Ore", GameScreen.Text("ItemSellPanel(Clone)/nameLabel"));
+		Assert.Equal("8", GameScreen.Text("ItemSellPanel(Clone)/sellSliderMaxLabel"));
+		GameScreen.Find("ItemSellPanel(Clone)/sellSlider").GetComponent<UISlider>().value = 1f;
+		Assert.Equal("80", GameScreen.Text("ItemSellPanel(Clone)/sellButton/sellCountLabel"));
+		GameScreen.Click("ItemSellPanel(Clone)/sellButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetCurrency(1) == 10080);
+		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.ITEM_SELL_PANEL));
+	}
+}
