@@ -121,20 +121,10 @@ namespace GameServer
 				string[] ltKey = kv.Key.Split(':');
 				ltAssets.Add(new JsonObject { ["currency"] = int.Parse(ltKey[0]), ["value"] = long.Parse(ltKey[1]), ["count"] = kv.Value, ["remain"] = kv.Value });
 			}
-			JsonArray ltSlots = new JsonArray();
 			JsonArray ltCharGrps = new JsonArray();
 			foreach (JsonObject kCharacter in dicCharacters.Values)
 			{
 				ltCharGrps.Add(kCharacter["charGrp"].DeepClone());
-				ltSlots.Add(new JsonObject
-				{
-					["charGrp"] = kCharacter["charGrp"].DeepClone(),
-					["level"] = kCharacter["level"].DeepClone(),
-					["grade"] = kCharacter["grade"].DeepClone(),
-					["itemAdvance"] = kCharacter["itemAdvance"].DeepClone(),
-					["costume"] = kCharacter["costume"].DeepClone(),
-					["isWildCard"] = 0,
-				});
 			}
 			return new JsonObject
 			{
@@ -147,7 +137,7 @@ namespace GameServer
 				["delegatee"] = kDelegatee.DeepClone(),
 				["charGrps"] = ltCharGrps,
 				["assets"] = ltAssets,
-				["team"] = new JsonObject { ["slots"] = ltSlots },
+				["team"] = TeamNode(),
 				["joinClan"] = JoinClanNode(),
 				["vip"] = VipNode(),
 				["funds"] = FundsNode(),

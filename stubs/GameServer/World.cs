@@ -49,6 +49,7 @@ namespace GameServer
 			if (!dicPlayersByKey.TryGetValue(strUserKey, out kPlayer))
 			{
 				kPlayer = new Player(++lLastUid, strUserKey);
+				kPlayer.StartSkills(kTables);
 				dicPlayersByKey.Add(strUserKey, kPlayer);
 				dicPlayers.Add(kPlayer.lUid, kPlayer);
 			}
