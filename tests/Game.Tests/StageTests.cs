@@ -1,0 +1,89 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using WELVAVEX;
+using Xunit;
+
+/// <summary>
+/// Adventure stages as a new player plays them from the battle map: the stage map and a stage's entry,
+/// the team, the battle's start and end on the server stand-in, its result and the sweep.
+/// </summary>
+public class StageTests : IClassFixture<SocialServer>
+{
+	readonly SocialServer kServer;
+
+	public StageTests(SocialServer kServer)
+	{
+		this.kServer = kServer;
+	}
+
+	// The battle map's adventure button, then the first stage's button on the stage map.
+	GameManager OpenFirstStage(string strNick)
+	{
+		Account kAccount;
+		GameManager kGame = GameScreen.Game(kServer, strNick, out kAccount);
+		// What the start scene gives the UI manager: its badge prefab and its sound list.
+		kGame.UIManager.NewObj = Resources.Load("UI/Common/NewObject") as GameObject;
+		kGame.UIManager.UISoundList = new System.Collections.Generic.List<AudioClip>(new AudioClip[32]);
+		// The battle power table the loading reads from the CDN, and the account's characters, as the
+		// lobby holds them.
+		TableManager.BpTable = NJson.Decode<BpRef>(System.IO.File.ReadAllText(System.IO.Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
+		kGame.NetworkManager.CharacterListByGrpIDReq(new System.Collections.Generic.List<int>(kGame.NetdataManager.GetCharacterGroupIndexList()));
+		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101) != null);
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		GameScreen.Click("BattleMapPanel(Clone)/ScrollView/Grid/AdventureButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_PANEL) != null);
+		GameScreen.Click("StagePanel(Clone)/stageRoot/1/stageButtonRoot/10101");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
+		return kGame;
+	}
+
+	// The team panel's enter button; the first start of a new player meets the full jewel stash,
+	// whose room is bought, and the button is tapped again (its first tap after a refusal only rearms it).
+	void Enter(GameManager kGame)
+	{
+		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccLimitJewel() > 0);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		GameScreen.Until(() => kGame.GamedataManager.GetMonsterInfoList().Count > 0);
+	}
+
+	JsonNode Account(GameManager kGame)
+	{
+		return JsonNode.Parse(kServer.Call("EFAccountData", kGame.NetdataManager.GetSessionKey()))["account"];
+	}
+
+	static long Currency(JsonNode kAccount, int iType)
+	{
+		return kAccount["assets"].AsArray().Where(a => (int)a["currency"] == iType).Select(a => (long)a["remain"]).FirstOrDefault();
+	}
+
+	[Fact]
+	public void BattleMapAdventureShowsTheChapterWhoseFirstStageOpensItsEntry()
+	{
+		GameManager kGame = OpenFirstStage("Mapper");
+		Assert.False(GameScreen.Find("StagePanel(Clone)/stageRoot/1/stageButtonRoot/10102").GetComponent<Collider>().enabled);
+		Assert.Equal("Chapter 1", GameScreen.Text("StageMapEnterPanel(Clone)/chapterLabel"));
+		Assert.Equal("Stage 1-1", GameScreen.Text("StageMapEnterPanel(Clone)/stageNameBackground/stageNameLabel"));
+		Assert.Equal("Easy", GameScreen.Text("StageMapEnterPanel(Clone)/difficultyLabel"));
+		Assert.NotNull(GameScreen.Find("StageMapEnterPanel(Clone)/buttonGroup/EnterButton"));
+		Assert.Null(UnityHost.Find("UIRoot/StageMapEnterPanel(Clone)/buttonGroup/SkipButton"));
+	}
+
+	[Fact]
+	public void TeamPanelShowsTheOwnedTeamAndItsStartSpendsTheStagesEnergyForItsMonsters()
+	{
+		GameManager kGame = OpenFirstStage("Leader");
+		Enter(kGame);
+		Assert.Equal(3, kGame.GamedataManager.GetSelectLDCharacterDATAList().Count);
+		Assert.Equal(6, kGame.GamedataManager.GetMonsterInfoList().Count);
+		Assert.Equal(55, Currency(Account(kGame), 8));
+		GameScreen.Until(() => Application.loadedLevelName == "stage_forest" && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null);
+		Assert.Equal("Stage 1-1", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
+	}
+}
