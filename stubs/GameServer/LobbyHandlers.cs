@@ -55,14 +55,6 @@ namespace GameServer
 			kCall.kAck["rewards"] = new JsonObject();
 		}
 
-		// The day's tower dungeons (none on this server) and the day they were reset: today.
-		public static void EFTowerInfo(Call kCall)
-		{
-			kCall.kAck["resetDate"] = DateTime.Today.ToString(Wire.TimeFormat);
-			kCall.kAck["weekIdx"] = 0;
-			kCall.kAck["_towers"] = new JsonArray();
-		}
-
 		// A main guide (Guide.GuideGrade 1, or index 0) becomes the tutorial step; a side guide is
 		// added to the list of those done.
 		public static void EFGuideSetStep(Call kCall)
