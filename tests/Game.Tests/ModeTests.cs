@@ -16,12 +16,23 @@ public class ModeTests : IClassFixture<SocialServer>
 		this.kServer = kServer;
 	}
 
-	static GameManager BattleMap(SocialServer kServer, string strNick)
+	// A new player's game at the lobby with its characters, as the log-in leaves it.
+	public static GameManager Lobby(SocialServer kServer, string strNick)
 	{
 		Account kMe;
 		GameManager kGame = GameScreen.Game(kServer, strNick, out kMe);
 		// The badge prefab the start scene gives the UI manager: the map flags new content with it.
 		kGame.UIManager.NewObj = Resources.Load("UI/Common/NewObject") as GameObject;
+		// The battle-power reference the game downloads at start.
+		TableManager.BpTable = NJson.Decode<BpRef>(System.IO.File.ReadAllText(System.IO.Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
+		string strCharGrps = string.Join(",", kGame.NetdataManager.GetCharacterGroupIndexList());
+		kGame.NetdataManager.SetCharacterList(NJson.Decode<EFCharacterDetail.Ack>(kServer.Call("EFCharacterDetail", kGame.NetdataManager.GetSessionKey(), "\"charGrps\":[" + strCharGrps + "]")).characters);
+		return kGame;
+	}
+
+	static GameManager BattleMap(SocialServer kServer, string strNick)
+	{
+		GameManager kGame = Lobby(kServer, strNick);
 		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.BATTLE_MAP_PANEL) != null);
 		return kGame;
@@ -48,5 +59,58 @@ public class ModeTests : IClassFixture<SocialServer>
 		Assert.Equal("Earth Tower", GameScreen.Text("HeroesTowerPanel(Clone)/Towers/1/Label"));
 		Assert.Equal("Tower 1F", GameScreen.Text("WrapContent/2/LeftStage/NameGroup/Label"));
 		Assert.Equal("1/1", GameScreen.Text("WrapContent/2/LeftStage/EnterCountGroup/Label"));
+	}
+
+	[Fact]
+	public void ArenaListsTheOtherPlayersAndTheReadyPanelShowsTheOneTapped()
+	{
+		kServer.NewPlayer("Rival");
+		GameManager kGame = BattleMap(kServer, "Duelist");
+		GameScreen.Click("PVPButton");
+		GameScreen.Until(() => PVPBattleListPanel.pvpBattleList != null);
+		int iRival = PVPBattleListPanel.pvpBattleList.members.FindIndex(kMember => kMember.nick == "Rival");
+		Assert.InRange(iRival, 0, 3);
+		Assert.Equal("Rival", GameScreen.Text("PVPBattleListPanel(Clone)/ListGroup/" + iRival + "/nameLabel"));
+
+		GameScreen.Click("PVPBattleListPanel(Clone)/ListGroup/" + iRival);
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.PVP_READY_PANEL));
+		Assert.Equal("Rival", GameScreen.Text("PVPReadyPanel(Clone)/OtherGroup/nameLabel"));
+		Assert.Equal("1000", GameScreen.Text("PVPReadyPanel(Clone)/OtherGroup/pointLabel"));
+	}
+
+	[Fact]
+	public void RecordsOfAPlayerWhoNeverFoughtAreEmpty()
+	{
+		GameManager kGame = BattleMap(kServer, "Novice");
+		GameScreen.Click("PVPButton");
+		GameScreen.Click("PVPBattleListPanel(Clone)/RecordButton");
+		GameScreen.Until(() => GameScreen.Text("PVPRecordPanel(Clone)/titleLabel") == "Attack records");
+		Assert.Equal(0, GameScreen.Find("PVPRecordPanel(Clone)/scrollView/grid").transform.childCount);
+		GameScreen.Click("PVPRecordPanel(Clone)/TabGroup/1");
+		Assert.Equal("Defence records", GameScreen.Text("PVPRecordPanel(Clone)/titleLabel"));
+	}
+}
+
+/// <summary>
+/// The arena on a server where the player is alone.
+/// </summary>
+public class ArenaAloneTests : IClassFixture<SocialServer>
+{
+	readonly SocialServer kServer;
+
+	public ArenaAloneTests(SocialServer kServer)
+	{
+		this.kServer = kServer;
+	}
+
+	[Fact]
+	public void ArenaWithNoOtherPlayerSaysTheListIsEmpty()
+	{
+		GameManager kGame = ModeTests.Lobby(kServer, "Loner");
+		PVPBattleListPanel.pvpBattleList = null;
+		kGame.UIManager.ShowPanel(UI_PANEL.PVP_BATTLE_LIST_PAENL);
+		GameScreen.Until(() => GameObject.Find("messageLabel") != null);
+		Assert.Equal("  pvp empty", GameScreen.Text("messageLabel"));
+		Assert.False(GameScreen.Find("PVPBattleListPanel(Clone)/ListGroup").transform.GetChild(0).gameObject.activeSelf);
 	}
 }

@@ -1,0 +1,140 @@
+// Stands in for the game server: the PvP arena. Rivals are the other named players, nearest in
+// rating first; each fights with its defence team (its owned characters while it has set none).
+// A new list is free once the refresh time has passed, else it costs the category 30 goods.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public static class PvPHandlers
+	{
+		const int PvpTicket = 18;
+		const int RivalCount = 4;
+		const int RefreshMinutes = 10;
+		const int LoadList = 1;
+		const int PaidRefresh = 3;
+		const int RefreshCategory = 30;
+
+		public static void EFPvPDefendTeamSet(Call kCall)
+		{
+			JsonObject kTeam = kCall.kReq["team"] as JsonObject ?? new JsonObject { ["slots"] = new JsonArray() };
+			kCall.kPlayer.kPvPTeam = (JsonObject)kTeam.DeepClone();
+			kCall.kAck["team"] = kTeam.DeepClone();
+			kCall.kAck["ticket"] = kCall.kPlayer.GetCurrency(PvpTicket);
+		}
+
+		public static void EFPvPBattleList(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			int iType = kCall.Int("type");
+			JsonObject kAsset = null;
+			if (iType != LoadList || kPlayer.ltPvPRivals == null)
+			{
+				if (iType == PaidRefresh && DateTime.Now < kPlayer.kPvPNext)
+				{
+					List<Dictionary<string, string>> ltGoods = Shop.GoodsOf(kCall.kWorld.kTables, RefreshCategory);
+					if (ltGoods.Count == 0 || !kPlayer.Change(Shop.Int(ltGoods[0], "Currency"), -Shop.Int(ltGoods[0], "Price_Min"), out kAsset))
+					{
+						kCall.Fail("__lack_currency");
+						return;
+					}
+				}
+				else if (iType != LoadList && DateTime.Now < kPlayer.kPvPNext)
+				{
+					kCall.Fail("__invalid_request");
+					return;
+				}
+				kPlayer.ltPvPRivals = Rivals(kCall.kWorld, kPlayer);
+				kPlayer.kPvPNext = DateTime.Now.AddMinutes(RefreshMinutes);
+			}
+			JsonArray ltMembers = new JsonArray();
+			foreach (long lUid in kPlayer.ltPvPRivals)
+			{
+				Player kRival;
+				if (kCall.kWorld.dicPlayers.TryGetValue(lUid, out kRival))
+				{
+					ltMembers.Add(Member(kRival));
+				}
+			}
+			kCall.kAck["flag"] = ltMembers.Count == 0 ? 1 : 0;
+			kCall.kAck["next"] = kPlayer.kPvPNext.ToString(Wire.TimeFormat);
+			kCall.kAck["type"] = iType;
+			kCall.kAck["points"] = kPlayer.iPvPPoints;
+			kCall.kAck["members"] = ltMembers;
+			if (kAsset != null)
+			{
+				kCall.kAck["asset"] = kAsset;
+			}
+		}
+
+		// The player's attack and defence records, newest first.
+		public static void EFPvPHistory(Call kCall)
+		{
+			kCall.kAck["atkHistory"] = new JsonArray(kCall.kPlayer.ltPvPAttacks.ConvertAll(k => (JsonNode)k.DeepClone()).ToArray());
+			kCall.kAck["defHistory"] = new JsonArray(kCall.kPlayer.ltPvPDefences.ConvertAll(k => (JsonNode)k.DeepClone()).ToArray());
+		}
+
+		static List<long> Rivals(World kWorld, Player kPlayer)
+		{
+			List<Player> ltOthers = new List<Player>();
+			foreach (Player kOther in kWorld.dicPlayers.Values)
+			{
+				if (kOther != kPlayer && kOther.strNick.Length > 0)
+				{
+					ltOthers.Add(kOther);
+				}
+			}
+			ltOthers.Sort((a, b) =>
+			{
+				int iA = Math.Abs(a.iPvPPoints - kPlayer.iPvPPoints), iB = Math.Abs(b.iPvPPoints - kPlayer.iPvPPoints);
+				return iA != iB ? iA.CompareTo(iB) : a.lUid.CompareTo(b.lUid);
+			});
+			List<long> ltUids = new List<long>();
+			for (int i = 0; i < ltOthers.Count && i < RivalCount; ++i)
+			{
+				ltUids.Add(ltOthers[i].lUid);
+			}
+			return ltUids;
+		}
+
+		// A rival as the list shows it, with the characters of its defence team.
+		public static JsonObject Member(Player kRival)
+		{
+			List<int> ltCharGrps = new List<int>();
+			if (kRival.kPvPTeam != null && kRival.kPvPTeam["slots"] is JsonArray ltSlots && ltSlots.Count > 0)
+			{
+				foreach (JsonNode kSlot in ltSlots)
+				{
+					ltCharGrps.Add((int)kSlot["charGrp"]);
+				}
+			}
+			else
+			{
+				ltCharGrps.AddRange(kRival.dicCharacters.Keys);
+			}
+			JsonArray ltTeam = new JsonArray();
+			foreach (int iCharGrp in ltCharGrps)
+			{
+				JsonObject kCharacter = kRival.OwnedCharacter(iCharGrp);
+				if (kCharacter != null)
+				{
+					JsonObject kSlot = (JsonObject)kCharacter.DeepClone();
+					kSlot["gid"] = iCharGrp;
+					ltTeam.Add(kSlot);
+				}
+			}
+			return new JsonObject
+			{
+				["uid"] = kRival.lUid,
+				["nick"] = kRival.strNick,
+				["level"] = kRival.iLevel,
+				["points"] = kRival.iPvPPoints,
+				["ranking"] = 0,
+				["teamBP"] = 0,
+				["delegatee"] = kRival.kDelegatee.DeepClone(),
+				["teams"] = new JsonObject { ["slots"] = ltTeam, ["teamBP"] = 0 },
+			};
+		}
+	}
+}
