@@ -38,15 +38,20 @@ public class ModeTests : IClassFixture<SocialServer>
 		return kGame;
 	}
 
-	[Fact]
-	public void TowerOfTheDayShowsItsFloorsWithTheEntriesLeft()
+	// The day's reset and week day, which the lobby asks for once a day on the server's clock.
+	static void Today(GameManager kGame)
 	{
-		GameManager kGame = BattleMap(kServer, "Climber");
-		// The server's clock, as the log-in sets it; the lobby asks for the day's towers once a day.
 		kGame.NetdataManager.SetServerTime(DateTime.Now);
 		kGame.NetworkManager.TowerJoinDateUpdate();
 		GameScreen.Until(() => kGame.NetdataManager.GetResetDate() == DateTime.Today);
 		Assert.Equal((int)DateTime.Today.DayOfWeek, kGame.NetdataManager.GetWeekID());
+	}
+
+	[Fact]
+	public void TowerOfTheDayShowsItsFloorsWithTheEntriesLeft()
+	{
+		GameManager kGame = BattleMap(kServer, "Climber");
+		Today(kGame);
 
 		GameScreen.Click("HeroesTowerButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.HEROES_TOWER_MAP_PANEL) != null);
@@ -59,6 +64,20 @@ public class ModeTests : IClassFixture<SocialServer>
 		Assert.Equal("Earth Tower", GameScreen.Text("HeroesTowerPanel(Clone)/Towers/1/Label"));
 		Assert.Equal("Tower 1F", GameScreen.Text("WrapContent/2/LeftStage/NameGroup/Label"));
 		Assert.Equal("1/1", GameScreen.Text("WrapContent/2/LeftStage/EnterCountGroup/Label"));
+	}
+
+	[Fact]
+	public void WeeklyDungeonShowsTodaysDungeonItsStagesAndEntriesLeft()
+	{
+		GameManager kGame = BattleMap(kServer, "Explorer");
+		Today(kGame);
+		GameScreen.Click("WeeklyButton");
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.WEEKLY_DUNGEON_MAP_PANEL));
+		Assert.Equal(DateTime.Today.DayOfWeek.ToString(), GameScreen.Text("DayInfoGroup/dayInfoTitleLabel"));
+		Assert.Equal("Ancient Ruins", GameScreen.Text("DayInfoGroup/dayInfoDescLabel"));
+		Assert.Equal("Ruins Gate", GameScreen.Text("StageGroup/0/301101/titleLabel"));
+		Assert.Equal("Ruins Hall", GameScreen.Text("StageGroup/1/301102/titleLabel"));
+		Assert.Equal("Entries left 3 (re-entries 1)", GameScreen.Text("WeeklyDungeonMapPanel(Clone)/leftInfoLabel"));
 	}
 
 	[Fact]
