@@ -122,13 +122,18 @@ public partial class NetDataManager
 	}
 
 	/// <summary>
-	/// A currency change from the server: what is left of it is stored.
+	/// A currency change from the server: what is left of it is stored; with bShow the account's
+	/// labels show it.
 	/// </summary>
 	public void SetAssetInfo(Asset kAsset, bool bShow = false)
 	{
 		if (kAsset != null && kAsset.currency != 0)
 		{
 			SetCurrency(kAsset.currency, kAsset.remain, kAsset.value);
+		}
+		if (bShow)
+		{
+			EventListener.TriggerEvent("UpdateAccInfo");
 		}
 	}
 
