@@ -122,17 +122,14 @@ public partial class NetDataManager
 	}
 
 	/// <summary>
-	/// A currency change from the server: what is left of it is stored; with bShow the account's
-	/// labels show it.
+	/// A currency change from the server: what is left of it is stored, and the account's labels
+	/// show it.
 	/// </summary>
 	public void SetAssetInfo(Asset kAsset, bool bShow = false)
 	{
 		if (kAsset != null && kAsset.currency != 0)
 		{
 			SetCurrency(kAsset.currency, kAsset.remain, kAsset.value);
-		}
-		if (bShow)
-		{
 			EventListener.TriggerEvent("UpdateAccInfo");
 		}
 	}
