@@ -11,6 +11,7 @@ public class UIToggle : MonoBehaviour
 	public int group;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	public Validate validator;
+	public bool startsActive;
 
 	[SerializeField]
 	bool mIsActive;
@@ -43,6 +44,16 @@ public class UIToggle : MonoBehaviour
 		}
 		mIsActive = state;
 		EventDelegate.Execute(onChange);
+	}
+
+	// A toggle that starts active switches itself on when it starts, through its validator.
+	void Start()
+	{
+		if (startsActive)
+		{
+			mIsActive = false;
+			Set(true);
+		}
 	}
 
 	void OnClick()
