@@ -1934,7 +1934,12 @@ public class UIManager : MonoBehaviour
 		}
 		else if (newAck.grade == (int)CLAN_MEMBER_AUTHORITY.MAS)//길드장일때
 		{
-			Singleton<GameManager>.instance.UIManager.ShowPanel (UI_PANEL.GUILD_MAIN_PANEL, new BaseUIRelayData(UI_PANEL.GUILD_MAIN_PANEL, newAck.clan));
+			// The whole clan is loaded, as for the other grades: the panel opens a summary as a
+			// visitor's view, without the master's management.
+			WELVAVEX.EFClanInfoGet.Req newMessage = new WELVAVEX.EFClanInfoGet.Req ();
+			newMessage.clanGid = Singleton<GameManager>.instance.NetdataManager.GetJoinClan().gid;
+			newMessage.SetCallBack (GetClanInfoAck);
+			Singleton<GameManager>.instance.NetworkManager.Send(NetworkManager.HTTPServerType.ServerType_Game, newMessage, false);
 		}
 		else //직위가 바뀜
 		{

@@ -69,4 +69,97 @@ public class SocialTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => !GameScreen.Find(strItem + "sendButton").GetComponent<UIButton>().isEnabled);
 		Assert.Contains("\"recvCnt\":1", kServer.Call("EFFriendsList", strBob));
 	}
+
+	// A guild name shorter than GUILD_MIN_NAME_LEN is refused on the spot: the field asks for a name
+	// and no gold goes.
+	[Fact]
+	public void TooShortGuildNameIsRefusedAndCostsNothing()
+	{
+		Account kMe;
+		GameManager kGame = Game("Carol", out kMe);
+		CreateGuild(kGame, "K");
+		Assert.Equal("Enter a guild name", GameScreen.Find("GuildCreatePopupPanel(Clone)/input").GetComponent<UIInput>().value);
+		GameScreen.Click("GuildCreatePopupPanel(Clone)/closeButton");
+		GameScreen.Until(() => Shown("PopupPanel(Clone)/MessageRoot/messageLabel") == "Guild Letter Count");
+		Assert.Equal(10000, kGame.NetdataManager.GetCurrency(1));
+		Assert.Equal(0, kGame.NetdataManager.GetJoinClan().gid);
+	}
+
+	// Bob's guild, found by name from the guild screen, takes Dave's application.
+	[Fact]
+	public void GuildFoundByNameTakesAnApplication()
+	{
+		(string strBob, Account kBob) = kServer.NewPlayer("Bob2");
+		Assert.Contains("success", kServer.Call("EFClanOpen", strBob, "\"name\":\"Lancers\",\"intro\":\"Hi\",\"joinType\":1"));
+		Account kMe;
+		GameManager kGame = Game("Dave", out kMe);
+		kGame.UIManager.ShowGuildPanel();
+		GameScreen.Until(() => Shown("grid/GuildInfoListItem(Clone)/nameLabel") != null);
+		GameScreen.Click("GuildCreatePanel(Clone)/findButton");
+		GameScreen.Find("GuildFindPopupPanel(Clone)/input").GetComponent<UIInput>().value = "Lancers";
+		GameScreen.Click("GuildFindPopupPanel(Clone)/findButton");
+		GameScreen.Until(() => Shown("GuildMainPanel(Clone)/infoGroup/nameLabel") == "Lancers");
+		Assert.Equal("Bob2", GameScreen.Text("GuildMainPanel(Clone)/infoGroup/masterNameLabel"));
+		Assert.Equal("Apply", GameScreen.Text("GuildMainPanel(Clone)/buttons/button02/Label"));
+		GameScreen.Click("GuildMainPanel(Clone)/buttons/button02");
+		GameScreen.Until(() => Shown("GuildMainPanel(Clone)/buttons/button02/Label") == "Cancel application");
+		Assert.Equal(9, kGame.NetdataManager.GetJoinClan().grade);
+	}
+
+	// A new guild's master, back from the lobby, accepts an applicant, makes him officer, sets the
+	// notice and hands the guild over; as a member he cannot manage any more.
+	[Fact]
+	public void GuildMasterAcceptsPromotesAndHandsOver()
+	{
+		Account kMe;
+		GameManager kGame = Game("Erin", out kMe);
+		CreateGuild(kGame, "Archers");
+		GameScreen.Until(() => Shown("GuildMainPanel(Clone)/infoGroup/nameLabel") == "Archers");
+		Assert.Equal(5000, kGame.NetdataManager.GetCurrency(1));
+		(string strFrank, Account kFrank) = kServer.NewPlayer("Frank");
+		Assert.Contains("success", kServer.Call("EFClanJoin", strFrank, "\"clanGid\":" + kGame.NetdataManager.GetJoinClan().gid));
+
+		// From the lobby again: the master's own guild, with Frank waiting.
+		kGame.UIManager.HidePanel(UI_PANEL.GUILD_MAIN_PANEL);
+		GameScreen.Until(() => GameObject.Find("GuildMainPanel(Clone)") == null);
+		kGame.UIManager.ShowGuildPanel();
+		GameScreen.Until(() => Shown("GuildMainPanel(Clone)/buttons/button02/Label") == "Manage");
+		GameScreen.Click("GuildMainPanel(Clone)/buttons/button02");
+		Assert.Equal("Frank", GameScreen.Text("grid/GuildMemberManagerListItem(Clone)/nameLabel"));
+		GameScreen.Click("grid/GuildMemberManagerListItem(Clone)/button01");
+		GameScreen.Until(() => kGame.NetdataManager.GetClan().members.Count == 2);
+		GuildMemberManagerListItem kFrankRow = null;
+		GameScreen.Until(() => (kFrankRow = FindRow("Frank")) != null && kFrankRow.gradeLabel.text == "Member");
+		Assert.True(UICamera.Click(kFrankRow.button01.gameObject));
+		GameScreen.Until(() => (kFrankRow = FindRow("Frank")) != null && kFrankRow.gradeLabel.text == "Officer");
+
+		GameScreen.Click("GuildMainPanel(Clone)/buttons/button02");
+		GameScreen.Find("GuildNoticePopupPanel(Clone)/input").GetComponent<UIInput>().value = "Hunt at nine";
+		GameScreen.Click("GuildNoticePopupPanel(Clone)/okButton");
+		GameScreen.Until(() => Shown("GuildMainPanel(Clone)/infoGroup/noticeButton/noticeLabel") == "Hunt at nine");
+
+		Assert.True(UICamera.Click(kFrankRow.button01.gameObject));
+		GameScreen.Click("buttonRoot/Common_LabelButton(Clone)");
+		GameScreen.Until(() => Shown("GuildMainPanel(Clone)/buttons/button02/Label") == "Leave");
+		Assert.Contains("\"grade\":1", kServer.Call("EFClanSummaryGet", strFrank, "\"clanGid\":" + kGame.NetdataManager.GetJoinClan().gid));
+	}
+
+	// The guild screen's create popup, with the name typed and create tapped.
+	static void CreateGuild(GameManager kGame, string strName)
+	{
+		kGame.UIManager.ShowGuildPanel();
+		GameScreen.Click("GuildCreatePanel(Clone)/createButton");
+		GameScreen.Find("GuildCreatePopupPanel(Clone)/input").GetComponent<UIInput>().value = strName;
+		GameScreen.Click("GuildCreatePopupPanel(Clone)/createButton");
+	}
+
+	static GuildMemberManagerListItem FindRow(string strNick)
+	{
+		foreach (GuildMemberManagerListItem kRow in Object.FindObjectsOfType<GuildMemberManagerListItem>())
+		{
+			if (kRow.nameLabel.text == strNick && kRow.gameObject.activeInHierarchy)
+				return kRow;
+		}
+		return null;
+	}
 }
