@@ -72,7 +72,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 	{
 		GameManager kGame = Info(kServer, "Evolver", "101");
 		GameScreen.Click("CharacterInfoTabCharacter(Clone)/button");
-		Assert.Equal("Battle_Point_2: 344", GameScreen.Text("CharacterInfoEvolutionPanel(Clone)/nowBPLabel"));
+		Assert.Equal("Team power: 344", GameScreen.Text("CharacterInfoEvolutionPanel(Clone)/nowBPLabel"));
 		Assert.Equal("2,000", GameScreen.Text("CharacterInfoEvolutionPanel(Clone)/priceLabel"));
 		GameScreen.Click("CharacterInfoEvolutionPanel(Clone)/evolutionButton");
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101).grade == 2);
