@@ -113,6 +113,7 @@ public static class GameScreen
 	// A fresh game logged in as a new player named strNick, at the lobby's UI root.
 	public static GameManager Game(SocialServer kServer, string strNick, out Account kAccount)
 	{
+		ForgetEvents();
 		UnityHost.Init(SocialServer.strRoot, SocialServer.NewFolder());
 		GameObject goRoot = new GameObject("UIRoot");
 		goRoot.AddComponent<UIRoot>();
@@ -134,6 +135,13 @@ public static class GameScreen
 		kGame.NetdataManager.SetFriendsList(NJson.Decode<EFFriendsList.Ack>(kServer.Call("EFFriendsList", strKey)));
 		UnityHost.RunFrame();
 		return kGame;
+	}
+
+	// A game's handlers stay in the static EventListener after its objects go; a new game in the same
+	// process starts without the last one's.
+	public static void ForgetEvents()
+	{
+		((System.Collections.IDictionary)typeof(EventListener).GetField("dicEvents", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 	}
 
 	// Runs frames until the condition holds (the server's answers arrive on later frames).

@@ -13,6 +13,7 @@ public class StartTests : IDisposable
 
 	public StartTests()
 	{
+		GameScreen.ForgetEvents();
 		string strRepo = FindRepo();
 		int iPort = FreePort();
 		int iGuestBookPort = FreePort();
