@@ -81,6 +81,17 @@ public class CharacterTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void EvolutionWithTooFewSoulStonesShowsItsMessage()
+	{
+		Info(kServer, "Short", "102");
+		GameScreen.Click("CharacterInfoTabCharacter(Clone)/button");
+		Assert.Equal("5 / 20", GameScreen.Text("CharacterInfoEvolutionPanel(Clone)/soulStoneLabel"));
+		GameScreen.Click("CharacterInfoEvolutionPanel(Clone)/evolutionButton");
+		GameScreen.Until(() => GameObject.Find("PopupPanel(Clone)/MessageRoot/messageLabel") != null
+			&& GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "  character soul stone lack");
+	}
+
+	[Fact]
 	public void SkillLevelRisesForGoldAndASkillPoint()
 	{
 		GameManager kGame = Info(kServer, "Skiller", "101");
@@ -91,6 +102,35 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => GameScreen.Text("CharacterInfoSkillListItem(Clone)/LevelGroup/LevelLabel") == "2");
 		GameScreen.Until(() => GameScreen.Text("CharacterInfoTabSkill(Clone)/SkillPointLabel").StartsWith("2/10"));
 		Assert.Equal(9800, kGame.NetdataManager.GetAccGold());
+	}
+
+	[Fact]
+	public void CostumeBoughtForDiamondsIsWorn()
+	{
+		GameManager kGame = Info(kServer, "Dresser", "101");
+		GameScreen.Click("CharacterInfoPanel(Clone)/Tabs/5");
+		Assert.Equal("30", GameScreen.Text("1012/buyGroup/buyButton/priceLabel"));
+		GameScreen.Click("1012/buyGroup/buyButton");
+		GameScreen.Until(() => GameObject.Find("buttonRoot/Common_CurrencyButton(Clone)") != null);
+		GameScreen.Click("buttonRoot/Common_CurrencyButton(Clone)");
+		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101).costume.id == 1012);
+		Assert.Equal(70, kGame.NetdataManager.GetAccDiamond());
+	}
+
+	[Fact]
+	public void SupportBoardPostIsListedAsItsWritersOwn()
+	{
+		Info(kServer, "Writer", "101");
+		NetworkMessenger.GuestBookAddress = "127.0.0.1";
+		NetworkMessenger.GuestBookPort = kServer.iGuestBookPort.ToString();
+		GameScreen.Click("CharacterInfoTabCharacter(Clone)/BoardButton");
+		GameScreen.Until(() => GameObject.Find("CharacterInfoBoardPanel(Clone)/chatInput") != null);
+		GameScreen.Find("CharacterInfoBoardPanel(Clone)/chatInput").GetComponent<UIInput>().value = "Hello board";
+		GameScreen.Click("CharacterInfoBoardPanel(Clone)/writeButton");
+		GameScreen.Until(() => GameObject.Find("messageRoot/descLabel") != null);
+		Assert.Equal("Hello board", GameScreen.Text("messageRoot/descLabel"));
+		Assert.Equal("Writer", GameScreen.Text("messageRoot/nickLabel"));
+		Assert.True(GameScreen.Find("messageRoot/deleteButton").activeSelf);
 	}
 
 	[Fact]

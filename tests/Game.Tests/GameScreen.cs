@@ -19,6 +19,7 @@ public class SocialServer : IDisposable
 {
 	public static readonly string strRoot = FindRoot();
 	public readonly int iPort = FreePort();
+	public readonly int iGuestBookPort = FreePort();
 	public readonly Repository kTables;
 	readonly Process kProcess;
 	readonly HttpClient kHttp = new HttpClient();
@@ -52,7 +53,7 @@ public class SocialServer : IDisposable
 	{
 		ProcessStartInfo kStart = new ProcessStartInfo("dotnet");
 		foreach (string strArgument in new[] { Path.Combine(strRoot, "stubs", "GameServer", "bin", "Debug", "net10.0", "GameServer.dll"),
-			"--port", iPort.ToString(), "--guestbook-port", FreePort().ToString(), "--root", strRoot })
+			"--port", iPort.ToString(), "--guestbook-port", iGuestBookPort.ToString(), "--root", strRoot })
 			kStart.ArgumentList.Add(strArgument);
 		kStart.RedirectStandardOutput = true;
 		kProcess = Process.Start(kStart);
