@@ -105,6 +105,18 @@ public class CharacterTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void EquipmentEvolvesForItsMaterialAndGold()
+	{
+		GameManager kGame = Info(kServer, "Smith", "101");
+		GameScreen.Click("CharacterInfoPanel(Clone)/Tabs/1");
+		Assert.Equal("ATK: 6", GameScreen.Text("evolutionGroup/evoValueLabel"));
+		Assert.Equal("8 [FFFFFF]/ 1", GameScreen.Text("evoMaterialItemGrid/Common_Item(Clone)/MaterialCount"));
+		GameScreen.Click("evolutionGroup/evoButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101).items.ContainsKey("1") && kGame.NetdataManager.GetCharacter(101).items["1"].grade == 2);
+		Assert.Equal(9900, kGame.NetdataManager.GetAccGold());
+	}
+
+	[Fact]
 	public void CostumeBoughtForDiamondsIsWorn()
 	{
 		GameManager kGame = Info(kServer, "Dresser", "101");
