@@ -76,7 +76,7 @@ public class StageTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
-	public void TeamPanelShowsTheOwnedTeamAndItsStartSpendsTheStagesEnergyForItsMonsters()
+	public void TeamStartSpendsTheStagesEnergyAndItsBattlePausesUntilContinue()
 	{
 		GameManager kGame = OpenFirstStage("Leader");
 		Enter(kGame);
@@ -85,5 +85,59 @@ public class StageTests : IClassFixture<SocialServer>
 		Assert.Equal(55, Currency(Account(kGame), 8));
 		GameScreen.Until(() => Application.loadedLevelName == "stage_forest" && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null);
 		Assert.Equal("Stage 1-1", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
+
+		// The battle pauses until the pause panel's continue.
+		GameScreen.Click("BaseGamePanel(Clone)/pauseButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.PAUSE_PANEL) != null);
+		Assert.True(kGame.GamedataManager.GetGameData().bPause);
+		GameScreen.Click("PausePanel(Clone)/continueButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.PAUSE_PANEL) == null);
+		Assert.False(kGame.GamedataManager.GetGameData().bPause);
+	}
+
+	// A started stage's battle, until its game panel shows.
+	GameManager Battle(string strNick)
+	{
+		GameManager kGame = OpenFirstStage(strNick);
+		Enter(kGame);
+		GameScreen.Until(() => Application.loadedLevelName == "stage_forest" && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null);
+		return kGame;
+	}
+
+	[Fact]
+	public void BattleWonWhenEveryMonsterDiedShowsThreeStarsAndTheStagesGoldAndOpensItsSweep()
+	{
+		GameManager kGame = Battle("Winner");
+		// Each monster's death as the battle records it, then the battle's clear.
+		foreach (int iGid in kGame.GamedataManager.GetMonsterInfoList().Values)
+			kGame.GamedataManager.AddDeathInfo(iGid, 101, 0, 0);
+		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+		Assert.Equal("Victory", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/TitleGroup/StarGrid").activeInHierarchy);
+		Assert.Equal(3, Enumerable.Range(0, 3).Count(i => GameScreen.Find("ResultPanel(Clone)/TitleGroup/StarGrid").transform.GetChild(i).gameObject.activeSelf));
+		Assert.Equal(10100, Currency(Account(kGame), 1));
+
+		// The battle's stats: one bar group for each fighter.
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/StatisticsButton").activeInHierarchy);
+		Assert.Equal("Stage 1-1", GameScreen.Text("ResultPanel(Clone)/StageNameGroup/stageNameLabel"));
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/StatisticsButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.BATTLE_STATS_PANEL) != null);
+		Assert.Equal(3, GameScreen.Find("BattleStatsPanel(Clone)/characterGrid").transform.childCount);
+
+		// Three stars let the stage be swept: the server takes a skip ticket, bought first, and the energy.
+		kGame.NetworkManager.SetNormalGameEndInfo(10101, NJson.Decode<EFDungeonGameEnd.Ack>("{\"stars\":3}"));
+		Assert.True(Util.AbleSkipStageCheck(TableManager.GetStageInfoByStageID(10101)));
+	}
+
+	[Fact]
+	public void BattleEndedWithMonstersStandingShowsTheFailHintsAndGivesNothing()
+	{
+		GameManager kGame = Battle("Loser");
+		// The battle's end when the whole team fell.
+		((APP_STATE_GAME)kGame.AppStateManager.GetAppStateBase()).GB.OnAllTeamDie();
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_FAIL_PANEL) != null);
+		Assert.Equal("Level your heroes in the training ground", GameScreen.Text("StageFailPanel(Clone)/Grid/StageFailTrainningItem(Clone)/descLabel"));
+		Assert.Equal(10000, Currency(Account(kGame), 1));
 	}
 }
