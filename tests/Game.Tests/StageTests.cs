@@ -25,17 +25,23 @@ public class StageTests : IClassFixture<SocialServer>
 		// What the start scene gives the UI manager: its badge prefab and its sound list.
 		kGame.UIManager.NewObj = Resources.Load("UI/Common/NewObject") as GameObject;
 		kGame.UIManager.UISoundList = new System.Collections.Generic.List<AudioClip>(new AudioClip[32]);
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
 		// The battle power table the loading reads from the CDN, and the account's characters, as the
 		// lobby holds them.
 		TableManager.BpTable = NJson.Decode<BpRef>(System.IO.File.ReadAllText(System.IO.Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
 		kGame.NetworkManager.CharacterListByGrpIDReq(new System.Collections.Generic.List<int>(kGame.NetdataManager.GetCharacterGroupIndexList()));
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101) != null);
+		ToFirstStage(kGame);
+		return kGame;
+	}
+
+	static void ToFirstStage(GameManager kGame)
+	{
 		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
 		GameScreen.Click("BattleMapPanel(Clone)/ScrollView/Grid/AdventureButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_PANEL) != null);
 		GameScreen.Click("StagePanel(Clone)/stageRoot/1/stageButtonRoot/10101");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
-		return kGame;
 	}
 
 	// The team panel's enter button; the first start of a new player meets the full jewel stash,
@@ -83,7 +89,7 @@ public class StageTests : IClassFixture<SocialServer>
 		Assert.Equal(3, kGame.GamedataManager.GetSelectLDCharacterDATAList().Count);
 		Assert.Equal(6, kGame.GamedataManager.GetMonsterInfoList().Count);
 		Assert.Equal(55, Currency(Account(kGame), 8));
-		GameScreen.Until(() => Application.loadedLevelName == "stage_forest" && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null);
+		Loaded(kGame);
 		Assert.Equal("Stage 1-1", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
 
 		// The battle pauses until the pause panel's continue.
@@ -100,12 +106,21 @@ public class StageTests : IClassFixture<SocialServer>
 	{
 		GameManager kGame = OpenFirstStage(strNick);
 		Enter(kGame);
-		GameScreen.Until(() => Application.loadedLevelName == "stage_forest" && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null);
+		Loaded(kGame);
 		return kGame;
 	}
 
+	// The loading's frames up to the battle's panel: nothing waits on the server there, so they run
+	// without the pause that lets its answers arrive.
+	static void Loaded(GameManager kGame)
+	{
+		for (int i = 0; i < 300 && !(Application.loadedLevelName == "stage_forest" && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null); ++i)
+			UnityHost.RunFrame(0.1f);
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL));
+	}
+
 	[Fact]
-	public void BattleWonWhenEveryMonsterDiedShowsThreeStarsAndTheStagesGoldAndOpensItsSweep()
+	public void BattleWonWhenEveryMonsterDiedShowsThreeStarsAndTheStagesGoldAndItsSweepRepeatsTheGoldForASkipTicket()
 	{
 		GameManager kGame = Battle("Winner");
 		// Each monster's death as the battle records it, then the battle's clear.
@@ -125,9 +140,23 @@ public class StageTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.BATTLE_STATS_PANEL) != null);
 		Assert.Equal(3, GameScreen.Find("BattleStatsPanel(Clone)/characterGrid").transform.childCount);
 
-		// Three stars let the stage be swept: the server takes a skip ticket, bought first, and the energy.
-		kGame.NetworkManager.SetNormalGameEndInfo(10101, NJson.Decode<EFDungeonGameEnd.Ack>("{\"stars\":3}"));
-		Assert.True(Util.AbleSkipStageCheck(TableManager.GetStageInfoByStageID(10101)));
+		// The result's next records the clear and goes back to the lobby, where the stage's entry now
+		// offers its sweep: a skip ticket is bought at the first tap, the second sweeps for the stage's gold.
+		GameScreen.Click("BattleStatsPanel(Clone)/CloseButton");
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/NextButton");
+		for (int i = 0; i < 300 && !(Application.loadedLevelName == "Lobby_02" && kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null); ++i)
+			UnityHost.RunFrame(0.1f);
+		Assert.Equal(3, kGame.NetdataManager.GetStageByDungeonID(1, 1).stars);
+		ToFirstStage(kGame);
+		GameScreen.Click("StageMapEnterPanel(Clone)/buttonGroup/SkipButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
+		Assert.Equal("Not enough skip tickets: buy 1 more?", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
+		GameScreen.Until(() => kGame.NetdataManager.GetCurrency(17) == 1);
+		GameScreen.Click("StageMapEnterPanel(Clone)/buttonGroup/SkipButton");
+		GameScreen.Until(() => Currency(Account(kGame), 1) == 10200);
+		Assert.Equal(0, Currency(Account(kGame), 17));
+		Assert.Equal(50, Currency(Account(kGame), 8));
 	}
 
 	[Fact]
