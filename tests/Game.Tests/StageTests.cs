@@ -169,4 +169,25 @@ public class StageTests : IClassFixture<SocialServer>
 		Assert.Equal("Level your heroes in the training ground", GameScreen.Text("StageFailPanel(Clone)/Grid/StageFailTrainningItem(Clone)/descLabel"));
 		Assert.Equal(10000, Currency(Account(kGame), 1));
 	}
+
+	[Fact]
+	public void ClearTeamsListTheFriendsWhoClearedTheStageWithTheirStarsAndTeams()
+	{
+		// A friend who cleared the first stage with all its monsters down and nobody fallen.
+		(string strFriend, Account kFriend) = kServer.NewPlayer("Veteran");
+		JsonNode kStart = JsonNode.Parse(kServer.Call("EFDungeonGameStart", strFriend, "\"stageIdx\":10101,\"team\":{\"slots\":[{\"charGrp\":101}]}"));
+		string strDeaths = string.Join(",", kStart["_monsters"].AsArray().Select(m => "\"1," + m.ToString().Split(',')[1] + ",101,0\""));
+		kServer.Call("EFDungeonGameEnd", strFriend, "\"gameKey\":" + kStart["gameKey"] + ",\"endType\":0,\"death\":[" + strDeaths + "],\"slots\":[{\"charGrp\":101,\"hp\":100}]");
+		GameManager kGame = OpenFirstStage("Rookie");
+		kServer.Call("EFFriendAdd", kGame.NetdataManager.GetSessionKey(), "\"uid\":" + kFriend.uid);
+		kServer.Call("EFFriendAccept", strFriend, "\"uid\":" + kGame.NetdataManager.GetAccountUID());
+
+		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		GameScreen.Click("TeamSelectPanel(Clone)/ClearTeamButton");
+		GameScreen.Until(() => UnityHost.Find("UIRoot/StageClearTeamPanel(Clone)/scrollView/grid/StageClearTeamListItem(Clone)") != null);
+		Assert.Equal("Veteran", GameScreen.Text("StageClearTeamPanel(Clone)/scrollView/grid/StageClearTeamListItem(Clone)/nickNameLabel"));
+		Assert.Equal(1, GameScreen.Find("StageClearTeamPanel(Clone)/scrollView/grid/StageClearTeamListItem(Clone)/scrollView/grid").transform.childCount);
+		Assert.False(UnityHost.Find("UIRoot/StageClearTeamPanel(Clone)/emptyLabel").activeSelf);
+	}
 }
