@@ -154,7 +154,9 @@ public class StageTests : IClassFixture<SocialServer>
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
 		GameScreen.Until(() => kGame.NetdataManager.GetCurrency(17) == 1);
 		GameScreen.Click("StageMapEnterPanel(Clone)/buttonGroup/SkipButton");
-		GameScreen.Until(() => Currency(Account(kGame), 1) == 10200);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SKIP_RESULT_ONE_PANEL) != null);
+		Assert.Equal("100", GameScreen.Text("SkipResultOnePanel(Clone)/0/rewardScrollView/rewardGrid/003/itemCountGroup/itemCountLabel"));
+		Assert.Equal(10200, Currency(Account(kGame), 1));
 		Assert.Equal(0, Currency(Account(kGame), 17));
 		Assert.Equal(50, Currency(Account(kGame), 8));
 	}
