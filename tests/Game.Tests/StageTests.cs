@@ -110,13 +110,20 @@ public class StageTests : IClassFixture<SocialServer>
 		return kGame;
 	}
 
-	// The loading's frames up to the battle's panel: nothing waits on the server there, so they run
-	// without the pause that lets its answers arrive.
+	// The loading's frames up to the battle's panel, in longer steps than the fixture's.
 	static void Loaded(GameManager kGame)
 	{
-		for (int i = 0; i < 300 && !(Application.loadedLevelName == "stage_forest" && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null); ++i)
+		Frames(() => Application.loadedLevelName == "stage_forest" && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null);
+	}
+
+	static void Frames(System.Func<bool> fnDone)
+	{
+		for (int i = 0; i < 1000 && !fnDone(); ++i)
+		{
 			UnityHost.RunFrame(0.1f);
-		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL));
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.True(fnDone());
 	}
 
 	[Fact]
@@ -144,8 +151,7 @@ public class StageTests : IClassFixture<SocialServer>
 		// offers its sweep: a skip ticket is bought at the first tap, the second sweeps for the stage's gold.
 		GameScreen.Click("BattleStatsPanel(Clone)/CloseButton");
 		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/NextButton");
-		for (int i = 0; i < 300 && !(Application.loadedLevelName == "Lobby_02" && kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null); ++i)
-			UnityHost.RunFrame(0.1f);
+		Frames(() => Application.loadedLevelName == "Lobby_02" && kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null);
 		Assert.Equal(3, kGame.NetdataManager.GetStageByDungeonID(1, 1).stars);
 		ToFirstStage(kGame);
 		GameScreen.Click("StageMapEnterPanel(Clone)/buttonGroup/SkipButton");
