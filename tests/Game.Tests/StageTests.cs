@@ -25,17 +25,23 @@ public class StageTests : IClassFixture<SocialServer>
 		// What the start scene gives the UI manager: its badge prefab and its sound list.
 		kGame.UIManager.NewObj = Resources.Load("UI/Common/NewObject") as GameObject;
 		kGame.UIManager.UISoundList = new System.Collections.Generic.List<AudioClip>(new AudioClip[32]);
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
 		// The battle power table the loading reads from the CDN, and the account's characters, as the
 		// lobby holds them.
 		TableManager.BpTable = NJson.Decode<BpRef>(System.IO.File.ReadAllText(System.IO.Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
 		kGame.NetworkManager.CharacterListByGrpIDReq(new System.Collections.Generic.List<int>(kGame.NetdataManager.GetCharacterGroupIndexList()));
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101) != null);
+		ToFirstStage(kGame);
+		return kGame;
+	}
+
+	static void ToFirstStage(GameManager kGame)
+	{
 		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
 		GameScreen.Click("BattleMapPanel(Clone)/ScrollView/Grid/AdventureButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_PANEL) != null);
 		GameScreen.Click("StagePanel(Clone)/stageRoot/1/stageButtonRoot/10101");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
-		return kGame;
 	}
 
 	// The team panel's enter button; the first start of a new player meets the full jewel stash,
@@ -76,14 +82,120 @@ public class StageTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
-	public void TeamPanelShowsTheOwnedTeamAndItsStartSpendsTheStagesEnergyForItsMonsters()
+	public void TeamStartSpendsTheStagesEnergyAndItsBattlePausesUntilContinue()
 	{
 		GameManager kGame = OpenFirstStage("Leader");
 		Enter(kGame);
 		Assert.Equal(3, kGame.GamedataManager.GetSelectLDCharacterDATAList().Count);
 		Assert.Equal(6, kGame.GamedataManager.GetMonsterInfoList().Count);
 		Assert.Equal(55, Currency(Account(kGame), 8));
-		GameScreen.Until(() => Application.loadedLevelName == "stage_forest" && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null);
+		Loaded(kGame);
 		Assert.Equal("Stage 1-1", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
+
+		// The battle pauses until the pause panel's continue.
+		GameScreen.Click("BaseGamePanel(Clone)/pauseButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.PAUSE_PANEL) != null);
+		Assert.True(kGame.GamedataManager.GetGameData().bPause);
+		GameScreen.Click("PausePanel(Clone)/continueButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.PAUSE_PANEL) == null);
+		Assert.False(kGame.GamedataManager.GetGameData().bPause);
+	}
+
+	// A started stage's battle, until its game panel shows.
+	GameManager Battle(string strNick)
+	{
+		GameManager kGame = OpenFirstStage(strNick);
+		Enter(kGame);
+		Loaded(kGame);
+		return kGame;
+	}
+
+	// The loading's frames up to the battle's panel, in longer steps than the fixture's.
+	static void Loaded(GameManager kGame)
+	{
+		Frames(() => Application.loadedLevelName == "stage_forest" && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null);
+	}
+
+	static void Frames(System.Func<bool> fnDone)
+	{
+		for (int i = 0; i < 1000 && !fnDone(); ++i)
+		{
+			UnityHost.RunFrame(0.1f);
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.True(fnDone());
+	}
+
+	[Fact]
+	public void BattleWonWhenEveryMonsterDiedShowsThreeStarsAndTheStagesGoldAndItsSweepRepeatsTheGoldForASkipTicket()
+	{
+		GameManager kGame = Battle("Winner");
+		// Each monster's death as the battle records it, then the battle's clear.
+		foreach (int iGid in kGame.GamedataManager.GetMonsterInfoList().Values)
+			kGame.GamedataManager.AddDeathInfo(iGid, 101, 0, 0);
+		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+		Assert.Equal("Victory", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/TitleGroup/StarGrid").activeInHierarchy);
+		Assert.Equal(3, Enumerable.Range(0, 3).Count(i => GameScreen.Find("ResultPanel(Clone)/TitleGroup/StarGrid").transform.GetChild(i).gameObject.activeSelf));
+		Assert.Equal(10100, Currency(Account(kGame), 1));
+
+		// The battle's stats: one bar group for each fighter.
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/StatisticsButton").activeInHierarchy);
+		Assert.Equal("Stage 1-1", GameScreen.Text("ResultPanel(Clone)/StageNameGroup/stageNameLabel"));
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/StatisticsButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.BATTLE_STATS_PANEL) != null);
+		Assert.Equal(3, GameScreen.Find("BattleStatsPanel(Clone)/characterGrid").transform.childCount);
+
+		// The result's next records the clear and goes back to the lobby, where the stage's entry now
+		// offers its sweep: a skip ticket is bought at the first tap, the second sweeps for the stage's gold.
+		GameScreen.Click("BattleStatsPanel(Clone)/CloseButton");
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/NextButton");
+		Frames(() => Application.loadedLevelName == "Lobby_02" && kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null);
+		Assert.Equal(3, kGame.NetdataManager.GetStageByDungeonID(1, 1).stars);
+		ToFirstStage(kGame);
+		GameScreen.Click("StageMapEnterPanel(Clone)/buttonGroup/SkipButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
+		Assert.Equal("Not enough skip tickets: buy 1 more?", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
+		GameScreen.Until(() => kGame.NetdataManager.GetCurrency(17) == 1);
+		GameScreen.Click("StageMapEnterPanel(Clone)/buttonGroup/SkipButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SKIP_RESULT_ONE_PANEL) != null);
+		Assert.Equal("100", GameScreen.Text("SkipResultOnePanel(Clone)/0/rewardScrollView/rewardGrid/003/itemCountGroup/itemCountLabel"));
+		Assert.Equal(10200, Currency(Account(kGame), 1));
+		Assert.Equal(0, Currency(Account(kGame), 17));
+		Assert.Equal(50, Currency(Account(kGame), 8));
+	}
+
+	[Fact]
+	public void BattleEndedWithMonstersStandingShowsTheFailHintsAndGivesNothing()
+	{
+		GameManager kGame = Battle("Loser");
+		// The battle's end when the whole team fell.
+		((APP_STATE_GAME)kGame.AppStateManager.GetAppStateBase()).GB.OnAllTeamDie();
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_FAIL_PANEL) != null);
+		Assert.Equal("Level your heroes in the training ground", GameScreen.Text("StageFailPanel(Clone)/Grid/StageFailTrainningItem(Clone)/descLabel"));
+		Assert.Equal(10000, Currency(Account(kGame), 1));
+	}
+
+	[Fact]
+	public void ClearTeamsListTheFriendsWhoClearedTheStageWithTheirStarsAndTeams()
+	{
+		// A friend who cleared the first stage with all its monsters down and nobody fallen.
+		(string strFriend, Account kFriend) = kServer.NewPlayer("Veteran");
+		JsonNode kStart = JsonNode.Parse(kServer.Call("EFDungeonGameStart", strFriend, "\"stageIdx\":10101,\"team\":{\"slots\":[{\"charGrp\":101}]}"));
+		string strDeaths = string.Join(",", kStart["_monsters"].AsArray().Select(m => "\"1," + m.ToString().Split(',')[1] + ",101,0\""));
+		kServer.Call("EFDungeonGameEnd", strFriend, "\"gameKey\":" + kStart["gameKey"] + ",\"endType\":0,\"death\":[" + strDeaths + "],\"slots\":[{\"charGrp\":101,\"hp\":100}]");
+		GameManager kGame = OpenFirstStage("Rookie");
+		kServer.Call("EFFriendAdd", kGame.NetdataManager.GetSessionKey(), "\"uid\":" + kFriend.uid);
+		kServer.Call("EFFriendAccept", strFriend, "\"uid\":" + kGame.NetdataManager.GetAccountUID());
+
+		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		GameScreen.Click("TeamSelectPanel(Clone)/ClearTeamButton");
+		GameScreen.Until(() => UnityHost.Find("UIRoot/StageClearTeamPanel(Clone)/scrollView/grid/StageClearTeamListItem(Clone)") != null);
+		Assert.Equal("Veteran", GameScreen.Text("StageClearTeamPanel(Clone)/scrollView/grid/StageClearTeamListItem(Clone)/nickNameLabel"));
+		Assert.Equal(1, GameScreen.Find("StageClearTeamPanel(Clone)/scrollView/grid/StageClearTeamListItem(Clone)/scrollView/grid").transform.childCount);
+		Assert.False(UnityHost.Find("UIRoot/StageClearTeamPanel(Clone)/emptyLabel").activeSelf);
 	}
 }
