@@ -30,8 +30,12 @@ public class RewardTests : IClassFixture<SocialServer>
 		Account kAccount;
 		GameManager kGame = GameScreen.Game(kServer, strNick, out kAccount);
 		kGame.UIManager.NewObj = Resources.Load<GameObject>("UI/Common/NewObject");
+		kGame.UIManager.UISoundList.AddRange(new AudioClip[32]);
 		string strFile = Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Event", "event.1.json");
 		kGame.EventManager.eventData = NJson.Decode<WELVAVEX.Event>(File.ReadAllText(strFile));
+		// As the lobby's main panel does when it starts; the answer also gives the server's time.
+		kGame.EventManager.EventListReq();
+		Settle();
 		return kGame;
 	}
 
@@ -102,6 +106,126 @@ public class RewardTests : IClassFixture<SocialServer>
 		GameObject goGift = Array.Find(GameObject.FindObjectsOfType<GiftItem>(), kItem => kItem.transform.Find("DescLabel").GetComponent<UILabel>().text.EndsWith("x100")).gameObject;
 		Assert.True(UICamera.Click(goGift.transform.Find("RewardButton").gameObject));
 		GameScreen.Until(() => kGame.NetdataManager.GetAccDiamond() == iDiamonds + 100);
-		GameScreen.Until(() => kGame.MailManager.GiftList.Count == 1);
+		GameScreen.Until(() => kGame.MailManager.GiftList.Count == 2);
+	}
+
+	[Fact]
+	public void StoryQuestDialogueEndsWithItsRewardAndTheNextQuest()
+	{
+		GameManager kGame = Game(kServer, "Pia");
+		int iGold = kGame.NetdataManager.GetAccGold();
+		kGame.QuestManager.CheckQuest(QuestManager.QuestCheckType.CHECK_MAIN);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.QUEST_PANEL) != null);
+		Assert.Equal("Episode 1", GameScreen.Text("QuestPanel(Clone)/TitleGroup/TitleLabel"));
+		for (int i = 0; i < 10 && kGame.UIManager.GetPanel(UI_PANEL.QUEST_PANEL) != null; ++i)
+		{
+			GameScreen.Click("QuestPanel(Clone)/NextButton");
+			Settle();
+		}
+		GameScreen.Until(() => kGame.NetdataManager.GetQuest().idx == 2);
+		Assert.Equal(1, kGame.NetdataManager.GetLastQuestIndex());
+		Assert.Equal(iGold + 2000, kGame.NetdataManager.GetAccGold());
+	}
+
+	[Fact]
+	public void DailyQuestDoneTodayIsClaimedOnce()
+	{
+		GameManager kGame = Game(kServer, "Quinn");
+		int iGold = kGame.NetdataManager.GetAccGold();
+		kGame.UIManager.ShowPanel(UI_PANEL.DAILY_QUEST_PANEL);
+		Settle();
+		DailyQuestItem kCheckIn = Array.Find(GameObject.FindObjectsOfType<DailyQuestItem>(), kItem => kItem.TitleLabel.text == "Check in today(1/1)");
+		Assert.Null(Array.Find(GameObject.FindObjectsOfType<DailyQuestItem>(), kItem => kItem != kCheckIn && kItem.RewardButton.activeSelf));
+		Assert.True(UICamera.Click(kCheckIn.RewardButton));
+		GameScreen.Until(() => kGame.NetdataManager.GetAccGold() == iGold + 1000);
+		Settle();
+		Assert.False(Array.Exists(GameObject.FindObjectsOfType<DailyQuestItem>(), kItem => kItem.RewardButton.activeSelf));
+	}
+
+	[Fact]
+	public void AchievementReachedIsClaimed()
+	{
+		GameManager kGame = Game(kServer, "Rosa");
+		kServer.NewPlayer("Rex");
+		kServer.Call("EFMsgBoxSend", kGame.NetdataManager.GetSessionKey(), "\"nick\":\"Rex\",\"context\":\"" + Base64("Hi") + "\"");
+		int iGold = kGame.NetdataManager.GetAccGold();
+		kGame.UIManager.ShowPanel(UI_PANEL.ACHIEVEMENT_PANEL);
+		Settle();
+		GameScreen.Click("AchievementPanel(Clone)/BattleTab");
+		AchievementItem kPenPal = Array.Find(GameObject.FindObjectsOfType<AchievementItem>(), kItem => kItem.TitleLabel.text == "Pen pal");
+		Assert.Equal("1 / 1", kPenPal.ProgressLabel.text);
+		Assert.True(UICamera.Click(kPenPal.RewardButton));
+		GameScreen.Until(() => kGame.NetdataManager.GetAccGold() == iGold + 500);
+		Settle();
+		Assert.True(kPenPal.CompleteGroup.activeSelf);
+	}
+
+	[Fact]
+	public void EventListShowsConditionsAndACouponGivesItsReward()
+	{
+		GameManager kGame = Game(kServer, "Sven");
+		int iGold = kGame.NetdataManager.GetAccGold();
+		kGame.UIManager.ShowPanel(UI_PANEL.EVENT_MAIN_PAENL);
+		Settle();
+		Assert.Equal("Level-up rewards", GameScreen.Text("EventMainPanel(Clone)/eventTitleLabel"));
+		Assert.Equal("Level 1 / 2", GameScreen.Text("EventCondListItem(Clone)/titleLabel"));
+		Assert.True(UICamera.Click(Array.Find(GameObject.FindObjectsOfType<EventMainListItem>(), kItem => kItem.titleLabel.text == "Coupons").gameObject));
+		GameScreen.Click("EventInfoCoupon/CouponButton");
+		Type("CouponPanel(Clone)/input", "LOCALSERVER2026-GIFT");
+		GameScreen.Click("CouponPanel(Clone)/OKButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.COUPON_PANEL) == null);
+		Assert.Equal(iGold + 5000, kGame.NetdataManager.GetAccGold());
+	}
+
+	[Fact]
+	public void ShortCouponCodeShowsItsMessage()
+	{
+		GameManager kGame = Game(kServer, "Tara");
+		kGame.UIManager.ShowPanel(UI_PANEL.COUPON_PANEL);
+		Type("CouponPanel(Clone)/input", "ABC-123");
+		GameScreen.Click("CouponPanel(Clone)/OKButton");
+		Assert.Equal("UNKNOWN COUPON", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.COUPON_PANEL));
+	}
+
+	[Fact]
+	public void LaunchingEventDayRewardIsClaimed()
+	{
+		GameManager kGame = Game(kServer, "Uma");
+		int iGold = kGame.NetdataManager.GetAccGold();
+		kGame.UIManager.ShowPanel(UI_PANEL.DAILY_EVENT_PANEL);
+		Settle();
+		Assert.Equal("Day 1 check-in", GameScreen.Text("DailyEventListItem(Clone)/titleLabel"));
+		GameScreen.Click("DailyEventListItem(Clone)/rewardGroup/rewardButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccGold() == iGold + 500);
+		Settle();
+		Assert.True(Shown("DailyEventListItem(Clone)/completeGroup"));
+	}
+
+	[Fact]
+	public void AttendanceChecksInTodayAndShowsTheDays()
+	{
+		GameManager kGame = Game(kServer, "Vera");
+		kGame.UIManager.ShowAttendancePanel();
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.ATTENDANCE_PANEL) != null);
+		Assert.Equal("Checked in 1 days", GameScreen.Text("AttendancePanel(Clone)/descLabel"));
+		Assert.Equal("Day 1", GameScreen.Text("AttendanceListItem(Clone)/dayLabel"));
+		Assert.True(Shown("AttendanceListItem(Clone)/completeGroup"));
+	}
+
+	[Fact]
+	public void BingoRunBoughtWithDiamondsMarksACell()
+	{
+		GameManager kGame = Game(kServer, "Wes");
+		int iDiamonds = kGame.NetdataManager.GetAccDiamond();
+		kGame.UIManager.ShowPanel(UI_PANEL.BINGO_PANEL);
+		Settle();
+		Assert.Equal("Run (0)", GameScreen.Text("BingoPanel(Clone)/RunButton/runButtonLabel"));
+		GameScreen.Click("BingoPanel(Clone)/RunButton");
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccDiamond() == iDiamonds - 10);
+		Assert.Equal("Run (1)", GameScreen.Text("BingoPanel(Clone)/RunButton/runButtonLabel"));
+		GameScreen.Click("BingoPanel(Clone)/RunButton");
+		GameScreen.Until(() => Array.Exists(GameObject.FindObjectsOfType<BingoItem>(), kItem => kItem.bingoGroup.activeSelf));
 	}
 }
