@@ -11,8 +11,10 @@ namespace GameServer
 		const int CharacterRandomBox = 23;
 		const int CharacterSelectBox = 24;
 		const int GainCharacter = 21;
-		// Jewel and spirit boxes, which this server does not open.
-		static readonly int[] arrOtherBoxes = { 29, 30, 34, 35 };
+		const int JewelRandomBox = 29;
+		const int JewelSelectBox = 30;
+		// Spirit boxes, which this server does not open.
+		static readonly int[] arrOtherBoxes = { 34, 35 };
 
 		public static void EFMailBoxInfo(Call kCall)
 		{
@@ -75,8 +77,9 @@ namespace GameServer
 		}
 
 		// A character select box gives the character the player picked (rewardIdx names one of the
-		// box's Reward_Character rows), a character random box one of them by chance; other gifts
-		// give all their items.
+		// box's Reward_Character rows), a character random box one of them by chance; jewel boxes
+		// likewise give count jewels of one of their Reward_Jewel rows; other gifts give all their
+		// items.
 		public static void EFGiftBoxAccept(Call kCall)
 		{
 			Player kPlayer = kCall.kPlayer;
@@ -101,6 +104,24 @@ namespace GameServer
 					return;
 				}
 				kPlayer.GiveReward(kCall.kWorld, GainCharacter, long.Parse(dicPicked["Value"]), (int)ltItems[0]["count"], kReward);
+			}
+			else if (iFirstType == JewelSelectBox || iFirstType == JewelRandomBox)
+			{
+				List<Dictionary<string, string>> ltContents = kCall.kWorld.kTables.Rows("Table_Reward", "Reward_Jewel").FindAll(dicRow => dicRow["ItemID"] == ltItems[0]["value"].ToString());
+				Dictionary<string, string> dicPicked = iFirstType == JewelSelectBox
+					? ltContents.Find(dicRow => dicRow["Value"] == kCall.Str("rewardIdx"))
+					: ltContents.Count == 0 ? null : ltContents[Random.Shared.Next(ltContents.Count)];
+				if (dicPicked == null)
+				{
+					kCall.Fail("Not_Available_Anymore");
+					return;
+				}
+				for (int i = 0; i < (int)ltItems[0]["count"]; ++i)
+				{
+					JsonObject kJewel = kPlayer.NewJewel(long.Parse(dicPicked["Value"]));
+					kPlayer.dicJewels[(long)kJewel["gid"]] = kJewel;
+					kReward["jewels"].AsArray().Add(kJewel.DeepClone());
+				}
 			}
 			else if (Array.IndexOf(arrOtherBoxes, iFirstType) >= 0)
 			{

@@ -106,7 +106,24 @@ public class RewardTests : IClassFixture<SocialServer>
 		GameObject goGift = Array.Find(GameObject.FindObjectsOfType<GiftItem>(), kItem => kItem.transform.Find("DescLabel").GetComponent<UILabel>().text.EndsWith("x100")).gameObject;
 		Assert.True(UICamera.Click(goGift.transform.Find("RewardButton").gameObject));
 		GameScreen.Until(() => kGame.NetdataManager.GetAccDiamond() == iDiamonds + 100);
-		GameScreen.Until(() => kGame.MailManager.GiftList.Count == 2);
+		GameScreen.Until(() => kGame.MailManager.GiftList.Count == 3);
+	}
+
+	[Fact]
+	public void JewelSelectBoxGiftGivesThePickedJewel()
+	{
+		GameManager kGame = Game(kServer, "Lena");
+		kGame.UIManager.ShowPanel(UI_PANEL.MAIL_PANEL);
+		Settle();
+		GameScreen.Click("MailPanel(Clone)/GiftTap");
+		Settle();
+		GiftItem kBox = Array.Find(GameObject.FindObjectsOfType<GiftItem>(), kItem => kItem.transform.Find("DescLabel").GetComponent<UILabel>().text == "Ruby x1");
+		Assert.True(UICamera.Click(kBox.transform.Find("RewardButton").gameObject));
+		Settle();
+		GameScreen.Click("Wrapcontent/1");
+		GameScreen.Click("JewelSelectBoxPanel(Clone)/OkButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccJewelList().Count == 1);
+		Assert.Equal(21, kGame.NetdataManager.GetAccJewelList()[0].idx);
 	}
 
 	[Fact]
