@@ -53,12 +53,14 @@ public class AccountTests : IClassFixture<SocialServer>
 	static string Message(GameManager kGame)
 	{
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
-		return GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel");
+		return kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL).GetComponent<PopupPanel2>().messageLabel.text;
 	}
 
-	static void Ok()
+	// The popup's first button, then the popup closing.
+	static void Ok(GameManager kGame)
 	{
-		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		Assert.True(UICamera.Click(kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL).GetComponent<PopupPanel2>().buttonRoot.transform.GetChild(0).gameObject));
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) == null);
 	}
 
 	[Fact]
@@ -129,8 +131,8 @@ public class AccountTests : IClassFixture<SocialServer>
 		GameScreen.Click("optionGroup/GameInfoButton");
 		GameScreen.Click("WithDrawButton");
 		Assert.Equal("Game Drop Out", Message(kGame));
-		Ok();
-		GameScreen.Until(() => Shows("PopupPanel(Clone)") && GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Game Drop Out Ok");
+		Ok(kGame);
+		Assert.Equal("Game Drop Out Ok", Message(kGame));
 		Assert.Equal(1, (int)JsonNode.Parse(kServer.Call("EFUserWithdrawStatus", strKey))["status"]);
 	}
 
@@ -150,5 +152,30 @@ public class AccountTests : IClassFixture<SocialServer>
 		GameScreen.Click("ItemSellPanel(Clone)/sellButton");
 		GameScreen.Until(() => kGame.NetdataManager.GetCurrency(1) == 10080);
 		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.ITEM_SELL_PANEL));
+	}
+
+	[Fact]
+	public void TrainingSlotIsOpenedFilledAndATicketGivesExp()
+	{
+		GameManager kGame = Lobby("Tina");
+		kGame.UIManager.ShowPanel(UI_PANEL.TRAINING_PANEL);
+		GameScreen.Until(() => Shows("trainingGrid/0/lockGroup/OpenButton"));
+		Assert.Equal("100", GameScreen.Text("trainingGrid/0/lockGroup/OpenButton/openCurrencyLabel"));
+		GameScreen.Click("trainingGrid/0/lockGroup/OpenButton");
+		Assert.Equal("Open this training slot?", Message(kGame));
+		Ok(kGame);
+		GameScreen.Until(() => Shows("trainingGrid/0/OpenGroup/emptyGroup"));
+		Assert.Equal(9900, kGame.NetdataManager.GetCurrency(1));
+		GameScreen.Click("trainingGrid/0/OpenGroup/emptyGroup");
+		UnityHost.RunFrame();
+		GameScreen.Click("characterGrid/102");
+		GameScreen.Until(() => kGame.NetdataManager.GetTrainingSlotIndex(102) == 0);
+		GameScreen.Click("trainingGrid/0/OpenGroup/TrainingButton");
+		Assert.StartsWith("Buy training tickets?", Message(kGame));
+		Assert.True(UICamera.Click(kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL).GetComponent<PopupPanel2>().buttonRoot.transform.GetChild(0).gameObject));
+		GameScreen.Until(() => kGame.NetdataManager.GetTrainingTicket() > 0);
+		GameScreen.Click("trainingGrid/0/OpenGroup/TrainingButton");
+		kGame.UIManager.GetPanel(UI_PANEL.TRAINING_PANEL).GetComponent<TrainingPanel_N>().SelectBack();
+		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(102).exp == 10);
 	}
 }
