@@ -14,13 +14,23 @@ namespace GameServer
 		public const int GrowSeconds = 60;
 		static readonly Random kRandom = new Random();
 
+		// Every tree of the table: the bought ones as they grew, the others locked (enable 0), as
+		// the client keeps one entry a tree and its buy answer fills that entry in.
 		public static void EFJewelTreeInfo(Call kCall)
 		{
 			JsonArray ltLines = new JsonArray();
-			foreach (JewelTreeState kTree in kCall.kPlayer.dicJewelTrees.Values)
+			foreach (Dictionary<string, string> dicRow in kCall.kWorld.kTables.Rows("Table_JewelTree", "JewelTree"))
 			{
-				Grow(kCall, kTree);
-				ltLines.Add(kTree.Line());
+				JewelTreeState kTree;
+				if (kCall.kPlayer.dicJewelTrees.TryGetValue(int.Parse(dicRow["Index"]), out kTree))
+				{
+					Grow(kCall, kTree);
+					ltLines.Add(kTree.Line());
+				}
+				else
+				{
+					ltLines.Add(dicRow["Index"] + "," + dicRow["JewelTreeType"] + ",0,0,0," + Wire.Now());
+				}
 			}
 			kCall.kAck["_list"] = ltLines;
 		}

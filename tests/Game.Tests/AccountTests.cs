@@ -178,4 +178,19 @@ public class AccountTests : IClassFixture<SocialServer>
 		kGame.UIManager.GetPanel(UI_PANEL.TRAINING_PANEL).GetComponent<TrainingPanel_N>().SelectBack();
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(102).exp == 10);
 	}
+
+	[Fact]
+	public void JewelTreeIsPlantedForGoldAndOffersAFastHarvest()
+	{
+		GameManager kGame = Lobby("Jade");
+		kGame.UIManager.ShowPanel(UI_PANEL.JEWEL_FOREST_PANEL);
+		GameScreen.Until(() => Shows("TreeGroup/2/Common_JewelTreeItem(Clone)/BotGroupTable/Button"));
+		Assert.Equal("0 / 1", GameScreen.Text("MileageGroup/MileageCountLabel"));
+		GameScreen.Click("TreeGroup/2/Common_JewelTreeItem(Clone)/BotGroupTable/Button");
+		Assert.Equal("Plant this jewel tree?", Message(kGame));
+		Ok(kGame);
+		GameScreen.Until(() => Shows("TreeGroup/2/Common_JewelTreeItem(Clone)/BotGroupTable/CurrencyButton"));
+		Assert.Equal(9500, kGame.NetdataManager.GetCurrency(1));
+		Assert.StartsWith("2,0,1,1,", (string)JsonNode.Parse(kServer.Call("EFJewelTreeInfo", strKey))["_list"][1]);
+	}
 }
