@@ -193,4 +193,48 @@ public class AccountTests : IClassFixture<SocialServer>
 		Assert.Equal(9500, kGame.NetdataManager.GetCurrency(1));
 		Assert.StartsWith("2,0,1,1,", (string)JsonNode.Parse(kServer.Call("EFJewelTreeInfo", strKey))["_list"][1]);
 	}
+
+	[Fact]
+	public void VisitShowsTheOtherPlayersAccountAndSummary()
+	{
+		(string strOther, Account kOther) = kServer.NewPlayer("Vera");
+		GameManager kGame = Lobby("Vic");
+		kGame.UIManager.ShowVisitPanel(kOther.uid);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.VISIT_PANEL) != null);
+		UnityHost.RunFrame();
+		Assert.Equal("Vera", GameScreen.Text("VisitPanel(Clone)/AccountGroup/nameLabel"));
+		Assert.Equal("1", GameScreen.Text("VisitPanel(Clone)/AccountGroup/levelLabel"));
+		kGame.UIManager.ShowUserSummaryPanel(kOther.uid);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.USER_SUMMARY_POPUP_PANEL) != null);
+		UnityHost.RunFrame();
+		Assert.Equal("Vera", GameScreen.Text("UserSummaryPopupPanel(Clone)/nickLabel"));
+		Assert.Equal("Lv. 1", GameScreen.Text("UserSummaryPopupPanel(Clone)/levelLabel"));
+	}
+
+	[Fact]
+	public void TutorialStepIsSavedAndTheHelpPopupOpens()
+	{
+		GameManager kGame = Lobby("Tom");
+		Assert.Equal(0, kGame.NetdataManager.GetGuide().step);
+		kGame.TutorialManager.CheckTutorial();
+		GameScreen.Until(() => (int)Account()["guide"]["step"] == 1);
+		GameScreen.Until(() => kGame.NetdataManager.GetGuide().step == 1);
+		kGame.UIManager.ShowHelpPopup((int)HELP_POPUP_TYPE.TRAINING);
+		Assert.Equal("Training_Help_UI_1", GameScreen.Text("UIHelpPopupPanel(Clone)/titleLabel"));
+	}
+
+	[Fact]
+	public void ReviewRewardIsGivenOnce()
+	{
+		GameManager kGame = Lobby("Rita");
+		kGame.UIManager.ShowReviewPopupPanel();
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.REVIEW_POPUP_PANEL) != null);
+		GameScreen.Click("ReviewPopupPanel(Clone)/OKButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetClientData("Review", string.Empty) == "1");
+		Assert.Equal(101, kGame.NetdataManager.GetCurrency(2));
+		Assert.Contains("__already_rewarded", kServer.Call("EFReviewReward", strKey));
+		kGame.UIManager.ShowReviewPopupPanel();
+		UnityHost.RunFrame();
+		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.REVIEW_POPUP_PANEL));
+	}
 }
