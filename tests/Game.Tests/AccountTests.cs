@@ -125,6 +125,21 @@ public class AccountTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void LogoutAsksAndRestartsAtTheLogo()
+	{
+		GameManager kGame = Options("Lou");
+		bool bOpen = false;
+		DradevoSessionManager.Login(AuthType.NONE, new LDSystem.LDAction<SessionState, DradevoException>((state, exception) => bOpen = true));
+		GameScreen.Until(() => bOpen);
+		GameScreen.Click("optionGroup/GameInfoButton");
+		GameScreen.Click("LogoutButton");
+		Assert.Equal("LogOut Question", Message(kGame));
+		Ok(kGame);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.LOGO_PANEL) != null);
+		Assert.False(DradevoSessionManager.isOpened());
+	}
+
+	[Fact]
 	public void WithdrawIsAskedAndRecorded()
 	{
 		GameManager kGame = Options("Wendy");
