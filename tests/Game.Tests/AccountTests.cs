@@ -170,6 +170,23 @@ public class AccountTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void JewelStashIsExpandedForDiamonds()
+	{
+		GameManager kGame = Lobby("Ezra");
+		kGame.UIManager.ShowPanel(UI_PANEL.INVEN_PANEL);
+		UnityHost.RunFrame();
+		GameScreen.Click("InvenPanel(Clone)/TabGroup/1");
+		UnityHost.RunFrame();
+		UnityHost.RunFrame();
+		Assert.Equal("20", GameScreen.Text("TabRoot1/1/ExtendButton/CurrencyCount"));
+		GameScreen.Click("TabRoot1/1/ExtendButton");
+		Assert.Equal("Expand the jewel stash by 5 slots?", Message(kGame));
+		Ok(kGame);
+		GameScreen.Until(() => GameScreen.Text("TabRoot1/1/MaxStashCountLabel") == " / 25");
+		Assert.Equal(80, kGame.NetdataManager.GetCurrency(2));
+	}
+
+	[Fact]
 	public void TrainingSlotIsOpenedFilledAndATicketGivesExp()
 	{
 		GameManager kGame = Lobby("Tina");
