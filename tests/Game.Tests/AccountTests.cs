@@ -53,12 +53,14 @@ public class AccountTests : IClassFixture<SocialServer>
 	static string Message(GameManager kGame)
 	{
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
-		return GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel");
+		return kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL).GetComponent<PopupPanel2>().messageLabel.text;
 	}
 
-	static void Ok()
+	// The popup's first button, then the popup closing.
+	static void Ok(GameManager kGame)
 	{
-		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		Assert.True(UICamera.Click(kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL).GetComponent<PopupPanel2>().buttonRoot.transform.GetChild(0).gameObject));
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) == null);
 	}
 
 	[Fact]
@@ -123,14 +125,29 @@ public class AccountTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void LogoutAsksAndRestartsAtTheLogo()
+	{
+		GameManager kGame = Options("Lou");
+		bool bOpen = false;
+		DradevoSessionManager.Login(AuthType.NONE, new LDSystem.LDAction<SessionState, DradevoException>((state, exception) => bOpen = true));
+		GameScreen.Until(() => bOpen);
+		GameScreen.Click("optionGroup/GameInfoButton");
+		GameScreen.Click("LogoutButton");
+		Assert.Equal("LogOut Question", Message(kGame));
+		Ok(kGame);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.LOGO_PANEL) != null);
+		Assert.False(DradevoSessionManager.isOpened());
+	}
+
+	[Fact]
 	public void WithdrawIsAskedAndRecorded()
 	{
 		GameManager kGame = Options("Wendy");
 		GameScreen.Click("optionGroup/GameInfoButton");
 		GameScreen.Click("WithDrawButton");
 		Assert.Equal("Game Drop Out", Message(kGame));
-		Ok();
-		GameScreen.Until(() => Shows("PopupPanel(Clone)") && GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Game Drop Out Ok");
+		Ok(kGame);
+		Assert.Equal("Game Drop Out Ok", Message(kGame));
 		Assert.Equal(1, (int)JsonNode.Parse(kServer.Call("EFUserWithdrawStatus", strKey))["status"]);
 	}
 
@@ -150,5 +167,106 @@ public class AccountTests : IClassFixture<SocialServer>
 		GameScreen.Click("ItemSellPanel(Clone)/sellButton");
 		GameScreen.Until(() => kGame.NetdataManager.GetCurrency(1) == 10080);
 		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.ITEM_SELL_PANEL));
+	}
+
+	[Fact]
+	public void JewelStashIsExpandedForDiamonds()
+	{
+		GameManager kGame = Lobby("Ezra");
+		kGame.UIManager.ShowPanel(UI_PANEL.INVEN_PANEL);
+		UnityHost.RunFrame();
+		GameScreen.Click("InvenPanel(Clone)/TabGroup/1");
+		UnityHost.RunFrame();
+		UnityHost.RunFrame();
+		Assert.Equal("20", GameScreen.Text("TabRoot1/1/ExtendButton/CurrencyCount"));
+		GameScreen.Click("TabRoot1/1/ExtendButton");
+		Assert.Equal("Expand the jewel stash by 5 slots?", Message(kGame));
+		Ok(kGame);
+		GameScreen.Until(() => GameScreen.Text("TabRoot1/1/MaxStashCountLabel") == " / 25");
+		Assert.Equal(80, kGame.NetdataManager.GetCurrency(2));
+	}
+
+	[Fact]
+	public void TrainingSlotIsOpenedFilledAndATicketGivesExp()
+	{
+		GameManager kGame = Lobby("Tina");
+		kGame.UIManager.ShowPanel(UI_PANEL.TRAINING_PANEL);
+		GameScreen.Until(() => Shows("trainingGrid/0/lockGroup/OpenButton"));
+		Assert.Equal("100", GameScreen.Text("trainingGrid/0/lockGroup/OpenButton/openCurrencyLabel"));
+		GameScreen.Click("trainingGrid/0/lockGroup/OpenButton");
+		Assert.Equal("Open this training slot?", Message(kGame));
+		Ok(kGame);
+		GameScreen.Until(() => Shows("trainingGrid/0/OpenGroup/emptyGroup"));
+		Assert.Equal(9900, kGame.NetdataManager.GetCurrency(1));
+		GameScreen.Click("trainingGrid/0/OpenGroup/emptyGroup");
+		UnityHost.RunFrame();
+		GameScreen.Click("characterGrid/102");
+		GameScreen.Until(() => kGame.NetdataManager.GetTrainingSlotIndex(102) == 0);
+		GameScreen.Click("trainingGrid/0/OpenGroup/TrainingButton");
+		Assert.StartsWith("Buy training tickets?", Message(kGame));
+		Assert.True(UICamera.Click(kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL).GetComponent<PopupPanel2>().buttonRoot.transform.GetChild(0).gameObject));
+		GameScreen.Until(() => kGame.NetdataManager.GetTrainingTicket() > 0);
+		GameScreen.Click("trainingGrid/0/OpenGroup/TrainingButton");
+		kGame.UIManager.GetPanel(UI_PANEL.TRAINING_PANEL).GetComponent<TrainingPanel_N>().SelectBack();
+		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(102).exp == 10);
+	}
+
+	[Fact]
+	public void JewelTreeIsPlantedForGoldAndOffersAFastHarvest()
+	{
+		GameManager kGame = Lobby("Jade");
+		kGame.UIManager.ShowPanel(UI_PANEL.JEWEL_FOREST_PANEL);
+		GameScreen.Until(() => Shows("TreeGroup/2/Common_JewelTreeItem(Clone)/BotGroupTable/Button"));
+		Assert.Equal("0 / 1", GameScreen.Text("MileageGroup/MileageCountLabel"));
+		GameScreen.Click("TreeGroup/2/Common_JewelTreeItem(Clone)/BotGroupTable/Button");
+		Assert.Equal("Plant this jewel tree?", Message(kGame));
+		Ok(kGame);
+		GameScreen.Until(() => Shows("TreeGroup/2/Common_JewelTreeItem(Clone)/BotGroupTable/CurrencyButton"));
+		Assert.Equal(9500, kGame.NetdataManager.GetCurrency(1));
+		Assert.StartsWith("2,0,1,1,", (string)JsonNode.Parse(kServer.Call("EFJewelTreeInfo", strKey))["_list"][1]);
+	}
+
+	[Fact]
+	public void VisitShowsTheOtherPlayersAccountAndSummary()
+	{
+		(string strOther, Account kOther) = kServer.NewPlayer("Vera");
+		GameManager kGame = Lobby("Vic");
+		kGame.UIManager.ShowVisitPanel(kOther.uid);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.VISIT_PANEL) != null);
+		UnityHost.RunFrame();
+		Assert.Equal("Vera", GameScreen.Text("VisitPanel(Clone)/AccountGroup/nameLabel"));
+		Assert.Equal("1", GameScreen.Text("VisitPanel(Clone)/AccountGroup/levelLabel"));
+		kGame.UIManager.ShowUserSummaryPanel(kOther.uid);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.USER_SUMMARY_POPUP_PANEL) != null);
+		UnityHost.RunFrame();
+		Assert.Equal("Vera", GameScreen.Text("UserSummaryPopupPanel(Clone)/nickLabel"));
+		Assert.Equal("Lv. 1", GameScreen.Text("UserSummaryPopupPanel(Clone)/levelLabel"));
+	}
+
+	[Fact]
+	public void TutorialStepIsSavedAndTheHelpPopupOpens()
+	{
+		GameManager kGame = Lobby("Tom");
+		Assert.Equal(0, kGame.NetdataManager.GetGuide().step);
+		kGame.TutorialManager.CheckTutorial();
+		GameScreen.Until(() => (int)Account()["guide"]["step"] == 1);
+		GameScreen.Until(() => kGame.NetdataManager.GetGuide().step == 1);
+		kGame.UIManager.ShowHelpPopup((int)HELP_POPUP_TYPE.TRAINING);
+		Assert.Equal("Training_Help_UI_1", GameScreen.Text("UIHelpPopupPanel(Clone)/titleLabel"));
+	}
+
+	[Fact]
+	public void ReviewRewardIsGivenOnce()
+	{
+		GameManager kGame = Lobby("Rita");
+		kGame.UIManager.ShowReviewPopupPanel();
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.REVIEW_POPUP_PANEL) != null);
+		GameScreen.Click("ReviewPopupPanel(Clone)/OKButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetClientData("Review", string.Empty) == "1");
+		Assert.Equal(101, kGame.NetdataManager.GetCurrency(2));
+		Assert.Contains("__already_rewarded", kServer.Call("EFReviewReward", strKey));
+		kGame.UIManager.ShowReviewPopupPanel();
+		UnityHost.RunFrame();
+		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.REVIEW_POPUP_PANEL));
 	}
 }
