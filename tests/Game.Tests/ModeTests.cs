@@ -81,19 +81,39 @@ public class ModeTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void ImmortalTempleOpensTodaysTemplesAndOffersTheFirstRun()
+	{
+		GameManager kGame = BattleMap(kServer, "Exorcist");
+		Today(kGame);
+		GameScreen.Click("ImmortalButton");
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.IMMORTAL_TEMPLE_MAP_PANEL));
+		// Two of the four temples open each day, as the day's rows name them.
+		int iOpen = 0;
+		for (int i = 0; i < 4; ++i)
+		{
+			string strLabel = GameScreen.Text("ImmortalTempleMapPanel(Clone)/TabGroup/" + i + "/AttributeLabel");
+			Assert.Equal(TableManager.IsDayOfWeekImmortal(i + 1, (int)DateTime.Today.DayOfWeek), strLabel != "Closed today");
+			iOpen += strLabel == "Closed today" ? 0 : 1;
+		}
+		Assert.Equal(2, iOpen);
+		Assert.Equal("Enter", GameScreen.Text("ImmortalTempleMapPanel(Clone)/enterButton/Label"));
+	}
+
+	[Fact]
 	public void ArenaListsTheOtherPlayersAndTheReadyPanelShowsTheOneTapped()
 	{
 		kServer.NewPlayer("Rival");
 		GameManager kGame = BattleMap(kServer, "Duelist");
 		GameScreen.Click("PVPButton");
 		GameScreen.Until(() => PVPBattleListPanel.pvpBattleList != null);
-		int iRival = PVPBattleListPanel.pvpBattleList.members.FindIndex(kMember => kMember.nick == "Rival");
-		Assert.InRange(iRival, 0, 3);
-		Assert.Equal("Rival", GameScreen.Text("PVPBattleListPanel(Clone)/ListGroup/" + iRival + "/nameLabel"));
+		// Rivals are the others nearest in rating; all start level, the oldest first.
+		EFPvPBattleList.Member kFirst = PVPBattleListPanel.pvpBattleList.members[0];
+		Assert.NotEqual("Duelist", kFirst.nick);
+		Assert.Equal(kFirst.nick, GameScreen.Text("PVPBattleListPanel(Clone)/ListGroup/0/nameLabel"));
 
-		GameScreen.Click("PVPBattleListPanel(Clone)/ListGroup/" + iRival);
+		GameScreen.Click("PVPBattleListPanel(Clone)/ListGroup/0");
 		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.PVP_READY_PANEL));
-		Assert.Equal("Rival", GameScreen.Text("PVPReadyPanel(Clone)/OtherGroup/nameLabel"));
+		Assert.Equal(kFirst.nick, GameScreen.Text("PVPReadyPanel(Clone)/OtherGroup/nameLabel"));
 		Assert.Equal("1000", GameScreen.Text("PVPReadyPanel(Clone)/OtherGroup/pointLabel"));
 	}
 
