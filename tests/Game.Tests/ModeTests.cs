@@ -100,6 +100,25 @@ public class ModeTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void SpiritSanctumLaddersOtherPlayersWithTheFirstPositionToFight()
+	{
+		kServer.NewPlayer("Guardian");
+		GameManager kGame = BattleMap(kServer, "Seeker");
+		GameScreen.Click("SpiritSanctumButton");
+		GameScreen.Until(() => GameObject.Find("StageGroup/4/4") != null);
+		for (int i = 1; i <= 4; ++i)
+		{
+			string strNick = GameScreen.Text("StageGroup/" + i + "/" + i + "/NickNameLabel");
+			Assert.NotEqual("Seeker", strNick);
+			Assert.Equal(kGame.GamedataManager.GetSpiritSanctumLickAck().listInfo[i.ToString()].nick, strNick);
+		}
+		Assert.Equal(1, kGame.GamedataManager.GetSpiritSanctumLickAck().pos);
+		// The position to fight bobs its opponent's picture.
+		Assert.True(GameScreen.Find("StageGroup/1/1/AccountImgTP").GetComponent<TweenPosition>().enabled);
+		Assert.False(GameScreen.Find("StageGroup/2/2/AccountImgTP").GetComponent<TweenPosition>().enabled);
+	}
+
+	[Fact]
 	public void ArenaListsTheOtherPlayersAndTheReadyPanelShowsTheOneTapped()
 	{
 		kServer.NewPlayer("Rival");
