@@ -1,5 +1,6 @@
 // Stands in for the game server: a player's PvP arena state: rating points, the defence team the
-// others fight, and the rivals last listed with the time a free new list is due.
+// others fight, and the rivals last listed with the time a free new list is due; the same for the
+// three-team arena (multi PvP).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -16,5 +17,12 @@ namespace GameServer
 		// Battle records, newest first, as the record list reads them.
 		public List<JsonObject> ltPvPAttacks = new List<JsonObject>();
 		public List<JsonObject> ltPvPDefences = new List<JsonObject>();
+		public int iMultiPvPPoints = PvPStartPoints;
+		// The three defence teams keyed "1" to "3".
+		public JsonObject kMultiPvPTeams;
+		public List<long> ltMultiPvPRivals;
+		public DateTime kMultiPvPNext;
+		public List<JsonObject> ltMultiPvPAttacks = new List<JsonObject>();
+		public List<JsonObject> ltMultiPvPDefences = new List<JsonObject>();
 	}
 }

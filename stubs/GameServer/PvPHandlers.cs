@@ -1,6 +1,7 @@
-// Stands in for the game server: the PvP arena. Rivals are the other named players, nearest in
-// rating first; each fights with its defence team (its owned characters while it has set none).
-// A new list is free once the refresh time has passed, else it costs the category 30 goods.
+// Stands in for the game server: the PvP arena and the three-team arena. Rivals are the other named
+// players, nearest in rating first; each fights with its defence team (its owned characters while
+// it has set none). A new arena list is free once the refresh time has passed, else it costs the
+// category 30 goods.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -45,7 +46,7 @@ namespace GameServer
 					kCall.Fail("__invalid_request");
 					return;
 				}
-				kPlayer.ltPvPRivals = Rivals(kCall.kWorld, kPlayer);
+				kPlayer.ltPvPRivals = Rivals(kCall.kWorld, kPlayer, p => p.iPvPPoints);
 				kPlayer.kPvPNext = DateTime.Now.AddMinutes(RefreshMinutes);
 			}
 			JsonArray ltMembers = new JsonArray();
@@ -75,7 +76,7 @@ namespace GameServer
 			kCall.kAck["defHistory"] = new JsonArray(kCall.kPlayer.ltPvPDefences.ConvertAll(k => (JsonNode)k.DeepClone()).ToArray());
 		}
 
-		static List<long> Rivals(World kWorld, Player kPlayer)
+		static List<long> Rivals(World kWorld, Player kPlayer, Func<Player, int> fnPoints)
 		{
 			List<Player> ltOthers = new List<Player>();
 			foreach (Player kOther in kWorld.dicPlayers.Values)
@@ -87,7 +88,7 @@ namespace GameServer
 			}
 			ltOthers.Sort((a, b) =>
 			{
-				int iA = Math.Abs(a.iPvPPoints - kPlayer.iPvPPoints), iB = Math.Abs(b.iPvPPoints - kPlayer.iPvPPoints);
+				int iA = Math.Abs(fnPoints(a) - fnPoints(kPlayer)), iB = Math.Abs(fnPoints(b) - fnPoints(kPlayer));
 				return iA != iB ? iA.CompareTo(iB) : a.lUid.CompareTo(b.lUid);
 			});
 			List<long> ltUids = new List<long>();
@@ -98,11 +99,83 @@ namespace GameServer
 			return ltUids;
 		}
 
+		public static void EFMultiPvPDefendTeamSet(Call kCall)
+		{
+			kCall.kPlayer.kMultiPvPTeams = (JsonObject)(kCall.kReq["teams"] as JsonObject ?? new JsonObject()).DeepClone();
+		}
+
+		// The three-team rivals: loaded once, new on a refresh (type 0) once its time has passed.
+		public static void EFMultiPvPBattleList(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			int iType = kCall.Int("type");
+			int iFlag = 0;
+			if (kPlayer.ltMultiPvPRivals == null || (iType != LoadList && DateTime.Now >= kPlayer.kMultiPvPNext))
+			{
+				iFlag = kPlayer.ltMultiPvPRivals == null ? 2 : 1;
+				kPlayer.ltMultiPvPRivals = Rivals(kCall.kWorld, kPlayer, p => p.iMultiPvPPoints);
+				kPlayer.kMultiPvPNext = DateTime.Now.AddMinutes(RefreshMinutes);
+			}
+			JsonArray ltMembers = new JsonArray();
+			foreach (long lUid in kPlayer.ltMultiPvPRivals)
+			{
+				Player kRival;
+				if (kCall.kWorld.dicPlayers.TryGetValue(lUid, out kRival))
+				{
+					JsonObject kTeams = new JsonObject();
+					for (int i = 1; i <= 3; ++i)
+					{
+						JsonObject kTeam = kRival.kMultiPvPTeams == null ? null : kRival.kMultiPvPTeams[i.ToString()] as JsonObject;
+						kTeams[i.ToString()] = Team(kRival, kTeam);
+					}
+					ltMembers.Add(new JsonObject
+					{
+						["uid"] = kRival.lUid,
+						["nick"] = kRival.strNick,
+						["level"] = kRival.iLevel,
+						["points"] = kRival.iMultiPvPPoints,
+						["ranking"] = 0,
+						["teamBP"] = 0,
+						["delegatee"] = kRival.kDelegatee.DeepClone(),
+						["teams"] = kTeams,
+					});
+				}
+			}
+			kCall.kAck["flag"] = iFlag;
+			kCall.kAck["next"] = kPlayer.kMultiPvPNext.ToString(Wire.TimeFormat);
+			kCall.kAck["type"] = iType;
+			kCall.kAck["points"] = kPlayer.iMultiPvPPoints;
+			kCall.kAck["members"] = ltMembers;
+		}
+
+		public static void EFMultiPvPHistory(Call kCall)
+		{
+			kCall.kAck["atkHistory"] = new JsonArray(kCall.kPlayer.ltMultiPvPAttacks.ConvertAll(k => (JsonNode)k.DeepClone()).ToArray());
+			kCall.kAck["defHistory"] = new JsonArray(kCall.kPlayer.ltMultiPvPDefences.ConvertAll(k => (JsonNode)k.DeepClone()).ToArray());
+		}
+
 		// A rival as the list shows it, with the characters of its defence team.
 		public static JsonObject Member(Player kRival)
 		{
+			JsonObject kMember = new JsonObject
+			{
+				["uid"] = kRival.lUid,
+				["nick"] = kRival.strNick,
+				["level"] = kRival.iLevel,
+				["points"] = kRival.iPvPPoints,
+				["ranking"] = 0,
+				["teamBP"] = 0,
+				["delegatee"] = kRival.kDelegatee.DeepClone(),
+			};
+			kMember["teams"] = Team(kRival, kRival.kPvPTeam);
+			return kMember;
+		}
+
+		// A defence team's characters as the rival owns them; all it owns while it has set none.
+		static JsonObject Team(Player kRival, JsonObject kSet)
+		{
 			List<int> ltCharGrps = new List<int>();
-			if (kRival.kPvPTeam != null && kRival.kPvPTeam["slots"] is JsonArray ltSlots && ltSlots.Count > 0)
+			if (kSet != null && kSet["slots"] is JsonArray ltSlots && ltSlots.Count > 0)
 			{
 				foreach (JsonNode kSlot in ltSlots)
 				{
@@ -124,17 +197,7 @@ namespace GameServer
 					ltTeam.Add(kSlot);
 				}
 			}
-			return new JsonObject
-			{
-				["uid"] = kRival.lUid,
-				["nick"] = kRival.strNick,
-				["level"] = kRival.iLevel,
-				["points"] = kRival.iPvPPoints,
-				["ranking"] = 0,
-				["teamBP"] = 0,
-				["delegatee"] = kRival.kDelegatee.DeepClone(),
-				["teams"] = new JsonObject { ["slots"] = ltTeam, ["teamBP"] = 0 },
-			};
+			return new JsonObject { ["slots"] = ltTeam, ["teamBP"] = 0 };
 		}
 	}
 }

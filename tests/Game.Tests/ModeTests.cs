@@ -137,6 +137,24 @@ public class ModeTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void MultiArenaSetsThreeDefenceTeamsFromTheCharactersOwned()
+	{
+		GameManager kGame = BattleMap(kServer, "Strategist");
+		GameScreen.Click("MultiPVPButton");
+		GameScreen.Until(() => GameScreen.Text("MultiPVPPanel(Clone)/MyPVPPointLabel") == "1000");
+		Assert.Equal("Strategist", GameScreen.Text("MultiPVPPanel(Clone)/MyAccountNameLabel"));
+		int iTotal = 0;
+		for (int i = 1; i <= 3; ++i)
+		{
+			Assert.Equal("Defence team " + i, GameScreen.Text("MultiPVPPanel(Clone)/TeamGroup/" + i + "/TitleLabel"));
+			Assert.Equal(1, GameScreen.Find("MultiPVPPanel(Clone)/TeamGroup/" + i + "/scrollView/grid").transform.childCount);
+			iTotal += int.Parse(GameScreen.Text("MultiPVPPanel(Clone)/TeamGroup/" + i + "/BPLabel").Substring("Strength ".Length));
+		}
+		Assert.Equal(iTotal.ToString(), GameScreen.Text("MultiPVPPanel(Clone)/TeamStrengthLabel"));
+		Assert.Equal(3, kGame.NetdataManager.GetMultiPVPTeamInfo().Count);
+	}
+
+	[Fact]
 	public void RecordsOfAPlayerWhoNeverFoughtAreEmpty()
 	{
 		GameManager kGame = BattleMap(kServer, "Novice");
