@@ -155,6 +155,16 @@ public class ModeTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void GuildDungeonWithoutAGuildAsksForOne()
+	{
+		GameManager kGame = BattleMap(kServer, "Wanderer");
+		GameScreen.Click("GuildDungeonButton");
+		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.GUILD_DUNGEON_MAP_PANEL));
+		GameScreen.Until(() => GameObject.Find("messageLabel") != null);
+		Assert.Equal("Need Guild", GameScreen.Text("messageLabel"));
+	}
+
+	[Fact]
 	public void RecordsOfAPlayerWhoNeverFoughtAreEmpty()
 	{
 		GameManager kGame = BattleMap(kServer, "Novice");
