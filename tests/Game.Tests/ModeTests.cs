@@ -165,6 +165,17 @@ public class ModeTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void FriendBossWithNoRuinsFoundSaysSo()
+	{
+		GameManager kGame = BattleMap(kServer, "Finder");
+		GameScreen.Click("FriendBossButton");
+		GameScreen.Until(() => GameObject.Find("FriendBossMainRuinsListItem(Clone)") != null);
+		Assert.Equal("No ruins", GameScreen.Text("FriendBossMainRuinsListItem(Clone)/CloseStatusRoot/kCloseNameLabel"));
+		Assert.Equal("No ruins have been found.", GameScreen.Text("FriendBossMainPanel(Clone)/kStatusMessageLabel"));
+		Assert.Equal("0/1", GameScreen.Text("FriendBossMainPanel(Clone)/BottomGroup/DepotButton/CountLabel"));
+	}
+
+	[Fact]
 	public void RecordsOfAPlayerWhoNeverFoughtAreEmpty()
 	{
 		GameManager kGame = BattleMap(kServer, "Novice");
