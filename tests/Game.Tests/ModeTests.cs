@@ -148,7 +148,7 @@ public class ModeTests : IClassFixture<SocialServer>
 		{
 			Assert.Equal("Defence team " + i, GameScreen.Text("MultiPVPPanel(Clone)/TeamGroup/" + i + "/TitleLabel"));
 			Assert.Equal(1, GameScreen.Find("MultiPVPPanel(Clone)/TeamGroup/" + i + "/scrollView/grid").transform.childCount);
-			iTotal += int.Parse(GameScreen.Text("MultiPVPPanel(Clone)/TeamGroup/" + i + "/BPLabel").Substring("Strength ".Length));
+			iTotal += int.Parse(GameScreen.Text("MultiPVPPanel(Clone)/TeamGroup/" + i + "/BPLabel").Substring(TableManager.ParseUICode("Battle_Point_2").Length + 1));
 		}
 		Assert.Equal(iTotal.ToString(), GameScreen.Text("MultiPVPPanel(Clone)/TeamStrengthLabel"));
 		Assert.Equal(3, kGame.NetdataManager.GetMultiPVPTeamInfo().Count);
