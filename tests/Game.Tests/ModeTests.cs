@@ -97,6 +97,12 @@ public class ModeTests : IClassFixture<SocialServer>
 		}
 		Assert.Equal(2, iOpen);
 		Assert.Equal("Enter", GameScreen.Text("ImmortalTempleMapPanel(Clone)/enterButton/Label"));
+
+		// The ranking: the player's own place under the list of the server's players.
+		GameScreen.Click("ImmortalTempleMapPanel(Clone)/rankButton");
+		GameScreen.Until(() => GameObject.Find("myRankRoot/PVPUserListItem(Clone)") != null);
+		Assert.Equal("Exorcist", GameScreen.Text("myRankRoot/PVPUserListItem(Clone)/topLabel"));
+		Assert.Equal("Floor 0[FFFFFF] / 00:00:00[-]", GameScreen.Text("myRankRoot/PVPUserListItem(Clone)/botLabel"));
 	}
 
 	[Fact]
