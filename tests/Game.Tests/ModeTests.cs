@@ -81,20 +81,104 @@ public class ModeTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void ImmortalTempleOpensTodaysTemplesAndOffersTheFirstRun()
+	{
+		GameManager kGame = BattleMap(kServer, "Exorcist");
+		Today(kGame);
+		GameScreen.Click("ImmortalButton");
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.IMMORTAL_TEMPLE_MAP_PANEL));
+		// Two of the four temples open each day, as the day's rows name them.
+		int iOpen = 0;
+		for (int i = 0; i < 4; ++i)
+		{
+			string strLabel = GameScreen.Text("ImmortalTempleMapPanel(Clone)/TabGroup/" + i + "/AttributeLabel");
+			Assert.Equal(TableManager.IsDayOfWeekImmortal(i + 1, (int)DateTime.Today.DayOfWeek), strLabel != "Closed today");
+			iOpen += strLabel == "Closed today" ? 0 : 1;
+		}
+		Assert.Equal(2, iOpen);
+		Assert.Equal("Enter", GameScreen.Text("ImmortalTempleMapPanel(Clone)/enterButton/Label"));
+
+		// The ranking: the player's own place under the list of the server's players.
+		GameScreen.Click("ImmortalTempleMapPanel(Clone)/rankButton");
+		GameScreen.Until(() => GameObject.Find("myRankRoot/PVPUserListItem(Clone)") != null);
+		Assert.Equal("Exorcist", GameScreen.Text("myRankRoot/PVPUserListItem(Clone)/topLabel"));
+		Assert.Equal("Floor 0[FFFFFF] / 00:00:00[-]", GameScreen.Text("myRankRoot/PVPUserListItem(Clone)/botLabel"));
+	}
+
+	[Fact]
+	public void SpiritSanctumLaddersOtherPlayersWithTheFirstPositionToFight()
+	{
+		kServer.NewPlayer("Guardian");
+		GameManager kGame = BattleMap(kServer, "Seeker");
+		GameScreen.Click("SpiritSanctumButton");
+		GameScreen.Until(() => GameObject.Find("StageGroup/4/4") != null);
+		for (int i = 1; i <= 4; ++i)
+		{
+			string strNick = GameScreen.Text("StageGroup/" + i + "/" + i + "/NickNameLabel");
+			Assert.NotEqual("Seeker", strNick);
+			Assert.Equal(kGame.GamedataManager.GetSpiritSanctumLickAck().listInfo[i.ToString()].nick, strNick);
+		}
+		Assert.Equal(1, kGame.GamedataManager.GetSpiritSanctumLickAck().pos);
+		// The position to fight bobs its opponent's picture.
+		Assert.True(GameScreen.Find("StageGroup/1/1/AccountImgTP").GetComponent<TweenPosition>().enabled);
+		Assert.False(GameScreen.Find("StageGroup/2/2/AccountImgTP").GetComponent<TweenPosition>().enabled);
+	}
+
+	[Fact]
 	public void ArenaListsTheOtherPlayersAndTheReadyPanelShowsTheOneTapped()
 	{
 		kServer.NewPlayer("Rival");
 		GameManager kGame = BattleMap(kServer, "Duelist");
 		GameScreen.Click("PVPButton");
 		GameScreen.Until(() => PVPBattleListPanel.pvpBattleList != null);
-		int iRival = PVPBattleListPanel.pvpBattleList.members.FindIndex(kMember => kMember.nick == "Rival");
-		Assert.InRange(iRival, 0, 3);
-		Assert.Equal("Rival", GameScreen.Text("PVPBattleListPanel(Clone)/ListGroup/" + iRival + "/nameLabel"));
+		// Rivals are the others nearest in rating; all start level, the oldest first.
+		EFPvPBattleList.Member kFirst = PVPBattleListPanel.pvpBattleList.members[0];
+		Assert.NotEqual("Duelist", kFirst.nick);
+		Assert.Equal(kFirst.nick, GameScreen.Text("PVPBattleListPanel(Clone)/ListGroup/0/nameLabel"));
 
-		GameScreen.Click("PVPBattleListPanel(Clone)/ListGroup/" + iRival);
+		GameScreen.Click("PVPBattleListPanel(Clone)/ListGroup/0");
 		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.PVP_READY_PANEL));
-		Assert.Equal("Rival", GameScreen.Text("PVPReadyPanel(Clone)/OtherGroup/nameLabel"));
+		Assert.Equal(kFirst.nick, GameScreen.Text("PVPReadyPanel(Clone)/OtherGroup/nameLabel"));
 		Assert.Equal("1000", GameScreen.Text("PVPReadyPanel(Clone)/OtherGroup/pointLabel"));
+	}
+
+	[Fact]
+	public void MultiArenaSetsThreeDefenceTeamsFromTheCharactersOwned()
+	{
+		GameManager kGame = BattleMap(kServer, "Strategist");
+		GameScreen.Click("MultiPVPButton");
+		GameScreen.Until(() => GameScreen.Text("MultiPVPPanel(Clone)/MyPVPPointLabel") == "1000");
+		Assert.Equal("Strategist", GameScreen.Text("MultiPVPPanel(Clone)/MyAccountNameLabel"));
+		int iTotal = 0;
+		for (int i = 1; i <= 3; ++i)
+		{
+			Assert.Equal("Defence team " + i, GameScreen.Text("MultiPVPPanel(Clone)/TeamGroup/" + i + "/TitleLabel"));
+			Assert.Equal(1, GameScreen.Find("MultiPVPPanel(Clone)/TeamGroup/" + i + "/scrollView/grid").transform.childCount);
+			iTotal += int.Parse(GameScreen.Text("MultiPVPPanel(Clone)/TeamGroup/" + i + "/BPLabel").Substring(TableManager.ParseUICode("Battle_Point_2").Length + 1));
+		}
+		Assert.Equal(iTotal.ToString(), GameScreen.Text("MultiPVPPanel(Clone)/TeamStrengthLabel"));
+		Assert.Equal(3, kGame.NetdataManager.GetMultiPVPTeamInfo().Count);
+	}
+
+	[Fact]
+	public void GuildDungeonWithoutAGuildAsksForOne()
+	{
+		GameManager kGame = BattleMap(kServer, "Wanderer");
+		GameScreen.Click("GuildDungeonButton");
+		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.GUILD_DUNGEON_MAP_PANEL));
+		GameScreen.Until(() => GameObject.Find("messageLabel") != null);
+		Assert.Equal("Need Guild", GameScreen.Text("messageLabel"));
+	}
+
+	[Fact]
+	public void FriendBossWithNoRuinsFoundSaysSo()
+	{
+		GameManager kGame = BattleMap(kServer, "Finder");
+		GameScreen.Click("FriendBossButton");
+		GameScreen.Until(() => GameObject.Find("FriendBossMainRuinsListItem(Clone)") != null);
+		Assert.Equal("No ruins", GameScreen.Text("FriendBossMainRuinsListItem(Clone)/CloseStatusRoot/kCloseNameLabel"));
+		Assert.Equal("No ruins have been found.", GameScreen.Text("FriendBossMainPanel(Clone)/kStatusMessageLabel"));
+		Assert.Equal("0/1", GameScreen.Text("FriendBossMainPanel(Clone)/BottomGroup/DepotButton/CountLabel"));
 	}
 
 	[Fact]
