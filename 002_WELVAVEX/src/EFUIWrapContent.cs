@@ -58,7 +58,8 @@ public class EFUIWrapContent : UIWrapContent
 	}
 
 	/// <summary>
-	/// Scrolls the view back to the start of the list.
+	/// Scrolls the view back to the start of the list and fills the rows again from there, as the
+	/// list may have changed under rows that stay in place.
 	/// </summary>
 	public void ResetClipping()
 	{
@@ -66,6 +67,7 @@ public class EFUIWrapContent : UIWrapContent
 			return;
 
 		MoveView(Vector2.zero);
+		SortBasedOnScrollMovement();
 	}
 
 	/// <summary>

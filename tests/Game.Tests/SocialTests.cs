@@ -15,11 +15,14 @@ public class SocialTests : IClassFixture<SocialServer>
 		this.kServer = kServer;
 	}
 
-	// The fixture's game, with the UI sound list the start scene gives the UI manager (blank clips).
+	// The fixture's game, with what the start scene gives the UI manager: its sound list (blank
+	// clips) and the badge and pointer prefabs.
 	GameManager Game(string strNick, out Account kAccount)
 	{
 		GameManager kGame = GameScreen.Game(kServer, strNick, out kAccount);
 		kGame.UIManager.UISoundList.AddRange(new AudioClip[32]);
+		kGame.UIManager.NewObj = Resources.Load<GameObject>("UI/Common/NewObject");
+		kGame.UIManager.PointObj = Resources.Load<GameObject>("UI/Common/PointObject");
 		return kGame;
 	}
 
@@ -142,6 +145,67 @@ public class SocialTests : IClassFixture<SocialServer>
 		GameScreen.Click("buttonRoot/Common_LabelButton(Clone)");
 		GameScreen.Until(() => Shown("GuildMainPanel(Clone)/buttons/button02/Label") == "Leave");
 		Assert.Contains("\"grade\":1", kServer.Call("EFClanSummaryGet", strFrank, "\"clanGid\":" + kGame.NetdataManager.GetJoinClan().gid));
+	}
+
+	// The ranking screen as the lobby opens it; the gold tab lists the richest player first.
+	[Fact]
+	public void RankingByGoldListsTheRichestFirst()
+	{
+		Account kMe;
+		GameManager kGame = Game("Hank", out kMe);
+		string strGina = kServer.NewPlayer("Gina").Item1;
+		Assert.Contains("success", kServer.Call("EFUpdateMyData", strGina, "\"uptDatas\":[{\"key\":\"set_account_asset\",\"value1\":1,\"value2\":90000}]"));
+		kGame.UIManager.ShowPanel(UI_PANEL.RANKING_PANEL, new BaseUIRelayData(UI_PANEL.RANKING_PANEL, new object[] { "00", "12,0" }));
+		GameScreen.Until(() => Shown("rankWrapContent/PVPUserListItem(Clone)/topLabel") != null);
+		GameScreen.Click("RankingPanel(Clone)/buttonGrid/13,0");
+		GameScreen.Until(() => FirstRanked() == "Gina");
+		Assert.Equal("Ranked by gold held.", GameScreen.Text("RankingPanel(Clone)/descGroup/descLabel"));
+		Assert.Equal("Hank", GameScreen.Text("myRankRoot/PVPUserListItem(Clone)/topLabel"));
+	}
+
+	// A line typed in the chat comes back over the web socket in the world channel, and in the
+	// guild channel once the player has a guild.
+	[Fact]
+	public void ChatLinesComeBackInTheWorldAndGuildChannels()
+	{
+		Account kMe;
+		GameManager kGame = Game("Ivy", out kMe);
+		// The login panel's first heartbeat opens the web socket; its log-in joins the channel.
+		kGame.NetworkManager.HeartBeat();
+		// The socket opens in real time (the game tries again after five seconds); frames run until
+		// it has logged in.
+		System.Diagnostics.Stopwatch kWatch = System.Diagnostics.Stopwatch.StartNew();
+		while (!kGame.NetworkManager.IsSocketLogin() && kWatch.Elapsed.TotalSeconds < 10)
+		{
+			UnityHost.RunFrame(0.05f);
+			System.Threading.Thread.Sleep(5);
+		}
+		GameScreen.Until(() => kGame.ChatManager.ChannelID == 1);
+		kGame.UIManager.ShowPanel(UI_PANEL.CHAT_PANEL);
+		GameScreen.Find("ChatPanel(Clone)/inputGroup/ChatInput").GetComponent<UIInput>().value = "Hello all";
+		GameScreen.Click("ChatPanel(Clone)/inputGroup/sendButton");
+		GameScreen.Until(() => Shown("chatListRoot/Common_ChatLabel(Clone)/ChatLabel") == "Hello all");
+		Assert.Equal("(World) Ivy : ", GameScreen.Text("chatListRoot/Common_ChatLabel(Clone)/NickLabel"));
+
+		kGame.UIManager.HidePanel(UI_PANEL.CHAT_PANEL);
+		CreateGuild(kGame, "Scribes");
+		GameScreen.Until(() => kGame.ChatManager.messageClanList.Count > 0);
+		kGame.UIManager.ShowPanel(UI_PANEL.CHAT_PANEL);
+		GameScreen.Click("ChatPanel(Clone)/tabs/2");
+		GameScreen.Find("ChatPanel(Clone)/inputGroup/ChatInput").GetComponent<UIInput>().value = "Guild meeting";
+		GameScreen.Click("ChatPanel(Clone)/inputGroup/sendButton");
+		GameScreen.Until(() => Shown("chatListRoot/Common_ChatLabel(Clone)/ChatLabel").StartsWith("Guild meeting"));
+	}
+
+	// The name on the list's first place.
+	static string FirstRanked()
+	{
+		foreach (PVPUserListItem kRow in Object.FindObjectsOfType<PVPUserListItem>())
+		{
+			if (kRow.transform.parent.name == "rankWrapContent" && kRow.gameObject.activeInHierarchy && kRow.rankFrontLabel.text == "1")
+				return kRow.topLabel.text;
+		}
+		return null;
 	}
 
 	// The guild screen's create popup, with the name typed and create tapped.
