@@ -6,9 +6,10 @@ using Xunit;
 /// Friends, guilds, chat and rankings: the screens driven as a player taps them, against the
 /// server stand-in, with other players as accounts the test makes.
 /// </summary>
-public class SocialTests : IClassFixture<SocialServer>
+public class SocialTests : IClassFixture<SocialServer>, System.IDisposable
 {
 	readonly SocialServer kServer;
+	GameManager kGame;
 
 	public SocialTests(SocialServer kServer)
 	{
@@ -19,11 +20,19 @@ public class SocialTests : IClassFixture<SocialServer>
 	// clips) and the badge and pointer prefabs.
 	GameManager Game(string strNick, out Account kAccount)
 	{
-		GameManager kGame = GameScreen.Game(kServer, strNick, out kAccount);
+		kGame = GameScreen.Game(kServer, strNick, out kAccount);
 		kGame.UIManager.UISoundList.AddRange(new AudioClip[32]);
 		kGame.UIManager.NewObj = Resources.Load<GameObject>("UI/Common/NewObject");
 		kGame.UIManager.PointObj = Resources.Load<GameObject>("UI/Common/PointObject");
 		return kGame;
+	}
+
+	// The game's web socket (guilds and chat open it) is closed as the game's restart closes it, so
+	// none keeps running after its test.
+	public void Dispose()
+	{
+		if (kGame != null)
+			kGame.NetworkManager.Clear();
 	}
 
 	// A label's text once its object is there, else null (for waiting on a server's answer).
@@ -71,6 +80,20 @@ public class SocialTests : IClassFixture<SocialServer>
 		GameScreen.Click(strItem + "sendButton");
 		GameScreen.Until(() => !GameScreen.Find(strItem + "sendButton").GetComponent<UIButton>().isEnabled);
 		Assert.Contains("\"recvCnt\":1", kServer.Call("EFFriendsList", strBob));
+	}
+
+	// Looking oneself up as a friend is refused with its message, before any request.
+	[Fact]
+	public void SearchingOneselfAsFriendShowsItsMessage()
+	{
+		Account kMe;
+		GameManager kGame = Game("Jack", out kMe);
+		kGame.UIManager.ShowFriendPanel();
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.FRIEND_MAIN_PANEL) != null);
+		GameScreen.Click("FriendMainPanel(Clone)/tabs/2");
+		GameScreen.Find("requestGroup/findInput").GetComponent<UIInput>().value = "Jack";
+		GameScreen.Click("requestGroup/findButton");
+		Assert.Equal("Search Myself", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
 	}
 
 	// A guild name shorter than GUILD_MIN_NAME_LEN is refused on the spot: the field asks for a name
