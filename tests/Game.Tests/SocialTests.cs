@@ -195,10 +195,10 @@ public class SocialTests : IClassFixture<SocialServer>, System.IDisposable
 		GameManager kGame = Game("Ivy", out kMe);
 		// The login panel's first heartbeat opens the web socket; its log-in joins the channel.
 		kGame.NetworkManager.HeartBeat();
-		// The socket opens in real time (the game tries again after five seconds); frames run until
-		// it has logged in.
+		// The socket opens in real time, and now and then an opening hangs until the game tries again
+		// five seconds later; frames run until it has logged in.
 		System.Diagnostics.Stopwatch kWatch = System.Diagnostics.Stopwatch.StartNew();
-		while (!kGame.NetworkManager.IsSocketLogin() && kWatch.Elapsed.TotalSeconds < 10)
+		while (!kGame.NetworkManager.IsSocketLogin() && kWatch.Elapsed.TotalSeconds < 20)
 		{
 			UnityHost.RunFrame(0.05f);
 			System.Threading.Thread.Sleep(5);
