@@ -1122,8 +1122,9 @@ public class UIManager : MonoBehaviour
 			
 			// Exactly one reserved popup is shown for each popup closed, taken from the front of
 			// the sorted queue. Nothing is taken while a pause popup is still open, so the queue
-			// waits until gameplay resumes.
-			if (bPopupWait && GetPopupPanel(UI_PANEL.PAUSE_PANEL) == null)
+			// waits until gameplay resumes. The queue is counted again, as closing the popup (the
+			// event popup's check) can drop its entries.
+			if (bPopupWait && ReservePopupList.Count > 0 && GetPopupPanel(UI_PANEL.PAUSE_PANEL) == null)
 			{
 				PopupOpenInfo newPopupOpenInfo = ReservePopupList[0];
 				ReservePopupList.RemoveAt (0);
