@@ -1,0 +1,155 @@
+using System.Text.RegularExpressions;
+using UnityEngine;
+using WELVAVEX;
+using Xunit;
+
+/// <summary>
+/// Shops, purchases, lucky boxes and VIP: the lobby's buttons tapped as a player taps them, against
+/// the server stand-in.
+/// </summary>
+public class ShopTests : IClassFixture<SocialServer>
+{
+	readonly SocialServer kServer;
+
+	// A new player in the lobby scene, its main panel open.
+	GameManager Lobby(string strNick)
+	{
+		Account kAccount;
+		GameManager kGame = GameScreen.Game(kServer, strNick, out kAccount);
+		// What the start scene gives the UI manager, the clock the login panel sets from the
+		// server's answer and the day's reset the tower's answer brings.
+		kGame.UIManager.NewObj = Resources.Load<GameObject>("UI/Common/NewObject");
+		kGame.UIManager.PointObj = Resources.Load<GameObject>("UI/Common/PointObject");
+		for (int i = 0; i < 32; ++i)
+		{
+			kGame.UIManager.UISoundList.Add(null);
+		}
+		kGame.NetdataManager.SetServerTime(System.DateTime.Now);
+		kGame.NetdataManager.SetResetDate(System.DateTime.Today);
+		// The account's characters, as the login asks for them before the lobby.
+		kGame.NetdataManager.SetCharacterList(NJson.Decode<EFCharacterDetail.Ack>(kServer.Call("EFCharacterDetail",
+			kGame.NetdataManager.GetSessionKey(), "\"charGrps\":[" + string.Join(",", kGame.NetdataManager.GetCharacterGroupIndexList()) + "]")).characters);
+		// The guest's platform session, as the login panel opens it; the cash shop starts the store's
+		// billing with it.
+		bool bSignedIn = false;
+		DradevoSessionManager.Login(AuthType.NONE, new LDSystem.LDAction<SessionState, DradevoException>((state, exception) =>
+			DradevoSessionManager.GetProfile(new LDSystem.LDAction<bool, DradevoException>((bSuccess, profileException) => bSignedIn = bSuccess))));
+		GameScreen.Until(() => bSignedIn);
+		UnityHost.LoadScene("Lobby_02");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null);
+		return kGame;
+	}
+
+	public ShopTests(SocialServer kServer)
+	{
+		this.kServer = kServer;
+	}
+
+	// A label's text without the markup of its counting animation.
+	static string Shown(string strPath)
+	{
+		return Regex.Replace(GameScreen.Text(strPath), @"\[/?scale\][0-9.]*f?", "");
+	}
+
+	[Fact]
+	public void ItemShopGoodsAreBoughtWithGoldAndTheListRefreshedForADiamond()
+	{
+		GameManager kGame = Lobby("Shopper");
+		GameScreen.Click("RM_Grid/ShopButton");
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ShopPanel(Clone)/scrollView/grid") != null
+			&& UnityHost.Find("UIRoot/ShopPanel(Clone)/scrollView/grid").transform.childCount == 8);
+		Assert.Equal("Potion", GameScreen.Text("grid/Common_ShopItem(Clone)/nameGradientLabel"));
+		Assert.Equal("100", GameScreen.Text("grid/Common_ShopItem(Clone)/currencyCountLabel"));
+
+		GameScreen.Click("grid/Common_ShopItem(Clone)");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SHOP_POPUP_PANEL) != null);
+		Assert.Equal("Restores health.", GameScreen.Text("shopItemPopupObj/descLabel"));
+		GameScreen.Click("ShopPopupPanel(Clone)/shopItemPopupObj/buyButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccGold() == 9900);
+		GameScreen.Until(() => Shown("goldCountLabel") == "9,900");
+		Assert.True(GameScreen.Find("grid/Common_ShopItem(Clone)/soldGroup").activeSelf);
+
+		GameScreen.Click("leftTimeButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
+		GameScreen.Click("buttonRoot/Common_LabelButton(Clone)");
+		GameScreen.Until(() => Shown("diaCountLabel") == "99");
+		Assert.Equal("Upgrade Stone", GameScreen.Text("grid/Common_ShopItem(Clone)/nameGradientLabel"));
+		Assert.Equal("20", GameScreen.Text("leftTimeButtonCurrencyLabel"));
+	}
+
+	// A developer cheat on the server, and the account as the client then reads it again.
+	void Cheat(GameManager kGame, string strKey, long lValue1, long lValue2)
+	{
+		string strSession = kGame.NetdataManager.GetSessionKey();
+		kServer.Call("EFUpdateMyData", strSession, "\"uptDatas\":[{\"key\":\"" + strKey + "\",\"value1\":" + lValue1 + ",\"value2\":" + lValue2 + "}]");
+		kGame.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strSession)).account);
+	}
+
+	// The popup's message once it opened.
+	static string Message(GameManager kGame)
+	{
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
+		return GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel");
+	}
+
+	[Fact]
+	public void CashShopDiamondsGoThroughTheStoreWhichLeavesThemUnpaid()
+	{
+		GameManager kGame = Lobby("Spender");
+		GameScreen.Click("RM_Grid/CashShopButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CASH_SHOP_PANEL) != null && kGame.IsInAppInitSucceed);
+		Assert.Equal("0 / 100", GameScreen.Text("CashShopPanel(Clone)/vipPointLabel"));
+		GameScreen.Click("CashShopPanel(Clone)/tapGrid/0");
+		GameScreen.Until(() => UnityHost.Find("UIRoot/CashShopPanel(Clone)/ItemListScrollView/ItemListGrid").transform.childCount == 3);
+		Assert.Equal("Diamonds x200", GameScreen.Text("ItemListGrid/CashShopItem(Clone)/NameLabel"));
+
+		GameScreen.Click("ItemListGrid/CashShopItem(Clone)");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SHOP_POPUP_PANEL) != null);
+		GameScreen.Click("ShopPopupPanel(Clone)/shopDiaPopupObj/buyButton");
+		Assert.Equal("Buy Diamond Cancel", Message(kGame));
+		Assert.Equal(100, kGame.NetdataManager.GetAccDiamond());
+		Assert.Equal(0, kGame.NetdataManager.GetVIP().points);
+		// Leaving the shop lets go of its events.
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		GameScreen.Click("TopRightGrid/HomeButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CASH_SHOP_PANEL) == null);
+	}
+
+	[Fact]
+	public void GoldAndEnergyAreBoughtWithDiamondsFromTheCurrencyButtons()
+	{
+		GameManager kGame = Lobby("Miner");
+		GameScreen.Click("goldGroup/goldButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.GOLD_SHOP_PANEL) != null);
+		Assert.Equal("x 1,000", GameScreen.Text("GoldShopPanel(Clone)/goldCountLabel"));
+		GameScreen.Click("GoldShopPanel(Clone)/buyButton");
+		GameScreen.Until(() => Shown("goldCountLabel") == "11,000" && Shown("diaCountLabel") == "90");
+		Assert.Equal("+1,000", GameScreen.Text("buyEffGroup/buyEffCountLabel"));
+		GameScreen.Click("GoldShopPanel(Clone)/closeButton");
+
+		GameScreen.Click("energyGroup/energyButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.ENERGY_SHOP_PANEL) != null);
+		Assert.Equal("x 50", GameScreen.Text("EnergyShopPanel(Clone)/energyCountLabel"));
+		GameScreen.Click("EnergyShopPanel(Clone)/buyButton");
+		GameScreen.Until(() => Shown("energyCountLabel") == "110" && Shown("diaCountLabel") == "85");
+	}
+
+	[Fact]
+	public void GoodsTheGoldCannotPayForBringTheGoldSaleOffer()
+	{
+		GameManager kGame = Lobby("Pauper");
+		Cheat(kGame, "set_account_asset", CURRENCY.GOLD, 50);
+		GameScreen.Click("RM_Grid/ShopButton");
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ShopPanel(Clone)/scrollView/grid") != null
+			&& UnityHost.Find("UIRoot/ShopPanel(Clone)/scrollView/grid").transform.childCount == 8);
+		GameScreen.Click("grid/Common_ShopItem(Clone)");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SHOP_POPUP_PANEL) != null);
+		GameScreen.Click("ShopPopupPanel(Clone)/shopItemPopupObj/buyButton");
+		// The offer waits for the open popup to close.
+		GameScreen.Click("ShopPopupPanel(Clone)/shopItemPopupObj/closeButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.INDUCTION_PAYMENT_PANEL) != null);
+		Assert.Equal(50, kGame.NetdataManager.GetAccGold());
+		GameScreen.Click("InductionPaymentPanel(Clone)/type1/1651");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccGold() == 20050);
+	}
+}
