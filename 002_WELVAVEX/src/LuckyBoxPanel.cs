@@ -139,7 +139,6 @@ public class LuckyBoxPanel : BasePanel
         ReserveIndex = -1;
 
         // The whole ring and its info items are rebuilt from BoxDataList each time. Old instances
-        Debug.LogWarning("DBG SetJewel " + BoxDataList.Count);
         // are destroyed so that positions and JewelInfoList indices match again.
         ItemList.Clear();     // 리스트 초기화
         NGUITools.RemoveAllChild(JewelRoot);        // 기존에 있는 Child 제거
@@ -630,7 +629,6 @@ public class LuckyBoxPanel : BasePanel
         // The list order is gold, key, VIP if visible, then the four gemstones. The ring angles
         // and the focus search both rely on positions in this list.
         BoxDataList.Clear();
-        Debug.LogWarning("DBG SetData vip " + Singleton<GameManager>.instance.NetdataManager.GetMyVipData());
 
         // Vip가챠(컨텐츠가 있으면) GetShopGetGoods를 해줘서 채워줌
         if (Singleton<GameManager>.instance.NetdataManager.GetMyVipData().VIP_RandomBox_View == 1 && Singleton<GameManager>.instance.NetdataManager.GetVipLuckyBoxGoodsIdx() == -1)
