@@ -152,4 +152,23 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameScreen.Click("InductionPaymentPanel(Clone)/type1/1651");
 		GameScreen.Until(() => kGame.NetdataManager.GetAccGold() == 20050);
 	}
+
+	[Fact]
+	public void VipInfoShowsTheGradesBenefitsAndSellsItsBoxOnce()
+	{
+		GameManager kGame = Lobby("Patron");
+		Cheat(kGame, "set_vip_points", 200, 0);
+		Cheat(kGame, "set_account_asset", CURRENCY.DIAMOND, 500);
+		GameScreen.Click("AssetPanel(Clone)/VIPRoot");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.VIP_INFO_PANEL) != null);
+		Assert.Equal("Buy gold 15 times and energy 8 times a day; the VIP lucky box", GameScreen.Text("VipInfoPanel(Clone)/scroll/scrollLabel"));
+		Assert.Equal("200 / 300", GameScreen.Text("VipInfoPanel(Clone)/vipPointLabel"));
+
+		GameScreen.Click("VipInfoPanel(Clone)/sellGroup/sellButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccDiamond() == 300);
+		Assert.False(GameScreen.Find("VipInfoPanel(Clone)/sellGroup/sellButton").GetComponent<Collider>().enabled);
+
+		GameScreen.Click("VipInfoPanel(Clone)/nextButton");
+		Assert.Equal("Buy gold 20 times and energy 10 times a day; the VIP lucky box", GameScreen.Text("VipInfoPanel(Clone)/scroll/scrollLabel"));
+	}
 }
