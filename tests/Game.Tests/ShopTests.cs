@@ -29,6 +29,9 @@ public class ShopTests : IClassFixture<SocialServer>
 		// The account's characters, as the login asks for them before the lobby.
 		kGame.NetdataManager.SetCharacterList(NJson.Decode<EFCharacterDetail.Ack>(kServer.Call("EFCharacterDetail",
 			kGame.NetdataManager.GetSessionKey(), "\"charGrps\":[" + string.Join(",", kGame.NetdataManager.GetCharacterGroupIndexList()) + "]")).characters);
+		// The server's lookup table the loading screen reads from the CDN.
+		TableManager.LoadLookupTable(NJson.Decode<LookUpTable>(System.IO.File.ReadAllText(
+			System.IO.Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "tables.1.json"))));
 		// The guest's platform session, as the login panel opens it; the cash shop starts the store's
 		// billing with it.
 		bool bSignedIn = false;
@@ -61,16 +64,14 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal("Potion", GameScreen.Text("grid/Common_ShopItem(Clone)/nameGradientLabel"));
 		Assert.Equal("100", GameScreen.Text("grid/Common_ShopItem(Clone)/currencyCountLabel"));
 
-		GameScreen.Click("grid/Common_ShopItem(Clone)");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SHOP_POPUP_PANEL) != null);
+		Open(kGame, "grid/Common_ShopItem(Clone)", UI_PANEL.SHOP_POPUP_PANEL);
 		Assert.Equal("Restores health.", GameScreen.Text("shopItemPopupObj/descLabel"));
 		GameScreen.Click("ShopPopupPanel(Clone)/shopItemPopupObj/buyButton");
 		GameScreen.Until(() => kGame.NetdataManager.GetAccGold() == 9900);
 		GameScreen.Until(() => Shown("goldCountLabel") == "9,900");
 		Assert.True(GameScreen.Find("grid/Common_ShopItem(Clone)/soldGroup").activeSelf);
 
-		GameScreen.Click("leftTimeButton");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
+		Open(kGame, "leftTimeButton", UI_PANEL.POPUP_PANEL);
 		GameScreen.Click("buttonRoot/Common_LabelButton(Clone)");
 		GameScreen.Until(() => Shown("diaCountLabel") == "99");
 		Assert.Equal("Upgrade Stone", GameScreen.Text("grid/Common_ShopItem(Clone)/nameGradientLabel"));
@@ -83,6 +84,13 @@ public class ShopTests : IClassFixture<SocialServer>
 		string strSession = kGame.NetdataManager.GetSessionKey();
 		kServer.Call("EFUpdateMyData", strSession, "\"uptDatas\":[{\"key\":\"" + strKey + "\",\"value1\":" + lValue1 + ",\"value2\":" + lValue2 + "}]");
 		kGame.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strSession)).account);
+	}
+
+	// Taps a button and waits for the panel it opens.
+	static void Open(GameManager kGame, string strButton, UI_PANEL ePanel)
+	{
+		GameScreen.Click(strButton);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(ePanel) != null);
 	}
 
 	// The popup's message once it opened.
@@ -103,8 +111,7 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => UnityHost.Find("UIRoot/CashShopPanel(Clone)/ItemListScrollView/ItemListGrid").transform.childCount == 3);
 		Assert.Equal("Diamonds x200", GameScreen.Text("ItemListGrid/CashShopItem(Clone)/NameLabel"));
 
-		GameScreen.Click("ItemListGrid/CashShopItem(Clone)");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SHOP_POPUP_PANEL) != null);
+		Open(kGame, "ItemListGrid/CashShopItem(Clone)", UI_PANEL.SHOP_POPUP_PANEL);
 		GameScreen.Click("ShopPopupPanel(Clone)/shopDiaPopupObj/buyButton");
 		Assert.Equal("Buy Diamond Cancel", Message(kGame));
 		Assert.Equal(100, kGame.NetdataManager.GetAccDiamond());
@@ -119,16 +126,14 @@ public class ShopTests : IClassFixture<SocialServer>
 	public void GoldAndEnergyAreBoughtWithDiamondsFromTheCurrencyButtons()
 	{
 		GameManager kGame = Lobby("Miner");
-		GameScreen.Click("goldGroup/goldButton");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.GOLD_SHOP_PANEL) != null);
+		Open(kGame, "goldGroup/goldButton", UI_PANEL.GOLD_SHOP_PANEL);
 		Assert.Equal("x 1,000", GameScreen.Text("GoldShopPanel(Clone)/goldCountLabel"));
 		GameScreen.Click("GoldShopPanel(Clone)/buyButton");
 		GameScreen.Until(() => Shown("goldCountLabel") == "11,000" && Shown("diaCountLabel") == "90");
 		Assert.Equal("+1,000", GameScreen.Text("buyEffGroup/buyEffCountLabel"));
 		GameScreen.Click("GoldShopPanel(Clone)/closeButton");
 
-		GameScreen.Click("energyGroup/energyButton");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.ENERGY_SHOP_PANEL) != null);
+		Open(kGame, "energyGroup/energyButton", UI_PANEL.ENERGY_SHOP_PANEL);
 		Assert.Equal("x 50", GameScreen.Text("EnergyShopPanel(Clone)/energyCountLabel"));
 		GameScreen.Click("EnergyShopPanel(Clone)/buyButton");
 		GameScreen.Until(() => Shown("energyCountLabel") == "110" && Shown("diaCountLabel") == "85");
@@ -142,12 +147,10 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameScreen.Click("RM_Grid/ShopButton");
 		GameScreen.Until(() => UnityHost.Find("UIRoot/ShopPanel(Clone)/scrollView/grid") != null
 			&& UnityHost.Find("UIRoot/ShopPanel(Clone)/scrollView/grid").transform.childCount == 8);
-		GameScreen.Click("grid/Common_ShopItem(Clone)");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SHOP_POPUP_PANEL) != null);
+		Open(kGame, "grid/Common_ShopItem(Clone)", UI_PANEL.SHOP_POPUP_PANEL);
 		GameScreen.Click("ShopPopupPanel(Clone)/shopItemPopupObj/buyButton");
 		// The offer waits for the open popup to close.
-		GameScreen.Click("ShopPopupPanel(Clone)/shopItemPopupObj/closeButton");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.INDUCTION_PAYMENT_PANEL) != null);
+		Open(kGame, "ShopPopupPanel(Clone)/shopItemPopupObj/closeButton", UI_PANEL.INDUCTION_PAYMENT_PANEL);
 		Assert.Equal(50, kGame.NetdataManager.GetAccGold());
 		GameScreen.Click("InductionPaymentPanel(Clone)/type1/1651");
 		GameScreen.Until(() => kGame.NetdataManager.GetAccGold() == 20050);
@@ -159,8 +162,7 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameManager kGame = Lobby("Patron");
 		Cheat(kGame, "set_vip_points", 200, 0);
 		Cheat(kGame, "set_account_asset", CURRENCY.DIAMOND, 500);
-		GameScreen.Click("AssetPanel(Clone)/VIPRoot");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.VIP_INFO_PANEL) != null);
+		Open(kGame, "AssetPanel(Clone)/VIPRoot", UI_PANEL.VIP_INFO_PANEL);
 		Assert.Equal("Buy gold 15 times and energy 8 times a day; the VIP lucky box", GameScreen.Text("VipInfoPanel(Clone)/scroll/scrollLabel"));
 		Assert.Equal("200 / 300", GameScreen.Text("VipInfoPanel(Clone)/vipPointLabel"));
 
@@ -170,5 +172,23 @@ public class ShopTests : IClassFixture<SocialServer>
 
 		GameScreen.Click("VipInfoPanel(Clone)/nextButton");
 		Assert.Equal("Buy gold 20 times and energy 10 times a day; the VIP lucky box", GameScreen.Text("VipInfoPanel(Clone)/scroll/scrollLabel"));
+	}
+
+	[Fact]
+	public void TheDailyFreeDiamondBoxOpensToACardThatShowsWhatItGave()
+	{
+		GameManager kGame = Lobby("Gambler");
+		Open(kGame, "RM_Grid/LuckyShopButton", UI_PANEL.LUCKY_BOX_PANEL);
+		string strBox = GameScreen.Text("LuckyBoxPanel(Clone)/TitleLabel");
+		GameScreen.Click("LuckyBoxPanel(Clone)/FreeButton");
+		// The jewel's summoning plays, then the result panel holds one hidden card.
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.LUCKY_BOX_RESULT_PANEL) != null
+			&& kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) == null);
+		Assert.Equal("Touch_to_open", GameScreen.Text("LuckyBoxResultPanel(Clone)/DescLabel"));
+		GameScreen.Click("ResultRoot/LuckyBoxResultItem(Clone)");
+		GameScreen.Until(() => GameObject.Find("ResultItemRoot/Common_Item(Clone)") != null);
+		Assert.Equal("Touch_to_next_step", GameScreen.Text("LuckyBoxResultPanel(Clone)/DescLabel"));
+		Assert.Equal("Free Diamond Box", strBox);
+		Assert.Equal(100, kGame.NetdataManager.GetAccDiamond());
 	}
 }
