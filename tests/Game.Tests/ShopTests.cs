@@ -191,4 +191,29 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal("Free Diamond Box", strBox);
 		Assert.Equal(100, kGame.NetdataManager.GetAccDiamond());
 	}
+
+	// The weekly gacha's slots marked received.
+	static int Received()
+	{
+		int iCount = 0;
+		for (int i = 1; i <= 10; ++i)
+		{
+			iCount += UnityHost.Find("UIRoot/WeeklyGachaPanel(Clone)/Board/Received" + i).activeSelf ? 1 : 0;
+		}
+		return iCount;
+	}
+
+	[Fact]
+	public void WeeklyGachaGivesADailyFreeDrawOfOneOfTheBoxsGoods()
+	{
+		GameManager kGame = Lobby("Alchemist");
+		// The button shows once the week's box arrived.
+		GameScreen.Until(() => UnityHost.Find("UIRoot/MainPanel(Clone)/RMBtnGroup/RM_Grid/WeeklyGachaButton").activeInHierarchy);
+		Open(kGame, "RM_Grid/WeeklyGachaButton", UI_PANEL.WEEKLY_GACHA_PANEL);
+		GameScreen.Click("WeeklyGachaPanel(Clone)/VIPFreeOpenButton");
+		// The focus runs round the board and stops on the drawn goods.
+		GameScreen.Until(() => Received() == 1 && kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) == null);
+		Assert.Equal("0 / 10", GameScreen.Text("WeeklyGachaPanel(Clone)/GaugeLabel"));
+		Assert.Equal(1, kGame.NetdataManager.GetNetData().WeeklyGachaList.FindAll(x => x.sold == 1).Count);
+	}
 }
