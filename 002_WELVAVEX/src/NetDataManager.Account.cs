@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using WELVAVEX;
 
 /// <summary>
@@ -10,12 +11,17 @@ public partial class NetDataManager
 	#region Account
 
 	/// <summary>
-	/// The account as EFAccountData sends it; its currencies go to the currency store.
+	/// The account as EFAccountData sends it; its currencies go to the currency store, its jewel and
+	/// spirit inventories and their sizes to theirs.
 	/// </summary>
 	public void SetAccount(Account kAccount)
 	{
 		netData.kAccount = kAccount;
 		SetAssetInfoList(kAccount.assets);
+		netData.dicJewel = kAccount.jewels.ToDictionary(x => x.gid);
+		netData.dicSpirit = kAccount.spirits.ToDictionary(x => x.gid);
+		SetAccLimitJewel(kAccount.jewelSize);
+		SetAccLimitSpiritSize(kAccount.spiritSize);
 		netData.arrLastTeamCharGroup = kAccount.team.slots.ConvertAll(x => x.charGrp).ToArray();
 	}
 

@@ -2,6 +2,7 @@
 // its wire forms (the Account, Character and Asset shapes of the WELVAVEX classes).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -142,6 +143,10 @@ namespace GameServer
 				["vip"] = VipNode(),
 				["funds"] = FundsNode(),
 				["guide"] = GuideNode(),
+				["jewels"] = new JsonArray(dicJewels.Values.Select(x => x.DeepClone()).ToArray()),
+				["spirits"] = new JsonArray(dicSpirits.Values.Select(x => x.DeepClone()).ToArray()),
+				["jewelSize"] = CharacterHandlers.InventorySize(this, 5),
+				["spiritSize"] = CharacterHandlers.InventorySize(this, 16),
 			};
 		}
 	}

@@ -179,6 +179,7 @@ public class AccountTests : IClassFixture<SocialServer>
 		UnityHost.RunFrame();
 		UnityHost.RunFrame();
 		Assert.Equal("20", GameScreen.Text("TabRoot1/1/ExtendButton/CurrencyCount"));
+		Assert.Equal(" / 20", GameScreen.Text("TabRoot1/1/MaxStashCountLabel"));
 		GameScreen.Click("TabRoot1/1/ExtendButton");
 		Assert.Equal("Expand the jewel stash by 5 slots?", Message(kGame));
 		Ok(kGame);
@@ -203,7 +204,7 @@ public class AccountTests : IClassFixture<SocialServer>
 		GameScreen.Click("characterGrid/102");
 		GameScreen.Until(() => kGame.NetdataManager.GetTrainingSlotIndex(102) == 0);
 		GameScreen.Click("trainingGrid/0/OpenGroup/TrainingButton");
-		Assert.StartsWith("Buy training tickets?", Message(kGame));
+		Assert.Equal("Buy training tickets? (VIP 0: 1 of 1 left today)", Message(kGame));
 		Assert.True(UICamera.Click(kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL).GetComponent<PopupPanel2>().buttonRoot.transform.GetChild(0).gameObject));
 		GameScreen.Until(() => kGame.NetdataManager.GetTrainingTicket() > 0);
 		GameScreen.Click("trainingGrid/0/OpenGroup/TrainingButton");

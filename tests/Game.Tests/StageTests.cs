@@ -44,17 +44,11 @@ public class StageTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
 	}
 
-	// The team panel's enter button; the first start of a new player meets the full jewel stash,
-	// whose room is bought, and the button is tapped again (its first tap after a refusal only rearms it).
+	// The team panel's enter button; a new player's jewel stash has room, so the battle starts.
 	void Enter(GameManager kGame)
 	{
 		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
-		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
-		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
-		GameScreen.Until(() => kGame.NetdataManager.GetAccLimitJewel() > 0);
-		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
 		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
 		GameScreen.Until(() => kGame.GamedataManager.GetMonsterInfoList().Count > 0);
 	}

@@ -25,6 +25,13 @@ namespace WELVAVEX
 		public STDungeon stDungeons = new STDungeon();
 		public Dictionary<string, JewelTree> jewelTrees = new Dictionary<string, JewelTree>();
 		public Dictionary<string, int> funds = new Dictionary<string, int>();
+		/// <summary>
+		/// The jewel and spirit inventories and their sizes (EFInventoryAdd grows them).
+		/// </summary>
+		public List<Jewel> jewels = new List<Jewel>();
+		public List<Spirit> spirits = new List<Spirit>();
+		public int jewelSize;
+		public int spiritSize;
 
 		/// <summary>
 		/// Account portrait: image idx, background colour idx and the kind of image.
