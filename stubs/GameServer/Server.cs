@@ -136,7 +136,10 @@ namespace GameServer
 					};
 					break;
 				case "/image-notice/list":
-					kAnswer = new JsonObject { ["result"] = new JsonObject { ["count"] = "0", ["imageNotice"] = new JsonArray() } };
+					// The notices of Data/Platform/imageNotice.json; {self} there stands for this server.
+					string strNotices = Path.Combine(kSettings.strRoot, "Data", "Platform", "imageNotice.json");
+					JsonArray ltNotices = File.Exists(strNotices) ? JsonNode.Parse(File.ReadAllText(strNotices).Replace("{self}", strSelf)).AsArray() : new JsonArray();
+					kAnswer = new JsonObject { ["result"] = new JsonObject { ["count"] = ltNotices.Count.ToString(), ["imageNotice"] = ltNotices } };
 					break;
 				default:
 					kAnswer = new JsonObject { ["status"] = "0" };
