@@ -127,7 +127,7 @@ public class StageTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
-	public void BattleWonWhenEveryMonsterDiedShowsThreeStarsAndTheStagesGoldAndItsSweepRepeatsTheGoldForASkipTicket()
+	public void BattleWonWhenEveryMonsterDiedShowsThreeStarsAndTheStagesGoldLevelsTheAccountUpAndItsSweepRepeatsTheGoldForASkipTicket()
 	{
 		GameManager kGame = Battle("Winner");
 		// Each monster's death as the battle records it, then the battle's clear.
@@ -153,6 +153,12 @@ public class StageTests : IClassFixture<SocialServer>
 		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/NextButton");
 		Frames(() => Application.loadedLevelName == "Lobby_02" && kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null);
 		Assert.Equal(3, kGame.NetdataManager.GetStageByDungeonID(1, 1).stars);
+		// The clear's exp reaches level 2: the lobby's level check shows the level-up panel.
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.ACCOUNT_LEVELUP_PANEL) != null);
+		Assert.EndsWith("2", GameScreen.Text("AccountLevelUpPanel(Clone)/levelLabel"));
+		GameScreen.Click("AccountLevelUpPanel(Clone)/okButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.ACCOUNT_LEVELUP_PANEL) == null);
+		Assert.Equal(2, kGame.NetdataManager.GetAccLevel());
 		ToFirstStage(kGame);
 		GameScreen.Click("StageMapEnterPanel(Clone)/buttonGroup/SkipButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
