@@ -17,6 +17,8 @@ public partial class NetDataManager
 		netData.kAccount = kAccount;
 		SetAssetInfoList(kAccount.assets);
 		netData.arrLastTeamCharGroup = kAccount.team.slots.ConvertAll(x => x.charGrp).ToArray();
+		SetResetDate(kAccount.resetDate);
+		SetWeekID(kAccount.weekIdx);
 	}
 
 	public Account GetAccount()

@@ -2,6 +2,7 @@
 // today and each stage's best stars.
 using System;
 using System.Collections.Generic;
+using System.Text.Json.Nodes;
 
 namespace GameServer
 {
@@ -21,6 +22,17 @@ namespace GameServer
 				iHeroesBattleUsed = 0;
 			}
 			return Math.Max(0, HeroesBattleEntries - iHeroesBattleUsed);
+		}
+
+		// The entries left and each stage's stars, as Account.STDungeon.
+		public JsonObject STDungeonNode()
+		{
+			JsonObject kStages = new JsonObject();
+			foreach (KeyValuePair<long, int> kv in dicHeroesBattleStars)
+			{
+				kStages[kv.Key.ToString()] = new JsonObject { ["stars"] = kv.Value };
+			}
+			return new JsonObject { ["count"] = HeroesBattleLeft(), ["stages"] = kStages };
 		}
 	}
 }

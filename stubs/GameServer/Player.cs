@@ -142,6 +142,9 @@ namespace GameServer
 				["vip"] = VipNode(),
 				["funds"] = FundsNode(),
 				["guide"] = GuideNode(),
+				["stDungeons"] = STDungeonNode(),
+				["resetDate"] = DateTime.Today.ToString(Wire.TimeFormat),
+				["weekIdx"] = (int)DateTime.Today.DayOfWeek,
 			};
 		}
 	}

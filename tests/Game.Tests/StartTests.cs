@@ -98,5 +98,8 @@ public class StartTests : IDisposable
 		Assert.Contains("accountLevelLabel \"1\"", strScreen);
 		Assert.Contains("goldCountLabel \"10,000\"", strScreen);
 		Assert.Contains("diaCountLabel \"100\"", strScreen);
+		// The day's reset came with the account: the lobby's daily check finds no day passed and asks for no refresh.
+		Assert.Null(Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.POPUP_PANEL));
+		Assert.False(Singleton<GameManager>.instance.UIManager.IsReservedPopup(UI_PANEL.POPUP_PANEL));
 	}
 }

@@ -25,6 +25,9 @@ namespace WELVAVEX
 		public STDungeon stDungeons = new STDungeon();
 		public Dictionary<string, JewelTree> jewelTrees = new Dictionary<string, JewelTree>();
 		public Dictionary<string, int> funds = new Dictionary<string, int>();
+		// The day's reset and week day at login; EFTowerInfo brings the next ones.
+		public DateTime resetDate;
+		public int weekIdx;
 
 		/// <summary>
 		/// Account portrait: image idx, background colour idx and the kind of image.
