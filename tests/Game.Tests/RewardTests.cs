@@ -95,7 +95,7 @@ public class RewardTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
-	public void GiftTakenFromTheGiftBoxRaisesTheDiamonds()
+	public void GiftTakenFromTheGiftBoxRaisesTheDiamondsOnTheAccountBar()
 	{
 		GameManager kGame = Game(kServer, "Omar");
 		int iDiamonds = kGame.NetdataManager.GetAccDiamond();
@@ -107,6 +107,8 @@ public class RewardTests : IClassFixture<SocialServer>
 		Assert.True(UICamera.Click(goGift.transform.Find("RewardButton").gameObject));
 		GameScreen.Until(() => kGame.NetdataManager.GetAccDiamond() == iDiamonds + 100);
 		GameScreen.Until(() => kGame.MailManager.GiftList.Count == 3);
+		// The account bar shows it at once (its count animation leaves scale marks in the text).
+		GameScreen.Until(() => System.Text.RegularExpressions.Regex.Replace(GameScreen.Text("AssetPanel(Clone)/currencyGroupTable/diaGroup/diaCountLabel"), @"\[scale\][0-9.]+f|\[/scale\]", "") == (iDiamonds + 100).ToString("###,##0"));
 	}
 
 	[Fact]
