@@ -19,6 +19,11 @@ public partial class NetDataManager
 		netData.arrLastTeamCharGroup = kAccount.team.slots.ConvertAll(x => x.charGrp).ToArray();
 		SetResetDate(kAccount.resetDate);
 		SetWeekID(kAccount.weekIdx);
+		foreach (string strTower in kAccount.towers)
+		{
+			Tower kTower = new Tower(strTower);
+			netData.dicTower[kTower.dgIdx] = kTower;
+		}
 	}
 
 	public Account GetAccount()

@@ -59,5 +59,16 @@ namespace GameServer
 			}
 			return kTower;
 		}
+
+		// Every tower's record as the client reads it.
+		public JsonArray TowersNode()
+		{
+			JsonArray ltTowers = new JsonArray();
+			foreach (long lDungeon in new List<long>(dicTowers.Keys))
+			{
+				ltTowers.Add(Tower(lDungeon).Text());
+			}
+			return ltTowers;
+		}
 	}
 }

@@ -143,6 +143,7 @@ namespace GameServer
 				["funds"] = FundsNode(),
 				["guide"] = GuideNode(),
 				["stDungeons"] = STDungeonNode(),
+				["towers"] = TowersNode(),
 				["resetDate"] = DateTime.Today.ToString(Wire.TimeFormat),
 				["weekIdx"] = (int)DateTime.Today.DayOfWeek,
 			};

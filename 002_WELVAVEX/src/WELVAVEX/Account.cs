@@ -25,9 +25,11 @@ namespace WELVAVEX
 		public STDungeon stDungeons = new STDungeon();
 		public Dictionary<string, JewelTree> jewelTrees = new Dictionary<string, JewelTree>();
 		public Dictionary<string, int> funds = new Dictionary<string, int>();
-		// The day's reset and week day at login; EFTowerInfo brings the next ones.
+		// The day's reset, week day and tower records (Tower JSON texts) at login; EFTowerInfo brings
+		// the next day's.
 		public DateTime resetDate;
 		public int weekIdx;
+		public List<string> towers = new List<string>();
 
 		/// <summary>
 		/// Account portrait: image idx, background colour idx and the kind of image.
