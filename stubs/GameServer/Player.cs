@@ -147,6 +147,10 @@ namespace GameServer
 				["spirits"] = new JsonArray(dicSpirits.Values.Select(x => x.DeepClone()).ToArray()),
 				["jewelSize"] = CharacterHandlers.InventorySize(this, 5),
 				["spiritSize"] = CharacterHandlers.InventorySize(this, 16),
+				["stDungeons"] = STDungeonNode(),
+				["towers"] = TowersNode(),
+				["resetDate"] = DateTime.Today.ToString(Wire.TimeFormat),
+				["weekIdx"] = (int)DateTime.Today.DayOfWeek,
 			};
 		}
 	}

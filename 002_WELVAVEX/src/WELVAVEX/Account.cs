@@ -32,6 +32,11 @@ namespace WELVAVEX
 		public List<Spirit> spirits = new List<Spirit>();
 		public int jewelSize;
 		public int spiritSize;
+		// The day's reset, week day and tower records (Tower JSON texts) at login; EFTowerInfo brings
+		// the next day's.
+		public DateTime resetDate;
+		public int weekIdx;
+		public List<string> towers = new List<string>();
 
 		/// <summary>
 		/// Account portrait: image idx, background colour idx and the kind of image.
