@@ -1,5 +1,6 @@
 // Stand-in for NGUI's UIGrid and UITable. A grid's child list holds its children sorted by name
-// (a stable sort, so equal names keep their order) or by onCustomSort when that is set;
+// (a stable sort, so equal names keep their order), by onCustomSort when that is set, or in their own order when
+// its sorting is None;
 // Reposition places them in that order, cellWidth apart in one row. A table stacks its children
 // downwards by their widget bounds. RepositionInitFrame is a project addition to the toolkit.
 using System;
@@ -13,6 +14,14 @@ public class UIGrid : MonoBehaviour
 	public bool animateSmoothly;
 	public bool repositionNow;
 	public Comparison<Transform> onCustomSort;
+	// A grid placeholder may keep its children in their own order (None).
+	public Sorting sorting = Sorting.Alphabetic;
+
+	public enum Sorting
+	{
+		None,
+		Alphabetic,
+	}
 
 	readonly List<Transform> mRemoved = new List<Transform>();
 
@@ -29,7 +38,7 @@ public class UIGrid : MonoBehaviour
 			}
 		}
 		mRemoved.RemoveAll(child => child == null || child.parent != t);
-		return SortStable(list, onCustomSort ?? ByName);
+		return sorting == Sorting.None && onCustomSort == null ? list : SortStable(list, onCustomSort ?? ByName);
 	}
 
 	internal static int ByName(Transform a, Transform b)
