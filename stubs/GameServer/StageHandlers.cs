@@ -34,22 +34,9 @@ namespace GameServer
 				return;
 			}
 			kPlayer.ltTeam = TeamOf(kCall);
-			kPlayer.lGameKey = kPlayer.NewGameKey();
-			kPlayer.lGameStage = long.Parse(dicStage["StageID"]);
-			kPlayer.setGameMonsters.Clear();
-			JsonArray ltMonsters = new JsonArray();
-			foreach (Dictionary<string, string> dicLink in kCall.kWorld.kTables.Rows("Table_GameData", "LinkInfo"))
-			{
-				if (dicLink["StageID"] == dicStage["StageID"])
-				{
-					int iGid = kPlayer.setGameMonsters.Count + 1;
-					kPlayer.setGameMonsters.Add(iGid);
-					ltMonsters.Add(dicLink["Index"] + "," + iGid);
-				}
-			}
-			kCall.kAck["gameKey"] = kPlayer.lGameKey;
+			kCall.kAck["gameKey"] = kPlayer.StartGame(kCall.kWorld.kTables, long.Parse(dicStage["StageID"]));
 			kCall.kAck["accountExp"] = 0;
-			kCall.kAck["_monsters"] = ltMonsters;
+			kCall.kAck["_monsters"] = kPlayer.GameMonsterNode(kCall.kWorld.kTables);
 			kCall.kAck["buffs"] = new JsonObject();
 			kCall.kAck["energy"] = EnergyNode(kPlayer);
 			kCall.kAck["random"] = RandomNode();
@@ -59,31 +46,14 @@ namespace GameServer
 		public static void EFDungeonGameEnd(Call kCall)
 		{
 			Player kPlayer = kCall.kPlayer;
-			if (kPlayer.lGameKey == 0 || kCall.Long("gameKey") != kPlayer.lGameKey)
+			int iStars;
+			if (!kPlayer.EndGame(kCall, out iStars))
 			{
 				kCall.Fail(NotOpen);
 				return;
 			}
 			Dictionary<string, string> dicStage = kCall.kWorld.kTables.Find("Table_GameData", "StageInfo", "StageID", kPlayer.lGameStage.ToString());
-			kPlayer.lGameKey = 0;
-			HashSet<int> setDead = new HashSet<int>();
-			if (kCall.kReq["death"] is JsonArray ltDeaths)
-			{
-				foreach (JsonNode kDeath in ltDeaths)
-				{
-					setDead.Add(int.Parse(kDeath.ToString().Split(',')[1]));
-				}
-			}
-			int iFallen = 0;
-			if (kCall.kReq["slots"] is JsonArray ltSlots)
-			{
-				foreach (JsonNode kSlot in ltSlots)
-				{
-					iFallen += (int)kSlot["hp"] <= 0 ? 1 : 0;
-				}
-			}
-			bool bClear = kCall.Int("endType") == 0 && setDead.IsSupersetOf(kPlayer.setGameMonsters);
-			int iStars = bClear ? Math.Max(1, 3 - iFallen) : 0;
+			bool bClear = iStars > 0;
 			JsonObject kReward = Shop.NewReward();
 			JsonArray ltCharacters = new JsonArray();
 			if (bClear)
@@ -219,7 +189,7 @@ namespace GameServer
 			return iOrder == 1 && kPlayer.ClearedStages(lPrevious) >= iStages;
 		}
 
-		static List<int> TeamOf(Call kCall)
+		public static List<int> TeamOf(Call kCall)
 		{
 			List<int> ltTeam = new List<int>();
 			if (kCall.kReq["team"]?["slots"] is JsonArray ltSlots)
@@ -238,7 +208,7 @@ namespace GameServer
 
 		// The StageItem rewards of one clear (gold, items, soul stones, tickets) into the GameReward, and
 		// its exp to the account and to each fighter of the team: their new levels and exp.
-		static JsonArray GiveClear(Call kCall, Dictionary<string, string> dicStage, JsonObject kReward)
+		public static JsonArray GiveClear(Call kCall, Dictionary<string, string> dicStage, JsonObject kReward)
 		{
 			Player kPlayer = kCall.kPlayer;
 			Dictionary<string, string> dicItem = kCall.kWorld.kTables.Find("Table_GameData", "StageItem", "StageID", dicStage["StageID"]);
@@ -277,13 +247,13 @@ namespace GameServer
 			}
 		}
 
-		static JsonObject EnergyNode(Player kPlayer)
+		public static JsonObject EnergyNode(Player kPlayer)
 		{
 			return new JsonObject { ["count"] = kPlayer.GetCurrency(Currency.Energy), ["date"] = Wire.Now() };
 		}
 
 		// The battle's random draws, as the client reads them (comma-joined).
-		static JsonObject RandomNode()
+		public static JsonObject RandomNode()
 		{
 			Random kRandom = new Random();
 			List<string> ltInts = new List<string>();

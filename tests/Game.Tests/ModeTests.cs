@@ -66,6 +66,60 @@ public class ModeTests : IClassFixture<SocialServer>
 		Assert.Equal("1/1", GameScreen.Text("WrapContent/2/LeftStage/EnterCountGroup/Label"));
 	}
 
+	// The stage entry's team button and the team panel's enter.
+	void Enter(GameManager kGame)
+	{
+		kGame.UIManager.UISoundList = new System.Collections.Generic.List<AudioClip>(new AudioClip[32]);
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+	}
+
+	// The loading's frames up to the battle's panel in its stage's scene.
+	static void Loaded(GameManager kGame, string strScene)
+	{
+		for (int i = 0; i < 1000 && !(Application.loadedLevelName == strScene && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null); ++i)
+		{
+			UnityHost.RunFrame(0.1f);
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.Equal(strScene, Application.loadedLevelName);
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL));
+	}
+
+	// Each monster's death as the battle records it, then the battle's clear.
+	static void Won(GameManager kGame)
+	{
+		foreach (int iGid in kGame.GamedataManager.GetMonsterInfoList().Values)
+			kGame.GamedataManager.AddDeathInfo(iGid, 101, 0, 0);
+		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+	}
+
+	[Fact]
+	public void TowerFloorClearedShowsItsVictoryAndCountsTheEntry()
+	{
+		GameManager kGame = BattleMap(kServer, "Scaler");
+		Today(kGame);
+		GameScreen.Click("HeroesTowerButton");
+		GameScreen.Click("HeroesTowerMapPanel(Clone)/Towers/1");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.HEROES_TOWER_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("WrapContent/2/LeftStage");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
+		Enter(kGame);
+		GameScreen.Until(() => kGame.GamedataManager.GetMonsterInfoList().Count > 0);
+		Loaded(kGame, "stage_forest");
+		Assert.Equal("Tower 1F", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
+		Won(kGame);
+		Assert.Equal("Victory", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
+		// The floor's entry for today is used; a second start is refused.
+		string strTower = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFTowerInfo", kGame.NetdataManager.GetSessionKey()))["_towers"][0].ToString();
+		Assert.Equal(1, (int)System.Text.Json.Nodes.JsonNode.Parse(strTower)["stages"]["101101"]["count"]);
+		Assert.Contains("Not_Enough_Count", kServer.Call("EFTowerGameStart", kGame.NetdataManager.GetSessionKey(), "\"stageIdx\":101101"));
+	}
+
 	[Fact]
 	public void WeeklyDungeonShowsTodaysDungeonItsStagesAndEntriesLeft()
 	{

@@ -1,0 +1,75 @@
+// Stands in for the game server: the battle under way (stage, tower, arena, weekly...): its start on a
+// stage with the stage's monsters (LinkInfo rows) and their gids, and its end, a clear when every one
+// of them died, with three stars less one for each fallen fighter.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Player
+	{
+		public long StartGame(Tables kTables, long lStage)
+		{
+			lGameKey = NewGameKey();
+			lGameStage = lStage;
+			setGameMonsters.Clear();
+			foreach (Dictionary<string, string> dicLink in kTables.Rows("Table_GameData", "LinkInfo"))
+			{
+				if (dicLink["StageID"] == lStage.ToString())
+				{
+					setGameMonsters.Add(setGameMonsters.Count + 1);
+				}
+			}
+			return lGameKey;
+		}
+
+		// The "idx,gid" of each monster of the game's stage.
+		public JsonArray GameMonsterNode(Tables kTables)
+		{
+			JsonArray ltMonsters = new JsonArray();
+			int iGid = 0;
+			foreach (Dictionary<string, string> dicLink in kTables.Rows("Table_GameData", "LinkInfo"))
+			{
+				if (dicLink["StageID"] == lGameStage.ToString())
+				{
+					ltMonsters.Add(dicLink["Index"] + "," + ++iGid);
+				}
+			}
+			return ltMonsters;
+		}
+
+		// False when the request's key is not the game under way; else ends it with its stars (0 when
+		// not cleared).
+		public bool EndGame(Call kCall, out int iStars)
+		{
+			iStars = 0;
+			if (lGameKey == 0 || kCall.Long("gameKey") != lGameKey)
+			{
+				return false;
+			}
+			lGameKey = 0;
+			HashSet<int> setDead = new HashSet<int>();
+			if (kCall.kReq["death"] is JsonArray ltDeaths)
+			{
+				foreach (JsonNode kDeath in ltDeaths)
+				{
+					setDead.Add(int.Parse(kDeath.ToString().Split(',')[1]));
+				}
+			}
+			int iFallen = 0;
+			if (kCall.kReq["slots"] is JsonArray ltSlots)
+			{
+				foreach (JsonNode kSlot in ltSlots)
+				{
+					iFallen += (int)kSlot["hp"] <= 0 ? 1 : 0;
+				}
+			}
+			if (kCall.Int("endType") == 0 && setDead.IsSupersetOf(setGameMonsters))
+			{
+				iStars = Math.Max(1, 3 - iFallen);
+			}
+			return true;
+		}
+	}
+}
