@@ -14,6 +14,8 @@ namespace GameServer
 		public JsonObject kPvPTeam;
 		public List<long> ltPvPRivals;
 		public DateTime kPvPNext;
+		// The rival of the arena battle under way.
+		public long lPvPOpponent;
 		// Battle records, newest first, as the record list reads them.
 		public List<JsonObject> ltPvPAttacks = new List<JsonObject>();
 		public List<JsonObject> ltPvPDefences = new List<JsonObject>();

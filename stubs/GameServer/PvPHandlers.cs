@@ -172,7 +172,7 @@ namespace GameServer
 		}
 
 		// A defence team's characters as the rival owns them; all it owns while it has set none.
-		static JsonObject Team(Player kRival, JsonObject kSet)
+		public static JsonObject Team(Player kRival, JsonObject kSet)
 		{
 			List<int> ltCharGrps = new List<int>();
 			if (kSet != null && kSet["slots"] is JsonArray ltSlots && ltSlots.Count > 0)

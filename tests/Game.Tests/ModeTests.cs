@@ -197,6 +197,58 @@ public class ModeTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void ArenaBattleWonTakesTheRivalsPointsAndIsInBothRecords()
+	{
+		(string strRival, Account kRival) = kServer.NewPlayer("Champion");
+		GameManager kGame = BattleMap(kServer, "Challenger");
+		GameScreen.Click("PVPButton");
+		GameScreen.Until(() => PVPBattleListPanel.pvpBattleList != null);
+		int iAt = PVPBattleListPanel.pvpBattleList.members.FindIndex(m => m.nick == "Champion");
+		GameScreen.Click("PVPBattleListPanel(Clone)/ListGroup/" + iAt);
+		GameScreen.Click("PVPReadyPanel(Clone)/ReadyButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		kGame.UIManager.UISoundList = new System.Collections.Generic.List<AudioClip>(new AudioClip[32]);
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		// The arena's first team: the first character of the list.
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("CharacterWrapContent/0");
+		// One fighter of the three the team holds: the game asks, OK; with no ticket, the entry is
+		// bought for diamonds: OK.
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
+		Assert.Equal("Addable Character 3", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "PvP Add Buy");
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		Loaded(kGame, "stage_pvp");
+		Assert.Equal(90, kGame.NetdataManager.GetCurrency(2));
+		// Each of the rival's fighters falls, then the battle's clear.
+		foreach (Opponent.Character kSlot in kGame.GamedataManager.GetPvpVersusData().slots)
+			kGame.GamedataManager.AddDeathInfo(kSlot.gid, 101, 0, 0);
+		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+		Assert.Equal("Victory", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
+		Assert.Equal("1020", GameScreen.Text("ResultPanel(Clone)/PvP_PointLabel"));
+		Assert.Equal("▲20", GameScreen.Text("ResultPanel(Clone)/PvP_PointChangeLabel"));
+
+		// The battle is in the player's attack records and the rival's defence records.
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/ExitButton").activeInHierarchy);
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/ExitButton");
+		for (int i = 0; i < 1000 && !(Application.loadedLevelName == "Lobby_02" && kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null); ++i)
+		{
+			UnityHost.RunFrame(0.1f);
+			System.Threading.Thread.Sleep(1);
+		}
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		GameScreen.Click("PVPButton");
+		GameScreen.Click("PVPBattleListPanel(Clone)/RecordButton");
+		GameScreen.Until(() => GameScreen.Find("PVPRecordPanel(Clone)/scrollView/grid").transform.childCount == 1);
+		Assert.Equal("Champion", GameScreen.Text("PVPRecordPanel(Clone)/scrollView/grid/PVPRecordListItem(Clone)/topLabel"));
+		Assert.Equal("0m  ago : [99FA00]+20 points[-]", GameScreen.Text("PVPRecordPanel(Clone)/scrollView/grid/PVPRecordListItem(Clone)/botLabel"));
+		Assert.Contains("\"opNick\":\"Challenger\"", kServer.Call("EFPvPHistory", strRival));
+	}
+
+	[Fact]
 	public void MultiArenaSetsThreeDefenceTeamsFromTheCharactersOwned()
 	{
 		GameManager kGame = BattleMap(kServer, "Strategist");

@@ -1,0 +1,126 @@
+// Stands in for the game server: PvP arena battles. A start is against one of the rivals last listed
+// and spends a PvP ticket, or with none the arena entry goods (category 24); the rival's defence team
+// is the opponent. An end is a win when every one of the opponent's characters died: the winner takes
+// WinPoints of rating from the loser (never below zero), and both keep a record of the battle, the
+// attacker under its attacks and the rival under its defences.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public static class PvPBattleHandlers
+	{
+		const string NotEnough = "Not_Enough_Capital";
+		const string NotOpen = "Not_Available_Anymore";
+		const int PvpTicket = 18;
+		const int EntryCategory = 24;
+		const int WinPoints = 20;
+		const int RecordCount = 20;
+
+		public static void EFPvPGameStart(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			Player kRival;
+			long lRival = kCall.Long("opponent");
+			if (kPlayer.ltPvPRivals == null || !kPlayer.ltPvPRivals.Contains(lRival) || !kCall.kWorld.dicPlayers.TryGetValue(lRival, out kRival))
+			{
+				kCall.Fail(NotOpen);
+				return;
+			}
+			JsonObject kAsset;
+			if (kCall.Int("currency") == PvpTicket)
+			{
+				if (!kPlayer.Change(PvpTicket, -1, out kAsset))
+				{
+					kCall.Fail(NotEnough);
+					return;
+				}
+			}
+			else
+			{
+				List<Dictionary<string, string>> ltGoods = Shop.GoodsOf(kCall.kWorld.kTables, EntryCategory);
+				if (ltGoods.Count == 0 || !kPlayer.Change(Shop.Int(ltGoods[0], "Currency"), -Shop.Int(ltGoods[0], "Price_Min"), out kAsset))
+				{
+					kCall.Fail(NotEnough);
+					return;
+				}
+			}
+			kPlayer.ltTeam = StageHandlers.TeamOf(kCall);
+			JsonObject kOpponent = PvPHandlers.Team(kRival, kRival.kPvPTeam);
+			kCall.kAck["gameKey"] = kPlayer.StartGame(kCall.kWorld.kTables, kCall.Long("stageIdx"));
+			// The opponent's characters are the ones to fall, by their gids.
+			foreach (JsonNode kSlot in kOpponent["slots"].AsArray())
+			{
+				kPlayer.setGameMonsters.Add((int)kSlot["gid"]);
+			}
+			kPlayer.lPvPOpponent = lRival;
+			kCall.kAck["accountExp"] = 0;
+			kCall.kAck["_monsters"] = new JsonArray();
+			kCall.kAck["buffs"] = new JsonObject();
+			kCall.kAck["energy"] = StageHandlers.EnergyNode(kPlayer);
+			kCall.kAck["random"] = StageHandlers.RandomNode();
+			kCall.kAck["pvpTicket"] = new JsonObject { ["count"] = kPlayer.GetCurrency(PvpTicket), ["date"] = Wire.Now() };
+			kCall.kAck["asset"] = kAsset;
+			kCall.kAck["opponent"] = kOpponent;
+		}
+
+		public static void EFPvPGameEnd(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			int iStars;
+			Player kRival;
+			if (!kPlayer.EndGame(kCall, out iStars) || !kCall.kWorld.dicPlayers.TryGetValue(kPlayer.lPvPOpponent, out kRival))
+			{
+				kCall.Fail(NotOpen);
+				return;
+			}
+			bool bWin = iStars > 0;
+			Player kWinner = bWin ? kPlayer : kRival;
+			Player kLoser = bWin ? kRival : kPlayer;
+			int iGain = Math.Min(WinPoints, kLoser.iPvPPoints);
+			kWinner.iPvPPoints += WinPoints;
+			kLoser.iPvPPoints -= iGain;
+			string strKey = kCall.Long("gameKey").ToString();
+			Record(kPlayer.ltPvPAttacks, strKey, kRival, bWin, bWin ? WinPoints : -iGain);
+			Record(kRival.ltPvPDefences, strKey, kPlayer, !bWin, bWin ? -iGain : WinPoints);
+			kCall.kAck["bWinner"] = bWin ? 1 : 0;
+			kCall.kAck["ranking"] = Ranking(kCall.kWorld, kPlayer);
+			kCall.kAck["points"] = kPlayer.iPvPPoints;
+			kCall.kAck["gainPoints"] = bWin ? WinPoints : -iGain;
+			kCall.kAck["rewards"] = Shop.NewReward();
+		}
+
+		// Newest first, the oldest dropped past RecordCount.
+		static void Record(List<JsonObject> ltRecords, string strKey, Player kOther, bool bWin, int iPoints)
+		{
+			ltRecords.Insert(0, new JsonObject
+			{
+				["type"] = 1,
+				["historyKey"] = strKey,
+				["opUid"] = kOther.lUid,
+				["opNick"] = kOther.strNick,
+				["opLevel"] = kOther.iLevel,
+				["joinDate"] = Wire.Now(),
+				["bWin"] = bWin ? 1 : 0,
+				["points"] = iPoints,
+				["delegatee"] = kOther.kDelegatee.DeepClone(),
+			});
+			if (ltRecords.Count > RecordCount)
+			{
+				ltRecords.RemoveAt(RecordCount);
+			}
+		}
+
+		// One more than the players with more rating points.
+		static int Ranking(World kWorld, Player kPlayer)
+		{
+			int iRank = 1;
+			foreach (Player kOther in kWorld.dicPlayers.Values)
+			{
+				iRank += kOther.iPvPPoints > kPlayer.iPvPPoints ? 1 : 0;
+			}
+			return iRank;
+		}
+	}
+}
