@@ -72,4 +72,41 @@ namespace GameServer
 			return true;
 		}
 	}
+
+	public static class Battle
+	{
+		// A start on a stage for its energy: the team sent, the game's key, monsters and draws in the
+		// ack; false (and the call failed) when the energy is short.
+		public static bool Start(Call kCall, Dictionary<string, string> dicStage)
+		{
+			Player kPlayer = kCall.kPlayer;
+			JsonObject kAsset;
+			if (!kPlayer.Change(Currency.Energy, -int.Parse(dicStage["EnergySpend"]), out kAsset))
+			{
+				kCall.Fail("Not_Enough_Capital");
+				return false;
+			}
+			kPlayer.ltTeam = StageHandlers.TeamOf(kCall);
+			kCall.kAck["gameKey"] = kPlayer.StartGame(kCall.kWorld.kTables, long.Parse(dicStage["StageID"]));
+			kCall.kAck["accountExp"] = 0;
+			kCall.kAck["_monsters"] = kPlayer.GameMonsterNode(kCall.kWorld.kTables);
+			kCall.kAck["buffs"] = new JsonObject();
+			kCall.kAck["energy"] = StageHandlers.EnergyNode(kPlayer);
+			kCall.kAck["random"] = StageHandlers.RandomNode();
+			return true;
+		}
+
+		// An end's result: a clear gives the stage's rewards and exp.
+		public static void End(Call kCall, Dictionary<string, string> dicStage, int iStars)
+		{
+			JsonObject kReward = Shop.NewReward();
+			kCall.kAck["characters"] = iStars > 0 ? StageHandlers.GiveClear(kCall, dicStage, kReward) : new JsonArray();
+			kCall.kAck["success"] = iStars > 0 ? 1 : 0;
+			kCall.kAck["stars"] = iStars;
+			kCall.kAck["accountExp"] = kCall.kPlayer.lExp;
+			kCall.kAck["energy"] = StageHandlers.EnergyNode(kCall.kPlayer);
+			kCall.kAck["rewards"] = kReward;
+			kCall.kAck["first"] = Shop.NewReward();
+		}
+	}
 }

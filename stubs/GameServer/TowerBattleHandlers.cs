@@ -11,7 +11,6 @@ namespace GameServer
 {
 	public static class TowerBattleHandlers
 	{
-		const string NotEnough = "Not_Enough_Capital";
 		const string NotOpen = "Not_Available_Anymore";
 		const string NoEntries = "Not_Enough_Count";
 
@@ -33,19 +32,7 @@ namespace GameServer
 				kCall.Fail(NoEntries);
 				return;
 			}
-			JsonObject kAsset;
-			if (!kPlayer.Change(Currency.Energy, -int.Parse(dicStage["EnergySpend"]), out kAsset))
-			{
-				kCall.Fail(NotEnough);
-				return;
-			}
-			kPlayer.ltTeam = StageHandlers.TeamOf(kCall);
-			kCall.kAck["gameKey"] = kPlayer.StartGame(kTables, lStage);
-			kCall.kAck["accountExp"] = 0;
-			kCall.kAck["_monsters"] = kPlayer.GameMonsterNode(kTables);
-			kCall.kAck["buffs"] = new JsonObject();
-			kCall.kAck["energy"] = StageHandlers.EnergyNode(kPlayer);
-			kCall.kAck["random"] = StageHandlers.RandomNode();
+			Battle.Start(kCall, dicStage);
 		}
 
 		public static void EFTowerGameEnd(Call kCall)
@@ -66,26 +53,17 @@ namespace GameServer
 				kFloor = new TowerStage();
 				kTower.dicStages[lStage] = kFloor;
 			}
-			JsonObject kReward = Shop.NewReward();
-			JsonArray ltCharacters = new JsonArray();
 			if (iStars > 0)
 			{
 				kFloor.iCount += 1;
 				kFloor.iStars = Math.Max(kFloor.iStars, iStars);
 				kTower.lClearIdx = Math.Max(kTower.lClearIdx, lStage);
-				ltCharacters = StageHandlers.GiveClear(kCall, dicStage, kReward);
 			}
+			Battle.End(kCall, dicStage, iStars);
 			kFloor.iCharge = kPlayer.BoughtToday(-lStage);
-			kCall.kAck["success"] = iStars > 0 ? 1 : 0;
-			kCall.kAck["stars"] = iStars;
 			kCall.kAck["count"] = kFloor.iCount;
 			kCall.kAck["charge"] = kFloor.iCharge;
 			kCall.kAck["clearIdx"] = kTower.lClearIdx;
-			kCall.kAck["accountExp"] = kPlayer.lExp;
-			kCall.kAck["energy"] = StageHandlers.EnergyNode(kPlayer);
-			kCall.kAck["rewards"] = kReward;
-			kCall.kAck["first"] = Shop.NewReward();
-			kCall.kAck["characters"] = ltCharacters;
 		}
 
 		// Up to one floor past the tower's clear; before any clear, the tower's first floor.

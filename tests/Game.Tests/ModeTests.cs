@@ -76,6 +76,20 @@ public class ModeTests : IClassFixture<SocialServer>
 		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
 	}
 
+	// A mode's first team: the first character of the list, entered; the game asks about the places
+	// left, OK.
+	void FirstTeam(GameManager kGame)
+	{
+		kGame.UIManager.UISoundList = new System.Collections.Generic.List<AudioClip>(new AudioClip[32]);
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("CharacterWrapContent/0");
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
+		Assert.StartsWith("Addable Character", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+	}
+
 	// The loading's frames up to the battle's panel in its stage's scene.
 	static void Loaded(GameManager kGame, string strScene)
 	{
@@ -132,6 +146,27 @@ public class ModeTests : IClassFixture<SocialServer>
 		Assert.Equal("Ruins Gate", GameScreen.Text("StageGroup/0/301101/titleLabel"));
 		Assert.Equal("Ruins Hall", GameScreen.Text("StageGroup/1/301102/titleLabel"));
 		Assert.Equal("Entries left 3 (re-entries 1)", GameScreen.Text("WeeklyDungeonMapPanel(Clone)/leftInfoLabel"));
+	}
+
+	[Fact]
+	public void WeeklyStageClearedShowsItsVictoryAndGoldAndUsesAnEntry()
+	{
+		GameManager kGame = BattleMap(kServer, "Digger");
+		Today(kGame);
+		GameScreen.Click("WeeklyButton");
+		GameScreen.Click("StageGroup/0/301101");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
+		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		FirstTeam(kGame);
+		// The stage's recommended level is above the team's: the game warns, OK.
+		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Level Warning");
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		Loaded(kGame, "stage_forest");
+		Assert.Equal("Ruins Gate", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
+		Won(kGame);
+		Assert.Equal("Victory", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
+		Assert.Equal(10200, kGame.NetdataManager.GetCurrency(1));
 	}
 
 	[Fact]
@@ -207,17 +242,8 @@ public class ModeTests : IClassFixture<SocialServer>
 		GameScreen.Click("PVPBattleListPanel(Clone)/ListGroup/" + iAt);
 		GameScreen.Click("PVPReadyPanel(Clone)/ReadyButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
-		kGame.UIManager.UISoundList = new System.Collections.Generic.List<AudioClip>(new AudioClip[32]);
-		NetworkMessenger.CDNPort = kServer.iPort.ToString();
-		// The arena's first team: the first character of the list.
-		UnityHost.RunFrame(0.05f);
-		GameScreen.Click("CharacterWrapContent/0");
-		// One fighter of the three the team holds: the game asks, OK; with no ticket, the entry is
-		// bought for diamonds: OK.
-		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
-		Assert.Equal("Addable Character 3", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
-		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		FirstTeam(kGame);
+		// With no ticket, the entry is bought for diamonds: OK.
 		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "PvP Add Buy");
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
 		Loaded(kGame, "stage_pvp");

@@ -1,0 +1,104 @@
+// Stands in for the game server: ancient (weekly) dungeon battles. A start is open on a dungeon of
+// the day's DailyStage rows of type 3, on its first stage or one after a starred stage, while entries
+// are left today: the first stage's Count, and the re-entries bought today (goods category 37) once
+// those are used; it spends the stage's energy and sends its monsters. An end is a clear when every
+// monster died: it uses an entry, keeps the best stars and gives the stage's StageItem rewards.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public static class WeeklyBattleHandlers
+	{
+		const string NotOpen = "Not_Available_Anymore";
+		const string NoEntries = "Not_Enough_Count";
+		const int ReEntryCategory = 37;
+
+		public static void EFAncientGameStart(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			Tables kTables = kCall.kWorld.kTables;
+			Dictionary<string, string> dicStage = kTables.Find("Table_GameData", "StageInfo", "StageID", kCall.Long("stageIdx").ToString());
+			if (dicStage == null || !Today(kTables, dicStage["DungeonID"]) || !Open(kCall, dicStage))
+			{
+				kCall.Fail(NotOpen);
+				return;
+			}
+			long lDungeon = long.Parse(dicStage["DungeonID"]);
+			if (AddCount(kCall, lDungeon) + Math.Max(0, Entries(kTables, lDungeon) - kPlayer.WeeklyJoins(lDungeon)) <= 0)
+			{
+				kCall.Fail(NoEntries);
+				return;
+			}
+			if (Battle.Start(kCall, dicStage))
+			{
+				kCall.kAck["resetDate"] = DateTime.Today.ToString(Wire.TimeFormat);
+			}
+		}
+
+		public static void EFAncientGameEnd(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			int iStars;
+			if (!kPlayer.EndGame(kCall, out iStars))
+			{
+				kCall.Fail(NotOpen);
+				return;
+			}
+			Dictionary<string, string> dicStage = kCall.kWorld.kTables.Find("Table_GameData", "StageInfo", "StageID", kPlayer.lGameStage.ToString());
+			long lDungeon = long.Parse(dicStage["DungeonID"]);
+			if (iStars > 0)
+			{
+				kPlayer.AddWeeklyJoin(lDungeon);
+				int iBest;
+				kPlayer.dicWeeklyStars.TryGetValue(kPlayer.lGameStage, out iBest);
+				kPlayer.dicWeeklyStars[kPlayer.lGameStage] = Math.Max(iBest, iStars);
+			}
+			Battle.End(kCall, dicStage, iStars);
+			kCall.kAck["joinCount"] = kPlayer.WeeklyJoins(lDungeon);
+			kCall.kAck["addCount"] = AddCount(kCall, lDungeon);
+		}
+
+		// The entries a day gives: the dungeon's first stage's Count.
+		static int Entries(Tables kTables, long lDungeon)
+		{
+			Dictionary<string, string> dicFirst = kTables.Find("Table_GameData", "StageInfo", "DungeonID", lDungeon.ToString());
+			return dicFirst == null ? 0 : int.Parse(dicFirst["Count"]);
+		}
+
+		// Re-entries bought today and not yet used.
+		static int AddCount(Call kCall, long lDungeon)
+		{
+			int iOver = Math.Max(0, kCall.kPlayer.WeeklyJoins(lDungeon) - Entries(kCall.kWorld.kTables, lDungeon));
+			return Math.Max(0, kCall.kPlayer.BoughtToday(ReEntryCategory) - iOver);
+		}
+
+		static bool Today(Tables kTables, string strDungeon)
+		{
+			foreach (Dictionary<string, string> dicRow in kTables.Rows("Table_GameData", "DailyStage"))
+			{
+				if (dicRow["Type"] == "3" && dicRow["Value"] == strDungeon && dicRow["Available_Day"] == ((int)DateTime.Today.DayOfWeek).ToString())
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		// The first stage, or one whose previous stage of the dungeon has stars.
+		static bool Open(Call kCall, Dictionary<string, string> dicStage)
+		{
+			int iOrder = int.Parse(dicStage["StageOrder"]);
+			foreach (Dictionary<string, string> dicRow in kCall.kWorld.kTables.Rows("Table_GameData", "StageInfo"))
+			{
+				int iStars;
+				if (dicRow["DungeonID"] == dicStage["DungeonID"] && int.Parse(dicRow["StageOrder"]) == iOrder - 1)
+				{
+					return kCall.kPlayer.dicWeeklyStars.TryGetValue(long.Parse(dicRow["StageID"]), out iStars) && iStars > 0;
+				}
+			}
+			return iOrder == 1;
+		}
+	}
+}
