@@ -66,6 +66,74 @@ public class ModeTests : IClassFixture<SocialServer>
 		Assert.Equal("1/1", GameScreen.Text("WrapContent/2/LeftStage/EnterCountGroup/Label"));
 	}
 
+	// The stage entry's team button and the team panel's enter.
+	void Enter(GameManager kGame)
+	{
+		kGame.UIManager.UISoundList = new System.Collections.Generic.List<AudioClip>(new AudioClip[32]);
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+	}
+
+	// A mode's first team: the first character of the list, entered; the game asks about the places
+	// left, OK.
+	void FirstTeam(GameManager kGame)
+	{
+		kGame.UIManager.UISoundList = new System.Collections.Generic.List<AudioClip>(new AudioClip[32]);
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("CharacterWrapContent/0");
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
+		Assert.StartsWith("Addable Character", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+	}
+
+	// The loading's frames up to the battle's panel in its stage's scene.
+	static void Loaded(GameManager kGame, string strScene)
+	{
+		for (int i = 0; i < 1000 && !(Application.loadedLevelName == strScene && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null); ++i)
+		{
+			UnityHost.RunFrame(0.1f);
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.Equal(strScene, Application.loadedLevelName);
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL));
+	}
+
+	// Each monster's death as the battle records it, then the battle's clear.
+	static void Won(GameManager kGame)
+	{
+		foreach (int iGid in kGame.GamedataManager.GetMonsterInfoList().Values)
+			kGame.GamedataManager.AddDeathInfo(iGid, 101, 0, 0);
+		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+	}
+
+	[Fact]
+	public void TowerFloorClearedShowsItsVictoryAndCountsTheEntry()
+	{
+		GameManager kGame = BattleMap(kServer, "Scaler");
+		Today(kGame);
+		GameScreen.Click("HeroesTowerButton");
+		GameScreen.Click("HeroesTowerMapPanel(Clone)/Towers/1");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.HEROES_TOWER_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("WrapContent/2/LeftStage");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
+		Enter(kGame);
+		GameScreen.Until(() => kGame.GamedataManager.GetMonsterInfoList().Count > 0);
+		Loaded(kGame, "stage_forest");
+		Assert.Equal("Tower 1F", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
+		Won(kGame);
+		Assert.Equal("Victory", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
+		// The floor's entry for today is used; a second start is refused.
+		string strTower = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFTowerInfo", kGame.NetdataManager.GetSessionKey()))["_towers"][0].ToString();
+		Assert.Equal(1, (int)System.Text.Json.Nodes.JsonNode.Parse(strTower)["stages"]["101101"]["count"]);
+		Assert.Contains("Not_Enough_Count", kServer.Call("EFTowerGameStart", kGame.NetdataManager.GetSessionKey(), "\"stageIdx\":101101"));
+	}
+
 	[Fact]
 	public void WeeklyDungeonShowsTodaysDungeonItsStagesAndEntriesLeft()
 	{
@@ -78,6 +146,27 @@ public class ModeTests : IClassFixture<SocialServer>
 		Assert.Equal("Ruins Gate", GameScreen.Text("StageGroup/0/301101/titleLabel"));
 		Assert.Equal("Ruins Hall", GameScreen.Text("StageGroup/1/301102/titleLabel"));
 		Assert.Equal("Entries left 3 (re-entries 1)", GameScreen.Text("WeeklyDungeonMapPanel(Clone)/leftInfoLabel"));
+	}
+
+	[Fact]
+	public void WeeklyStageClearedShowsItsVictoryAndGoldAndUsesAnEntry()
+	{
+		GameManager kGame = BattleMap(kServer, "Digger");
+		Today(kGame);
+		GameScreen.Click("WeeklyButton");
+		GameScreen.Click("StageGroup/0/301101");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
+		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		FirstTeam(kGame);
+		// The stage's recommended level is above the team's: the game warns, OK.
+		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Level Warning");
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		Loaded(kGame, "stage_forest");
+		Assert.Equal("Ruins Gate", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
+		Won(kGame);
+		Assert.Equal("Victory", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
+		Assert.Equal(10200, kGame.NetdataManager.GetCurrency(1));
 	}
 
 	[Fact]
@@ -140,6 +229,49 @@ public class ModeTests : IClassFixture<SocialServer>
 		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.PVP_READY_PANEL));
 		Assert.Equal(kFirst.nick, GameScreen.Text("PVPReadyPanel(Clone)/OtherGroup/nameLabel"));
 		Assert.Equal("1000", GameScreen.Text("PVPReadyPanel(Clone)/OtherGroup/pointLabel"));
+	}
+
+	[Fact]
+	public void ArenaBattleWonTakesTheRivalsPointsAndIsInBothRecords()
+	{
+		(string strRival, Account kRival) = kServer.NewPlayer("Champion");
+		GameManager kGame = BattleMap(kServer, "Challenger");
+		GameScreen.Click("PVPButton");
+		GameScreen.Until(() => PVPBattleListPanel.pvpBattleList != null);
+		int iAt = PVPBattleListPanel.pvpBattleList.members.FindIndex(m => m.nick == "Champion");
+		GameScreen.Click("PVPBattleListPanel(Clone)/ListGroup/" + iAt);
+		GameScreen.Click("PVPReadyPanel(Clone)/ReadyButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		FirstTeam(kGame);
+		// With no ticket, the entry is bought for diamonds: OK.
+		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "PvP Add Buy");
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		Loaded(kGame, "stage_pvp");
+		Assert.Equal(90, kGame.NetdataManager.GetCurrency(2));
+		// Each of the rival's fighters falls, then the battle's clear.
+		foreach (Opponent.Character kSlot in kGame.GamedataManager.GetPvpVersusData().slots)
+			kGame.GamedataManager.AddDeathInfo(kSlot.gid, 101, 0, 0);
+		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+		Assert.Equal("Victory", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
+		Assert.Equal("1020", GameScreen.Text("ResultPanel(Clone)/PvP_PointLabel"));
+		Assert.Equal("▲20", GameScreen.Text("ResultPanel(Clone)/PvP_PointChangeLabel"));
+
+		// The battle is in the player's attack records and the rival's defence records.
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/ExitButton").activeInHierarchy);
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/ExitButton");
+		for (int i = 0; i < 1000 && !(Application.loadedLevelName == "Lobby_02" && kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null); ++i)
+		{
+			UnityHost.RunFrame(0.1f);
+			System.Threading.Thread.Sleep(1);
+		}
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		GameScreen.Click("PVPButton");
+		GameScreen.Click("PVPBattleListPanel(Clone)/RecordButton");
+		GameScreen.Until(() => GameScreen.Find("PVPRecordPanel(Clone)/scrollView/grid").transform.childCount == 1);
+		Assert.Equal("Champion", GameScreen.Text("PVPRecordPanel(Clone)/scrollView/grid/PVPRecordListItem(Clone)/topLabel"));
+		Assert.Equal("0m  ago : [99FA00]+20 points[-]", GameScreen.Text("PVPRecordPanel(Clone)/scrollView/grid/PVPRecordListItem(Clone)/botLabel"));
+		Assert.Contains("\"opNick\":\"Challenger\"", kServer.Call("EFPvPHistory", strRival));
 	}
 
 	[Fact]
