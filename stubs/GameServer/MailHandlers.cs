@@ -13,8 +13,8 @@ namespace GameServer
 		const int GainCharacter = 21;
 		const int JewelRandomBox = 29;
 		const int JewelSelectBox = 30;
-		// Spirit boxes, which this server does not open.
-		static readonly int[] arrOtherBoxes = { 34, 35 };
+		const int SpiritRandomBox = 34;
+		const int SpiritSelectBox = 35;
 
 		public static void EFMailBoxInfo(Call kCall)
 		{
@@ -77,9 +77,9 @@ namespace GameServer
 		}
 
 		// A character select box gives the character the player picked (rewardIdx names one of the
-		// box's Reward_Character rows), a character random box one of them by chance; jewel boxes
-		// likewise give count jewels of one of their Reward_Jewel rows; other gifts give all their
-		// items.
+		// box's Reward_Character rows), a character random box one of them by chance; jewel and spirit
+		// boxes likewise give count jewels or spirits of one of their Reward_Jewel or Reward_Spirit
+		// rows; other gifts give all their items.
 		public static void EFGiftBoxAccept(Call kCall)
 		{
 			Player kPlayer = kCall.kPlayer;
@@ -123,10 +123,24 @@ namespace GameServer
 					kReward["jewels"].AsArray().Add(kJewel.DeepClone());
 				}
 			}
-			else if (Array.IndexOf(arrOtherBoxes, iFirstType) >= 0)
+			else if (iFirstType == SpiritSelectBox || iFirstType == SpiritRandomBox)
 			{
-				kCall.Fail("Not_Available_Anymore");
-				return;
+				List<Dictionary<string, string>> ltContents = kCall.kWorld.kTables.Rows("Table_Reward", "Reward_Spirit").FindAll(dicRow => dicRow["ItemID"] == ltItems[0]["value"].ToString());
+				Dictionary<string, string> dicPicked = iFirstType == SpiritSelectBox
+					? ltContents.Find(dicRow => dicRow["Value"] == kCall.Str("rewardIdx"))
+					: ltContents.Count == 0 ? null : ltContents[Random.Shared.Next(ltContents.Count)];
+				Dictionary<string, string> dicSpirit = dicPicked == null ? null : kCall.kWorld.kTables.Find("Table_Spirit", "Spirit", "ID", dicPicked["Value"]);
+				if (dicSpirit == null)
+				{
+					kCall.Fail("Not_Available_Anymore");
+					return;
+				}
+				for (int i = 0; i < (int)ltItems[0]["count"]; ++i)
+				{
+					JsonObject kSpirit = kPlayer.NewSpirit(Tables.Int(dicSpirit, "Group"), Tables.Int(dicSpirit, "Grade"), Tables.Int(dicSpirit, "Awake_Slot"));
+					kPlayer.dicSpirits[(long)kSpirit["gid"]] = kSpirit;
+					kReward["spirit"].AsArray().Add(kSpirit.DeepClone());
+				}
 			}
 			else
 			{

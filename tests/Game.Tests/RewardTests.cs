@@ -106,7 +106,7 @@ public class RewardTests : IClassFixture<SocialServer>
 		GameObject goGift = Array.Find(GameObject.FindObjectsOfType<GiftItem>(), kItem => kItem.transform.Find("DescLabel").GetComponent<UILabel>().text.EndsWith("x100")).gameObject;
 		Assert.True(UICamera.Click(goGift.transform.Find("RewardButton").gameObject));
 		GameScreen.Until(() => kGame.NetdataManager.GetAccDiamond() == iDiamonds + 100);
-		GameScreen.Until(() => kGame.MailManager.GiftList.Count == 3);
+		GameScreen.Until(() => kGame.MailManager.GiftList.Count == 4);
 		// The account bar shows it at once (its count animation leaves scale marks in the text).
 		GameScreen.Until(() => System.Text.RegularExpressions.Regex.Replace(GameScreen.Text("AssetPanel(Clone)/currencyGroupTable/diaGroup/diaCountLabel"), @"\[scale\][0-9.]+f|\[/scale\]", "") == (iDiamonds + 100).ToString("###,##0"));
 	}
@@ -126,6 +126,24 @@ public class RewardTests : IClassFixture<SocialServer>
 		GameScreen.Click("JewelSelectBoxPanel(Clone)/OkButton");
 		GameScreen.Until(() => kGame.NetdataManager.GetAccJewelList().Count == 1);
 		Assert.Equal(21, kGame.NetdataManager.GetAccJewelList()[0].idx);
+	}
+
+	[Fact]
+	public void SpiritSelectBoxGiftGivesThePickedSpirit()
+	{
+		GameManager kGame = Game(kServer, "Sven");
+		int iSpirits = kGame.NetdataManager.GetAccSpiritList().Count;
+		kGame.UIManager.ShowPanel(UI_PANEL.MAIL_PANEL);
+		Settle();
+		GameScreen.Click("MailPanel(Clone)/GiftTap");
+		Settle();
+		GiftItem kBox = Array.Find(GameObject.FindObjectsOfType<GiftItem>(), kItem => kItem.transform.Find("DescLabel").GetComponent<UILabel>().text == "Ember x1");
+		Assert.True(UICamera.Click(kBox.transform.Find("RewardButton").gameObject));
+		Settle();
+		GameScreen.Click("Wrapcontent/1");
+		GameScreen.Click("SpiritSelectBoxPanel(Clone)/OkButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccSpiritList().Count == iSpirits + 1);
+		Assert.Contains(kGame.NetdataManager.GetAccSpiritList(), kSpirit => kSpirit.group == 2 && kSpirit.grade == 1);
 	}
 
 	[Fact]
