@@ -94,10 +94,7 @@ namespace GameServer
 			int iFirstType = ltItems.Count == 0 ? 0 : (int)ltItems[0]["type"];
 			if (iFirstType == CharacterSelectBox || iFirstType == CharacterRandomBox)
 			{
-				List<Dictionary<string, string>> ltContents = kCall.kWorld.kTables.Rows("Table_Reward", "Reward_Character").FindAll(dicRow => dicRow["ItemID"] == ltItems[0]["value"].ToString());
-				Dictionary<string, string> dicPicked = iFirstType == CharacterSelectBox
-					? ltContents.Find(dicRow => dicRow["Value"] == kCall.Str("rewardIdx"))
-					: ltContents.Count == 0 ? null : ltContents[Random.Shared.Next(ltContents.Count)];
+				Dictionary<string, string> dicPicked = PickContent(kCall, ltItems[0], "Reward_Character", iFirstType == CharacterSelectBox);
 				if (dicPicked == null)
 				{
 					kCall.Fail("Not_Available_Anymore");
@@ -107,10 +104,7 @@ namespace GameServer
 			}
 			else if (iFirstType == JewelSelectBox || iFirstType == JewelRandomBox)
 			{
-				List<Dictionary<string, string>> ltContents = kCall.kWorld.kTables.Rows("Table_Reward", "Reward_Jewel").FindAll(dicRow => dicRow["ItemID"] == ltItems[0]["value"].ToString());
-				Dictionary<string, string> dicPicked = iFirstType == JewelSelectBox
-					? ltContents.Find(dicRow => dicRow["Value"] == kCall.Str("rewardIdx"))
-					: ltContents.Count == 0 ? null : ltContents[Random.Shared.Next(ltContents.Count)];
+				Dictionary<string, string> dicPicked = PickContent(kCall, ltItems[0], "Reward_Jewel", iFirstType == JewelSelectBox);
 				if (dicPicked == null)
 				{
 					kCall.Fail("Not_Available_Anymore");
@@ -125,10 +119,7 @@ namespace GameServer
 			}
 			else if (iFirstType == SpiritSelectBox || iFirstType == SpiritRandomBox)
 			{
-				List<Dictionary<string, string>> ltContents = kCall.kWorld.kTables.Rows("Table_Reward", "Reward_Spirit").FindAll(dicRow => dicRow["ItemID"] == ltItems[0]["value"].ToString());
-				Dictionary<string, string> dicPicked = iFirstType == SpiritSelectBox
-					? ltContents.Find(dicRow => dicRow["Value"] == kCall.Str("rewardIdx"))
-					: ltContents.Count == 0 ? null : ltContents[Random.Shared.Next(ltContents.Count)];
+				Dictionary<string, string> dicPicked = PickContent(kCall, ltItems[0], "Reward_Spirit", iFirstType == SpiritSelectBox);
 				Dictionary<string, string> dicSpirit = dicPicked == null ? null : kCall.kWorld.kTables.Find("Table_Spirit", "Spirit", "ID", dicPicked["Value"]);
 				if (dicSpirit == null)
 				{
@@ -153,6 +144,16 @@ namespace GameServer
 			kPlayer.CountProgress(Player.ProgressGiftTaken);
 			kCall.kAck["idx"] = kCall.Long("idx");
 			kCall.kAck["rewards"] = kReward;
+		}
+
+		// The box's row of a Reward_* sheet the player picked (rewardIdx names its Value), or for a random
+		// box one of its rows by chance; null when there is none.
+		static Dictionary<string, string> PickContent(Call kCall, JsonNode kBox, string strSheet, bool bSelect)
+		{
+			List<Dictionary<string, string>> ltContents = kCall.kWorld.kTables.Rows("Table_Reward", strSheet).FindAll(dicRow => dicRow["ItemID"] == kBox["value"].ToString());
+			return bSelect
+				? ltContents.Find(dicRow => dicRow["Value"] == kCall.Str("rewardIdx"))
+				: ltContents.Count == 0 ? null : ltContents[Random.Shared.Next(ltContents.Count)];
 		}
 
 		// bFlag 0 when no player has the nickname.
