@@ -109,16 +109,8 @@ namespace GameServer
 				Shop.Grant(kPlayer, kGains, Shop.Int(dicRow, "Type"), Shop.Long(dicRow, "Value"), Shop.Int(dicRow, "Count"));
 			}
 			iLeft = Shop.LeftForAccount(kTables, kPlayer, dicGoods);
-			kCall.kAck["category"] = 49;
-			kCall.kAck["idx"] = Shop.Int(dicGoods, "Index");
 			kCall.kAck["limit"] = iLeft == int.MaxValue ? null : Shop.LimitNode(iLeft);
-			kCall.kAck["specialMileage"] = 0;
-			kCall.kAck["evt"] = null;
-			kCall.kAck["basic"] = Shop.NewReward();
-			kCall.kAck["gains"] = kGains;
-			kCall.kAck["vip"] = kPlayer.VipNode();
-			kCall.kAck["asset"] = kAsset;
-			kCall.kAck["boxOpen"] = Wire.Now();
+			ShopHandlers.BoughtAck(kCall, 49, Shop.Int(dicGoods, "Index"), kGains, kAsset);
 		}
 
 		// Today's reward of a running subscription (days of the term goods left): the Reward rows

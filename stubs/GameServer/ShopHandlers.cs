@@ -158,13 +158,19 @@ namespace GameServer
 				}
 				kCall.kAck["limit"] = iLeft == int.MaxValue ? null : Shop.LimitNode(iLeft);
 			}
+			BoughtAck(kCall, iCategory, iIdx, kGains, kAsset);
+		}
+
+		// The answer to a goods purchase: what it gave and the account's VIP state and assets after it.
+		internal static void BoughtAck(Call kCall, int iCategory, int iIdx, JsonObject kGains, JsonObject kAsset)
+		{
 			kCall.kAck["category"] = iCategory;
 			kCall.kAck["idx"] = iIdx;
 			kCall.kAck["specialMileage"] = 0;
 			kCall.kAck["evt"] = null;
 			kCall.kAck["basic"] = Shop.NewReward();
 			kCall.kAck["gains"] = kGains;
-			kCall.kAck["vip"] = kPlayer.VipNode();
+			kCall.kAck["vip"] = kCall.kPlayer.VipNode();
 			kCall.kAck["asset"] = kAsset;
 			kCall.kAck["boxOpen"] = Wire.Now();
 		}
