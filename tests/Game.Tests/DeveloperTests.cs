@@ -23,23 +23,9 @@ public class DeveloperTests : IClassFixture<SocialServer>
 	// A fresh game logged in as a new player, with the console open as UIManager opens a panel.
 	GameManager OpenConsole(string strNick)
 	{
-		UnityHost.Init(SocialServer.strRoot, SocialServer.NewFolder());
-		GameObject goRoot = new GameObject("UIRoot");
-		goRoot.AddComponent<UIRoot>();
-		GameObject goCamera = new GameObject("UICamera");
-		goCamera.transform.parent = goRoot.transform;
-		goCamera.AddComponent<Camera>();
-		goCamera.AddComponent<UICamera>();
-		GameObject goManager = new GameObject("GameManager");
-		goManager.AddComponent<UIManager>();
-		GameManager kGame = goManager.AddComponent<GameManager>();
-		kGame.LDRepository.kRepository = kServer.kTables;
-		NetworkMessenger.IPAddress = "127.0.0.1";
-		NetworkMessenger.Port = kServer.iPort.ToString();
 		Account kAccount;
-		(strSessionKey, kAccount) = kServer.NewPlayer(strNick);
-		kGame.NetdataManager.SetSessionKey(strSessionKey);
-		kGame.NetdataManager.SetAccount(kAccount);
+		GameManager kGame = GameScreen.Game(kServer, strNick, out kAccount);
+		strSessionKey = kGame.NetdataManager.GetSessionKey();
 		kGame.UIManager.ShowPanel(UI_PANEL.CHEAT_PANEL);
 		UnityHost.RunFrame();
 		Assert.Equal("Please Input CheatKey", Input("CheatPanel(Clone)/CheatInput").value);

@@ -33,7 +33,7 @@ public class SocialServer : IDisposable
 		return strDirectory;
 	}
 
-	static int FreePort()
+	public static int FreePort()
 	{
 		TcpListener kListener = new TcpListener(IPAddress.Loopback, 0);
 		kListener.Start();

@@ -6,18 +6,10 @@ using Xunit;
 
 public class MendsTests
 {
-	static string FindRoot()
-	{
-		string strDirectory = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(strDirectory, "Game.sln")))
-			strDirectory = Path.GetDirectoryName(strDirectory);
-		return strDirectory;
-	}
-
 	[Fact]
 	public void BattlePowerFromTheShippedPowerTable()
 	{
-		BpRef kBpRef = NJson.Decode<BpRef>(File.ReadAllText(Path.Combine(FindRoot(), "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
+		BpRef kBpRef = NJson.Decode<BpRef>(File.ReadAllText(Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
 		Character kCharacter = new Character();
 		kCharacter.charGrp = 101;
 		kCharacter.grade = 2;

@@ -15,26 +15,11 @@ public class NetDataTests
 {
 	static Repository kTables;
 
-	static string FindRoot()
-	{
-		string strDirectory = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(strDirectory, "Game.sln")))
-			strDirectory = Path.GetDirectoryName(strDirectory);
-		return strDirectory;
-	}
-
-	static string NewFolder()
-	{
-		string strFolder = Path.Combine(Path.GetTempPath(), "netdata-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(strFolder);
-		return strFolder;
-	}
-
 	// Tables of the shipped sources, with skill points for 50 diamonds (category 63) and the diamond
 	// shop's first-purchase offer (account limit 1) beside its plain goods.
 	static Repository BuildTables()
 	{
-		string strRoot = FindRoot(), strSources = NewFolder(), strOut = NewFolder();
+		string strRoot = SocialServer.strRoot, strSources = SocialServer.NewFolder(), strOut = SocialServer.NewFolder();
 		foreach (string strFile in Directory.GetFiles(Path.Combine(strRoot, "Data", "Tables"), "*.csv", SearchOption.AllDirectories))
 		{
 			string strTarget = Path.Combine(strSources, Path.GetRelativePath(Path.Combine(strRoot, "Data", "Tables"), strFile));
@@ -63,7 +48,7 @@ public class NetDataTests
 	{
 		if (kTables == null)
 			kTables = BuildTables();
-		UnityHost.Init(FindRoot(), NewFolder());
+		UnityHost.Init(SocialServer.strRoot, SocialServer.NewFolder());
 		// As the Start scene holds them: the managers' object with the UI manager, and the UI root.
 		GameObject goManager = new GameObject("GameManager");
 		goManager.AddComponent<UIManager>();

@@ -14,9 +14,9 @@ public class StartTests : IDisposable
 	public StartTests()
 	{
 		GameScreen.ForgetEvents();
-		string strRepo = FindRepo();
-		int iPort = FreePort();
-		int iGuestBookPort = FreePort();
+		string strRepo = SocialServer.strRoot;
+		int iPort = SocialServer.FreePort();
+		int iGuestBookPort = SocialServer.FreePort();
 		// The repository's scenes, prefabs and table sources, with settings pointing at the test's ports.
 		Directory.CreateDirectory(Path.Combine(strRoot, "Resources"));
 		Directory.CreateSymbolicLink(Path.Combine(strRoot, "Scenes"), Path.Combine(strRepo, "Scenes"));
@@ -51,23 +51,6 @@ public class StartTests : IDisposable
 	{
 		UnityEngine.UnityHost.Init(strRoot);
 		Directory.Delete(strRoot, true);
-	}
-
-	static string FindRepo()
-	{
-		string strDir = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(strDir, "Game.sln")))
-			strDir = Path.GetDirectoryName(strDir.TrimEnd(Path.DirectorySeparatorChar));
-		return strDir;
-	}
-
-	static int FreePort()
-	{
-		TcpListener kListener = new TcpListener(IPAddress.Loopback, 0);
-		kListener.Start();
-		int iPort = ((IPEndPoint)kListener.LocalEndpoint).Port;
-		kListener.Stop();
-		return iPort;
 	}
 
 	static string Run(params string[] astrCommands)

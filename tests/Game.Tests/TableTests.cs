@@ -7,22 +7,7 @@ using Xunit;
 
 public class TableTests
 {
-	static readonly string strRoot = FindRoot();
-
-	static string FindRoot()
-	{
-		string strDirectory = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(strDirectory, "Game.sln")))
-			strDirectory = Path.GetDirectoryName(strDirectory);
-		return strDirectory;
-	}
-
-	static string NewFolder()
-	{
-		string strFolder = Path.Combine(Path.GetTempPath(), "tables-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(strFolder);
-		return strFolder;
-	}
+	static readonly string strRoot = SocialServer.strRoot;
 
 	static void WriteSheet(string strSources, string strTable, string strSheet, params string[] arrLines)
 	{
@@ -33,7 +18,7 @@ public class TableTests
 	[Fact]
 	public void SheetSourceBuildsIntoTableFileThatLoadsWithItsIndex()
 	{
-		string strSources = NewFolder(), strOut = NewFolder();
+		string strSources = SocialServer.NewFolder(), strOut = SocialServer.NewFolder();
 		WriteSheet(strSources, "TableManagement", "Collection", "Table,Sheet,ArrangeOption", "Table_General,UI,Dictionary<Code>:ParseUICodeByCode", ",LDColor,Dictionary<ID>:LDColorByID");
 		WriteSheet(strSources, "TableManagement", "Declaration", "TypeName,Keyword", "System.Int32,int", "System.String,string");
 		WriteSheet(strSources, "TableManagement", "Exception", "Table,Sheet,Type,Name,Value", ",,,Note,#");
@@ -57,7 +42,7 @@ public class TableTests
 	[Fact]
 	public void ShippedSourcesBuildEveryTableWithManifest()
 	{
-		string strOut = NewFolder();
+		string strOut = SocialServer.NewFolder();
 		Assert.Equal(0, TableTool.Main(new[] { "build", Path.Combine(strRoot, "Data", "Tables"), strOut, "KOR" }));
 
 		// The manifest lists every table the game asks for (the localization table stays in the
@@ -81,7 +66,7 @@ public class TableTests
 	[Fact]
 	public void GeneratorWritesTheCommittedTableClassesFromTheShippedSources()
 	{
-		string strOut = NewFolder();
+		string strOut = SocialServer.NewFolder();
 		Assert.Equal(0, TableTool.Main(new[] { "code", Path.Combine(strRoot, "Data", "Tables"), strOut }));
 
 		string strCommitted = Path.Combine(strRoot, "002_WELVAVEX", "src", "RowDataContainer");
@@ -93,7 +78,7 @@ public class TableTests
 	[Fact]
 	public void RepositoryDownloadsTheBuiltTablesIntoItsCacheAndLoadsThem()
 	{
-		string strOut = NewFolder(), strPersistent = NewFolder();
+		string strOut = SocialServer.NewFolder(), strPersistent = SocialServer.NewFolder();
 		Assert.Equal(0, TableTool.Main(new[] { "build", Path.Combine(strRoot, "Data", "Tables"), strOut, "KOR" }));
 		UnityHost.Init(strRoot, strPersistent);
 
