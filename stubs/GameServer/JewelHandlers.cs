@@ -1,6 +1,7 @@
 // Stands in for the game server: jewels in character slots and in the inventory (equip, enchant, promote,
 // transcend), computed from the player's jewels and gold and the Jewel tables (JewelGradeData, JewelStatus,
 // JewelSlot, JewelTranscendence) and the promotion goods.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -55,19 +56,30 @@ namespace GameServer
 
 		public static void EFJewelEnchant(Call kCall)
 		{
-			JsonObject kTarget = SlotJewel(kCall);
-			if (Enchant(kCall, kTarget))
+			InSlot(kCall, Enchant);
+		}
+
+		public static void EFJewelEnchantInInven(Call kCall)
+		{
+			InInven(kCall, Enchant);
+		}
+
+		// An operation on the jewel of a character's slot: the answer names the slot when it succeeds.
+		static void InSlot(Call kCall, Func<Call, JsonObject, bool> fnOperation)
+		{
+			if (fnOperation(kCall, SlotJewel(kCall)))
 			{
 				kCall.kAck["charGrp"] = kCall.Int("charGrp");
 				kCall.kAck["slot"] = kCall.Int("slot");
 			}
 		}
 
-		public static void EFJewelEnchantInInven(Call kCall)
+		// An operation on a jewel of the inventory, by its gid.
+		static void InInven(Call kCall, Func<Call, JsonObject, bool> fnOperation)
 		{
 			JsonObject kTarget;
 			kCall.kPlayer.dicJewels.TryGetValue(kCall.Long("target"), out kTarget);
-			Enchant(kCall, kTarget);
+			fnOperation(kCall, kTarget);
 		}
 
 		// Inventory jewels melt into the target: it gains their EXP and rises to the last JewelGradeData level its
@@ -111,19 +123,12 @@ namespace GameServer
 
 		public static void EFJewelPromotion(Call kCall)
 		{
-			JsonObject kTarget = SlotJewel(kCall);
-			if (Promote(kCall, kTarget))
-			{
-				kCall.kAck["charGrp"] = kCall.Int("charGrp");
-				kCall.kAck["slot"] = kCall.Int("slot");
-			}
+			InSlot(kCall, Promote);
 		}
 
 		public static void EFJewelPromotionInInven(Call kCall)
 		{
-			JsonObject kTarget;
-			kCall.kPlayer.dicJewels.TryGetValue(kCall.Long("target"), out kTarget);
-			Promote(kCall, kTarget);
+			InInven(kCall, Promote);
 		}
 
 		// A jewel at its top level becomes the shine jewel of its JewelType, for the first promotion goods' price.
@@ -153,19 +158,12 @@ namespace GameServer
 
 		public static void EFJewelTranscendence(Call kCall)
 		{
-			JsonObject kTarget = SlotJewel(kCall);
-			if (Transcend(kCall, kTarget))
-			{
-				kCall.kAck["charGrp"] = kCall.Int("charGrp");
-				kCall.kAck["slot"] = kCall.Int("slot");
-			}
+			InSlot(kCall, Transcend);
 		}
 
 		public static void EFJewelTranscendenceInInven(Call kCall)
 		{
-			JsonObject kTarget;
-			kCall.kPlayer.dicJewels.TryGetValue(kCall.Long("target"), out kTarget);
-			Transcend(kCall, kTarget);
+			InInven(kCall, Transcend);
 		}
 
 		// A shine jewel at its top level rises a super grade for NeedShine shine jewels of the inventory, once the
