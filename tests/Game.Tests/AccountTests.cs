@@ -23,8 +23,6 @@ public class AccountTests : IClassFixture<SocialServer>
 		Account kMe;
 		GameManager kGame = GameScreen.Game(kServer, strNick, out kMe);
 		strKey = kGame.NetdataManager.GetSessionKey();
-		// The UI sounds that the lobby scene lists (blank here).
-		kGame.UIManager.UISoundList.AddRange(new AudioClip[32]);
 		kGame.NetdataManager.SetCharacterList(NJson.Decode<EFCharacterDetail.Ack>(kServer.Call("EFCharacterDetail", strKey)).characters);
 		kGame.UIManager.ShowPanel(UI_PANEL.ASSET_PANEL, new BaseUIRelayData(UI_PANEL.ASSET_PANEL, UI_PANEL.MAIN_PANEL));
 		UnityHost.RunFrame();

@@ -22,9 +22,6 @@ public class CharacterTests : IClassFixture<SocialServer>
 	{
 		Account kAccount;
 		GameManager kGame = GameScreen.Game(kServer, strNick, out kAccount);
-		// What the start scene gives the UI manager: the badge prefab and the UI sounds.
-		kGame.UIManager.NewObj = Resources.Load("UI/Common/NewObject") as GameObject;
-		kGame.UIManager.UISoundList.AddRange(new AudioClip[32]);
 		kGame.NetworkManager.CharacterListByGrpIDReq(new System.Collections.Generic.List<int>(kGame.NetdataManager.GetCharacterGroupIndexList()));
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101) != null);
 		return kGame;

@@ -126,6 +126,10 @@ public static class GameScreen
 		goManager.AddComponent<UIManager>();
 		GameManager kGame = goManager.AddComponent<GameManager>();
 		Assert.Same(kGame, Singleton<GameManager>.instance);
+		// What the start scene gives the UI manager: its badge and pointer prefabs and its UI sounds.
+		kGame.UIManager.NewObj = Resources.Load<GameObject>("UI/Common/NewObject");
+		kGame.UIManager.PointObj = Resources.Load<GameObject>("UI/Common/PointObject");
+		kGame.UIManager.UISoundList.AddRange(new AudioClip[32]);
 		kGame.LDRepository.kRepository = kServer.kTables;
 		NetworkMessenger.IPAddress = NetworkMessenger.WebsocketAddress = "127.0.0.1";
 		NetworkMessenger.Port = NetworkMessenger.WebsocketPort = kServer.iPort.ToString();

@@ -20,8 +20,6 @@ public class InventoryTests : IClassFixture<SocialServer>
 	{
 		Account kAccount;
 		GameManager kGame = GameScreen.Game(kServer, "Nell", out kAccount);
-		kGame.UIManager.NewObj = Resources.Load("UI/Common/NewObject") as GameObject;
-		kGame.UIManager.UISoundList.AddRange(new AudioClip[32]);
 		string strSys = NetworkMessenger.WelmezaSys;
 		NetworkMessenger.WelmezaSys = "http://127.0.0.1:" + kServer.iPort + "/platform";
 		try

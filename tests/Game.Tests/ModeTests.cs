@@ -21,8 +21,6 @@ public class ModeTests : IClassFixture<SocialServer>
 	{
 		Account kMe;
 		GameManager kGame = GameScreen.Game(kServer, strNick, out kMe);
-		// The badge prefab the start scene gives the UI manager: the map flags new content with it.
-		kGame.UIManager.NewObj = Resources.Load("UI/Common/NewObject") as GameObject;
 		// The battle-power reference the game downloads at start.
 		TableManager.BpTable = NJson.Decode<BpRef>(System.IO.File.ReadAllText(System.IO.Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
 		string strCharGrps = string.Join(",", kGame.NetdataManager.GetCharacterGroupIndexList());
@@ -69,7 +67,6 @@ public class ModeTests : IClassFixture<SocialServer>
 	// The stage entry's team button and the team panel's enter.
 	void Enter(GameManager kGame)
 	{
-		kGame.UIManager.UISoundList = new System.Collections.Generic.List<AudioClip>(new AudioClip[32]);
 		NetworkMessenger.CDNPort = kServer.iPort.ToString();
 		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
@@ -80,7 +77,6 @@ public class ModeTests : IClassFixture<SocialServer>
 	// left, OK.
 	void FirstTeam(GameManager kGame)
 	{
-		kGame.UIManager.UISoundList = new System.Collections.Generic.List<AudioClip>(new AudioClip[32]);
 		NetworkMessenger.CDNPort = kServer.iPort.ToString();
 		UnityHost.RunFrame(0.05f);
 		GameScreen.Click("CharacterWrapContent/0");

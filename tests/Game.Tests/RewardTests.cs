@@ -29,8 +29,6 @@ public class RewardTests : IClassFixture<SocialServer>
 	{
 		Account kAccount;
 		GameManager kGame = GameScreen.Game(kServer, strNick, out kAccount);
-		kGame.UIManager.NewObj = Resources.Load<GameObject>("UI/Common/NewObject");
-		kGame.UIManager.UISoundList.AddRange(new AudioClip[32]);
 		string strFile = Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Event", "event.1.json");
 		kGame.EventManager.eventData = NJson.Decode<WELVAVEX.Event>(File.ReadAllText(strFile));
 		// As the lobby's main panel does when it starts; the answer also gives the server's time.

@@ -16,14 +16,7 @@ public class ShopTests : IClassFixture<SocialServer>
 	{
 		Account kAccount;
 		GameManager kGame = GameScreen.Game(kServer, strNick, out kAccount);
-		// What the start scene gives the UI manager, the clock the login panel sets from the
-		// server's answer and the day's reset the tower's answer brings.
-		kGame.UIManager.NewObj = Resources.Load<GameObject>("UI/Common/NewObject");
-		kGame.UIManager.PointObj = Resources.Load<GameObject>("UI/Common/PointObject");
-		for (int i = 0; i < 32; ++i)
-		{
-			kGame.UIManager.UISoundList.Add(null);
-		}
+		// The clock the login panel sets from the server's answer and the day's reset the tower's answer brings.
 		kGame.NetdataManager.SetServerTime(System.DateTime.Now);
 		kGame.NetdataManager.SetResetDate(System.DateTime.Today);
 		// The account's characters, as the login asks for them before the lobby.

@@ -21,9 +21,6 @@ public class SocialTests : IClassFixture<SocialServer>, System.IDisposable
 	GameManager Game(string strNick, out Account kAccount)
 	{
 		kGame = GameScreen.Game(kServer, strNick, out kAccount);
-		kGame.UIManager.UISoundList.AddRange(new AudioClip[32]);
-		kGame.UIManager.NewObj = Resources.Load<GameObject>("UI/Common/NewObject");
-		kGame.UIManager.PointObj = Resources.Load<GameObject>("UI/Common/PointObject");
 		return kGame;
 	}
 

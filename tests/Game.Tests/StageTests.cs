@@ -22,9 +22,6 @@ public class StageTests : IClassFixture<SocialServer>
 	{
 		Account kAccount;
 		GameManager kGame = GameScreen.Game(kServer, strNick, out kAccount);
-		// What the start scene gives the UI manager: its badge prefab and its sound list.
-		kGame.UIManager.NewObj = Resources.Load("UI/Common/NewObject") as GameObject;
-		kGame.UIManager.UISoundList = new System.Collections.Generic.List<AudioClip>(new AudioClip[32]);
 		NetworkMessenger.CDNPort = kServer.iPort.ToString();
 		// The battle power table the loading reads from the CDN, and the account's characters, as the
 		// lobby holds them.
