@@ -201,8 +201,8 @@ public class ItemMakePanel : BasePanel
 			Variable.GetVector3( 0, -250, -100 ), Variable.GetVector3( 0, 180, 0 ), 100, 10 );
 			
 			// Gain, spent materials and assets are stored before the reward panel opens, so it
-			// reads the updated values.
-			Singleton<GameManager>.instance.UIManager.ShowPanel( UI_PANEL.COMMON_REWARD_PANEL, new BaseUIRelayData( UI_PANEL.COMMON_REWARD_PANEL, new object[] { CURRENCY.ITEM, result.gain } ) );
+			// reads the updated values. Type 3 is the reward panel's single-item view.
+			Singleton<GameManager>.instance.UIManager.ShowPanel( UI_PANEL.COMMON_REWARD_PANEL, new BaseUIRelayData( UI_PANEL.COMMON_REWARD_PANEL, new object[] { 3, result.gain } ) );
 			
 			CloseClick();
 		}

@@ -150,11 +150,13 @@ public partial class NetDataManager
 	}
 
 	/// <summary>
-	/// An equipment evolution: the part's new grade.
+	/// An equipment evolution: the part's new grade and the materials it used (the quick evolution's
+	/// callers apply its costs themselves).
 	/// </summary>
 	public void SetItemEvolution(EFItemEvol.Ack kAck)
 	{
 		SetEquipGrade(kAck.charGrp, kAck.parts, kAck.grade);
+		SetCItemInfoList(kAck.materials);
 	}
 
 	public void SetItemEvolution(EFItemAutoEvol.Ack kAck)

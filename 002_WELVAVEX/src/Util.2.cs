@@ -251,7 +251,7 @@ public partial class Util
 	/// useCount of leaf and owned items is compared, so a shortfall is met only when child stock
 	/// covers it.
 	/// </summary>
-	public static bool EquipmentEvolutionAbleCheack(int charGrp, int partsCategory, int grade, int level, bool isCheckChild = true)
+	public static bool EquipmentEvolutionAbleCheack(int charGrp, int partsCategory, int grade, int level, bool isCheckChild = false)
 	{
 		// The grade of the equipment may not exceed the character's item advance count.
 		if(Singleton<GameManager>.instance.NetdataManager.GetItemAdvanceCount(charGrp) < grade)

@@ -150,7 +150,7 @@ namespace GameServer
 				return false;
 			}
 			kTarget["idx"] = long.Parse(dicShine["Index"]);
-			kTarget["exp"] = Tables.Int(GradeRow(kCall, kTarget, (int)kTarget["level"]), "Accum_Need_EXP");
+			kTarget["exp"] = (long)Tables.Int(GradeRow(kCall, kTarget, (int)kTarget["level"]), "Accum_Need_EXP");
 			kCall.kAck["jewel"] = kTarget.DeepClone();
 			kCall.kAck["asset"] = kAsset;
 			return true;

@@ -19,7 +19,7 @@ namespace GameServer
 		// Soul stones the starting characters hold, by group.
 		static readonly Dictionary<int, int> dicStartOwnedSoulStones = new Dictionary<int, int> { { 101, 40 }, { 102, 5 } };
 		// Materials (ItemList IDs) and counts at the start.
-		static readonly Dictionary<long, long> dicStartItems = new Dictionary<long, long> { { 1001, 8 }, { 1002, 4 } };
+		static readonly Dictionary<long, long> dicStartItems = new Dictionary<long, long> { { 1001, 8 }, { 1002, 4 }, { 1004, 4 } };
 		const int StartSkillPoints = 3;
 		// Jewel slots on the starting characters: group, slot, JewelStatus index, level and the exp it took.
 		static readonly (int, int, long, int, long)[] arrStartJewels = { (101, 1, 11, 1, 10), (102, 1, 21, 0, 0), (103, 1, 31, 10, 550) };
@@ -81,7 +81,7 @@ namespace GameServer
 
 		public JsonObject NewJewel(long lIdx)
 		{
-			return new JsonObject { ["gid"] = NewGid(), ["idx"] = lIdx, ["level"] = 0, ["exp"] = 0, ["superGrade"] = 0 };
+			return new JsonObject { ["gid"] = NewGid(), ["idx"] = lIdx, ["level"] = 0, ["exp"] = 0L, ["superGrade"] = 0 };
 		}
 
 		// A spirit at level 1 with an empty option for each awakening slot.
@@ -92,7 +92,7 @@ namespace GameServer
 			{
 				ltOption.Add(0);
 			}
-			return new JsonObject { ["gid"] = NewGid(), ["group"] = iGroup, ["grade"] = iGrade, ["level"] = 1, ["exp"] = 0, ["option"] = ltOption };
+			return new JsonObject { ["gid"] = NewGid(), ["group"] = iGroup, ["grade"] = iGrade, ["level"] = 1, ["exp"] = 0L, ["option"] = ltOption };
 		}
 
 		public JsonObject Character(int iCharGrp)

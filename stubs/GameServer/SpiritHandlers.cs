@@ -155,7 +155,7 @@ namespace GameServer
 			}
 			kTarget["grade"] = Tables.Int(dicNext, "Grade");
 			kTarget["level"] = 1;
-			kTarget["exp"] = 0;
+			kTarget["exp"] = 0L;
 			Remove(kCall, ltBurn);
 			return kAsset;
 		}
