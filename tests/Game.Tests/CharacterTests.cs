@@ -28,10 +28,12 @@ public class CharacterTests : IClassFixture<SocialServer>
 	}
 
 	// The lobby scene, whose state the character panels tell of their groups; the character
-	// button's panel; the info panel of the cell named after the character group.
-	static GameManager Info(SocialServer kServer, string strNick, string strCharGrp)
+	// button's panel; the info panel of the cell named after the character group (after what the
+	// player does first at the lobby).
+	static GameManager Info(SocialServer kServer, string strNick, string strCharGrp, System.Action<GameManager> fnFirst = null)
 	{
 		GameManager kGame = Lobby(kServer, strNick);
+		fnFirst?.Invoke(kGame);
 		UnityHost.LoadScene("Lobby_02");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null);
 		GameScreen.Click("RM_Grid/CharacterButton");
@@ -153,5 +155,176 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.COLLECTION_DETAIL_PANEL) != null);
 		Assert.Equal("Knight story", GameScreen.Text("CollectionDetailPanel(Clone)/StoryLabel"));
 		Assert.Equal("Knight Strike", GameScreen.Text("collectionSkillRoot/CollectionSkillItem(Clone)/SkillNameLabel"));
+	}
+
+	// Frames until the answers asked for have come (the busy overlay is gone).
+	static void Settle()
+	{
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Until(() => UnityHost.Find("IndicatorPanel(Clone)/backGround") == null && GameObject.Find("IndicatorPanel(Clone)/backGround") == null);
+	}
+
+	// The first popup's button (OK, or the price button of a purchase question).
+	static void Ok()
+	{
+		GameScreen.Until(() => GameObject.Find("PopupPanel(Clone)/buttonRoot") != null);
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/" + GameScreen.Find("PopupPanel(Clone)/buttonRoot").transform.GetChild(0).name);
+	}
+
+	[Fact]
+	public void EquipmentAdvancesAndCraftsWhatItsEvolutionLacks()
+	{
+		GameManager kGame = Info(kServer, "Crafter", "101");
+		GameScreen.Click("CharacterInfoPanel(Clone)/Tabs/1");
+		// Every part evolves once (one after another), then the character advances.
+		GameScreen.Click("evolutionGroup/evoAllButton");
+		GameScreen.Until(() => GameObject.Find("advenceGroup/AdvenceButton") != null);
+		Assert.Equal(9400, kGame.NetdataManager.GetAccGold());
+		Assert.Equal(2, kGame.NetdataManager.GetAccItemCountByItemID(1001));
+		GameScreen.Click("advenceGroup/AdvenceButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_ADVENCE_RESULT_PANEL) != null);
+		Assert.Equal("[00FF00]+1[-]", GameScreen.Text("etcInfoGroup/etcInfoAdvanceLabel"));
+		GameScreen.Click("CharacterAdvenceResultPanel(Clone)/closeButton");
+		// The next grade needs steel, which the quick evolution makes from ore and leather.
+		GameScreen.Until(() => GameScreen.Text("evolutionGroup/evoButton/evoButtonLabel") == "Quick evolve");
+		int iParts = kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_INFO_PANEL).GetComponent<CharacterInfoPanel>().selectEquipmentItem.GetPartType();
+		GameScreen.Click("evolutionGroup/evoButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetCharacterEquip(101, iParts).grade == 3);
+		Assert.Equal(9150, kGame.NetdataManager.GetAccGold());
+		Assert.Equal(1, kGame.NetdataManager.GetAccItemCountByItemID(1001));
+		// Steel made from the material's panel: from ore and leather, then (the ore spent) from ore
+		// smelted out of fragments first.
+		GameScreen.Click("EquipmentGroup/Armor/2");
+		GameScreen.Click("evoMaterialItemGrid/Common_Item(Clone)");
+		Assert.Equal("Steel making", GameScreen.Text("CharacterInfoMaterialMakePanel(Clone)/MaterialName"));
+		GameScreen.Click("CharacterInfoMaterialMakePanel(Clone)/MakeButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccItemCountByItemID(1003) == 1);
+		GameScreen.Click("evoMaterialItemGrid/Common_Item(Clone)");
+		GameScreen.Click("CharacterInfoMaterialMakePanel(Clone)/MakeButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccItemCountByItemID(1003) == 2);
+		Assert.Equal(2, kGame.NetdataManager.GetAccItemCountByItemID(1004));
+		Assert.Equal(9040, kGame.NetdataManager.GetAccGold());
+	}
+
+	[Fact]
+	public void InventoryFragmentsAreCombinedIntoOre()
+	{
+		GameManager kGame = Lobby(kServer, "Smelter");
+		kGame.UIManager.ShowPanel(UI_PANEL.INVEN_PANEL, new BaseUIRelayData(UI_PANEL.INVEN_PANEL, 0));
+		Settle();
+		GameScreen.Until(() => System.Array.Exists(GameObject.FindObjectsOfType<Common_ItemSimple>(), kCell => kCell.transform.Find("CombineButton").gameObject.activeInHierarchy));
+		Assert.True(UICamera.Click(System.Array.Find(GameObject.FindObjectsOfType<Common_ItemSimple>(), kCell => kCell.transform.Find("CombineButton").gameObject.activeInHierarchy).transform.Find("CombineButton").gameObject));
+		GameScreen.Until(() => GameObject.Find("ItemMakePanel(Clone)/prevItemCountLabel") != null);
+		Assert.Equal("[72FF00]4[-]/[999999]2[-]", GameScreen.Text("ItemMakePanel(Clone)/prevItemCountLabel"));
+		GameScreen.Click("ItemMakePanel(Clone)/makeButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.COMMON_REWARD_PANEL) != null);
+		Assert.Equal(9, kGame.NetdataManager.GetAccItemCountByItemID(1001));
+		Assert.Equal(2, kGame.NetdataManager.GetAccItemCountByItemID(1004));
+		Assert.Equal(1, GameScreen.Find("rewardGrid").transform.childCount);
+	}
+
+	// The gift box's select box described so, its second pick taken.
+	static void GiftBox(GameManager kGame, string strDesc, string strSelectPanel)
+	{
+		kGame.UIManager.ShowPanel(UI_PANEL.MAIL_PANEL);
+		Settle();
+		GameScreen.Click("MailPanel(Clone)/GiftTap");
+		Settle();
+		System.Predicate<GiftItem> fnBox = kItem => kItem.transform.Find("DescLabel").GetComponent<UILabel>().text == strDesc;
+		GameScreen.Until(() => System.Array.Exists(GameObject.FindObjectsOfType<GiftItem>(), fnBox));
+		Assert.True(UICamera.Click(System.Array.Find(GameObject.FindObjectsOfType<GiftItem>(), fnBox).transform.Find("RewardButton").gameObject));
+		GameScreen.Until(() => GameObject.Find("Wrapcontent/1") != null);
+		GameScreen.Click("Wrapcontent/1");
+		GameScreen.Click(strSelectPanel + "/OkButton");
+		Settle();
+		kGame.UIManager.HidePanel(UI_PANEL.MAIL_PANEL);
+	}
+
+	static void GiftJewel(GameManager kGame)
+	{
+		GiftBox(kGame, "Ruby x1", "JewelSelectBoxPanel(Clone)");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccJewelList().Count == 1);
+	}
+
+	[Fact]
+	public void GiftJewelReplacesTheSlotsJewelWhichThenEnchantsIt()
+	{
+		GameManager kGame = Info(kServer, "Jeweller", "101", GiftJewel);
+		GameScreen.Click("CharacterInfoPanel(Clone)/Tabs/4");
+		GameScreen.Click("CharacterInfoTabJewel(Clone)/ButtonGrid/EquipButton");
+		GameScreen.Until(() => GameObject.Find("JewelWarpcotent/Common_JewelSimple(Clone)") != null);
+		Assert.Equal("Sapphire", GameScreen.Text("JewelWarpcotent/Common_JewelSimple(Clone)/JewelNameLabel"));
+		GameScreen.Click("JewelWarpcotent/Common_JewelSimple(Clone)");
+		// The ruby goes back to the stash for its exchange price.
+		GameScreen.Click("JewelAdminPanel(Clone)/ButtonGrid/ChangeButton");
+		Ok();
+		GameScreen.Until(() => kGame.NetdataManager.GetCharacterJewelSlot(101, 1).idx == 21);
+		Assert.Equal(9000, kGame.NetdataManager.GetAccGold());
+		Assert.Equal(11, kGame.NetdataManager.GetAccJewelList()[0].idx);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.JEWEL_ADMIN_PANEL) == null);
+		// The sapphire melts the ruby in: its 20 exp reach level 1.
+		GameScreen.Click("CharacterInfoTabJewel(Clone)/ButtonGrid/ReforgeButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.JEWEL_ADMIN_PANEL) != null);
+		Settle();
+		GameScreen.Click("JewelWarpcotent/Common_JewelSimple(Clone)");
+		Assert.Equal("DEF: +12[FFE400](+2)[-]", GameScreen.Text("ReforgeGroup/ValueLabel"));
+		GameScreen.Click("JewelAdminPanel(Clone)/ButtonGrid/ReforgeButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetCharacterJewelSlot(101, 1).level == 1);
+		Assert.Empty(kGame.NetdataManager.GetAccJewelList());
+		Assert.Equal(8800, kGame.NetdataManager.GetAccGold());
+		Assert.Equal("LV.1", GameScreen.Text("CharacterInfoTabJewel(Clone)/DescRoot/Common_JewelDesc(Clone)/JewelLevelLabel"));
+	}
+
+	[Fact]
+	public void TopLevelJewelIsPromotedToItsShiningKind()
+	{
+		GameManager kGame = Info(kServer, "Promoter", "103");
+		GameScreen.Click("CharacterInfoPanel(Clone)/Tabs/4");
+		Assert.Equal("Promote", GameScreen.Text("CharacterInfoTabJewel(Clone)/ButtonGrid/ReforgeButton/EnterCurrencyGroup/EnterCurrency1/TitleLabel"));
+		GameScreen.Click("CharacterInfoTabJewel(Clone)/ButtonGrid/ReforgeButton");
+		Ok();
+		GameScreen.Until(() => kGame.NetdataManager.GetCharacterJewelSlot(103, 1).idx == 32);
+		Assert.Equal(9000, kGame.NetdataManager.GetAccGold());
+		GameScreen.Until(() => GameScreen.Text("CharacterInfoTabJewel(Clone)/DescRoot/Common_JewelDesc(Clone)/JewelNameLabel") == "Shining Emerald");
+	}
+
+	[Fact]
+	public void SupportBoardOwnPostIsDeletedAfterItsQuestion()
+	{
+		Info(kServer, "Eraser", "102");
+		NetworkMessenger.GuestBookAddress = "127.0.0.1";
+		NetworkMessenger.GuestBookPort = kServer.iGuestBookPort.ToString();
+		GameScreen.Click("CharacterInfoTabCharacter(Clone)/BoardButton");
+		GameScreen.Until(() => GameObject.Find("CharacterInfoBoardPanel(Clone)/chatInput") != null);
+		GameScreen.Find("CharacterInfoBoardPanel(Clone)/chatInput").GetComponent<UIInput>().value = "Gone soon";
+		GameScreen.Click("CharacterInfoBoardPanel(Clone)/writeButton");
+		GameScreen.Until(() => GameObject.Find("messageRoot/deleteButton") != null);
+		GameScreen.Click("messageRoot/deleteButton");
+		Assert.Equal("Bbs Info Delete", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		Ok();
+		GameScreen.Until(() => GameObject.Find("messageRoot/descLabel") == null);
+		Assert.Equal("More", GameScreen.Text("CharacterInfoBoardPanel(Clone)/scrollView/listRoot/-1/moreRoot/ContentLabel"));
+	}
+
+	[Fact]
+	public void GiftSpiritBreaksIntoAStoneFromTheInventory()
+	{
+		GameManager kGame = Lobby(kServer, "Breaker");
+		GiftBox(kGame, "Ember x1", "SpiritSelectBoxPanel(Clone)");
+		Assert.Single(kGame.NetdataManager.GetAccSpiritList());
+		// As the lobby's inventory button opens it; its third tab lists the spirits.
+		kGame.UIManager.ShowPanel(UI_PANEL.INVEN_PANEL, new BaseUIRelayData(UI_PANEL.INVEN_PANEL, 0));
+		Settle();
+		GameScreen.Click("InvenPanel(Clone)/TabGroup/2");
+		Settle();
+		GameScreen.Click("TabRoot2/2/ScrollView/WrapContent/Common_SpiritSimple(Clone)");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SPIRIT_INFO_PANEL) != null);
+		Assert.Equal("Breeze", GameScreen.Text("SpiritInfoPanel(Clone)/SpiritDescRoot/Common_SpiritDesc(Clone)/SpiritNameLabel"));
+		GameScreen.Click("SpiritInfoPanel(Clone)/PieceButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SPIRIT_BREAK_PANEL) != null);
+		Settle();
+		GameScreen.Click("SpiritBreakPanel(Clone)/ButtonGrid/BreakButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccSpiritList().Count == 0);
+		Assert.Equal(1, kGame.NetdataManager.GetAccItemCountByItemID(2001));
 	}
 }
