@@ -128,17 +128,23 @@ public class CharacterTests : IClassFixture<SocialServer>
 		Assert.Equal(70, kGame.NetdataManager.GetAccDiamond());
 	}
 
-	[Fact]
-	public void SupportBoardPostIsListedAsItsWritersOwn()
+	// A post written on the character's board (the test server's guest-book port).
+	static void Post(SocialServer kServer, string strNick, string strCharGrp, string strText)
 	{
-		Info(kServer, "Writer", "101");
+		Info(kServer, strNick, strCharGrp);
 		NetworkMessenger.GuestBookAddress = "127.0.0.1";
 		NetworkMessenger.GuestBookPort = kServer.iGuestBookPort.ToString();
 		GameScreen.Click("CharacterInfoTabCharacter(Clone)/BoardButton");
 		GameScreen.Until(() => GameObject.Find("CharacterInfoBoardPanel(Clone)/chatInput") != null);
-		GameScreen.Find("CharacterInfoBoardPanel(Clone)/chatInput").GetComponent<UIInput>().value = "Hello board";
+		GameScreen.Find("CharacterInfoBoardPanel(Clone)/chatInput").GetComponent<UIInput>().value = strText;
 		GameScreen.Click("CharacterInfoBoardPanel(Clone)/writeButton");
 		GameScreen.Until(() => GameObject.Find("messageRoot/descLabel") != null);
+	}
+
+	[Fact]
+	public void SupportBoardPostIsListedAsItsWritersOwn()
+	{
+		Post(kServer, "Writer", "101", "Hello board");
 		Assert.Equal("Hello board", GameScreen.Text("messageRoot/descLabel"));
 		Assert.Equal("Writer", GameScreen.Text("messageRoot/nickLabel"));
 		Assert.True(GameScreen.Find("messageRoot/deleteButton").activeSelf);
@@ -291,14 +297,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 	[Fact]
 	public void SupportBoardOwnPostIsDeletedAfterItsQuestion()
 	{
-		Info(kServer, "Eraser", "102");
-		NetworkMessenger.GuestBookAddress = "127.0.0.1";
-		NetworkMessenger.GuestBookPort = kServer.iGuestBookPort.ToString();
-		GameScreen.Click("CharacterInfoTabCharacter(Clone)/BoardButton");
-		GameScreen.Until(() => GameObject.Find("CharacterInfoBoardPanel(Clone)/chatInput") != null);
-		GameScreen.Find("CharacterInfoBoardPanel(Clone)/chatInput").GetComponent<UIInput>().value = "Gone soon";
-		GameScreen.Click("CharacterInfoBoardPanel(Clone)/writeButton");
-		GameScreen.Until(() => GameObject.Find("messageRoot/deleteButton") != null);
+		Post(kServer, "Eraser", "102", "Gone soon");
 		GameScreen.Click("messageRoot/deleteButton");
 		Assert.Equal("Bbs Info Delete", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
 		Ok();
@@ -326,5 +325,40 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Click("SpiritBreakPanel(Clone)/ButtonGrid/BreakButton");
 		GameScreen.Until(() => kGame.NetdataManager.GetAccSpiritList().Count == 0);
 		Assert.Equal(1, kGame.NetdataManager.GetAccItemCountByItemID(2001));
+	}
+
+	// The inventory's spirit tab (as the lobby's inventory button opens it) and the info panel of
+	// its first spirit.
+	static void SpiritInfo(GameManager kGame)
+	{
+		kGame.UIManager.ShowPanel(UI_PANEL.INVEN_PANEL, new BaseUIRelayData(UI_PANEL.INVEN_PANEL, 0));
+		Settle();
+		GameScreen.Click("InvenPanel(Clone)/TabGroup/2");
+		Settle();
+		GameScreen.Click("TabRoot2/2/ScrollView/WrapContent/Common_SpiritSimple(Clone)");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SPIRIT_INFO_PANEL) != null);
+		Settle();
+	}
+
+	[Fact]
+	public void InventorySpiritLevelsUpOnAnotherSpirit()
+	{
+		GameManager kGame = Lobby(kServer, "Spiritist");
+		// Two spirits given by the developer console's command, seen as a new login sees them.
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		kServer.Call("EFUpdateMyData", strKey, "\"uptDatas\":[{\"key\":\"add_spirit\",\"value1\":\"2\",\"value2\":\"1\"},{\"key\":\"add_spirit\",\"value1\":\"2\",\"value2\":\"1\"}]");
+		kGame.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strKey)).account);
+		SpiritInfo(kGame);
+		Assert.Equal("Enchant", GameScreen.Text("SpiritInfoPanel(Clone)/LeftButton/Label"));
+		GameScreen.Click("SpiritInfoPanel(Clone)/LeftButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SPIRIT_ADMIN_PANEL) != null);
+		Settle();
+		// The first row is the spirit being enchanted; the second melts into it.
+		Assert.True(UICamera.Click(GameScreen.Find("SpiritWarpcontent").transform.GetChild(1).gameObject));
+		Assert.Equal("AVD: +14[FFE400](+2)[-]", GameScreen.Text("SpiritAdminPanel(Clone)/SpiritDescRoot/Common_SpiritDesc(Clone)/DescGroup/ReforgeGroup/ValueLabel"));
+		GameScreen.Click("SpiritAdminPanel(Clone)/ButtonGrid/ReforgeButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccSpiritList().Count == 1);
+		Assert.Equal(2, kGame.NetdataManager.GetAccSpiritList()[0].level);
+		Assert.Equal(9900, kGame.NetdataManager.GetAccGold());
 	}
 }
