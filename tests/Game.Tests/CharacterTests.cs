@@ -281,10 +281,19 @@ public class CharacterTests : IClassFixture<SocialServer>
 		Assert.Equal("LV.1", GameScreen.Text("CharacterInfoTabJewel(Clone)/DescRoot/Common_JewelDesc(Clone)/JewelLevelLabel"));
 	}
 
-	[Fact]
-	public void TopLevelJewelIsPromotedToItsShiningKind()
+	// Things given by the developer console's command (its update list as JSON), seen as a new
+	// login sees them.
+	static void Given(SocialServer kServer, GameManager kGame, string strUpdates)
 	{
-		GameManager kGame = Info(kServer, "Promoter", "103");
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		kServer.Call("EFUpdateMyData", strKey, "\"uptDatas\":" + strUpdates);
+		kGame.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strKey)).account);
+	}
+
+	[Fact]
+	public void TopLevelJewelIsPromotedThenTranscendedWithAShiningJewel()
+	{
+		GameManager kGame = Info(kServer, "Promoter", "103", kLobby => Given(kServer, kLobby, "[{\"key\":\"add_jewel\",\"value1\":\"32\",\"value2\":\"1\"}]"));
 		GameScreen.Click("CharacterInfoPanel(Clone)/Tabs/4");
 		Assert.Equal("Promote", GameScreen.Text("CharacterInfoTabJewel(Clone)/ButtonGrid/ReforgeButton/EnterCurrencyGroup/EnterCurrency1/TitleLabel"));
 		GameScreen.Click("CharacterInfoTabJewel(Clone)/ButtonGrid/ReforgeButton");
@@ -292,6 +301,14 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacterJewelSlot(103, 1).idx == 32);
 		Assert.Equal(9000, kGame.NetdataManager.GetAccGold());
 		GameScreen.Until(() => GameScreen.Text("CharacterInfoTabJewel(Clone)/DescRoot/Common_JewelDesc(Clone)/JewelNameLabel") == "Shining Emerald");
+		// The shining emerald at its top level transcends on the shining jewel of the stash.
+		GameScreen.Click("CharacterInfoTabJewel(Clone)/ButtonGrid/ReforgeButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.JEWEL_ADMIN_PANEL) != null);
+		Settle();
+		GameScreen.Click("JewelWarpcotent/Common_JewelSimple(Clone)");
+		GameScreen.Click("JewelAdminPanel(Clone)/ButtonGrid/ReforgeButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetCharacterJewelSlot(103, 1).superGrade == 1);
+		Assert.Empty(kGame.NetdataManager.GetAccJewelList());
 	}
 
 	[Fact]
@@ -311,13 +328,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameManager kGame = Lobby(kServer, "Breaker");
 		GiftBox(kGame, "Ember x1", "SpiritSelectBoxPanel(Clone)");
 		Assert.Single(kGame.NetdataManager.GetAccSpiritList());
-		// As the lobby's inventory button opens it; its third tab lists the spirits.
-		kGame.UIManager.ShowPanel(UI_PANEL.INVEN_PANEL, new BaseUIRelayData(UI_PANEL.INVEN_PANEL, 0));
-		Settle();
-		GameScreen.Click("InvenPanel(Clone)/TabGroup/2");
-		Settle();
-		GameScreen.Click("TabRoot2/2/ScrollView/WrapContent/Common_SpiritSimple(Clone)");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SPIRIT_INFO_PANEL) != null);
+		SpiritInfo(kGame);
 		Assert.Equal("Breeze", GameScreen.Text("SpiritInfoPanel(Clone)/SpiritDescRoot/Common_SpiritDesc(Clone)/SpiritNameLabel"));
 		GameScreen.Click("SpiritInfoPanel(Clone)/PieceButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SPIRIT_BREAK_PANEL) != null);
@@ -344,10 +355,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 	public void InventorySpiritLevelsUpOnAnotherSpirit()
 	{
 		GameManager kGame = Lobby(kServer, "Spiritist");
-		// Two spirits given by the developer console's command, seen as a new login sees them.
-		string strKey = kGame.NetdataManager.GetSessionKey();
-		kServer.Call("EFUpdateMyData", strKey, "\"uptDatas\":[{\"key\":\"add_spirit\",\"value1\":\"2\",\"value2\":\"1\"},{\"key\":\"add_spirit\",\"value1\":\"2\",\"value2\":\"1\"}]");
-		kGame.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strKey)).account);
+		Given(kServer, kGame, "[{\"key\":\"add_spirit\",\"value1\":\"2\",\"value2\":\"1\"},{\"key\":\"add_spirit\",\"value1\":\"2\",\"value2\":\"1\"}]");
 		SpiritInfo(kGame);
 		Assert.Equal("Enchant", GameScreen.Text("SpiritInfoPanel(Clone)/LeftButton/Label"));
 		GameScreen.Click("SpiritInfoPanel(Clone)/LeftButton");
@@ -360,5 +368,24 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.NetdataManager.GetAccSpiritList().Count == 1);
 		Assert.Equal(2, kGame.NetdataManager.GetAccSpiritList()[0].level);
 		Assert.Equal(9900, kGame.NetdataManager.GetAccGold());
+	}
+
+	[Fact]
+	public void InventorySpiritAwakensASlotForItsStone()
+	{
+		GameManager kGame = Lobby(kServer, "Awakener");
+		Given(kServer, kGame, "[{\"key\":\"add_spirit\",\"value1\":\"1\",\"value2\":\"1\"},{\"key\":\"add_item\",\"value1\":\"2001\",\"value2\":\"1\"}]");
+		SpiritInfo(kGame);
+		GameScreen.Click("SpiritInfoPanel(Clone)/RightButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SPIRIT_AWAKE_PANEL) != null);
+		Settle();
+		// The first slot, then the first awakening grade (the grid lists the grades from the top).
+		Assert.True(UICamera.Click(GameScreen.Find("AwakeSlotGrid").transform.GetChild(0).Find("EmptyGroup/AddButton").gameObject));
+		Transform tGrade1 = GameScreen.Find("AwakeItemGrid").transform.GetChild(1);
+		Assert.Equal("1 / 1", tGrade1.Find("StoneGrid/0/Label").GetComponent<UILabel>().text);
+		Assert.True(UICamera.Click(tGrade1.Find("AwakeButton").gameObject));
+		GameScreen.Until(() => kGame.NetdataManager.GetAccSpiritList()[0].option[0] == 1);
+		Assert.Equal(0, kGame.NetdataManager.GetAccItemCountByItemID(2001));
+		Assert.Equal(9800, kGame.NetdataManager.GetAccGold());
 	}
 }
