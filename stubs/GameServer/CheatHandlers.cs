@@ -87,6 +87,9 @@ namespace GameServer
 							kPlayer.iLevel = (int)lValue1;
 						}
 						break;
+					case "add_seconds":
+						kPlayer.dClockShift += lValue1;
+						break;
 					case "set_guide_step":
 						kPlayer.iGuideStep = (int)lValue1;
 						break;

@@ -53,7 +53,7 @@ namespace GameServer
 				kCall.Fail("__lack_currency");
 				return;
 			}
-			JewelTreeState kTree = new JewelTreeState { iIdx = iIdx, iType = int.Parse(dicTree["JewelTreeType"]), kDate = DateTime.Now.AddSeconds(GrowSeconds) };
+			JewelTreeState kTree = new JewelTreeState { iIdx = iIdx, iType = int.Parse(dicTree["JewelTreeType"]), kDate = kCall.kPlayer.Now().AddSeconds(GrowSeconds) };
 			kPlayer.dicJewelTrees[iIdx] = kTree;
 			TreeAck(kCall, kTree);
 			kCall.kAck["enable"] = 1;
@@ -80,7 +80,7 @@ namespace GameServer
 				((JsonArray)kRewards["jewels"]).Add(Jewel(kCall, Pool(kCall, kTree.iIdx)));
 			}
 			kTree.iCount = 0;
-			kTree.kDate = DateTime.Now.AddSeconds(GrowSeconds);
+			kTree.kDate = kCall.kPlayer.Now().AddSeconds(GrowSeconds);
 			TreeAck(kCall, kTree);
 			kCall.kAck["rewards"] = kRewards;
 		}
@@ -121,7 +121,7 @@ namespace GameServer
 			}
 			JsonObject kRewards = NoticeHandlers.Rewards(null);
 			((JsonArray)kRewards["jewels"]).Add(Jewel(kCall, Pool(kCall, kTree.iIdx)));
-			kTree.kDate = DateTime.Now.AddSeconds(GrowSeconds);
+			kTree.kDate = kCall.kPlayer.Now().AddSeconds(GrowSeconds);
 			kPlayer.iJewelTreeMileage++;
 			TreeAck(kCall, kTree);
 			kCall.kAck["mileage"] = kPlayer.iJewelTreeMileage;
@@ -182,7 +182,7 @@ namespace GameServer
 		static void Grow(Call kCall, JewelTreeState kTree)
 		{
 			int iMax = FixC(kCall, "JEWEL_TREE_CREATION_MAX");
-			while (kTree.iCount < iMax && kTree.kDate <= DateTime.Now)
+			while (kTree.iCount < iMax && kTree.kDate <= kCall.kPlayer.Now())
 			{
 				kTree.iCount++;
 				kTree.kDate = kTree.kDate.AddSeconds(GrowSeconds);
@@ -201,7 +201,7 @@ namespace GameServer
 		{
 			List<Dictionary<string, string>> ltRows = new List<Dictionary<string, string>>(kCall.kWorld.kTables.Rows("Table_JewelTree", "JewelTreePrice"));
 			ltRows.Sort((x, y) => int.Parse(x["TimeInterval"]).CompareTo(int.Parse(y["TimeInterval"])));
-			int iMinutes = (int)Math.Round(Math.Max(0, (kTree.kDate - DateTime.Now).TotalSeconds)) / 60;
+			int iMinutes = (int)Math.Round(Math.Max(0, (kTree.kDate - kCall.kPlayer.Now()).TotalSeconds)) / 60;
 			Dictionary<string, string> dicPrice = ltRows.Count >= 2 ? ltRows[ltRows.Count - 2] : null;
 			for (int i = 1; i < ltRows.Count; ++i)
 			{

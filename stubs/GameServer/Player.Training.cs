@@ -1,5 +1,5 @@
-// Stands in for the game server: a player's training slots (Training table levels) and the
-// training tickets bought today.
+// Stands in for the game server: a player's training slots (Training table levels), the
+// training tickets bought today and the player's clock that slots and jewel trees grow on.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -26,5 +26,13 @@ namespace GameServer
 		public Dictionary<int, TrainingSlot> dicTrainingSlots = new Dictionary<int, TrainingSlot>();
 		public int iTicketsBought;
 		public DateTime kTicketsBoughtDay;
+		// Seconds the developer console moved this player's clock on (add_seconds).
+		public double dClockShift;
+
+		// Now on this player's clock, which training and the jewel forest count on.
+		public DateTime Now()
+		{
+			return DateTime.Now.AddSeconds(dClockShift);
+		}
 	}
 }

@@ -43,7 +43,7 @@ namespace GameServer
 				kCall.Fail("__lack_currency");
 				return;
 			}
-			TrainingSlot kSlot = new TrainingSlot { iIdx = iSlot, iLevel = 1, kDate = DateTime.Now };
+			TrainingSlot kSlot = new TrainingSlot { iIdx = iSlot, iLevel = 1, kDate = kCall.kPlayer.Now() };
 			kPlayer.dicTrainingSlots[iSlot] = kSlot;
 			kCall.kAck["asset"] = kAsset;
 			kCall.kAck["slot"] = kSlot.Node();
@@ -62,7 +62,7 @@ namespace GameServer
 				kCall.Fail("__invalid_request");
 				return;
 			}
-			DateTime kNow = DateTime.Now;
+			DateTime kNow = kCall.kPlayer.Now();
 			Train(kCall, kSlot, kNow);
 			kSlot.iCharGrp = iCharGrp;
 			kSlot.kDate = kNow;
@@ -74,7 +74,7 @@ namespace GameServer
 		// character earned nothing are left out.
 		public static void EFTrainGainExp(Call kCall)
 		{
-			DateTime kNow = DateTime.Now;
+			DateTime kNow = kCall.kPlayer.Now();
 			JsonObject dicCharacters = new JsonObject();
 			foreach (TrainingSlot kSlot in kCall.kPlayer.dicTrainingSlots.Values)
 			{
@@ -111,7 +111,7 @@ namespace GameServer
 				kCall.Fail("__lack_currency");
 				return;
 			}
-			DateTime kNow = DateTime.Now;
+			DateTime kNow = kCall.kPlayer.Now();
 			JsonArray ltResults = new JsonArray();
 			foreach ((TrainingSlot kSlot, int iCount) in ltSkips)
 			{
@@ -145,7 +145,7 @@ namespace GameServer
 				kCall.Fail("__lack_currency");
 				return;
 			}
-			Train(kCall, kSlot, DateTime.Now);
+			Train(kCall, kSlot, kCall.kPlayer.Now());
 			kSlot.iLevel++;
 			kCall.kAck["level"] = kSlot.iLevel;
 			kCall.kAck["asset"] = kAsset;

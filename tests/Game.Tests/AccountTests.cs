@@ -42,6 +42,13 @@ public class AccountTests : IClassFixture<SocialServer>
 		return JsonNode.Parse(kServer.Call("EFAccountData", strKey))["account"];
 	}
 
+	// The developer console's entry on the player's account (add_seconds moves on the clock that
+	// training slots and jewel trees grow on); the account after it.
+	JsonNode Cheat(string strCheat, long lValue)
+	{
+		return JsonNode.Parse(kServer.Call("EFUpdateMyData", strKey, "\"uptDatas\":[{\"key\":\"" + strCheat + "\",\"value1\":\"" + lValue + "\"}]"))["account"];
+	}
+
 	static bool Shows(string strPath)
 	{
 		return UnityHost.Find(strPath) != null || GameObject.Find(strPath) != null;
@@ -185,10 +192,10 @@ public class AccountTests : IClassFixture<SocialServer>
 		Assert.Equal(80, kGame.NetdataManager.GetCurrency(2));
 	}
 
-	[Fact]
-	public void TrainingSlotIsOpenedFilledAndATicketGivesExp()
+	// The training screen with slot 0 opened for 100 gold and the archer (102) put in it.
+	GameManager Training(string strNick)
 	{
-		GameManager kGame = Lobby("Tina");
+		GameManager kGame = Lobby(strNick);
 		kGame.UIManager.ShowPanel(UI_PANEL.TRAINING_PANEL);
 		GameScreen.Until(() => Shows("trainingGrid/0/lockGroup/OpenButton"));
 		Assert.Equal("100", GameScreen.Text("trainingGrid/0/lockGroup/OpenButton/openCurrencyLabel"));
@@ -201,6 +208,28 @@ public class AccountTests : IClassFixture<SocialServer>
 		UnityHost.RunFrame();
 		GameScreen.Click("characterGrid/102");
 		GameScreen.Until(() => kGame.NetdataManager.GetTrainingSlotIndex(102) == 0);
+		return kGame;
+	}
+
+	// The jewel forest with its first buyable tree (2) planted for 500 gold.
+	GameManager Forest(string strNick)
+	{
+		GameManager kGame = Lobby(strNick);
+		kGame.UIManager.ShowPanel(UI_PANEL.JEWEL_FOREST_PANEL);
+		GameScreen.Until(() => Shows("TreeGroup/2/Common_JewelTreeItem(Clone)/BotGroupTable/Button"));
+		Assert.Equal("0 / 1", GameScreen.Text("MileageGroup/MileageCountLabel"));
+		GameScreen.Click("TreeGroup/2/Common_JewelTreeItem(Clone)/BotGroupTable/Button");
+		Assert.Equal("Plant this jewel tree?", Message(kGame));
+		Ok(kGame);
+		GameScreen.Until(() => Shows("TreeGroup/2/Common_JewelTreeItem(Clone)/BotGroupTable/CurrencyButton"));
+		Assert.Equal(9500, kGame.NetdataManager.GetCurrency(1));
+		return kGame;
+	}
+
+	[Fact]
+	public void TrainingSlotIsOpenedFilledAndATicketGivesExp()
+	{
+		GameManager kGame = Training("Tina");
 		GameScreen.Click("trainingGrid/0/OpenGroup/TrainingButton");
 		Assert.Equal("Buy training tickets? (VIP 0: 1 of 1 left today)", Message(kGame));
 		Assert.True(UICamera.Click(kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL).GetComponent<PopupPanel2>().buttonRoot.transform.GetChild(0).gameObject));
@@ -210,19 +239,104 @@ public class AccountTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(102).exp == 10);
 	}
 
+	// A fast harvest pays diamonds for the growing jewel and earns a mileage point, which buys a
+	// shining jewel.
 	[Fact]
-	public void JewelTreeIsPlantedForGoldAndOffersAFastHarvest()
+	public void JewelTreeIsPlantedForGoldAndItsFastHarvestEarnsMileage()
 	{
-		GameManager kGame = Lobby("Jade");
+		GameManager kGame = Forest("Jade");
+		Assert.StartsWith("2,0,1,1,", (string)JsonNode.Parse(kServer.Call("EFJewelTreeInfo", strKey))["_list"][1]);
+		// The fast harvest takes taps from three seconds after the planting's answer.
+		UnityHost.RunFrame(3.1f);
+		GameScreen.Click("TreeGroup/2/Common_JewelTreeItem(Clone)/BotGroupTable/CurrencyButton");
+		GameScreen.Until(() => GameScreen.Text("MileageGroup/MileageCountLabel") == "1 / 1");
+		Assert.True(kGame.NetdataManager.GetCurrency(2) < 100);
+		GameScreen.Click("MileageGroup/MileageReceiveButton");
+		GameScreen.Until(() => GameScreen.Text("MileageGroup/MileageCountLabel") == "0 / 1");
+		Assert.Equal("2 / 20", GameScreen.Text("JewelInvenButton/CountLabel"));
+	}
+
+	// A planted tree grows a jewel a minute; its harvest puts it in the jewel stash.
+	[Fact]
+	public void GrownJewelIsHarvestedIntoTheStash()
+	{
+		GameManager kGame = Forest("Hal");
+		kGame.UIManager.HidePanel(UI_PANEL.JEWEL_FOREST_PANEL);
+		UnityHost.RunFrame();
+		Cheat("add_seconds", 61);
 		kGame.UIManager.ShowPanel(UI_PANEL.JEWEL_FOREST_PANEL);
 		GameScreen.Until(() => Shows("TreeGroup/2/Common_JewelTreeItem(Clone)/BotGroupTable/Button"));
-		Assert.Equal("0 / 1", GameScreen.Text("MileageGroup/MileageCountLabel"));
+		Assert.Equal("Harvest 1", GameScreen.Text("TreeGroup/2/Common_JewelTreeItem(Clone)/BotGroupTable/Button/Label"));
 		GameScreen.Click("TreeGroup/2/Common_JewelTreeItem(Clone)/BotGroupTable/Button");
-		Assert.Equal("Plant this jewel tree?", Message(kGame));
+		GameScreen.Until(() => Shows("GainScrollGroup/ScrollView/WrapContent/Common_JewelSimple(Clone)"));
+		Assert.Equal("1 / 20", GameScreen.Text("JewelInvenButton/CountLabel"));
+		Assert.Single(kGame.NetdataManager.GetAccJewelList());
+	}
+
+	[Fact]
+	public void TrainingResultShowsTheExpGainedWhileAway()
+	{
+		GameManager kGame = Training("Ted");
+		Assert.Equal("Every 60 seconds", GameScreen.Text("trainingGrid/0/OpenGroup/descLabel"));
+		kGame.UIManager.HidePanel(UI_PANEL.TRAINING_PANEL);
+		UnityHost.RunFrame();
+		Cheat("add_seconds", 125);
+		kGame.UIManager.ShowPanel(UI_PANEL.TRAINING_PANEL);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TRAINING_RESULT_PANEL) != null);
+		UnityHost.RunFrame();
+		Assert.Equal("Characters trained while you were away: 1", GameScreen.Text("TrainingResultPanel(Clone)/descLabel"));
+		Assert.Equal("EXP +20", GameScreen.Text("TrainingResultListItem(Clone)/expLabel"));
+		Assert.Equal(20, kGame.NetdataManager.GetCharacter(102).exp);
+		GameScreen.Click("TrainingResultPanel(Clone)/CloseButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TRAINING_RESULT_PANEL) == null);
+	}
+
+	[Fact]
+	public void SlotIsUpgradedForDiamondsOnceTheAccountHasItsLevel()
+	{
+		GameManager kGame = Lobby("Uma");
+		kGame.NetdataManager.SetAccount(NJson.Decode<Account>(Cheat("set_account_level", 2).ToJsonString()));
+		kGame.UIManager.ShowPanel(UI_PANEL.TRAINING_PANEL);
+		GameScreen.Until(() => Shows("trainingGrid/0/lockGroup/OpenButton"));
+		GameScreen.Click("trainingGrid/0/lockGroup/OpenButton");
 		Ok(kGame);
-		GameScreen.Until(() => Shows("TreeGroup/2/Common_JewelTreeItem(Clone)/BotGroupTable/CurrencyButton"));
-		Assert.Equal(9500, kGame.NetdataManager.GetCurrency(1));
-		Assert.StartsWith("2,0,1,1,", (string)JsonNode.Parse(kServer.Call("EFJewelTreeInfo", strKey))["_list"][1]);
+		GameScreen.Until(() => Shows("trainingGrid/0/OpenGroup/upgradeButton"));
+		Assert.Equal("Slot Lv. 1", GameScreen.Text("trainingGrid/0/OpenGroup/levelLabel"));
+		GameScreen.Click("trainingGrid/0/OpenGroup/upgradeButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TRAINING_SLOT_UPGRADE_PANEL) != null);
+		Assert.Equal("EXP : 20", GameScreen.Text("TrainingSlotUpgradePanel(Clone)/nextExpLabel"));
+		Assert.Equal("20", GameScreen.Text("TrainingSlotUpgradePanel(Clone)/UpgradeButton/currencyLabel"));
+		GameScreen.Click("TrainingSlotUpgradePanel(Clone)/UpgradeButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TRAINING_SLOT_UPGRADE_PANEL) == null);
+		Assert.Equal("Slot Lv. 2", GameScreen.Text("trainingGrid/0/OpenGroup/levelLabel"));
+		Assert.Equal(80, kGame.NetdataManager.GetCurrency(2));
+	}
+
+	// VIP 0 buys tickets once a day: once the five bought are spent, the server refuses the next
+	// offer's OK with its message.
+	[Fact]
+	public void TicketsBeyondTheDaysBuysAreRefused()
+	{
+		GameManager kGame = Training("Vince");
+		GameScreen.Click("trainingGrid/0/OpenGroup/TrainingButton");
+		Message(kGame);
+		Assert.True(UICamera.Click(kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL).GetComponent<PopupPanel2>().buttonRoot.transform.GetChild(0).gameObject));
+		GameScreen.Until(() => kGame.NetdataManager.GetTrainingTicket() == 5);
+		for (int i = 0; i < 5; ++i)
+		{
+			GameScreen.Click("trainingGrid/0/OpenGroup/TrainingButton");
+			UnityHost.RunFrame();
+		}
+		Assert.Equal(0, kGame.NetdataManager.GetTrainingTicket());
+		GameScreen.Click("trainingGrid/0/OpenGroup/TrainingButton");
+		// The button's press and its click each make the offer.
+		for (int iOffer = 0; iOffer < 3 && Message(kGame).StartsWith("Buy training tickets?"); ++iOffer)
+		{
+			Assert.True(UICamera.Click(kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL).GetComponent<PopupPanel2>().buttonRoot.transform.GetChild(0).gameObject));
+			for (int i = 0; i < 20; ++i)
+				UnityHost.RunFrame();
+		}
+		Assert.Equal("TrainningTicket cannot buy", Message(kGame));
 	}
 
 	[Fact]
