@@ -357,18 +357,6 @@ public class AccountTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
-	public void TutorialStepIsSavedAndTheHelpPopupOpens()
-	{
-		GameManager kGame = Lobby("Tom");
-		Assert.Equal(0, kGame.NetdataManager.GetGuide().step);
-		kGame.TutorialManager.CheckTutorial();
-		GameScreen.Until(() => (int)Account()["guide"]["step"] == 1);
-		GameScreen.Until(() => kGame.NetdataManager.GetGuide().step == 1);
-		kGame.UIManager.ShowHelpPopup((int)HELP_POPUP_TYPE.TRAINING);
-		Assert.Equal("Training_Help_UI_1", GameScreen.Text("UIHelpPopupPanel(Clone)/titleLabel"));
-	}
-
-	[Fact]
 	public void ReviewRewardIsGivenOnce()
 	{
 		GameManager kGame = Lobby("Rita");

@@ -135,6 +135,10 @@ public static class GameScreen
 		NetworkMessenger.Port = NetworkMessenger.WebsocketPort = kServer.iPort.ToString();
 		string strKey;
 		(strKey, kAccount) = kServer.NewPlayer(strNick);
+		// The main tutorial's first step begun and fully skipped, as the README's start does, so no
+		// tutorial covers the lobby.
+		kServer.Call("EFGuideSetStep", strKey, "\"guide\":1");
+		kAccount.guide.step = NJson.Decode<EFGuideFullSkip.Ack>(kServer.Call("EFGuideFullSkip", strKey, "\"guide\":1")).guide;
 		kGame.NetdataManager.SetSessionKey(strKey);
 		kGame.NetdataManager.SetAccount(kAccount);
 		kGame.NetdataManager.SetFriendsList(NJson.Decode<EFFriendsList.Ack>(kServer.Call("EFFriendsList", strKey)));

@@ -3,7 +3,7 @@ using WELVAVEX;
 using Xunit;
 
 /// <summary>
-/// What a new player holds when the lobby opens: the platform's notices shown over it.
+/// What a new player meets in the lobby: the platform's notices, the main tutorial and the help popups.
 /// </summary>
 public class InventoryTests : IClassFixture<SocialServer>
 {
@@ -38,5 +38,76 @@ public class InventoryTests : IClassFixture<SocialServer>
 		{
 			NetworkMessenger.WelmezaSys = strSys;
 		}
+	}
+
+	// A new account at the lobby, whose main tutorial starts once its first quest's story is read.
+	GameManager NewAccountAtTheLobby(string strNick)
+	{
+		Account kAccount;
+		GameManager kGame = GameScreen.Game(kServer, strNick, out kAccount);
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		kGame.NetdataManager.SetCharacterList(NJson.Decode<EFCharacterDetail.Ack>(kServer.Call("EFCharacterDetail", strKey)).characters);
+		// A new account's step, which the fixture's full skip moved on.
+		kServer.Call("EFGuideSetStep", strKey, "\"guide\":0");
+		kGame.NetdataManager.SetGuideStep(0);
+		UnityHost.LoadScene("Lobby_02");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.QUEST_PANEL) != null);
+		for (int i = 0; i < 10 && kGame.UIManager.GetPanel(UI_PANEL.QUEST_PANEL) != null; ++i)
+		{
+			GameScreen.Click("QuestPanel(Clone)/NextButton");
+			GameScreen.Until(() => UnityHost.Find("UIRoot/IndicatorPanel(Clone)/backGround") == null || !UnityHost.Find("UIRoot/IndicatorPanel(Clone)/backGround").activeInHierarchy);
+		}
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TUTORIAL_PANEL) != null);
+		return kGame;
+	}
+
+	// The guide's first step is saved, the mage's lines follow on the back's taps, and the skip goes on
+	// to the arrow on the battle button, which the tutorial lifts above its cover.
+	[Fact]
+	public void TutorialTalksThenPointsAtTheBattleButton()
+	{
+		GameManager kGame = NewAccountAtTheLobby("Tia");
+		Assert.Equal("Mage", GameScreen.Text("TutorialPanel(Clone)/DescGroup/NPCNameLabel"));
+		Assert.Equal("Welcome to town! Heroes gather here before they set out.", GameScreen.Text("TutorialPanel(Clone)/DescGroup/DescLabel"));
+		Assert.Contains("\"guide\":{\"step\":1", kServer.Call("EFAccountData", kGame.NetdataManager.GetSessionKey()));
+		GameScreen.Click("TutorialPanel(Clone)/DescBack");
+		GameScreen.Click("TutorialPanel(Clone)/DescBack");
+		Assert.StartsWith("Goblins still hold the forest road.", GameScreen.Text("TutorialPanel(Clone)/DescGroup/DescLabel"));
+		GameScreen.Click("TutorialPanel(Clone)/DescGroup/SkipButton");
+		Assert.NotNull(UnityHost.Find("UIRoot/TutorialPanel(Clone)/TargetRoot/BattleButton(Clone)"));
+		Assert.False(UnityHost.Find("UIRoot/MainPanel(Clone)/Anchor_BotRight/A_Bottom/RBBtnGroup/BattleButton").activeSelf);
+		Assert.False(UnityHost.Find("UIRoot/TutorialPanel(Clone)/DescGroup").activeSelf);
+	}
+
+	// The full skip asks first, then the server moves the step past the main tutorial and the panel closes.
+	[Fact]
+	public void TutorialFullSkipAsksThenEndsTheMainTutorial()
+	{
+		GameManager kGame = NewAccountAtTheLobby("Theo");
+		GameScreen.Click("TutorialPanel(Clone)/DescGroup/FullSkipButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
+		PopupPanel2 kPopup = kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL).GetComponent<PopupPanel2>();
+		Assert.Equal("Guide FullSkip Warning", kPopup.messageLabel.text);
+		Assert.True(UICamera.Click(kPopup.buttonRoot.transform.GetChild(0).gameObject));
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TUTORIAL_PANEL) == null);
+		Assert.Equal(2, kGame.NetdataManager.GetGuide().step);
+		Assert.Contains("\"guide\":{\"step\":2", kServer.Call("EFAccountData", kGame.NetdataManager.GetSessionKey()));
+	}
+
+	// The immortal temple's help button, from the battle map, opens the help popup with the temple's text.
+	[Fact]
+	public void TempleHelpButtonOpensTheHelpPopup()
+	{
+		Account kAccount;
+		GameManager kGame = GameScreen.Game(kServer, "Hal", out kAccount);
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.BATTLE_MAP_PANEL) != null);
+		GameScreen.Click("ImmortalButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.IMMORTAL_TEMPLE_MAP_PANEL) != null);
+		GameScreen.Click("ImmortalTempleMapPanel(Clone)/HelpButton");
+		Assert.Equal("Immortal temple", GameScreen.Text("UIHelpPopupPanel(Clone)/titleLabel"));
+		Assert.StartsWith("Each floor of the temple", GameScreen.Text("UIHelpPopupPanel(Clone)/descScrollView/descLabel"));
+		GameScreen.Click("UIHelpPopupPanel(Clone)/CloseButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.UIHELP_POPUP_PANEL) == null);
 	}
 }
