@@ -340,23 +340,6 @@ public class AccountTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
-	public void VisitShowsTheOtherPlayersAccountAndSummary()
-	{
-		(string strOther, Account kOther) = kServer.NewPlayer("Vera");
-		GameManager kGame = Lobby("Vic");
-		kGame.UIManager.ShowVisitPanel(kOther.uid);
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.VISIT_PANEL) != null);
-		UnityHost.RunFrame();
-		Assert.Equal("Vera", GameScreen.Text("VisitPanel(Clone)/AccountGroup/nameLabel"));
-		Assert.Equal("1", GameScreen.Text("VisitPanel(Clone)/AccountGroup/levelLabel"));
-		kGame.UIManager.ShowUserSummaryPanel(kOther.uid);
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.USER_SUMMARY_POPUP_PANEL) != null);
-		UnityHost.RunFrame();
-		Assert.Equal("Vera", GameScreen.Text("UserSummaryPopupPanel(Clone)/nickLabel"));
-		Assert.Equal("Lv. 1", GameScreen.Text("UserSummaryPopupPanel(Clone)/levelLabel"));
-	}
-
-	[Fact]
 	public void ReviewRewardIsGivenOnce()
 	{
 		GameManager kGame = Lobby("Rita");

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Object = UnityEngine.Object;
 using WELVAVEX;
 using Xunit;
 
@@ -109,5 +110,35 @@ public class InventoryTests : IClassFixture<SocialServer>
 		Assert.StartsWith("Each floor of the temple", GameScreen.Text("UIHelpPopupPanel(Clone)/descScrollView/descLabel"));
 		GameScreen.Click("UIHelpPopupPanel(Clone)/CloseButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.UIHELP_POPUP_PANEL) == null);
+	}
+
+	// A ranked player's row opens that player's summary; found by nickname on the friends screen, the
+	// player is visited from its row.
+	[Fact]
+	public void RankedPlayersSummaryOpensAndAFoundPlayerIsVisited()
+	{
+		Account kAccount;
+		GameManager kGame = GameScreen.Game(kServer, "Vic", out kAccount);
+		kServer.NewPlayer("Vera");
+		kGame.UIManager.ShowPanel(UI_PANEL.RANKING_PANEL, new BaseUIRelayData(UI_PANEL.RANKING_PANEL, new object[] { "00", "12,0" }));
+		PVPUserListItem kRow = null;
+		GameScreen.Until(() => (kRow = System.Array.Find(Object.FindObjectsOfType<PVPUserListItem>(), x => x.transform.parent.name == "rankWrapContent" && x.topLabel.text == "Vera")) != null);
+		Assert.True(UICamera.Click(kRow.transform.Find("button").gameObject));
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.USER_SUMMARY_POPUP_PANEL) != null);
+		Assert.Equal("Vera", GameScreen.Text("UserSummaryPopupPanel(Clone)/nickLabel"));
+		Assert.Equal("Lv. 1", GameScreen.Text("UserSummaryPopupPanel(Clone)/levelLabel"));
+		GameScreen.Click("UserSummaryPopupPanel(Clone)/closeButton");
+
+		kGame.UIManager.ShowFriendPanel();
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.FRIEND_MAIN_PANEL) != null);
+		GameScreen.Click("FriendMainPanel(Clone)/tabs/2");
+		GameScreen.Find("requestGroup/findInput").GetComponent<UIInput>().value = "Vera";
+		GameScreen.Click("requestGroup/findButton");
+		GameScreen.Until(() => GameObject.Find("recommendGrid/FriendRecommendItem(Clone)/nameLabel") != null && GameScreen.Text("recommendGrid/FriendRecommendItem(Clone)/nameLabel") == "Vera");
+		GameScreen.Click("FriendRecommendItem(Clone)/visitButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.VISIT_PANEL) != null);
+		UnityHost.RunFrame();
+		Assert.Equal("Vera", GameScreen.Text("VisitPanel(Clone)/AccountGroup/nameLabel"));
+		Assert.Equal("1", GameScreen.Text("VisitPanel(Clone)/AccountGroup/levelLabel"));
 	}
 }
