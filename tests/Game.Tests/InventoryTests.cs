@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using WELVAVEX;
@@ -41,17 +43,24 @@ public class InventoryTests : IClassFixture<SocialServer>
 		}
 	}
 
-	// A new account at the lobby, whose main tutorial starts once its first quest's story is read.
-	GameManager NewAccountAtTheLobby(string strNick)
+	// A new player's lobby scene with its characters.
+	GameManager Lobby(string strNick)
 	{
 		Account kAccount;
 		GameManager kGame = GameScreen.Game(kServer, strNick, out kAccount);
-		string strKey = kGame.NetdataManager.GetSessionKey();
-		kGame.NetdataManager.SetCharacterList(NJson.Decode<EFCharacterDetail.Ack>(kServer.Call("EFCharacterDetail", strKey)).characters);
-		// A new account's step, which the fixture's full skip moved on.
-		kServer.Call("EFGuideSetStep", strKey, "\"guide\":0");
-		kGame.NetdataManager.SetGuideStep(0);
+		kGame.NetdataManager.SetCharacterList(NJson.Decode<EFCharacterDetail.Ack>(kServer.Call("EFCharacterDetail", kGame.NetdataManager.GetSessionKey())).characters);
 		UnityHost.LoadScene("Lobby_02");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null);
+		return kGame;
+	}
+
+	// A new account at the lobby, whose main tutorial starts once its first quest's story is read.
+	GameManager NewAccountAtTheLobby(string strNick)
+	{
+		GameManager kGame = Lobby(strNick);
+		// A new account's step, which the fixture's full skip moved on.
+		kServer.Call("EFGuideSetStep", kGame.NetdataManager.GetSessionKey(), "\"guide\":0");
+		kGame.NetdataManager.SetGuideStep(0);
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.QUEST_PANEL) != null);
 		for (int i = 0; i < 10 && kGame.UIManager.GetPanel(UI_PANEL.QUEST_PANEL) != null; ++i)
 		{
@@ -140,5 +149,59 @@ public class InventoryTests : IClassFixture<SocialServer>
 		UnityHost.RunFrame();
 		Assert.Equal("Vera", GameScreen.Text("VisitPanel(Clone)/AccountGroup/nameLabel"));
 		Assert.Equal("1", GameScreen.Text("VisitPanel(Clone)/AccountGroup/levelLabel"));
+	}
+
+	// A first stage cleared in an earlier battle levels the account up at the lobby's check; the survey
+	// prompt comes with the level-up panel, and its button opens the survey's page and closes it.
+	[Fact]
+	public void FirstLevelUpBringsTheSurveyPrompt()
+	{
+		Account kAccount;
+		GameManager kGame = GameScreen.Game(kServer, "Sue", out kAccount);
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		JsonNode kStart = JsonNode.Parse(kServer.Call("EFDungeonGameStart", strKey, "\"stageIdx\":10101,\"team\":{\"slots\":[{\"charGrp\":101}]}"));
+		string strDeaths = string.Join(",", kStart["_monsters"].AsArray().Select(m => "\"1," + m.ToString().Split(',')[1] + ",101,0\""));
+		JsonNode kEnd = JsonNode.Parse(kServer.Call("EFDungeonGameEnd", strKey, "\"gameKey\":" + kStart["gameKey"] + ",\"endType\":0,\"death\":[" + strDeaths + "],\"slots\":[{\"charGrp\":101,\"hp\":100}]"));
+		// What the battle's end does with the account's exp, then the lobby's check on entering.
+		kGame.GamedataManager.UpdateAccExp(0, (int)kEnd["accountExp"]);
+		kGame.GamedataManager.CheckAccLevelUp();
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SERVEY_POPUP_PANEL) != null);
+		Assert.Equal("Account Lv. 2", GameScreen.Text("AccountLevelUpPanel(Clone)/levelLabel"));
+		Assert.Equal("Take the survey", GameScreen.Text("ServeyPopupPanel(Clone)/okButton/okButtonLabel"));
+		Assert.StartsWith("Tell us what you think", GameScreen.Text("ServeyPopupPanel(Clone)/descLable"));
+		GameScreen.Click("ServeyPopupPanel(Clone)/okButton");
+		Assert.Contains("http://127.0.0.1/survey", UnityHost.OpenedURLs);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SERVEY_POPUP_PANEL) == null);
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.ACCOUNT_LEVELUP_PANEL));
+	}
+
+	// The lobby's play-games button signs in through the platform: signed out, its list stays shut;
+	// with the platform's session open, it opens its leaderboard, achievements and quests buttons.
+	[Fact]
+	public void PlayGamesListOpensOnlyWhenSignedIn()
+	{
+		Lobby("Gus");
+		DradevoSessionManager.Logout(new LDSystem.LDAction<SessionState, DradevoException>((state, exception) => { }));
+		GameObject goQuests = UnityHost.Find("UIRoot/MainPanel(Clone)/GooglePlayButton/GooglePlayList/QuestsButton");
+		GameScreen.Until(() => !goQuests.activeSelf && !DradevoSessionManager.isOpened());
+		GameScreen.Click("MainPanel(Clone)/GooglePlayButton");
+		for (int i = 0; i < 5; ++i)
+			UnityHost.RunFrame();
+		Assert.False(goQuests.activeSelf);
+
+		bool bOpen = false;
+		DradevoSessionManager.Login(AuthType.NONE, new LDSystem.LDAction<SessionState, DradevoException>((state, exception) => bOpen = true));
+		GameScreen.Until(() => bOpen);
+		try
+		{
+			GameScreen.Click("MainPanel(Clone)/GooglePlayButton");
+			GameScreen.Until(() => goQuests.activeSelf);
+			Assert.True(UnityHost.Find("UIRoot/MainPanel(Clone)/GooglePlayButton/GooglePlayList/LeaderboardButton").activeSelf);
+		}
+		finally
+		{
+			DradevoSessionManager.Logout(new LDSystem.LDAction<SessionState, DradevoException>((state, exception) => { }));
+			GameScreen.Until(() => !DradevoSessionManager.isOpened());
+		}
 	}
 }
