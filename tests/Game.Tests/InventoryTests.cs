@@ -72,7 +72,7 @@ public class InventoryTests : IClassFixture<SocialServer>
 	}
 
 	// The guide's first step is saved, the mage's lines follow on the back's taps, and the skip goes on
-	// to the arrow on the battle button, which the tutorial lifts above its cover.
+	// to the arrow on the battle button, which the tutorial lifts above its cover and passes the tap to.
 	[Fact]
 	public void TutorialTalksThenPointsAtTheBattleButton()
 	{
@@ -87,6 +87,10 @@ public class InventoryTests : IClassFixture<SocialServer>
 		Assert.NotNull(UnityHost.Find("UIRoot/TutorialPanel(Clone)/TargetRoot/BattleButton(Clone)"));
 		Assert.False(UnityHost.Find("UIRoot/MainPanel(Clone)/Anchor_BotRight/A_Bottom/RBBtnGroup/BattleButton").activeSelf);
 		Assert.False(UnityHost.Find("UIRoot/TutorialPanel(Clone)/DescGroup").activeSelf);
+		// The arrowed button taps the battle button; the tutorial stays over the page it opens.
+		GameScreen.Click("TargetRoot/BattleButton(Clone)");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.BATTLE_MAP_PANEL) != null);
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.TUTORIAL_PANEL));
 	}
 
 	// The full skip asks first, then the server moves the step past the main tutorial and the panel closes.
