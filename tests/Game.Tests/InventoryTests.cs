@@ -156,7 +156,7 @@ public class InventoryTests : IClassFixture<SocialServer>
 	}
 
 	// A first stage cleared in an earlier battle levels the account up at the lobby's check; the survey
-	// prompt comes with the level-up panel, and its button opens the survey's page and closes it.
+	// prompt follows the level-up panel, and its button opens the survey's page and closes it.
 	[Fact]
 	public void FirstLevelUpBringsTheSurveyPrompt()
 	{
@@ -169,14 +169,15 @@ public class InventoryTests : IClassFixture<SocialServer>
 		// What the battle's end does with the account's exp, then the lobby's check on entering.
 		kGame.GamedataManager.UpdateAccExp(0, (int)kEnd["accountExp"]);
 		kGame.GamedataManager.CheckAccLevelUp();
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SERVEY_POPUP_PANEL) != null);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.ACCOUNT_LEVELUP_PANEL) != null);
 		Assert.Equal("Account Lv. 2", GameScreen.Text("AccountLevelUpPanel(Clone)/levelLabel"));
+		GameScreen.Click("AccountLevelUpPanel(Clone)/okButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SERVEY_POPUP_PANEL) != null);
 		Assert.Equal("Take the survey", GameScreen.Text("ServeyPopupPanel(Clone)/okButton/okButtonLabel"));
 		Assert.StartsWith("Tell us what you think", GameScreen.Text("ServeyPopupPanel(Clone)/descLable"));
 		GameScreen.Click("ServeyPopupPanel(Clone)/okButton");
 		Assert.Contains("http://127.0.0.1/survey", UnityHost.OpenedURLs);
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SERVEY_POPUP_PANEL) == null);
-		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.ACCOUNT_LEVELUP_PANEL));
 	}
 
 	// The lobby's play-games button signs in through the platform: signed out, its list stays shut;
