@@ -267,6 +267,10 @@ public partial class NetDataManager
 		if (kVip != null)
 		{
 			netData.kAccount.vip = kVip;
+			foreach (KeyValuePair<string, Account.Limit.Count> kv in kVip.limits ?? new Dictionary<string, Account.Limit.Count>())
+			{
+				netData.dicCategoryLimit[int.Parse(kv.Key)] = kv.Value;
+			}
 		}
 	}
 

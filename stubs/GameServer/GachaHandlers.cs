@@ -138,7 +138,7 @@ namespace GameServer
 			kCall.kAck["pickCount"] = kPlayer.iSoulBoxPicks;
 			kCall.kAck["gains"] = kGains;
 			kCall.kAck["asset"] = kAsset;
-			kCall.kAck["vip"] = kPlayer.VipNode();
+			kCall.kAck["vip"] = kPlayer.VipNode(kTables);
 		}
 
 		static Dictionary<string, string> RunningWeek(Tables kTables)

@@ -55,6 +55,23 @@ namespace GameServer
 			return new JsonObject { ["grade"] = iVipGrade, ["points"] = iVipPoints };
 		}
 
+		// The VIP item with what is left today of each shop category used today.
+		public JsonObject VipNode(Tables kTables)
+		{
+			JsonObject kLimits = new JsonObject();
+			BoughtToday(0);
+			foreach (long lKey in dicBoughtToday.Keys)
+			{
+				if (lKey > 0)
+				{
+					kLimits[lKey.ToString()] = Shop.LimitNode(Math.Min(Shop.LeftToday(kTables, this, (int)lKey), int.MaxValue - 1));
+				}
+			}
+			JsonObject kNode = VipNode();
+			kNode["limits"] = kLimits;
+			return kNode;
+		}
+
 		// Adds VIP points; the grade is the highest VIP row whose Acc_Exp they reach.
 		public void AddVipPoints(Tables kTables, int iPoints)
 		{
@@ -94,6 +111,9 @@ namespace GameServer
 	// Table rules shared by the shop handlers.
 	public static class Shop
 	{
+		// The currency type of a spirit in Box rows (Value names its Spirit ID).
+		const int Spirit = 13;
+
 		public static int Int(Dictionary<string, string> dicRow, string strColumn)
 		{
 			string strValue;
@@ -254,8 +274,22 @@ namespace GameServer
 			for (int i = 0; i < Math.Max(1, Int(dicGoods, "Count_Max")); ++i)
 			{
 				Dictionary<string, string> dicDrawn = Draw(ltBox, kRandom);
+				if (Int(dicDrawn, "Type") == Spirit)
+				{
+					GrantSpirit(kTables, kPlayer, kReward, Long(dicDrawn, "Value"));
+					continue;
+				}
 				Grant(kPlayer, kReward, Int(dicDrawn, "Type"), Long(dicDrawn, "Value"), Int(dicDrawn, "Count"));
 			}
+		}
+
+		// A new spirit of a Spirit row's ID at level 1, kept with the player's spirits.
+		public static void GrantSpirit(Tables kTables, Player kPlayer, JsonObject kReward, long lSpiritID)
+		{
+			Dictionary<string, string> dicSpirit = kTables.Find("Table_Spirit", "Spirit", "ID", lSpiritID.ToString());
+			JsonObject kSpirit = kPlayer.NewSpirit(Int(dicSpirit, "Group"), Int(dicSpirit, "Grade"), Int(dicSpirit, "Awake_Slot"));
+			kPlayer.dicSpirits[(long)kSpirit["gid"]] = kSpirit;
+			kReward["spirit"].AsArray().Add(kSpirit.DeepClone());
 		}
 
 		// One row picked with the weights of its Rate column.

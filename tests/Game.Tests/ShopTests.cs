@@ -185,19 +185,19 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal(100, kGame.NetdataManager.GetAccDiamond());
 	}
 
-	// The weekly gacha's slots marked received.
-	static int Received()
+	// The weekly gacha's slots marked received (a panel closed before may still be about).
+	static int Received(GameManager kGame)
 	{
 		int iCount = 0;
 		for (int i = 1; i <= 10; ++i)
 		{
-			iCount += UnityHost.Find("UIRoot/WeeklyGachaPanel(Clone)/Board/Received" + i).activeSelf ? 1 : 0;
+			iCount += kGame.UIManager.GetPanel(UI_PANEL.WEEKLY_GACHA_PANEL).transform.Find("Board/Received" + i).gameObject.activeSelf ? 1 : 0;
 		}
 		return iCount;
 	}
 
 	[Fact]
-	public void WeeklyGachaGivesADailyFreeDrawOfOneOfTheBoxsGoods()
+	public void WeeklyGachaGivesADailyFreeDrawThenDrawsForDiamonds()
 	{
 		GameManager kGame = Lobby("Alchemist");
 		// The button shows once the week's box arrived.
@@ -205,8 +205,53 @@ public class ShopTests : IClassFixture<SocialServer>
 		Open(kGame, "RM_Grid/WeeklyGachaButton", UI_PANEL.WEEKLY_GACHA_PANEL);
 		GameScreen.Click("WeeklyGachaPanel(Clone)/VIPFreeOpenButton");
 		// The focus runs round the board and stops on the drawn goods.
-		GameScreen.Until(() => Received() == 1 && kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) == null);
+		GameScreen.Until(() => Received(kGame) == 1 && kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) == null);
 		Assert.Equal("0 / 10", GameScreen.Text("WeeklyGachaPanel(Clone)/GaugeLabel"));
-		Assert.Equal(1, kGame.NetdataManager.GetNetData().WeeklyGachaList.FindAll(x => x.sold == 1).Count);
+		Assert.Single(kGame.NetdataManager.GetNetData().WeeklyGachaList.FindAll(x => x.sold == 1));
+
+		// The day's free draw is spent: opened again, the panel offers the paid draw.
+		GameScreen.Click("TopRightGrid/HomeButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.WEEKLY_GACHA_PANEL) == null);
+		Open(kGame, "RM_Grid/WeeklyGachaButton", UI_PANEL.WEEKLY_GACHA_PANEL);
+		Transform kPanel = kGame.UIManager.GetPanel(UI_PANEL.WEEKLY_GACHA_PANEL).transform;
+		Assert.False(kPanel.Find("VIPFreeOpenButton").gameObject.activeSelf);
+		Assert.Equal("50", kPanel.Find("OpenButton/OpenButtonLabel").GetComponent<UILabel>().text);
+		long lDiamonds = kGame.NetdataManager.GetAccDiamond();
+		Assert.True(UICamera.Click(kPanel.Find("OpenButton").gameObject));
+		GameScreen.Until(() => Received(kGame) == 2 && kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) == null);
+		Assert.Equal(1, kGame.NetdataManager.GetNetData().WeeklyGachaGauge);
+		Assert.True(kGame.NetdataManager.GetAccDiamond() <= lDiamonds - 50 + 20);
+	}
+
+	[Fact]
+	public void TheSpiritGateSummonsASpiritForDiamondsAndTurnsItsCard()
+	{
+		kServer.NewPlayer("Keeper");
+		GameManager kGame = Lobby("Summoner");
+		Open(kGame, "RM_Grid/BattleButton", UI_PANEL.BATTLE_MAP_PANEL);
+		Open(kGame, "SpiritSanctumButton", UI_PANEL.SPIRIT_SANCTUM_MAP_PANEL);
+		Open(kGame, "SpiritSanctumMapPanel(Clone)/SpiritLuckyBoxButton", UI_PANEL.SPIRIT_LUCKY_BOX_PANEL);
+		Assert.Equal("Summon 10 spirits", GameScreen.Text("MultiBuyButton/MultiBuyLabel"));
+		Assert.Equal("450", GameScreen.Text("MultiBuyButton/MultiBuyCostLabel"));
+		GameScreen.Click("SpiritLuckyBoxPanel(Clone)/BuyGroup/BuyButton");
+		Assert.Equal("Spend 50 diamonds on the spirit gate?", Message(kGame));
+		GameScreen.Click("buttonRoot/Common_CurrencyButton(Clone)");
+		// The gate's effect plays, the card turns and the spirit's showcase opens over it.
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SPIRIT_GET_DIRECTION_PANEL) != null);
+		string strSpirit = GameScreen.Text("SpiritLuckyBoxResultPanel(Clone)/ScrollView/Grid/0/frontGroup/nameLabel");
+		Assert.Contains(strSpirit, new[] { "Ember", "Blaze", "Breeze", "Gale" });
+		Assert.Equal(strSpirit, GameScreen.Text("spiritCardRoot/Common_SpiritBig(Clone)/frontGroup/nameLabel"));
+		Assert.Equal(50, kGame.NetdataManager.GetAccDiamond());
+		// The showcase closes once it played; then the result can close.
+		GameScreen.Until(() =>
+		{
+			GameObject goClose = GameObject.Find("SpiritGetDirectionPanel(Clone)/closeButton");
+			if (goClose != null)
+				UICamera.Click(goClose);
+			return kGame.UIManager.GetPanel(UI_PANEL.SPIRIT_GET_DIRECTION_PANEL) == null;
+		});
+		GameScreen.Until(() => GameObject.Find("SpiritLuckyBoxResultPanel(Clone)/ShowCloseButton") != null);
+		GameScreen.Click("SpiritLuckyBoxResultPanel(Clone)/ShowCloseButton");
+		Assert.True(GameScreen.Find("SpiritLuckyBoxPanel(Clone)/BuyGroup").activeSelf);
 	}
 }

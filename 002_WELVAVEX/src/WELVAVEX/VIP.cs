@@ -6,6 +6,8 @@ namespace WELVAVEX
 		{
 			public int grade;
 			public int points;
+			// What is left today of the daily allowances used, by shop category.
+			public System.Collections.Generic.Dictionary<string, Account.Limit.Count> limits = new System.Collections.Generic.Dictionary<string, Account.Limit.Count>();
 		}
 	}
 }
