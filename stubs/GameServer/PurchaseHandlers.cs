@@ -65,7 +65,7 @@ namespace GameServer
 			kCall.kAck["recvGift"] = 0;
 			kCall.kAck["basic"] = kBasic;
 			kCall.kAck["benefit"] = Shop.NewReward();
-			kCall.kAck["vip"] = kPlayer.VipNode();
+			kCall.kAck["vip"] = kPlayer.VipNode(kCall.kWorld.kTables);
 			kCall.kAck["limit"] = iLeft == int.MaxValue ? null : Shop.LimitNode(iLeft);
 		}
 
@@ -129,7 +129,7 @@ namespace GameServer
 			JsonObject kDays;
 			kPlayer.Change(22, -1, out kDays);
 			kPlayer.AddBoughtToday(2, 1);
-			kCall.kAck["item"] = kPlayer.VipNode();
+			kCall.kAck["item"] = kPlayer.VipNode(kCall.kWorld.kTables);
 			kCall.kAck["rewards"] = kRewards;
 		}
 

@@ -72,7 +72,7 @@ namespace GameServer
 			kCall.kAck["asset"] = kAsset;
 			kCall.kAck["endDate"] = kList.kEndDate.ToString(Wire.TimeFormat);
 			kCall.kAck["goodsList"] = GoodsNodes(kList);
-			kCall.kAck["vip"] = kPlayer.VipNode();
+			kCall.kAck["vip"] = kPlayer.VipNode(kCall.kWorld.kTables);
 		}
 
 		// Opens the next slot of the category: the Goods row of category 26 whose Kind is the
@@ -170,7 +170,7 @@ namespace GameServer
 			kCall.kAck["evt"] = null;
 			kCall.kAck["basic"] = Shop.NewReward();
 			kCall.kAck["gains"] = kGains;
-			kCall.kAck["vip"] = kCall.kPlayer.VipNode();
+			kCall.kAck["vip"] = kCall.kPlayer.VipNode(kCall.kWorld.kTables);
 			kCall.kAck["asset"] = kAsset;
 			kCall.kAck["boxOpen"] = Wire.Now();
 		}
@@ -216,7 +216,7 @@ namespace GameServer
 			JsonObject kReward = Shop.NewReward();
 			Shop.Grant(kPlayer, kReward, Shop.Int(dicGoods, "Kind"), 0, iGold);
 			kCall.kAck["idx"] = kCall.Int("idx");
-			kCall.kAck["vip"] = kPlayer.VipNode();
+			kCall.kAck["vip"] = kPlayer.VipNode(kCall.kWorld.kTables);
 			kCall.kAck["asset"] = kAsset;
 			kCall.kAck["reward"] = kReward;
 		}
@@ -284,7 +284,7 @@ namespace GameServer
 			{
 				kCall.kAck["dgIdx"] = kCall.Int("dgIdx");
 				kCall.kAck["addCount"] = 1;
-				kCall.kAck["vip"] = kCall.kPlayer.VipNode();
+				kCall.kAck["vip"] = kCall.kPlayer.VipNode(kCall.kWorld.kTables);
 				kCall.kAck["asset"] = kAsset;
 			}
 		}

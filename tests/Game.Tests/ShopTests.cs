@@ -1,6 +1,7 @@
 using System.Text.RegularExpressions;
 using UnityEngine;
 using WELVAVEX;
+using Welmeza.Billing;
 using Xunit;
 
 /// <summary>
@@ -177,10 +178,10 @@ public class ShopTests : IClassFixture<SocialServer>
 		// The jewel's summoning plays, then the result panel holds one hidden card.
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.LUCKY_BOX_RESULT_PANEL) != null
 			&& kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) == null);
-		Assert.Equal("Touch_to_open", GameScreen.Text("LuckyBoxResultPanel(Clone)/DescLabel"));
+		Assert.Equal("Touch a card to open it", GameScreen.Text("LuckyBoxResultPanel(Clone)/DescLabel"));
 		GameScreen.Click("ResultRoot/LuckyBoxResultItem(Clone)");
 		GameScreen.Until(() => GameObject.Find("ResultItemRoot/Common_Item(Clone)") != null);
-		Assert.Equal("Touch_to_next_step", GameScreen.Text("LuckyBoxResultPanel(Clone)/DescLabel"));
+		Assert.Equal("Touch to go on", GameScreen.Text("LuckyBoxResultPanel(Clone)/DescLabel"));
 		Assert.Equal("Free Diamond Box", strBox);
 		Assert.Equal(100, kGame.NetdataManager.GetAccDiamond());
 	}
@@ -196,6 +197,18 @@ public class ShopTests : IClassFixture<SocialServer>
 		return iCount;
 	}
 
+	// Once the draw's answer came, the focus runs round the board (by game time) and stops on the
+	// drawn goods.
+	static void Spin(GameManager kGame, int iReceived)
+	{
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) != null);
+		for (int i = 0; i < 2000 && (Received(kGame) != iReceived || kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) != null); ++i)
+		{
+			UnityHost.RunFrame(0.05f);
+		}
+		Assert.Equal(iReceived, Received(kGame));
+	}
+
 	[Fact]
 	public void WeeklyGachaGivesADailyFreeDrawThenDrawsForDiamonds()
 	{
@@ -204,8 +217,7 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => UnityHost.Find("UIRoot/MainPanel(Clone)/RMBtnGroup/RM_Grid/WeeklyGachaButton").activeInHierarchy);
 		Open(kGame, "RM_Grid/WeeklyGachaButton", UI_PANEL.WEEKLY_GACHA_PANEL);
 		GameScreen.Click("WeeklyGachaPanel(Clone)/VIPFreeOpenButton");
-		// The focus runs round the board and stops on the drawn goods.
-		GameScreen.Until(() => Received(kGame) == 1 && kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) == null);
+		Spin(kGame, 1);
 		Assert.Equal("0 / 10", GameScreen.Text("WeeklyGachaPanel(Clone)/GaugeLabel"));
 		Assert.Single(kGame.NetdataManager.GetNetData().WeeklyGachaList.FindAll(x => x.sold == 1));
 
@@ -218,18 +230,25 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal("50", kPanel.Find("OpenButton/OpenButtonLabel").GetComponent<UILabel>().text);
 		long lDiamonds = kGame.NetdataManager.GetAccDiamond();
 		Assert.True(UICamera.Click(kPanel.Find("OpenButton").gameObject));
-		GameScreen.Until(() => Received(kGame) == 2 && kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) == null);
+		Spin(kGame, 2);
 		Assert.Equal(1, kGame.NetdataManager.GetNetData().WeeklyGachaGauge);
 		Assert.True(kGame.NetdataManager.GetAccDiamond() <= lDiamonds - 50 + 20);
+	}
+
+	// A new player at the spirit sanctum's map, from the battle map, with a rival there.
+	GameManager SanctumMap(string strNick)
+	{
+		kServer.NewPlayer(strNick + "Rival");
+		GameManager kGame = Lobby(strNick);
+		Open(kGame, "RM_Grid/BattleButton", UI_PANEL.BATTLE_MAP_PANEL);
+		Open(kGame, "SpiritSanctumButton", UI_PANEL.SPIRIT_SANCTUM_MAP_PANEL);
+		return kGame;
 	}
 
 	[Fact]
 	public void TheSpiritGateSummonsASpiritForDiamondsAndTurnsItsCard()
 	{
-		kServer.NewPlayer("Keeper");
-		GameManager kGame = Lobby("Summoner");
-		Open(kGame, "RM_Grid/BattleButton", UI_PANEL.BATTLE_MAP_PANEL);
-		Open(kGame, "SpiritSanctumButton", UI_PANEL.SPIRIT_SANCTUM_MAP_PANEL);
+		GameManager kGame = SanctumMap("Summoner");
 		Open(kGame, "SpiritSanctumMapPanel(Clone)/SpiritLuckyBoxButton", UI_PANEL.SPIRIT_LUCKY_BOX_PANEL);
 		Assert.Equal("Summon 10 spirits", GameScreen.Text("MultiBuyButton/MultiBuyLabel"));
 		Assert.Equal("450", GameScreen.Text("MultiBuyButton/MultiBuyCostLabel"));
@@ -253,5 +272,75 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => GameObject.Find("SpiritLuckyBoxResultPanel(Clone)/ShowCloseButton") != null);
 		GameScreen.Click("SpiritLuckyBoxResultPanel(Clone)/ShowCloseButton");
 		Assert.True(GameScreen.Find("SpiritLuckyBoxPanel(Clone)/BuyGroup").activeSelf);
+	}
+
+	[Fact]
+	public void SanctumTicketsAreBoughtForDiamondsUpToWhatMayBeHeld()
+	{
+		GameManager kGame = SanctumMap("Pilgrim");
+		// The account bar holds the sanctum's ticket in the energy slot; its button opens the ticket shop.
+		GameScreen.Until(() => GameScreen.Text("AssetPanel(Clone)/titleGroup/titleLabel") == "Spirit Sanctum");
+		Open(kGame, "energyGroup/energyButton", UI_PANEL.SANCTUN_TICKET_SHOP_PANEL);
+		Assert.Equal("5 left", GameScreen.Text("SanctumTicketShopPanel(Clone)/leftCountLabel"));
+		Assert.Equal("20", GameScreen.Text("SanctumTicketShopPanel(Clone)/currencyCountLabel"));
+		GameScreen.Click("SanctumTicketShopPanel(Clone)/buyButton");
+		GameScreen.Until(() => Shown("energyCountLabel") == "1" && Shown("diaCountLabel") == "80");
+		Assert.Equal("+1", GameScreen.Text("SanctumTicketShopPanel(Clone)/buyEffGroup/buyEffCountLabel"));
+		// One ticket may be held (FixC SPIRIT_SANCTUM_MAX_HAVE_COUNT).
+		GameScreen.Click("SanctumTicketShopPanel(Clone)/buyButton");
+		// The message waits for the shop to close.
+		GameScreen.Click("SanctumTicketShopPanel(Clone)/closeButton");
+		Assert.Equal("Sanctum Reset Ticket Limit", Message(kGame));
+		Assert.Equal(80, kGame.NetdataManager.GetAccDiamond());
+	}
+
+	[Fact]
+	public void ThePeriodPassPaidInTheStoreGivesItsDiamondsOnceADay()
+	{
+		GameManager kGame = Lobby("Subscriber");
+		// The store's billing starts as the login starts it.
+		DradevoInAppManager.StartSetup(DradevoUser.Instance.LocalUser.userKey.ToString(),
+			new LDSystem.LDAction<bool, DradevoException>((bSuccess, kError) => kGame.IsInAppInitSucceed = bSuccess));
+		GameScreen.Until(() => kGame.IsInAppInitSucceed);
+		Open(kGame, "RM_Grid/BlessButton", UI_PANEL.SHOP_PERIOD_PANEL);
+		Assert.Equal("Monthly Pass", GameScreen.Text("ShopPeriodPanel(Clone)/nameLabel"));
+		// Only this test's own call makes the store answer paid.
+		DradevoInAppRequest.TestPaymentKey = "receipt-of-subscriber";
+		try
+		{
+			GameScreen.Click("ShopPeriodPanel(Clone)/buyButton");
+			GameScreen.Until(() => kGame.NetdataManager.GetLeftCountDiaPeriodDays() == 30);
+		}
+		finally
+		{
+			DradevoInAppRequest.TestPaymentKey = null;
+		}
+		// The pass's points raise the VIP grade.
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.VIP_LEVELUP_PANEL) != null);
+		Assert.Equal("VIP 3", GameScreen.Text("VIPLevelUpPanel(Clone)/gradeNameLabel"));
+		GameScreen.Click("VIPLevelUpPanel(Clone)/okButton");
+		GameScreen.Click("ShopPeriodPanel(Clone)/closeButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SHOP_PERIOD_PANEL) == null);
+		Open(kGame, "RM_Grid/BlessButton", UI_PANEL.SHOP_PERIOD_PANEL);
+		// Opened again it offers the day's diamonds (the days left shown as the game counts them).
+		Transform kPanel = kGame.UIManager.GetPanel(UI_PANEL.SHOP_PERIOD_PANEL).transform;
+		Assert.Equal("31d ", kPanel.Find("currencyDescLabel").GetComponent<UILabel>().text);
+		Assert.True(UICamera.Click(kPanel.Find("buyButton").gameObject));
+		GameScreen.Until(() => kGame.NetdataManager.GetAccDiamond() == 150);
+		Assert.Contains("Not_Available_Anymore", kServer.Call("EFVipPeriodReward", kGame.NetdataManager.GetSessionKey()));
+	}
+
+	[Fact]
+	public void LuckyBoxHelpTellsTheBoxsRulesAndTheCharactersItsMileageGives()
+	{
+		GameManager kGame = Lobby("Reader");
+		Open(kGame, "RM_Grid/LuckyShopButton", UI_PANEL.LUCKY_BOX_PANEL);
+		Open(kGame, "LuckyBoxPanel(Clone)/HelpButton", UI_PANEL.UIHELP_POPUP_PANEL);
+		Assert.Equal("Diamond box", GameScreen.Text("UIHelpPopupPanel(Clone)/titleLabel"));
+		GameScreen.Click("UIHelpPopupPanel(Clone)/CloseButton");
+		Open(kGame, "LuckyBoxPanel(Clone)/MileageListButton", UI_PANEL.LUCKYBOX_CHARACTER_HELP_POPUP_PANEL);
+		Assert.Equal("A character is certain after 1 draws", GameScreen.Text("LuckyBoxCharacterHelpPopupPanel(Clone)/DescLabel"));
+		Assert.Equal(3, GameScreen.Find("LuckyBoxCharacterHelpPopupPanel(Clone)/ScrollView/WrapContent").transform.childCount);
+		Assert.Equal("Knight", GameScreen.Text("WrapContent/Common_Item(Clone)/itemNameLabel"));
 	}
 }
