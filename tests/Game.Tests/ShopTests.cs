@@ -12,8 +12,9 @@ public class ShopTests : IClassFixture<SocialServer>
 {
 	readonly SocialServer kServer;
 
-	// A new player in the lobby scene, its main panel open.
-	GameManager Lobby(string strNick)
+	// A new player in the lobby scene, its main panel open; with bEvents, the events read first as
+	// the login reads them (from the CDN and the server).
+	GameManager Lobby(string strNick, bool bEvents = false)
 	{
 		Account kAccount;
 		GameManager kGame = GameScreen.Game(kServer, strNick, out kAccount);
@@ -32,6 +33,13 @@ public class ShopTests : IClassFixture<SocialServer>
 		DradevoSessionManager.Login(AuthType.NONE, new LDSystem.LDAction<SessionState, DradevoException>((state, exception) =>
 			DradevoSessionManager.GetProfile(new LDSystem.LDAction<bool, DradevoException>((bSuccess, profileException) => bSignedIn = bSuccess))));
 		GameScreen.Until(() => bSignedIn);
+		if (bEvents)
+		{
+			kGame.EventManager.eventData = NJson.Decode<Event>(System.IO.File.ReadAllText(
+				System.IO.Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Event", "event.1.json")));
+			kGame.EventManager.EventListReq();
+			GameScreen.Until(() => kGame.EventManager.GetCurFundEvent() != null);
+		}
 		UnityHost.LoadScene("Lobby_02");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null);
 		return kGame;
@@ -294,14 +302,19 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal(80, kGame.NetdataManager.GetAccDiamond());
 	}
 
+	// The store's billing starts as the login starts it.
+	static void StartBilling(GameManager kGame)
+	{
+		DradevoInAppManager.StartSetup(DradevoUser.Instance.LocalUser.userKey.ToString(),
+			new LDSystem.LDAction<bool, DradevoException>((bSuccess, kError) => kGame.IsInAppInitSucceed = bSuccess));
+		GameScreen.Until(() => kGame.IsInAppInitSucceed);
+	}
+
 	[Fact]
 	public void ThePeriodPassPaidInTheStoreGivesItsDiamondsOnceADay()
 	{
 		GameManager kGame = Lobby("Subscriber");
-		// The store's billing starts as the login starts it.
-		DradevoInAppManager.StartSetup(DradevoUser.Instance.LocalUser.userKey.ToString(),
-			new LDSystem.LDAction<bool, DradevoException>((bSuccess, kError) => kGame.IsInAppInitSucceed = bSuccess));
-		GameScreen.Until(() => kGame.IsInAppInitSucceed);
+		StartBilling(kGame);
 		Open(kGame, "RM_Grid/BlessButton", UI_PANEL.SHOP_PERIOD_PANEL);
 		Assert.Equal("Monthly Pass", GameScreen.Text("ShopPeriodPanel(Clone)/nameLabel"));
 		// Only this test's own call makes the store answer paid.
@@ -342,5 +355,40 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal("A character is certain after 1 draws", GameScreen.Text("LuckyBoxCharacterHelpPopupPanel(Clone)/DescLabel"));
 		Assert.Equal(3, GameScreen.Find("LuckyBoxCharacterHelpPopupPanel(Clone)/ScrollView/WrapContent").transform.childCount);
 		Assert.Equal("Knight", GameScreen.Text("WrapContent/Common_Item(Clone)/itemNameLabel"));
+	}
+
+	[Fact]
+	public void TheFundPaidInTheStoreGivesItsJoiningReward()
+	{
+		GameManager kGame = Lobby("Investor", true);
+		StartBilling(kGame);
+		Open(kGame, "LT_Grid/FundButton", UI_PANEL.EVENT_MAIN_PAENL);
+		GameScreen.Until(() => GameObject.Find("EventInfoFund/nonBuyGroup/BuyButton") != null);
+		GameScreen.Click("EventInfoFund/nonBuyGroup/BuyButton");
+		Assert.Equal("Join the fund? It is open up to level 1.", Message(kGame));
+		string strSession = kGame.NetdataManager.GetSessionKey();
+		// Only this test's own call makes the store answer paid.
+		DradevoInAppRequest.TestPaymentKey = "receipt-of-investor";
+		try
+		{
+			GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+			GameScreen.Until(() => NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strSession)).account.funds.ContainsKey("1601"));
+		}
+		finally
+		{
+			DradevoInAppRequest.TestPaymentKey = null;
+		}
+		// The account as the next login reads it holds the fund; tapped again, the fund's entry
+		// offers its joining reward.
+		kGame.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strSession)).account);
+		Transform kMain = kGame.UIManager.GetPanel(UI_PANEL.EVENT_MAIN_PAENL).transform;
+		Assert.True(UICamera.Click(System.Array.Find(kMain.GetComponentsInChildren<EventMainListItem>(), x => x.eventItem.uiType == 6).gameObject));
+		GameScreen.Until(() => kMain.GetComponentInChildren<EventInfoFund>() != null
+			&& kMain.GetComponentInChildren<EventInfoFund>().transform.Find("buyGroup").gameObject.activeSelf);
+		Transform kFund = kMain.GetComponentInChildren<EventInfoFund>().transform;
+		long lDiamonds = kGame.NetdataManager.GetAccDiamond();
+		Assert.True(UICamera.Click(kFund.Find("buyGroup/buyScrollView/buyGrid").GetChild(0).Find("rewardGroup/rewardButton").gameObject));
+		GameScreen.Until(() => kGame.NetdataManager.GetAccDiamond() == lDiamonds + 100);
+		Assert.Equal(1, kGame.NetdataManager.GetFundValue(1601));
 	}
 }
