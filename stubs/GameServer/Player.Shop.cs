@@ -55,16 +55,18 @@ namespace GameServer
 			return new JsonObject { ["grade"] = iVipGrade, ["points"] = iVipPoints };
 		}
 
-		// The VIP item with what is left today of each shop category used today.
+		// The VIP item with what is left today of each shop category used today (the client reads
+		// its daily allowances from it; tower entries, kept under minus the stage, are not sent).
 		public JsonObject VipNode(Tables kTables)
 		{
 			JsonObject kLimits = new JsonObject();
+			// A new day forgets yesterday's purchases first.
 			BoughtToday(0);
 			foreach (long lKey in dicBoughtToday.Keys)
 			{
 				if (lKey > 0)
 				{
-					kLimits[lKey.ToString()] = Shop.LimitNode(Math.Min(Shop.LeftToday(kTables, this, (int)lKey), int.MaxValue - 1));
+					kLimits[lKey.ToString()] = Shop.LimitNode(Shop.LeftToday(kTables, this, (int)lKey));
 				}
 			}
 			JsonObject kNode = VipNode();

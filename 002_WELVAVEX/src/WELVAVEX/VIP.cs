@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace WELVAVEX
 {
 	public class VIP
@@ -7,7 +9,7 @@ namespace WELVAVEX
 			public int grade;
 			public int points;
 			// What is left today of the daily allowances used, by shop category.
-			public System.Collections.Generic.Dictionary<string, Account.Limit.Count> limits = new System.Collections.Generic.Dictionary<string, Account.Limit.Count>();
+			public Dictionary<string, Account.Limit.Count> limits = new Dictionary<string, Account.Limit.Count>();
 		}
 	}
 }
