@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace WELVAVEX
 {
 	public class VIP
@@ -6,6 +8,8 @@ namespace WELVAVEX
 		{
 			public int grade;
 			public int points;
+			// What is left today of the daily allowances used, by shop category.
+			public Dictionary<string, Account.Limit.Count> limits = new Dictionary<string, Account.Limit.Count>();
 		}
 	}
 }
