@@ -248,7 +248,7 @@ public class ShopTests : IClassFixture<SocialServer>
 	{
 		kServer.NewPlayer(strNick + "Rival");
 		GameManager kGame = Lobby(strNick);
-		Open(kGame, "RM_Grid/BattleButton", UI_PANEL.BATTLE_MAP_PANEL);
+		Open(kGame, "RBBtnGroup/BattleButton", UI_PANEL.BATTLE_MAP_PANEL);
 		Open(kGame, "SpiritSanctumButton", UI_PANEL.SPIRIT_SANCTUM_MAP_PANEL);
 		return kGame;
 	}
