@@ -170,7 +170,7 @@ public class InventoryTests : IClassFixture<SocialServer>
 		kGame.GamedataManager.UpdateAccExp(0, (int)kEnd["accountExp"]);
 		kGame.GamedataManager.CheckAccLevelUp();
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.ACCOUNT_LEVELUP_PANEL) != null);
-		Assert.Equal("Account Lv. 2", GameScreen.Text("AccountLevelUpPanel(Clone)/levelLabel"));
+		Assert.Equal("Lv.2", GameScreen.Text("AccountLevelUpPanel(Clone)/levelLabel"));
 		GameScreen.Click("AccountLevelUpPanel(Clone)/okButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SERVEY_POPUP_PANEL) != null);
 		Assert.Equal("Take the survey", GameScreen.Text("ServeyPopupPanel(Clone)/okButton/okButtonLabel"));
