@@ -1,0 +1,86 @@
+using System;
+using UnityEngine;
+using WELVAVEX;
+using Xunit;
+
+/// <summary>
+/// The dungeon modes that fight from the battle map: the immortal temple's link run, the heroes
+/// battle and the spirit sanctum, against the server stand-in.
+/// </summary>
+public class DungeonModeTests : IClassFixture<SocialServer>
+{
+	readonly SocialServer kServer;
+
+	public DungeonModeTests(SocialServer kServer)
+	{
+		this.kServer = kServer;
+	}
+
+	static GameManager BattleMap(SocialServer kServer, string strNick)
+	{
+		GameManager kGame = ModeTests.Lobby(kServer, strNick);
+		kGame.NetdataManager.SetServerTime(DateTime.Now);
+		kGame.NetworkManager.TowerJoinDateUpdate();
+		GameScreen.Until(() => kGame.NetdataManager.GetResetDate() == DateTime.Today);
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.BATTLE_MAP_PANEL) != null);
+		return kGame;
+	}
+
+
+
+	// The lobby scene, whose state the heroes battle's panel tells of its groups, and the battle map.
+	static GameManager LobbyMap(SocialServer kServer, string strNick)
+	{
+		GameManager kGame = ModeTests.Lobby(kServer, strNick);
+		UnityHost.LoadScene("Lobby_02");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null);
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		return kGame;
+	}
+
+	// The loading's frames up to the battle's panel in its stage's scene.
+	static void Loaded(GameManager kGame, string strScene)
+	{
+		for (int i = 0; i < 1000 && !(Application.loadedLevelName == strScene && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null); ++i)
+		{
+			UnityHost.RunFrame(0.1f);
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL));
+	}
+
+	// The popup's OK once it says strMessage.
+	static void Ok(string strMessage)
+	{
+		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == strMessage);
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+	}
+
+	[Fact]
+	public void HeroesBattleStageClearedShowsItsVictoryAndUsesAnEntry()
+	{
+		GameManager kGame = LobbyMap(kServer, "Challenger");
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		GameScreen.Click("HeroesBattleButton");
+		Assert.Equal("Entries left today: 3", GameScreen.Text("HeroesBattleMainPanel(Clone)/countLabel"));
+		Assert.Equal("Today's challenger: Orc Chief", GameScreen.Text("HeroesBattleMainPanel(Clone)/CharacterName"));
+		GameScreen.Click("ListGroup/0");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
+		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		Ok("Level Warning");
+		Loaded(kGame, "stage_forest");
+		Assert.Equal("Orc Chief", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
+		foreach (int iGid in kGame.GamedataManager.GetMonsterInfoList().Values)
+			kGame.GamedataManager.AddDeathInfo(iGid, 101, 0, 0);
+		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+		Assert.Equal("Victory", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
+		// The clear used one of the day's entries and kept its stars.
+		System.Text.Json.Nodes.JsonNode kRecord = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFSTDungeonInfo", kGame.NetdataManager.GetSessionKey()))["stDungeons"];
+		Assert.Equal(2, (int)kRecord["count"]);
+		Assert.Equal(3, (int)kRecord["stages"]["311101"]["stars"]);
+	}
+}
