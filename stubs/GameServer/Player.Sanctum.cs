@@ -1,6 +1,6 @@
 // Stands in for the game server: a player's spirit sanctum ladder: the opponents of its four
 // positions, each with the result of the player's battle against it and whether its reward box was
-// taken.
+// taken (a won or lost position has been fought).
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -17,5 +17,7 @@ namespace GameServer
 	public partial class Player
 	{
 		public List<SanctumSlot> ltSanctum;
+		// The position of the battle under way.
+		public int iSanctumPos;
 	}
 }

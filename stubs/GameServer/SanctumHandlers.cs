@@ -1,7 +1,9 @@
 // Stands in for the game server: the spirit sanctum. Its ladder holds four positions, each an
 // opponent from the other named players, nearest in level first (a player stands in several
-// positions when fewer are there). The position to fight is the first not won; a reset ticket
-// (currency 33) draws a new ladder.
+// positions when fewer are there). The position to fight is the first not yet fought; a reset
+// ticket (currency 33) draws a new ladder. A battle starts against that position's opponent and
+// its defence team; it ends as a win when every one of the opponent's characters died, else as a
+// loss, and either way the position is fought.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -13,6 +15,9 @@ namespace GameServer
 		const int Positions = 4;
 		const int ResetTicket = 33;
 		const int TicketReset = 1;
+		const int Won = 1;
+		const int Lost = 2;
+		const string NotOpen = "Not_Available_Anymore";
 
 		public static void EFSanctumList(Call kCall)
 		{
@@ -58,22 +63,11 @@ namespace GameServer
 			for (int i = 0; i < kPlayer.ltSanctum.Count; ++i)
 			{
 				SanctumSlot kSlot = kPlayer.ltSanctum[i];
-				Player kOpponent;
-				kCall.kWorld.dicPlayers.TryGetValue(kSlot.lUid, out kOpponent);
-				if (iPos == 0 && kSlot.iWin != 1)
+				if (iPos == 0 && kSlot.iWin == 0)
 				{
 					iPos = i + 1;
 				}
-				kList[(i + 1).ToString()] = new JsonObject
-				{
-					["uid"] = kSlot.lUid,
-					["nick"] = kOpponent == null ? "0" : kOpponent.strNick,
-					["level"] = kOpponent == null ? 0 : kOpponent.iLevel,
-					["bWin"] = kSlot.iWin,
-					["historyKey"] = kSlot.strHistoryKey,
-					["reward"] = kSlot.iReward,
-					["delegatee"] = kOpponent == null ? new JsonObject() : kOpponent.kDelegatee.DeepClone(),
-				};
+				kList[(i + 1).ToString()] = Info(kCall.kWorld, kSlot);
 			}
 			kCall.kAck["pos"] = iPos;
 			kCall.kAck["listInfo"] = kList;
@@ -87,6 +81,67 @@ namespace GameServer
 			{
 				kCall.kAck["asset"] = kAsset;
 			}
+		}
+
+		public static void EFSanctumStart(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			int iPos = kPlayer.ltSanctum == null ? -1 : kPlayer.ltSanctum.FindIndex(k => k.iWin == 0);
+			Player kOpponent;
+			if (iPos < 0 || kPlayer.ltSanctum[iPos].lUid != kCall.Long("opUid") || !kCall.kWorld.dicPlayers.TryGetValue(kCall.Long("opUid"), out kOpponent))
+			{
+				kCall.Fail(NotOpen);
+				return;
+			}
+			kPlayer.ltTeam = StageHandlers.TeamOf(kCall);
+			JsonObject kTeam = PvPHandlers.Team(kOpponent, kOpponent.kPvPTeam);
+			kCall.kAck["gameKey"] = kPlayer.StartGame(kCall.kWorld.kTables, kCall.Long("stageIdx"));
+			// The opponent's characters are the ones to fall, by their gids.
+			foreach (JsonNode kSlot in kTeam["slots"].AsArray())
+			{
+				kPlayer.setGameMonsters.Add((int)kSlot["gid"]);
+			}
+			kPlayer.iSanctumPos = iPos;
+			kCall.kAck["accountExp"] = 0;
+			kCall.kAck["_monsters"] = new JsonArray();
+			kCall.kAck["buffs"] = new JsonObject();
+			kCall.kAck["energy"] = StageHandlers.EnergyNode(kPlayer);
+			kCall.kAck["random"] = StageHandlers.RandomNode();
+			kCall.kAck["opponent"] = kTeam;
+		}
+
+		public static void EFSanctumEnd(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			int iStars;
+			if (!kPlayer.EndGame(kCall, out iStars))
+			{
+				kCall.Fail(NotOpen);
+				return;
+			}
+			SanctumSlot kSlot = kPlayer.ltSanctum[kPlayer.iSanctumPos];
+			kSlot.iWin = iStars > 0 ? Won : Lost;
+			kSlot.strHistoryKey = kCall.Long("gameKey").ToString();
+			kCall.kAck["info"] = Info(kCall.kWorld, kSlot);
+			kCall.kAck["rewards"] = Shop.NewReward();
+			kCall.kAck["accountExp"] = kPlayer.lExp;
+		}
+
+		// A position of the ladder as the list shows it; "0" for an opponent no longer there.
+		static JsonObject Info(World kWorld, SanctumSlot kSlot)
+		{
+			Player kOpponent;
+			kWorld.dicPlayers.TryGetValue(kSlot.lUid, out kOpponent);
+			return new JsonObject
+			{
+				["uid"] = kSlot.lUid,
+				["nick"] = kOpponent == null ? "0" : kOpponent.strNick,
+				["level"] = kOpponent == null ? 0 : kOpponent.iLevel,
+				["bWin"] = kSlot.iWin,
+				["historyKey"] = kSlot.strHistoryKey,
+				["reward"] = kSlot.iReward,
+				["delegatee"] = kOpponent == null ? new JsonObject() : kOpponent.kDelegatee.DeepClone(),
+			};
 		}
 	}
 }

@@ -53,7 +53,7 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 	// The popup's OK once it says strMessage.
 	static void Ok(string strMessage)
 	{
-		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == strMessage);
+		GameScreen.Until(() => GameObject.Find("PopupPanel(Clone)") != null && GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == strMessage);
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
 	}
 
@@ -82,5 +82,33 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		System.Text.Json.Nodes.JsonNode kRecord = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFSTDungeonInfo", kGame.NetdataManager.GetSessionKey()))["stDungeons"];
 		Assert.Equal(2, (int)kRecord["count"]);
 		Assert.Equal(3, (int)kRecord["stages"]["311101"]["stars"]);
+	}
+
+	[Fact]
+	public void SpiritSanctumBattleWonShowsItsVictoryAndMovesToTheNextPosition()
+	{
+		kServer.NewPlayer("Keeper");
+		GameManager kGame = BattleMap(kServer, "Pilgrim");
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		GameScreen.Click("SpiritSanctumButton");
+		GameScreen.Until(() => GameObject.Find("StageGroup/1/1") != null);
+		GameScreen.Click("StageGroup/1/1");
+		string strNick = kGame.GamedataManager.GetSpiritSanctumLickAck().opponent.nick;
+		Assert.Equal(strNick, GameScreen.Text("SpiritSanctumReadyPanel(Clone)/OtherGroup/nameLabel"));
+		GameScreen.Click("SpiritSanctumReadyPanel(Clone)/ReadyButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		Loaded(kGame, "stage_pvp");
+		Assert.Equal("Sanctum Guard 1", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
+		foreach (Opponent.Character kSlot in kGame.GamedataManager.GetSpiritSanctumLickAck().opponent.teams.slots)
+			kGame.GamedataManager.AddDeathInfo(kSlot.gid, 101, 0, 0);
+		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+		Assert.Equal("Victory", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
+		// The first position is won; the second is the one to fight.
+		System.Text.Json.Nodes.JsonNode kList = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFSanctumList", kGame.NetdataManager.GetSessionKey()));
+		Assert.Equal(1, (int)kList["listInfo"]["1"]["bWin"]);
+		Assert.Equal(2, (int)kList["pos"]);
 	}
 }
