@@ -1,29 +1,245 @@
-// Stands in for the game server: the immortal temple ranking. This server keeps no temple runs, so
-// every player has reached no floor (idx 0) and places follow level, then the oldest account.
+// Stands in for the game server: the immortal temple. A temple (attribute) is open on the days its
+// DailyStage rows of type 5 name (its stage's StageOrder); a run starts there once a day (and on
+// as many temples a day as the VIP grade's Immortal_Count), from the
+// first floor or a floor up to its best (the jump asked), or again after a retry bought
+// (goods category 28, as many a day as the VIP grade allows), or resumes a run under way. The run
+// is endless: each floor (link) sends the temple's mobs (ImmotalTempleMob rows of the attribute),
+// a floor's level its number up to MaxLevel and from EliteFloor on as elites (grade 4); a floor is
+// cleared when all its mobs died. The run ends when the team falls: the floors cleared and the time
+// are kept as the temple's best when higher (or as high and sooner), and the player is placed among
+// the server's players by their best floor, then time.
+using System;
+using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
 namespace GameServer
 {
 	public static class ImmortalHandlers
 	{
+		const string NotOpen = "Not_Available_Anymore";
+		const string NoEntries = "Not_Enough_Count";
+		const string NotEnough = "Not_Enough_Capital";
+		const string TempleDungeon = "1101";
+		const string TempleType = "5";
+		const int RetryCategory = 28;
+		const int MaxLevel = 3;
+		const int EliteFloor = 3;
+
 		public static void EFImmortalRank(Call kCall)
 		{
+			JsonObject kPlace = Place(kCall.kWorld, kCall.kPlayer);
+			kCall.kAck["count"] = kPlace;
+			kCall.kAck["rate"] = kPlace.DeepClone();
+		}
+
+		public static void EFImmortalGameStart(Call kCall)
+		{
 			Player kPlayer = kCall.kPlayer;
+			Tables kTables = kCall.kWorld.kTables;
+			Dictionary<string, string> dicStage = kTables.Find("Table_GameData", "StageInfo", "StageID", kCall.Long("stageIdx").ToString());
+			int iAttribute = dicStage == null ? 0 : int.Parse(dicStage["StageOrder"]);
+			if (dicStage == null || dicStage["DungeonID"] != TempleDungeon || !OpenToday(kTables, iAttribute))
+			{
+				kCall.Fail(NotOpen);
+				return;
+			}
+			ImmortalRun kRun = kPlayer.Immortal(iAttribute);
+			bool bToday = kRun.kJoinDate >= DateTime.Today;
+			bool bResume = bToday && kCall.Int("resume") == 1 && kRun.iState == ImmortalRun.Playing;
+			bool bRetry = bToday && kCall.Int("retry") == 1 && kRun.iState == ImmortalRun.Retry;
+			int iRunsToday = 0;
+			foreach (ImmortalRun kOther in kPlayer.dicImmortal.Values)
+			{
+				iRunsToday += kOther.kJoinDate >= DateTime.Today ? 1 : 0;
+			}
+			if (!bResume && !bRetry && (bToday || iRunsToday >= Shop.Int(kPlayer.VipRow(kTables), "Immortal_Count")))
+			{
+				kCall.Fail(NoEntries);
+				return;
+			}
+			if (!bResume)
+			{
+				// A jump (startIdx) starts past floors the temple's best has already passed.
+				kRun.iFloor = kCall.Int("startIdx") > 0 && kCall.Int("startIdx") <= kRun.iMaxLvl ? kCall.Int("startIdx") : 0;
+				kRun.kStart = DateTime.Now;
+				kRun.kJoinDate = DateTime.Now;
+				kRun.iState = ImmortalRun.Playing;
+			}
+			kRun.setFloorMonsters.Clear();
+			kPlayer.iImmortalAttribute = iAttribute;
+			kPlayer.ltTeam = StageHandlers.TeamOf(kCall);
+			JsonArray ltSlots = new JsonArray();
+			foreach (int iCharGrp in kPlayer.ltTeam)
+			{
+				ltSlots.Add(new JsonObject { ["charGrp"] = iCharGrp, ["health"] = 1, ["mana"] = 0, ["skills"] = new JsonArray(), ["coolTime"] = new JsonObject() });
+			}
+			kCall.kAck["gameKey"] = kPlayer.StartGame(kTables, long.Parse(dicStage["StageID"]));
+			kCall.kAck["resume"] = bResume ? 1 : 0;
+			kCall.kAck["attribute"] = iAttribute;
+			kCall.kAck["startIdx"] = kRun.iFloor;
+			kCall.kAck["joinDate"] = kRun.kJoinDate.ToString(Wire.TimeFormat);
+			kCall.kAck["lapTime"] = (int)(DateTime.Now - kRun.kStart).TotalSeconds;
+			kCall.kAck["slots"] = ltSlots;
+			kCall.kAck["accountExp"] = 0;
+			kCall.kAck["_monsters"] = new JsonArray();
+			kCall.kAck["buffs"] = new JsonObject();
+			kCall.kAck["energy"] = StageHandlers.EnergyNode(kPlayer);
+			kCall.kAck["random"] = StageHandlers.RandomNode();
+		}
+
+		// The next floor: the open floor, if any, must be cleared first.
+		public static void EFImmortalLinkStart(Call kCall)
+		{
+			ImmortalRun kRun = Running(kCall);
+			if (kRun == null)
+			{
+				return;
+			}
+			if (kRun.setFloorMonsters.Count > 0)
+			{
+				if (!Dead(kCall).IsSupersetOf(kRun.setFloorMonsters))
+				{
+					kCall.Fail(NotOpen);
+					return;
+				}
+				kRun.iFloor += 1;
+			}
+			int iLevel = Math.Min(kRun.iFloor + 1, MaxLevel);
+			int iGrade = kRun.iFloor + 1 >= EliteFloor ? 4 : 1;
+			JsonArray ltMons = new JsonArray();
+			kRun.setFloorMonsters.Clear();
+			foreach (Dictionary<string, string> dicMob in kCall.kWorld.kTables.Rows("Table_GameData", "ImmotalTempleMob"))
+			{
+				if (dicMob["Attribute"] == kRun.iAttribute.ToString())
+				{
+					int iGid = kRun.iFloor * 100 + kRun.setFloorMonsters.Count + 1;
+					kRun.setFloorMonsters.Add(iGid);
+					ltMons.Add(new JsonObject { ["idx"] = long.Parse(dicMob["Index"]), ["gid"] = iGid, ["grade"] = iGrade });
+				}
+			}
+			kCall.kAck["bEndLink"] = 0;
+			kCall.kAck["clearBuff"] = 0;
+			kCall.kAck["buffs"] = new JsonObject();
+			kCall.kAck["link"] = new JsonObject { ["grade"] = kRun.iFloor, ["level"] = iLevel, ["clearBuff"] = 0, ["rewards"] = new JsonArray(), ["mons"] = ltMons };
+			kCall.kAck["mons"] = new JsonObject();
+		}
+
+		// The run's end: the floors cleared, the temple's best and the player's place.
+		public static void EFImmortalGameEnd(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			ImmortalRun kRun = Running(kCall);
+			if (kRun == null)
+			{
+				return;
+			}
+			kPlayer.lGameKey = 0;
+			if (kRun.setFloorMonsters.Count > 0 && Dead(kCall).IsSupersetOf(kRun.setFloorMonsters))
+			{
+				kRun.iFloor += 1;
+			}
+			kRun.setFloorMonsters.Clear();
+			int iBefore = (int)Place(kCall.kWorld, kPlayer)["ranking"];
+			int iLapTime = (int)(DateTime.Now - kRun.kStart).TotalSeconds;
+			if (kRun.iFloor > kRun.iMaxLvl || (kRun.iFloor == kRun.iMaxLvl && iLapTime < kRun.iLapTime))
+			{
+				kRun.iMaxLvl = kRun.iFloor;
+				kRun.iLapTime = iLapTime;
+			}
+			kRun.iState = ImmortalRun.End;
+			int iRanking = (int)Place(kCall.kWorld, kPlayer)["ranking"];
+			kCall.kAck["stage"] = kRun.Node();
+			kCall.kAck["rewards"] = Shop.NewReward();
+			kCall.kAck["maxLink"] = kRun.iFloor;
+			kCall.kAck["lapTime"] = iLapTime;
+			kCall.kAck["ranking"] = iRanking;
+			kCall.kAck["change"] = Math.Max(0, iBefore - iRanking);
+			kCall.kAck["energy"] = StageHandlers.EnergyNode(kPlayer);
+			kCall.kAck["accountExp"] = kPlayer.lExp;
+		}
+
+		// A retry of today's ended run, for the category's goods while the VIP grade allows more.
+		public static void EFImmortalGameRetry(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			Tables kTables = kCall.kWorld.kTables;
+			Dictionary<string, string> dicStage = kTables.Find("Table_GameData", "StageInfo", "StageID", kCall.Long("stageIdx").ToString());
+			if (dicStage == null || dicStage["DungeonID"] != TempleDungeon)
+			{
+				kCall.Fail(NotOpen);
+				return;
+			}
+			ImmortalRun kRun = kPlayer.Immortal(int.Parse(dicStage["StageOrder"]));
+			List<Dictionary<string, string>> ltGoods = Shop.GoodsOf(kTables, RetryCategory);
+			if (kRun.kJoinDate < DateTime.Today || kRun.iState != ImmortalRun.End || kRun.iRetry >= Shop.DailyAllowance(kTables, kPlayer, RetryCategory) || ltGoods.Count == 0)
+			{
+				kCall.Fail(NoEntries);
+				return;
+			}
+			JsonObject kAsset;
+			if (!kPlayer.Change(Shop.Int(ltGoods[0], "Currency"), -Shop.Int(ltGoods[0], "Price_Min"), out kAsset))
+			{
+				kCall.Fail(NotEnough);
+				return;
+			}
+			kRun.iRetry += 1;
+			kRun.iState = ImmortalRun.Retry;
+			kCall.kAck["retry"] = kRun.iRetry;
+			kCall.kAck["asset"] = kAsset;
+		}
+
+		// The run under way of the request's temple and game; null (and the call failed) when none.
+		static ImmortalRun Running(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			if (kPlayer.lGameKey == 0 || kCall.Long("gameKey") != kPlayer.lGameKey || kCall.Int("attribute") != kPlayer.iImmortalAttribute)
+			{
+				kCall.Fail(NotOpen);
+				return null;
+			}
+			return kPlayer.Immortal(kPlayer.iImmortalAttribute);
+		}
+
+		// The gids of the monsters the request reports dead ("idx,gid,...").
+		static HashSet<int> Dead(Call kCall)
+		{
+			HashSet<int> setDead = new HashSet<int>();
+			if (kCall.kReq["death"] is JsonArray ltDeaths)
+			{
+				foreach (JsonNode kDeath in ltDeaths)
+				{
+					setDead.Add(int.Parse(kDeath.ToString().Split(',')[1]));
+				}
+			}
+			return setDead;
+		}
+
+		static bool OpenToday(Tables kTables, int iAttribute)
+		{
+			string strToday = ((int)DateTime.Today.DayOfWeek).ToString();
+			return kTables.Rows("Table_GameData", "DailyStage").Exists(r => r["Type"] == TempleType && r["Value"] == TempleDungeon && r["Attribute"] == iAttribute.ToString() && r["Available_Day"] == strToday);
+		}
+
+		// The player's best floor among the server's named players: higher floors first, then the
+		// sooner, then the older account.
+		static JsonObject Place(World kWorld, Player kPlayer)
+		{
+			(int iBest, int iTime) = kPlayer.ImmortalBest();
 			int iTotal = 0, iAbove = 0;
-			foreach (Player kOther in kCall.kWorld.dicPlayers.Values)
+			foreach (Player kOther in kWorld.dicPlayers.Values)
 			{
 				if (kOther.strNick.Length == 0)
 				{
 					continue;
 				}
 				iTotal++;
-				if (kOther.iLevel > kPlayer.iLevel || (kOther.iLevel == kPlayer.iLevel && kOther.lUid < kPlayer.lUid))
+				(int iOtherBest, int iOtherTime) = kOther.ImmortalBest();
+				if (kOther != kPlayer && (iOtherBest > iBest || (iOtherBest == iBest && (iOtherTime < iTime || (iOtherTime == iTime && kOther.lUid < kPlayer.lUid)))))
 				{
 					iAbove++;
 				}
 			}
-			kCall.kAck["count"] = new JsonObject { ["idx"] = 0, ["total"] = iTotal, ["ranking"] = iAbove + 1 };
-			kCall.kAck["rate"] = new JsonObject { ["idx"] = 0, ["total"] = iTotal, ["ranking"] = iAbove + 1 };
+			return new JsonObject { ["idx"] = iBest, ["total"] = iTotal, ["ranking"] = iAbove + 1 };
 		}
 	}
 }

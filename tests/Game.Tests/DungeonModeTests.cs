@@ -111,4 +111,30 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		Assert.Equal(1, (int)kList["listInfo"]["1"]["bWin"]);
 		Assert.Equal(2, (int)kList["pos"]);
 	}
+
+	[Fact]
+	public void ImmortalTempleRunEndsWithTheFloorsClearedAndThePlace()
+	{
+		GameManager kGame = BattleMap(kServer, "Ascetic");
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		GameScreen.Click("ImmortalButton");
+		GameScreen.Click("ImmortalTempleMapPanel(Clone)/enterButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		Ok("Level Warning");
+		Loaded(kGame, "stage_temple");
+		// The first floor's mobs come from the server; all fall, then the team.
+		GameScreen.Until(() => kGame.GamedataManager.GetImmortalLink() != null && kGame.GamedataManager.GetImmortalLink().mons.Count > 0);
+		foreach (EFImmortalLinkStart.Ack.Link.Monster kMon in kGame.GamedataManager.GetImmortalLink().mons)
+			kGame.GamedataManager.AddDeathInfo(kMon.gid, 101, 0, 0);
+		((APP_STATE_GAME)kGame.AppStateManager.GetAppStateBase()).GB.OnAllTeamDie();
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+		Assert.Equal("Clear", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
+		Assert.Contains("Floor 1", GameScreen.Text("ResultPanel(Clone)/RecordGroup/FinalStepLabel"));
+		Assert.Contains("Floor 1", GameScreen.Text("ResultPanel(Clone)/RecordGroup/TopRecordLabel"));
+		Assert.Contains("New record", GameScreen.Text("ResultPanel(Clone)/RecordGroup/RenewalGroup/RenewalLabel"));
+		// Today's run of the temple is spent; a second start is refused.
+		Assert.Contains("Not_Enough_Count", kServer.Call("EFImmortalGameStart", kGame.NetdataManager.GetSessionKey(), "\"stageIdx\":" + kGame.GamedataManager.GetLastSelectDungeonStageData().StageData.StageID));
+	}
 }

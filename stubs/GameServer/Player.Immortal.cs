@@ -1,0 +1,78 @@
+// Stands in for the game server: a player's immortal temple runs, one per temple (attribute): the
+// day's run with its state, the floor reached and its time, the retries bought today, and the best
+// floor and time ever.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public class ImmortalRun
+	{
+		public const int Playing = 1;
+		public const int End = 3;
+		public const int Retry = 6;
+
+		public int iAttribute;
+		public int iState;
+		public int iRetry;
+		public int iMaxLvl;
+		public int iLapTime;
+		public DateTime kJoinDate;
+		// The floors cleared in the run under way, the monsters of its open floor and its start.
+		public int iFloor;
+		public HashSet<int> setFloorMonsters = new HashSet<int>();
+		public DateTime kStart;
+
+		// As Account.Immortal.
+		public JsonObject Node()
+		{
+			return new JsonObject
+			{
+				["attribute"] = iAttribute,
+				["state"] = iState,
+				["retry"] = iRetry,
+				["maxLvl"] = iMaxLvl,
+				["lapTime"] = iLapTime,
+				["joinDate"] = kJoinDate.ToString(Wire.TimeFormat),
+			};
+		}
+	}
+
+	public partial class Player
+	{
+		public Dictionary<int, ImmortalRun> dicImmortal = new Dictionary<int, ImmortalRun>();
+		// The temple of the run under way.
+		public int iImmortalAttribute;
+
+		public ImmortalRun Immortal(int iAttribute)
+		{
+			ImmortalRun kRun;
+			if (!dicImmortal.TryGetValue(iAttribute, out kRun))
+			{
+				kRun = new ImmortalRun { iAttribute = iAttribute };
+				dicImmortal[iAttribute] = kRun;
+			}
+			if (kRun.kJoinDate < DateTime.Today)
+			{
+				kRun.iRetry = 0;
+			}
+			return kRun;
+		}
+
+		// The best floor over every temple, and the time it took.
+		public (int, int) ImmortalBest()
+		{
+			int iBest = 0, iTime = 0;
+			foreach (ImmortalRun kRun in dicImmortal.Values)
+			{
+				if (kRun.iMaxLvl > iBest || (kRun.iMaxLvl == iBest && kRun.iLapTime < iTime))
+				{
+					iBest = kRun.iMaxLvl;
+					iTime = kRun.iLapTime;
+				}
+			}
+			return (iBest, iTime);
+		}
+	}
+}
