@@ -46,7 +46,8 @@ namespace GameServer
 			ImmortalRun kRun = kPlayer.Immortal(iAttribute);
 			bool bToday = kRun.kJoinDate >= DateTime.Today;
 			bool bResume = bToday && kCall.Int("resume") == 1 && kRun.iState == ImmortalRun.Playing;
-			bool bRetry = bToday && kCall.Int("retry") == 1 && kRun.iState == ImmortalRun.Retry;
+			// A retry bought is the next start's, whether or not the request says so.
+			bool bRetry = bToday && kRun.iState == ImmortalRun.Retry;
 			int iRunsToday = 0;
 			foreach (ImmortalRun kOther in kPlayer.dicImmortal.Values)
 			{

@@ -113,7 +113,7 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
-	public void ImmortalTempleRunEndsWithTheFloorsClearedAndThePlace()
+	public void ImmortalTempleRunEndsWithTheFloorsClearedAndThePlaceThenARetryIsBought()
 	{
 		GameManager kGame = BattleMap(kServer, "Ascetic");
 		NetworkMessenger.CDNPort = kServer.iPort.ToString();
@@ -136,5 +136,27 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		Assert.Contains("New record", GameScreen.Text("ResultPanel(Clone)/RecordGroup/RenewalGroup/RenewalLabel"));
 		// Today's run of the temple is spent; a second start is refused.
 		Assert.Contains("Not_Enough_Count", kServer.Call("EFImmortalGameStart", kGame.NetdataManager.GetSessionKey(), "\"stageIdx\":" + kGame.GamedataManager.GetLastSelectDungeonStageData().StageData.StageID));
+
+		// Back at the temple, a retry is bought for diamonds and the run starts again.
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/ExitButton").activeInHierarchy);
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/ExitButton");
+		for (int i = 0; i < 1000 && !(Application.loadedLevelName == "Lobby_02" && kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null); ++i)
+		{
+			UnityHost.RunFrame(0.1f);
+			System.Threading.Thread.Sleep(1);
+		}
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		GameScreen.Click("ImmortalButton");
+		Assert.Equal("Retry", GameScreen.Text("ImmortalTempleMapPanel(Clone)/enterButton/Label"));
+		GameScreen.Click("ImmortalTempleMapPanel(Clone)/enterButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		Ok("Level Warning");
+		// The buy prompt's OK is its price button.
+		GameScreen.Until(() => GameObject.Find("PopupPanel(Clone)") != null && GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "IT Retry");
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
+		Loaded(kGame, "stage_temple");
+		Assert.Equal(80, kGame.NetdataManager.GetCurrency(2));
 	}
 }
