@@ -1,7 +1,7 @@
 // Stands in for the game server: the rankings of the ranking screen, computed from the players'
 // state when asked. A player's value is the sum of its characters' grades (type 12, character
-// evolution) or the gold it holds (13); for the other player rankings this server keeps no
-// record, so every value is 0 and level decides. Clans (type 3) rank by exp. Rows are the
+// evolution), the gold it holds (13) or its best temple floor and time (1); for the other player
+// rankings this server keeps no record, so every value is 0 and level decides. Clans (type 3) rank by exp. Rows are the
 // comma-joined strings EFTopRankerList reads; a ranking period ends on Monday at midnight.
 using System;
 using System.Collections.Generic;
@@ -38,7 +38,7 @@ namespace GameServer
 				for (int i = 0; i < ltRanked.Count && i < TopCount; ++i)
 				{
 					Player kPlayer = ltRanked[i];
-					string strValue = iType == ImmortalRanking ? "0,0" : Value(kPlayer, iType).ToString();
+					string strValue = iType == ImmortalRanking ? string.Join(",", kPlayer.ImmortalBest().Item1, kPlayer.ImmortalBest().Item2) : Value(kPlayer, iType).ToString();
 					Clan kClan = kPlayer.lClanGid == 0 ? null : kPlayer.kClan;
 					ltList.Add(string.Join(",", kPlayer.lUid, i + 1, kPlayer.strNick, kPlayer.iLevel, (int)kPlayer.kDelegatee["idx"], (int)kPlayer.kDelegatee["bg"], strValue,
 						kClan == null ? string.Empty : kClan.strName, kClan == null ? 0 : kClan.lGid, 0));
@@ -99,6 +99,10 @@ namespace GameServer
 			else if (iType == GoldRanking)
 			{
 				lValue = kPlayer.GetCurrency(Gold);
+			}
+			else if (iType == ImmortalRanking)
+			{
+				lValue = kPlayer.ImmortalBest().Item1;
 			}
 			return lValue;
 		}

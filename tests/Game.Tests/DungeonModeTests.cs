@@ -85,6 +85,26 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void HeroesBattleWithTheDaysEntriesUsedRefusesTheStage()
+	{
+		GameManager kGame = LobbyMap(kServer, "Weary");
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		// The day's three clears, as the battle sends them.
+		for (int i = 0; i < 3; ++i)
+		{
+			System.Text.Json.Nodes.JsonNode kStart = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFSTDungeonGameStart", strKey, "\"stageIdx\":311101,\"team\":{\"slots\":[{\"charGrp\":101}]}"));
+			kServer.Call("EFSTDungeonGameEnd", strKey, "\"gameKey\":" + kStart["gameKey"] + ",\"endType\":0,\"death\":" + kStart["_monsters"].ToJsonString() + ",\"slots\":[{\"hp\":100}]");
+		}
+		Assert.Contains("Not_Enough_Count", kServer.Call("EFSTDungeonGameStart", strKey, "\"stageIdx\":311101"));
+		kGame.NetdataManager.SetSTDungeon(NJson.Decode<EFSTDungeonInfo.Ack>(kServer.Call("EFSTDungeonInfo", strKey)).stDungeons);
+		GameScreen.Click("HeroesBattleButton");
+		Assert.Equal("Entries left today: 0", GameScreen.Text("HeroesBattleMainPanel(Clone)/countLabel"));
+		GameScreen.Click("ListGroup/0");
+		Ok("Hero Sparring Dungeon Retry");
+		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL));
+	}
+
+	[Fact]
 	public void SpiritSanctumBattleWonShowsItsVictoryAndMovesToTheNextPosition()
 	{
 		kServer.NewPlayer("Keeper");
@@ -158,5 +178,8 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
 		Loaded(kGame, "stage_temple");
 		Assert.Equal(80, kGame.NetdataManager.GetCurrency(2));
+		// The temple ranking lists the best floor.
+		System.Text.Json.Nodes.JsonArray ltRows = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFTopRankerList", kGame.NetdataManager.GetSessionKey(), "\"rankType\":1"))["_list"].AsArray();
+		Assert.Contains(ltRows, r => r.ToString().Split(',')[2] == "Ascetic" && r.ToString().Split(',')[6] == "1");
 	}
 }
