@@ -1,0 +1,185 @@
+using System;
+using UnityEngine;
+using WELVAVEX;
+using Xunit;
+
+/// <summary>
+/// The dungeon modes that fight from the battle map: the immortal temple's link run, the heroes
+/// battle and the spirit sanctum, against the server stand-in.
+/// </summary>
+public class DungeonModeTests : IClassFixture<SocialServer>
+{
+	readonly SocialServer kServer;
+
+	public DungeonModeTests(SocialServer kServer)
+	{
+		this.kServer = kServer;
+	}
+
+	static GameManager BattleMap(SocialServer kServer, string strNick)
+	{
+		GameManager kGame = ModeTests.Lobby(kServer, strNick);
+		kGame.NetdataManager.SetServerTime(DateTime.Now);
+		kGame.NetworkManager.TowerJoinDateUpdate();
+		GameScreen.Until(() => kGame.NetdataManager.GetResetDate() == DateTime.Today);
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.BATTLE_MAP_PANEL) != null);
+		return kGame;
+	}
+
+
+
+	// The lobby scene, whose state the heroes battle's panel tells of its groups, and the battle map.
+	static GameManager LobbyMap(SocialServer kServer, string strNick)
+	{
+		GameManager kGame = ModeTests.Lobby(kServer, strNick);
+		UnityHost.LoadScene("Lobby_02");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null);
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		return kGame;
+	}
+
+	// The loading's frames up to the battle's panel in its stage's scene.
+	static void Loaded(GameManager kGame, string strScene)
+	{
+		for (int i = 0; i < 1000 && !(Application.loadedLevelName == strScene && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null); ++i)
+		{
+			UnityHost.RunFrame(0.1f);
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL));
+	}
+
+	// The popup's OK once it says strMessage.
+	static void Ok(string strMessage)
+	{
+		GameScreen.Until(() => GameObject.Find("PopupPanel(Clone)") != null && GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == strMessage);
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+	}
+
+	[Fact]
+	public void HeroesBattleStageClearedShowsItsVictoryAndUsesAnEntry()
+	{
+		GameManager kGame = LobbyMap(kServer, "Challenger");
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		GameScreen.Click("HeroesBattleButton");
+		Assert.Equal("Entries left today: 3", GameScreen.Text("HeroesBattleMainPanel(Clone)/countLabel"));
+		Assert.Equal("Today's challenger: Orc Chief", GameScreen.Text("HeroesBattleMainPanel(Clone)/CharacterName"));
+		GameScreen.Click("ListGroup/0");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
+		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		Ok("Level Warning");
+		Loaded(kGame, "stage_forest");
+		Assert.Equal("Orc Chief", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
+		foreach (int iGid in kGame.GamedataManager.GetMonsterInfoList().Values)
+			kGame.GamedataManager.AddDeathInfo(iGid, 101, 0, 0);
+		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+		Assert.Equal("Victory", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
+		// The clear used one of the day's entries and kept its stars.
+		System.Text.Json.Nodes.JsonNode kRecord = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFSTDungeonInfo", kGame.NetdataManager.GetSessionKey()))["stDungeons"];
+		Assert.Equal(2, (int)kRecord["count"]);
+		Assert.Equal(3, (int)kRecord["stages"]["311101"]["stars"]);
+	}
+
+	[Fact]
+	public void HeroesBattleWithTheDaysEntriesUsedRefusesTheStage()
+	{
+		GameManager kGame = LobbyMap(kServer, "Weary");
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		// The day's three clears, as the battle sends them.
+		for (int i = 0; i < 3; ++i)
+		{
+			System.Text.Json.Nodes.JsonNode kStart = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFSTDungeonGameStart", strKey, "\"stageIdx\":311101,\"team\":{\"slots\":[{\"charGrp\":101}]}"));
+			kServer.Call("EFSTDungeonGameEnd", strKey, "\"gameKey\":" + kStart["gameKey"] + ",\"endType\":0,\"death\":" + kStart["_monsters"].ToJsonString() + ",\"slots\":[{\"hp\":100}]");
+		}
+		Assert.Contains("Not_Enough_Count", kServer.Call("EFSTDungeonGameStart", strKey, "\"stageIdx\":311101"));
+		kGame.NetdataManager.SetSTDungeon(NJson.Decode<EFSTDungeonInfo.Ack>(kServer.Call("EFSTDungeonInfo", strKey)).stDungeons);
+		GameScreen.Click("HeroesBattleButton");
+		Assert.Equal("Entries left today: 0", GameScreen.Text("HeroesBattleMainPanel(Clone)/countLabel"));
+		GameScreen.Click("ListGroup/0");
+		Ok("Hero Sparring Dungeon Retry");
+		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL));
+	}
+
+	[Fact]
+	public void SpiritSanctumBattleWonShowsItsVictoryAndMovesToTheNextPosition()
+	{
+		kServer.NewPlayer("Keeper");
+		GameManager kGame = BattleMap(kServer, "Pilgrim");
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		GameScreen.Click("SpiritSanctumButton");
+		GameScreen.Until(() => GameObject.Find("StageGroup/1/1") != null);
+		GameScreen.Click("StageGroup/1/1");
+		string strNick = kGame.GamedataManager.GetSpiritSanctumLickAck().opponent.nick;
+		Assert.Equal(strNick, GameScreen.Text("SpiritSanctumReadyPanel(Clone)/OtherGroup/nameLabel"));
+		GameScreen.Click("SpiritSanctumReadyPanel(Clone)/ReadyButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		Loaded(kGame, "stage_pvp");
+		Assert.Equal("Sanctum Guard 1", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
+		foreach (Opponent.Character kSlot in kGame.GamedataManager.GetSpiritSanctumLickAck().opponent.teams.slots)
+			kGame.GamedataManager.AddDeathInfo(kSlot.gid, 101, 0, 0);
+		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+		Assert.Equal("Victory", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
+		// The first position is won; the second is the one to fight.
+		System.Text.Json.Nodes.JsonNode kList = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFSanctumList", kGame.NetdataManager.GetSessionKey()));
+		Assert.Equal(1, (int)kList["listInfo"]["1"]["bWin"]);
+		Assert.Equal(2, (int)kList["pos"]);
+	}
+
+	[Fact]
+	public void ImmortalTempleRunEndsWithTheFloorsClearedAndThePlaceThenARetryIsBought()
+	{
+		GameManager kGame = BattleMap(kServer, "Ascetic");
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		GameScreen.Click("ImmortalButton");
+		GameScreen.Click("ImmortalTempleMapPanel(Clone)/enterButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		Ok("Level Warning");
+		Loaded(kGame, "stage_temple");
+		// The first floor's mobs come from the server; all fall, then the team.
+		GameScreen.Until(() => kGame.GamedataManager.GetImmortalLink() != null && kGame.GamedataManager.GetImmortalLink().mons.Count > 0);
+		foreach (EFImmortalLinkStart.Ack.Link.Monster kMon in kGame.GamedataManager.GetImmortalLink().mons)
+			kGame.GamedataManager.AddDeathInfo(kMon.gid, 101, 0, 0);
+		((APP_STATE_GAME)kGame.AppStateManager.GetAppStateBase()).GB.OnAllTeamDie();
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+		Assert.Equal("Clear", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
+		Assert.Contains("Floor 1", GameScreen.Text("ResultPanel(Clone)/RecordGroup/FinalStepLabel"));
+		Assert.Contains("Floor 1", GameScreen.Text("ResultPanel(Clone)/RecordGroup/TopRecordLabel"));
+		Assert.Contains("New record", GameScreen.Text("ResultPanel(Clone)/RecordGroup/RenewalGroup/RenewalLabel"));
+		// Today's run of the temple is spent; a second start is refused.
+		Assert.Contains("Not_Enough_Count", kServer.Call("EFImmortalGameStart", kGame.NetdataManager.GetSessionKey(), "\"stageIdx\":" + kGame.GamedataManager.GetLastSelectDungeonStageData().StageData.StageID));
+
+		// Back at the temple, a retry is bought for diamonds and the run starts again.
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/ExitButton").activeInHierarchy);
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/ExitButton");
+		for (int i = 0; i < 1000 && !(Application.loadedLevelName == "Lobby_02" && kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null); ++i)
+		{
+			UnityHost.RunFrame(0.1f);
+			System.Threading.Thread.Sleep(1);
+		}
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		GameScreen.Click("ImmortalButton");
+		Assert.Equal("Retry", GameScreen.Text("ImmortalTempleMapPanel(Clone)/enterButton/Label"));
+		GameScreen.Click("ImmortalTempleMapPanel(Clone)/enterButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		Ok("Level Warning");
+		// The buy prompt's OK is its price button.
+		GameScreen.Until(() => GameObject.Find("PopupPanel(Clone)") != null && GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "IT Retry");
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
+		Loaded(kGame, "stage_temple");
+		Assert.Equal(80, kGame.NetdataManager.GetCurrency(2));
+		// The temple ranking lists the best floor.
+		System.Text.Json.Nodes.JsonArray ltRows = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFTopRankerList", kGame.NetdataManager.GetSessionKey(), "\"rankType\":1"))["_list"].AsArray();
+		Assert.Contains(ltRows, r => r.ToString().Split(',')[2] == "Ascetic" && r.ToString().Split(',')[6] == "1");
+	}
+}
