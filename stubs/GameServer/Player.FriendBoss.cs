@@ -19,5 +19,7 @@ namespace GameServer
 	public partial class Player
 	{
 		public List<FriendBoss> ltFriendBosses = new List<FriendBoss>();
+		// The ruins fought in the battle under way.
+		public FriendBoss kFriendBossGame;
 	}
 }

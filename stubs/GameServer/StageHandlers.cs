@@ -63,7 +63,7 @@ namespace GameServer
 			}
 			kCall.kAck["success"] = bClear ? 1 : 0;
 			kCall.kAck["stars"] = iStars;
-			kCall.kAck["friendStage"] = 0;
+			kCall.kAck["friendStage"] = bClear ? FriendBossHandlers.Find(kCall) : 0;
 			kCall.kAck["accountExp"] = kPlayer.lExp;
 			kCall.kAck["energy"] = EnergyNode(kPlayer);
 			kCall.kAck["rewards"] = kReward;

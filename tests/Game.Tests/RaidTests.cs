@@ -1,0 +1,105 @@
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using WELVAVEX;
+using Xunit;
+
+/// <summary>
+/// Friend boss ruins and their relics, and the guild raid, as a player reaches them from the lobby,
+/// against the server stand-in.
+/// </summary>
+public class RaidTests : IClassFixture<SocialServer>
+{
+	readonly SocialServer kServer;
+
+	public RaidTests(SocialServer kServer)
+	{
+		this.kServer = kServer;
+	}
+
+	// The loading's frames up to the named scene with the panel shown.
+	static void Loaded(GameManager kGame, string strScene, UI_PANEL ePanel)
+	{
+		for (int i = 0; i < 1000 && !(Application.loadedLevelName == strScene && kGame.UIManager.GetPanel(ePanel) != null); ++i)
+		{
+			UnityHost.RunFrame(0.1f);
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.Equal(strScene, Application.loadedLevelName);
+		Assert.NotNull(kGame.UIManager.GetPanel(ePanel));
+	}
+
+	// A new player who cleared stage 1-1 and found ruins: the result's popup names them.
+	GameManager Finder(string strNick)
+	{
+		GameManager kGame = ModeTests.Lobby(kServer, strNick);
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		GameScreen.Click("BattleMapPanel(Clone)/ScrollView/Grid/AdventureButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_PANEL) != null);
+		GameScreen.Click("StagePanel(Clone)/stageRoot/1/stageButtonRoot/10101");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
+		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		GameScreen.Until(() => kGame.GamedataManager.GetMonsterInfoList().Count > 0);
+		Loaded(kGame, "stage_forest", UI_PANEL.BASE_GAME_PANEL);
+		foreach (int iGid in kGame.GamedataManager.GetMonsterInfoList().Values)
+			kGame.GamedataManager.AddDeathInfo(iGid, 101, 0, 0);
+		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.FRIENDBOSS_FOUND_POPUP_PANEL) != null);
+		return kGame;
+	}
+
+	// The popup's way back to the lobby with the level-up of the first clear; the lobby's main quest
+	// (this player has not taken the first yet) takes the place of the ruins, so the battle map's
+	// ruins button leads there.
+	static void ToRuins(GameManager kGame)
+	{
+		GameScreen.Click("FriendBossFoundPopupPanel(Clone)/GotoButton");
+		Loaded(kGame, "Lobby_02", UI_PANEL.ACCOUNT_LEVELUP_PANEL);
+		GameScreen.Click("AccountLevelUpPanel(Clone)/okButton");
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		GameScreen.Click("FriendBossButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.FRIENDBOSS_MAIN_PANEL) != null && GameObject.Find("RuinsGrid/FriendBossMainRuinsListItem(Clone)") != null);
+	}
+
+	// The ruins' start with the first character, fought until the time is up with the damage given.
+	static void Fight(GameManager kGame, long lDamage)
+	{
+		GameScreen.Click("FriendBossMainPanel(Clone)/BottomGroup/StartButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("CharacterWrapContent/0");
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		// The stage's recommended level is above the team's: the warning's OK.
+		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Level Warning");
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		Loaded(kGame, "stage_forest", UI_PANEL.BASE_GAME_PANEL);
+		kGame.GamedataManager.SetFriendBossDamage(lDamage);
+		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+	}
+
+	[Fact]
+	public void StageClearFindsRuinsWhoseBossIsFoughtForItsDamageTierAndARelic()
+	{
+		GameManager kGame = Finder("Seeker");
+		Assert.Equal("Forgotten Shrine", GameScreen.Text("FriendBossFoundPopupPanel(Clone)/kDungeonNameLabel"));
+		ToRuins(kGame);
+		Assert.Equal("Forgotten Shrine", GameScreen.Text("RuinsGrid/FriendBossMainRuinsListItem(Clone)/OpenStatusRoot/kOpenNameLabel"));
+		Assert.Equal("NEW", GameScreen.Text("RuinsGrid/FriendBossMainRuinsListItem(Clone)/OpenStatusRoot/kOpenTopStatusLabel"));
+		Assert.Equal("Seeker", GameScreen.Text("InfomationSheet/kFoundDescLabel"));
+
+		Fight(kGame, 1200);
+		Assert.Equal("1,200 points", GameScreen.Text("FriendBossInfoGroup/FB_ScoreLabel"));
+		Assert.Equal("Next reward at 10000 damage", GameScreen.Text("FriendBossInfoGroup/FB_NextScoreLabel"));
+		// The tier of 1,000 to 9,999 damage gives 300 gold, and the fight a relic.
+		Assert.Equal(1, kGame.NetdataManager.GetCurrency(25, 0));
+		JsonNode kBoss = JsonNode.Parse(kServer.Call("EFFriendBossList", kGame.NetdataManager.GetSessionKey()))["iList"][0];
+		Assert.Equal(50000 - 1200, (long)kBoss["health"]);
+	}
+}
