@@ -292,13 +292,6 @@ namespace GameServer
 			}
 		}
 
-		// No clan dungeon is open on this server.
-		public static void EFClanDungeonList(Call kCall)
-		{
-			kCall.kAck["clearIdx"] = 0;
-			kCall.kAck["_list"] = new JsonArray();
-		}
-
 		static void Enter(Player kPlayer, Clan kClan)
 		{
 			kPlayer.kClan = kClan;

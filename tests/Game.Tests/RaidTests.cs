@@ -102,4 +102,52 @@ public class RaidTests : IClassFixture<SocialServer>
 		JsonNode kBoss = JsonNode.Parse(kServer.Call("EFFriendBossList", kGame.NetdataManager.GetSessionKey()))["iList"][0];
 		Assert.Equal(50000 - 1200, (long)kBoss["health"]);
 	}
+
+	// A new player who founded a guild, at its raid's map.
+	GameManager RaidMap(string strNick, string strGuild)
+	{
+		GameManager kGame = ModeTests.Lobby(kServer, strNick);
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		kGame.UIManager.ShowGuildPanel();
+		GameScreen.Click("GuildCreatePanel(Clone)/createButton");
+		GameScreen.Find("GuildCreatePopupPanel(Clone)/input").GetComponent<UIInput>().value = strGuild;
+		GameScreen.Click("GuildCreatePopupPanel(Clone)/createButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.GUILD_MAIN_PANEL) != null && GameObject.Find("GuildMainPanel(Clone)/buttons/dungeonButton") != null);
+		GameScreen.Click("GuildMainPanel(Clone)/buttons/dungeonButton");
+		GameScreen.Until(() => GameObject.Find("GuildStageButton(Clone)") != null);
+		return kGame;
+	}
+
+	[Fact]
+	public void GuildRaidOpenedByItsMasterIsFoughtForTheMembersPlaceReward()
+	{
+		GameManager kGame = RaidMap("Raider", "Dragons");
+		GameScreen.Click("GuildStageButton(Clone)");
+		GameScreen.Until(() => GameObject.Find("GuildDungeonEnterPanel(Clone)/resetButton") != null);
+		Assert.Equal("Red Dragon", GameScreen.Text("GuildDungeonEnterPanel(Clone)/titleLabel"));
+		Assert.Equal("Not under way", GameScreen.Text("GuildDungeonEnterPanel(Clone)/bossInfoGroup/BossRaidTimeLabel"));
+		GameScreen.Click("GuildDungeonEnterPanel(Clone)/resetButton");
+		for (int i = 0; i < 20; ++i) UnityHost.RunFrame(0.1f);
+		GameScreen.Until(() => GameObject.Find("GuildDungeonEnterPanel(Clone)/enterButton") != null);
+		Assert.Equal("Tries left : 1", GameScreen.Text("challengeGroup/ChallengeGroup/ChallengeCountLabel"));
+
+		GameScreen.Click("GuildDungeonEnterPanel(Clone)/enterButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("CharacterWrapContent/0");
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		Loaded(kGame, "stage_raid", UI_PANEL.BASE_GAME_PANEL);
+		kGame.GamedataManager.SetDragonDamage(250);
+		(kGame.AppStateManager.GetAppStateBase() as APP_STATE_GAME).GB.TimeOver();
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+		// The only fighter is first among the guild: the first place's 100 guild points.
+		Assert.Equal("250", GameScreen.Text("ResultPanel(Clone)/GD_LastScoreLabel"));
+		Assert.Equal("1.", GameScreen.Text("ResultPanel(Clone)/GD_RankLabel"));
+		Assert.EndsWith(" 100", GameScreen.Text("ResultPanel(Clone)/GD_GoldLabel"));
+		JsonNode kDetail = JsonNode.Parse(kServer.Call("EFClanDungeonDetail", kGame.NetdataManager.GetSessionKey(), "\"clanGid\":" + kGame.NetdataManager.GetJoinClan().gid + ",\"stageIdx\":201101"));
+		Assert.Equal(600 - 250, (long)kDetail["health"]);
+		Assert.Equal(250, (long)kDetail["scores"][kGame.NetdataManager.GetAccountUID().ToString()]);
+	}
 }
