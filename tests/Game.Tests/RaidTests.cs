@@ -65,16 +65,22 @@ public class RaidTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.FRIENDBOSS_MAIN_PANEL) != null && GameObject.Find("RuinsGrid/FriendBossMainRuinsListItem(Clone)") != null);
 	}
 
-	// The ruins' start with the first character, fought until the time is up with the damage given.
-	static void Fight(GameManager kGame, long lDamage)
+	// The team panel's first character entered; the game asks about the places left, OK.
+	static void FirstTeam(GameManager kGame)
 	{
-		GameScreen.Click("FriendBossMainPanel(Clone)/BottomGroup/StartButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
 		UnityHost.RunFrame(0.05f);
 		GameScreen.Click("CharacterWrapContent/0");
 		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+	}
+
+	// The ruins' start with the first character, fought until the time is up with the damage given.
+	static void Fight(GameManager kGame, long lDamage)
+	{
+		GameScreen.Click("FriendBossMainPanel(Clone)/BottomGroup/StartButton");
+		FirstTeam(kGame);
 		// The stage's recommended level is above the team's: the warning's OK.
 		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Level Warning");
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
@@ -101,6 +107,31 @@ public class RaidTests : IClassFixture<SocialServer>
 		Assert.Equal(1, kGame.NetdataManager.GetCurrency(25, 0));
 		JsonNode kBoss = JsonNode.Parse(kServer.Call("EFFriendBossList", kGame.NetdataManager.GetSessionKey()))["iList"][0];
 		Assert.Equal(50000 - 1200, (long)kBoss["health"]);
+		// The relic fills the depot (RELIC_LIMIT 1): the retry waits until it is opened.
+		Assert.Contains("Not_Enough_Friend_Box", kServer.Call("EFFriendBossStart", kGame.NetdataManager.GetSessionKey(), "\"uid\":" + kGame.NetdataManager.GetAccountUID() + ",\"stageIdx\":140101,\"retry\":1"));
+	}
+
+	[Fact]
+	public void RelicOpenedInTheDepotGivesItsFind()
+	{
+		GameManager kGame = ModeTests.Lobby(kServer, "Keeper");
+		// A relic from an earlier fight: the depot holds RELIC_LIMIT (1).
+		kServer.Call("EFUpdateMyData", kGame.NetdataManager.GetSessionKey(), "\"uptDatas\":[{\"key\":\"set_account_asset\",\"value1\":25,\"value2\":1}]");
+		kGame.NetdataManager.SetCurrency(25, 1, 0);
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		GameScreen.Click("FriendBossButton");
+		GameScreen.Until(() => GameObject.Find("FriendBossMainRuinsListItem(Clone)") != null);
+		Assert.Equal("1/1", GameScreen.Text("FriendBossMainPanel(Clone)/BottomGroup/DepotButton/CountLabel"));
+		GameScreen.Click("FriendBossMainPanel(Clone)/BottomGroup/DepotButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.FRIENDBOSS_RUINS_PANEL) != null);
+		Assert.Equal("Relics 1/1", GameScreen.Text("RuinsDepotPanel(Clone)/TopGroup/kTopRuinsCountLabel"));
+		GameScreen.Click("Grid/FriendBossRuinsPackageListItem(Clone)/kBaseLayerGroup/OpenButton");
+		GameScreen.Until(() => GameObject.Find("FriendBossRuinsPackageListItem(Clone)/kResultLayerGroup") != null);
+		// FRIEND_DUNGEON_REWARD_DISPLAY's rewards: 500 gold, shown on the slot, and 10 diamonds.
+		Assert.Equal("500", GameScreen.Text("FriendBossRuinsPackageListItem(Clone)/Common_Item(Clone)/itemCountGroup/itemCountLabel"));
+		Assert.Equal("Relics 0/1", GameScreen.Text("RuinsDepotPanel(Clone)/TopGroup/kTopRuinsCountLabel"));
+		Assert.Equal(10500, kGame.NetdataManager.GetCurrency(1, 0));
+		Assert.Equal(110, kGame.NetdataManager.GetCurrency(2, 0));
 	}
 
 	// A new player who founded a guild, at its raid's map.
@@ -127,17 +158,11 @@ public class RaidTests : IClassFixture<SocialServer>
 		Assert.Equal("Red Dragon", GameScreen.Text("GuildDungeonEnterPanel(Clone)/titleLabel"));
 		Assert.Equal("Not under way", GameScreen.Text("GuildDungeonEnterPanel(Clone)/bossInfoGroup/BossRaidTimeLabel"));
 		GameScreen.Click("GuildDungeonEnterPanel(Clone)/resetButton");
-		for (int i = 0; i < 20; ++i) UnityHost.RunFrame(0.1f);
 		GameScreen.Until(() => GameObject.Find("GuildDungeonEnterPanel(Clone)/enterButton") != null);
 		Assert.Equal("Tries left : 1", GameScreen.Text("challengeGroup/ChallengeGroup/ChallengeCountLabel"));
 
 		GameScreen.Click("GuildDungeonEnterPanel(Clone)/enterButton");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
-		UnityHost.RunFrame(0.05f);
-		GameScreen.Click("CharacterWrapContent/0");
-		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
-		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		FirstTeam(kGame);
 		Loaded(kGame, "stage_raid", UI_PANEL.BASE_GAME_PANEL);
 		kGame.GamedataManager.SetDragonDamage(250);
 		(kGame.AppStateManager.GetAppStateBase() as APP_STATE_GAME).GB.TimeOver();
