@@ -4,6 +4,7 @@
 // monster) then stands with its MonsterParameter HP for every member, who may fight it FixC GUILD_DUNGEON_JOIN_COUNT times; an end takes the damage off the
 // boss's health (beaten at 0, raising the clan's clear), keeps the member's last and best scores and
 // gives the RankReward rows (RewardClass 2, RankType 3) of the member's place among the best scores.
+// The stage's ranking lists every player's best score on it, under the first clan that beat it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -131,6 +132,10 @@ namespace GameServer
 			ClanRaid kRaid = kCall.kWorld.ClanRaid(kClan.lGid);
 			if (kStage.lHealth == 0)
 			{
+				if (!kCall.kWorld.dicRaidFirsts.ContainsKey(kPlayer.lGameStage))
+				{
+					kCall.kWorld.dicRaidFirsts[kPlayer.lGameStage] = kClan.lGid;
+				}
 				kStage.iState = Beaten;
 				kRaid.lClearIdx = Math.Max(kRaid.lClearIdx, kPlayer.lGameStage);
 			}
@@ -156,6 +161,48 @@ namespace GameServer
 			kCall.kAck["best"] = kStage.dicBest[kPlayer.lUid];
 			kCall.kAck["ranking"] = iRanking;
 			kCall.kAck["rewards"] = kReward;
+		}
+
+		// The guild raid's ranking of a stage (subKey): the first clan to beat it and every player's best.
+		public static void EFClanRankerList(Call kCall)
+		{
+			long lStage = kCall.Long("subKey");
+			JsonArray ltRankers = new JsonArray();
+			foreach (KeyValuePair<long, ClanRaid> kv in kCall.kWorld.dicClanRaids)
+			{
+				RaidStage kStage;
+				if (!kv.Value.dicStages.TryGetValue(lStage, out kStage))
+				{
+					continue;
+				}
+				foreach (KeyValuePair<long, long> kBest in kStage.dicBest)
+				{
+					Player kRanker = kCall.kWorld.dicPlayers[kBest.Key];
+					JsonObject kAccount = kRanker.AccountNode();
+					ltRankers.Add(new JsonObject
+					{
+						["uid"] = kRanker.lUid,
+						["nick"] = kRanker.strNick,
+						["level"] = kRanker.iLevel,
+						["delegatee"] = kAccount["delegatee"].DeepClone(),
+						["joinClan"] = kAccount["joinClan"].DeepClone(),
+						["score"] = kBest.Value,
+						["team"] = kRanker.TeamNode(),
+					});
+				}
+			}
+			long lFirst;
+			Clan kFirst = kCall.kWorld.dicRaidFirsts.TryGetValue(lStage, out lFirst) ? kCall.kWorld.GetClan(lFirst) : null;
+			kCall.kAck["subKey"] = lStage;
+			kCall.kAck["first"] = kFirst == null ? new JsonObject() : new JsonObject
+			{
+				["gid"] = kFirst.lGid,
+				["name"] = kFirst.strName,
+				["level"] = kFirst.iLevel,
+				["joinNum"] = kFirst.dicMembers.Count,
+				["master"] = new JsonObject { ["uid"] = kFirst.MasterUid(), ["nick"] = kCall.kWorld.dicPlayers[kFirst.MasterUid()].strNick },
+			};
+			kCall.kAck["ranker"] = ltRankers;
 		}
 
 		// The HP of the stage's first monster: its type's MonsterParameter row of its grade and level.

@@ -1,5 +1,5 @@
 // Stands in for the game server: each clan's guild raid, its opened stages with their boss's health
-// and the members' tries and scores.
+// and the members' tries and scores, and the first clan to beat each stage.
 using System;
 using System.Collections.Generic;
 
@@ -26,6 +26,8 @@ namespace GameServer
 	public partial class World
 	{
 		public Dictionary<long, ClanRaid> dicClanRaids = new Dictionary<long, ClanRaid>();
+		// The first clan to beat each stage, by stage.
+		public Dictionary<long, long> dicRaidFirsts = new Dictionary<long, long>();
 
 		public ClanRaid ClanRaid(long lGid)
 		{

@@ -175,4 +175,26 @@ public class RaidTests : IClassFixture<SocialServer>
 		Assert.Equal(600 - 250, (long)kDetail["health"]);
 		Assert.Equal(250, (long)kDetail["scores"][kGame.NetdataManager.GetAccountUID().ToString()]);
 	}
+
+	[Fact]
+	public void GuildRaidRankingListsTheBestScoresUnderTheFirstGuildToBeatIt()
+	{
+		GameManager kGame = RaidMap("Slayer", "Wyrms");
+		string strClan = "\"clanGid\":" + kGame.NetdataManager.GetJoinClan().gid + ",\"stageIdx\":201101";
+		string strSession = kGame.NetdataManager.GetSessionKey();
+		kServer.Call("EFClanDungeonOpen", strSession, strClan);
+		long lKey = (long)JsonNode.Parse(kServer.Call("EFClanDungeonStart", strSession, strClan + ",\"team\":{\"slots\":[{\"charGrp\":101}]}"))["gameKey"];
+		kServer.Call("EFClanDungeonEnd", strSession, strClan + ",\"gameKey\":" + lKey + ",\"damage\":600");
+		// A beaten boss takes no more starts.
+		Assert.Contains("Not_Available_Anymore", kServer.Call("EFClanDungeonStart", strSession, strClan));
+
+		GameScreen.Click("GuildStageButton(Clone)");
+		GameScreen.Until(() => GameObject.Find("GuildDungeonEnterPanel(Clone)/rankButton") != null);
+		GameScreen.Click("GuildDungeonEnterPanel(Clone)/rankButton");
+		GameScreen.Until(() => GameObject.Find("GuildDungeonRankListItem(Clone)") != null);
+		Assert.Equal("Wyrms", GameScreen.Text("GuildDungeonRankPanel(Clone)/guildName"));
+		Assert.Equal("Slayer", GameScreen.Text("GuildDungeonRankPanel(Clone)/guildMasterName"));
+		Assert.Equal("Slayer", GameScreen.Text("GuildDungeonRankListItem(Clone)/nickLabel"));
+		Assert.Equal("600", GameScreen.Text("GuildDungeonRankListItem(Clone)/scoreLabel"));
+	}
 }
