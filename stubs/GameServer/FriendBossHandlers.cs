@@ -3,11 +3,11 @@
 // the finder and the finder's friends, with the boss's health the top damage tier of its RankReward
 // rows (RewardClass 4). Each player fights a boss once and may retry once, while the boss lives, the
 // challengers stay within FixC FRIENDS_DUNGEON_LIMIT and the relics held under RELIC_LIMIT, paying the
-// Goods of category 40 (a first fight) or 34 (a retry); an end
-// takes its damage off the boss's health, gives the RankReward tier of that damage and one relic
-// (currency 25). Relics open (blessed first) for the rewards of FixC FRIEND_DUNGEON_REWARD_DISPLAY,
-// twice for a blessed one; blessing turns relics into blessed ones for the Goods of category 31
-// (type 2 the material price, type 1 the diamond price).
+// Goods of category 40 (a first fight) or 34 (a retry); an end takes its damage off the boss's health
+// and gives the RankReward tier of that damage (its relic, currency 25, and the rest). Relics open
+// (blessed first) for the rewards of FixC FRIEND_DUNGEON_REWARD_DISPLAY, twice for a blessed one;
+// blessing turns relics into blessed ones for the Goods of category 31 (type 2 the material price,
+// type 1 the diamond price).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -140,7 +140,6 @@ namespace GameServer
 			{
 				GiveRewards(kCall, kReward, dicTier["RewardID"], 1);
 			}
-			Shop.Grant(kPlayer, kReward, Relic, 0, 1);
 			kCall.kAck["boss"] = BossNode(kCall, Owner(kCall, kBoss), kBoss);
 			kCall.kAck["rewards"] = kReward;
 			kCall.kAck["energy"] = StageHandlers.EnergyNode(kPlayer);

@@ -99,11 +99,17 @@ public class RaidTests : IClassFixture<SocialServer>
 		Assert.Equal("Forgotten Shrine", GameScreen.Text("RuinsGrid/FriendBossMainRuinsListItem(Clone)/OpenStatusRoot/kOpenNameLabel"));
 		Assert.Equal("NEW", GameScreen.Text("RuinsGrid/FriendBossMainRuinsListItem(Clone)/OpenStatusRoot/kOpenTopStatusLabel"));
 		Assert.Equal("Seeker", GameScreen.Text("InfomationSheet/kFoundDescLabel"));
+		// The damage tiers and the relics each gives.
+		GameScreen.Click("FriendBossMainPanel(Clone)/TopGroup/RewardListButton");
+		GameScreen.Until(() => GameObject.Find("FriendBossRewardListItem(Clone)/kRuinsCountLabel") != null);
+		Assert.Equal("0 points ~", GameScreen.Text("FriendBossRewardListItem(Clone)/kMajorRankNumberLabel"));
+		Assert.Equal("x1", GameScreen.Text("FriendBossRewardListItem(Clone)/kRuinsCountLabel"));
+		GameScreen.Click("FriendBossRewardPopupPanel(Clone)/kCloseButtonObject");
 
 		Fight(kGame, 1200);
 		Assert.Equal("1,200 points", GameScreen.Text("FriendBossInfoGroup/FB_ScoreLabel"));
 		Assert.Equal("Next reward at 10000 damage", GameScreen.Text("FriendBossInfoGroup/FB_NextScoreLabel"));
-		// The tier of 1,000 to 9,999 damage gives 300 gold, and the fight a relic.
+		// The tier of 1,000 to 9,999 damage gives a relic and 300 gold.
 		Assert.Equal(1, kGame.NetdataManager.GetCurrency(25, 0));
 		JsonNode kBoss = JsonNode.Parse(kServer.Call("EFFriendBossList", kGame.NetdataManager.GetSessionKey()))["iList"][0];
 		Assert.Equal(50000 - 1200, (long)kBoss["health"]);
