@@ -1,6 +1,7 @@
 // Stands in for the game server: a player's PvP arena state: rating points, the defence team the
 // others fight, and the rivals last listed with the time a free new list is due; the same for the
-// three-team arena (multi PvP).
+// three-team arena (multi PvP); the battle under way's draws and attack team, which its replay keeps,
+// and the three-team battle's rounds so far.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -26,5 +27,14 @@ namespace GameServer
 		public DateTime kMultiPvPNext;
 		public List<JsonObject> ltMultiPvPAttacks = new List<JsonObject>();
 		public List<JsonObject> ltMultiPvPDefences = new List<JsonObject>();
+		public JsonObject kPvPRandom;
+		public JsonObject kPvPAttack;
+		// The three-team battle: the rival, the player's three teams keyed "1" to "3", and each
+		// round played: its result (1 won, 0 lost) and its replay.
+		public long lMultiPvPOpponent;
+		public JsonObject kMultiPvPAttacks;
+		public List<int> ltMultiPvPResults = new List<int>();
+		public List<JsonObject> ltMultiPvPRounds = new List<JsonObject>();
+		public List<JsonObject> ltMultiPvPStats = new List<JsonObject>();
 	}
 }

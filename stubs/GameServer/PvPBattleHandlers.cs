@@ -2,7 +2,8 @@
 // and spends a PvP ticket, or with none the arena entry goods (category 24); the rival's defence team
 // is the opponent. An end is a win when every one of the opponent's characters died: the winner takes
 // WinPoints of rating from the loser (never below zero), and both keep a record of the battle, the
-// attacker under its attacks and the rival under its defences.
+// attacker under its attacks and the rival under its defences, and the battle's replay is kept under
+// the records' key.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -21,30 +22,11 @@ namespace GameServer
 		public static void EFPvPGameStart(Call kCall)
 		{
 			Player kPlayer = kCall.kPlayer;
-			Player kRival;
-			long lRival = kCall.Long("opponent");
-			if (kPlayer.ltPvPRivals == null || !kPlayer.ltPvPRivals.Contains(lRival) || !kCall.kWorld.dicPlayers.TryGetValue(lRival, out kRival))
-			{
-				kCall.Fail(NotOpen);
-				return;
-			}
 			JsonObject kAsset;
-			if (kCall.Int("currency") == PvpTicket)
+			Player kRival = Entry(kCall, kPlayer.ltPvPRivals, PvpTicket, EntryCategory, out kAsset);
+			if (kRival == null)
 			{
-				if (!kPlayer.Change(PvpTicket, -1, out kAsset))
-				{
-					kCall.Fail(NotEnough);
-					return;
-				}
-			}
-			else
-			{
-				List<Dictionary<string, string>> ltGoods = Shop.GoodsOf(kCall.kWorld.kTables, EntryCategory);
-				if (ltGoods.Count == 0 || !kPlayer.Change(Shop.Int(ltGoods[0], "Currency"), -Shop.Int(ltGoods[0], "Price_Min"), out kAsset))
-				{
-					kCall.Fail(NotEnough);
-					return;
-				}
+				return;
 			}
 			kPlayer.ltTeam = StageHandlers.TeamOf(kCall);
 			JsonObject kOpponent = PvPHandlers.Team(kRival, kRival.kPvPTeam);
@@ -54,12 +36,14 @@ namespace GameServer
 			{
 				kPlayer.setGameMonsters.Add((int)kSlot["gid"]);
 			}
-			kPlayer.lPvPOpponent = lRival;
+			kPlayer.lPvPOpponent = kRival.lUid;
 			kCall.kAck["accountExp"] = 0;
 			kCall.kAck["_monsters"] = new JsonArray();
 			kCall.kAck["buffs"] = new JsonObject();
 			kCall.kAck["energy"] = StageHandlers.EnergyNode(kPlayer);
-			kCall.kAck["random"] = StageHandlers.RandomNode();
+			kPlayer.kPvPRandom = StageHandlers.RandomNode();
+			kPlayer.kPvPAttack = Attack(kPlayer, kPlayer.ltTeam);
+			kCall.kAck["random"] = kPlayer.kPvPRandom.DeepClone();
 			kCall.kAck["pvpTicket"] = new JsonObject { ["count"] = kPlayer.GetCurrency(PvpTicket), ["date"] = Wire.Now() };
 			kCall.kAck["asset"] = kAsset;
 			kCall.kAck["opponent"] = kOpponent;
@@ -85,14 +69,76 @@ namespace GameServer
 			Record(kPlayer.ltPvPAttacks, strKey, kRival, bWin, bWin ? WinPoints : -iGain);
 			Record(kRival.ltPvPDefences, strKey, kPlayer, !bWin, bWin ? -iGain : WinPoints);
 			kCall.kAck["bWinner"] = bWin ? 1 : 0;
-			kCall.kAck["ranking"] = Ranking(kCall.kWorld, kPlayer);
+			kCall.kAck["ranking"] = Ranking(kCall.kWorld, kPlayer, p => p.iPvPPoints);
 			kCall.kAck["points"] = kPlayer.iPvPPoints;
 			kCall.kAck["gainPoints"] = bWin ? WinPoints : -iGain;
 			kCall.kAck["rewards"] = Shop.NewReward();
+			JsonObject kRound = Round(kCall, kPlayer.kPvPAttack, PvPHandlers.Team(kRival, kRival.kPvPTeam));
+			kCall.kWorld.KeepReplay(strKey, kPlayer, kRival, kPlayer.iPvPPoints, kRival.iPvPPoints, kPlayer.kPvPRandom,
+				new List<JsonObject> { kRound }, new List<JsonObject> { Stats(kCall) }, "singleAck", kCall.kAck);
+		}
+
+		// A start's rival, one of those last listed, and its entry paid: a ticket when the request
+		// names it, else the entry goods of the category; null (and the call failed) when the rival
+		// is not listed or the entry falls short.
+		public static Player Entry(Call kCall, List<long> ltRivals, int iTicket, int iCategory, out JsonObject kAsset)
+		{
+			Player kPlayer = kCall.kPlayer;
+			Player kRival;
+			kAsset = null;
+			long lRival = kCall.Long("opponent");
+			if (ltRivals == null || !ltRivals.Contains(lRival) || !kCall.kWorld.dicPlayers.TryGetValue(lRival, out kRival))
+			{
+				kCall.Fail(NotOpen);
+				return null;
+			}
+			bool bPaid;
+			if (kCall.Int("currency") == iTicket)
+			{
+				bPaid = kPlayer.Change(iTicket, -1, out kAsset);
+			}
+			else
+			{
+				List<Dictionary<string, string>> ltGoods = Shop.GoodsOf(kCall.kWorld.kTables, iCategory);
+				bPaid = ltGoods.Count > 0 && kPlayer.Change(Shop.Int(ltGoods[0], "Currency"), -Shop.Int(ltGoods[0], "Price_Min"), out kAsset);
+			}
+			if (!bPaid)
+			{
+				kCall.Fail(NotEnough);
+				return null;
+			}
+			return kRival;
+		}
+
+		// The player's team as a rival's team reads: its characters with their gids.
+		public static JsonObject Attack(Player kPlayer, List<int> ltCharGrps)
+		{
+			JsonArray ltSlots = new JsonArray();
+			foreach (int iCharGrp in ltCharGrps)
+			{
+				ltSlots.Add(new JsonObject { ["charGrp"] = iCharGrp });
+			}
+			return PvPHandlers.Team(kPlayer, new JsonObject { ["slots"] = ltSlots });
+		}
+
+		// A round of a replay: the events the end request recorded and the two teams.
+		public static JsonObject Round(Call kCall, JsonObject kAttack, JsonObject kDefence)
+		{
+			return new JsonObject { ["data"] = kCall.Str("replay") ?? "", ["atk"] = kAttack.DeepClone(), ["def"] = kDefence.DeepClone() };
+		}
+
+		// A round's stats as the end request gave them.
+		public static JsonObject Stats(Call kCall)
+		{
+			return new JsonObject
+			{
+				["atk"] = (kCall.kReq["teamStats"] as JsonObject ?? new JsonObject()).DeepClone(),
+				["def"] = (kCall.kReq["opponentStats"] as JsonObject ?? new JsonObject()).DeepClone(),
+			};
 		}
 
 		// Newest first, the oldest dropped past RecordCount.
-		static void Record(List<JsonObject> ltRecords, string strKey, Player kOther, bool bWin, int iPoints)
+		public static void Record(List<JsonObject> ltRecords, string strKey, Player kOther, bool bWin, int iPoints)
 		{
 			ltRecords.Insert(0, new JsonObject
 			{
@@ -113,12 +159,12 @@ namespace GameServer
 		}
 
 		// One more than the players with more rating points.
-		static int Ranking(World kWorld, Player kPlayer)
+		public static int Ranking(World kWorld, Player kPlayer, Func<Player, int> fnPoints)
 		{
 			int iRank = 1;
 			foreach (Player kOther in kWorld.dicPlayers.Values)
 			{
-				iRank += kOther.iPvPPoints > kPlayer.iPvPPoints ? 1 : 0;
+				iRank += fnPoints(kOther) > fnPoints(kPlayer) ? 1 : 0;
 			}
 			return iRank;
 		}

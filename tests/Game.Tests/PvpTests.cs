@@ -71,4 +71,82 @@ public class PvpTests : IClassFixture<SocialServer>
 		Assert.Equal("Ruins Gate", UnityHost.Find("UIRoot/ResultPanel(Clone)/StageNameGroup/stageNameLabel").GetComponent<UILabel>().text);
 		Assert.Equal("Ancient Dungeon", UnityHost.Find("UIRoot/ResultPanel(Clone)/StageNameGroup/dungeonTypeLabel").GetComponent<UILabel>().text);
 	}
+
+	// The arena's ready panel for the first rival listed.
+	static void Ready(GameManager kGame)
+	{
+		GameScreen.Click("PVPButton");
+		GameScreen.Until(() => PVPBattleListPanel.pvpBattleList != null);
+		GameScreen.Click("PVPBattleListPanel(Clone)/ListGroup/0");
+		GameScreen.Click("PVPReadyPanel(Clone)/ReadyButton");
+	}
+
+	// Frames up to the lobby after the result's exit.
+	static void Lobby(GameManager kGame)
+	{
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/ExitButton").activeInHierarchy);
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/ExitButton");
+		for (int i = 0; i < 1000 && !(Application.loadedLevelName == "Lobby_02" && kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null); ++i)
+		{
+			UnityHost.RunFrame(0.1f);
+			System.Threading.Thread.Sleep(1);
+		}
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+	}
+
+	[Fact]
+	public void ArenaBattlePlaysToItsResultAndItsRecordReplaysIt()
+	{
+		kServer.NewPlayer("Keeper");
+		GameManager kGame = BattleMap("Gladiator");
+		Ready(kGame);
+		Fight(kGame, "stage_pvp", true);
+		Played(kGame);
+		// The result is the server's: the battle's record with its points.
+		EFPvPHistory.Result kRecord = NJson.Decode<EFPvPHistory.Ack>(kServer.Call("EFPvPHistory", kGame.NetdataManager.GetSessionKey())).atkHistory[0];
+		Assert.Equal((1000 + kRecord.points).ToString(), GameScreen.Text("ResultPanel(Clone)/PvP_PointLabel"));
+		Assert.Equal((kRecord.bWin == 1 ? "▲" : "▼") + Math.Abs(kRecord.points), GameScreen.Text("ResultPanel(Clone)/PvP_PointChangeLabel"));
+
+		// The attack records' replay plays the battle again to the same result, without its points.
+		Lobby(kGame);
+		GameScreen.Click("PVPButton");
+		GameScreen.Click("PVPBattleListPanel(Clone)/RecordButton");
+		GameScreen.Until(() => GameObject.Find("PVPRecordListItem(Clone)") != null);
+		Assert.Equal(kRecord.opNick, GameScreen.Text("PVPRecordListItem(Clone)/topLabel"));
+		GameScreen.Click("PVPRecordListItem(Clone)/replayButton");
+		Played(kGame);
+		Assert.Equal(GameBase.ReplayFuncStyle.Style_Replays, kGame.GamedataManager.GetReplayFuncStyle());
+		Assert.Equal("Arena", UnityHost.Find("UIRoot/ResultPanel(Clone)/StageNameGroup/stageNameLabel").GetComponent<UILabel>().text);
+		Assert.False(UnityHost.Find("UIRoot/ResultPanel(Clone)/PvPInfoGroup").activeSelf);
+	}
+
+	[Fact]
+	public void MultiArenaLostInTwoRoundsLeavesTheThirdUnplayed()
+	{
+		for (int i = 1; i <= 4; ++i)
+			kServer.NewPlayer("Guard" + i);
+		GameManager kGame = BattleMap("Tactician");
+		GameScreen.Click("MultiPVPButton");
+		GameScreen.Until(() => GameScreen.Text("MultiPVPPanel(Clone)/MyPVPPointLabel") == "1000");
+		GameScreen.Click("MultiPVPPanel(Clone)/BattleButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.MULTI_PVP_BATTLE_LIST_PANEL) != null);
+		GameScreen.Click("MultiPVPBattleListPanel(Clone)/ListGroup/0");
+		GameScreen.Click("MultiPVPReadyPanel(Clone)/ReadyButton");
+		// One character a team, each team's first; the rivals, who set no teams, meet each with all
+		// of theirs.
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("CharacterWrapContent/0");
+		for (int i = 2; i <= 3; ++i)
+		{
+			GameScreen.Click("InfoTeamNumberGroup/" + i + "_Off");
+			GameScreen.Click("CharacterWrapContent/0");
+		}
+		Fight(kGame, "stage_pvp", false);
+		Played(kGame);
+		Assert.Equal("Defeat", GameScreen.Text("ResultPanel(Clone)/FailTitleGroup/FailTitleLabel"));
+		Assert.Equal("980", GameScreen.Text("ResultPanel(Clone)/PvP_PointLabel"));
+		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/1/FailGroup").activeSelf);
+		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/3/NoGameGroup").activeSelf);
+	}
 }
