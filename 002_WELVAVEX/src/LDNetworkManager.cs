@@ -998,6 +998,8 @@ public class LDNetworkManager : NetworkManager
 					Singleton<GameManager>.instance.GamedataManager.SetSelectMultiPVPTeamIndex(selectTurn + 1);
 
 					Singleton<GameManager>.instance.GamedataManager.GameReady();
+					// The loading reads its stage from the reserve, as the live round switch gives it.
+					Singleton<GameManager>.instance.AppStateManager.SetReserve(AppStateManager.APP_STATE.APP_STATE_GAMELOADING, Singleton<GameManager>.instance.GamedataManager.GetLastSelectDungeonStageData().StageData.Stage_Resource, UI_PANEL.BASE_GAME_PANEL, GameLoadingPanel.LoadType.TYPE_GAME);
 					Singleton<GameManager>.instance.SceneManager.LoadLevel("GameLoading");
 				}
 			}

@@ -121,7 +121,7 @@ public class PvpTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
-	public void MultiArenaLostInTwoRoundsLeavesTheThirdUnplayed()
+	public void MultiArenaLostInTwoRoundsLeavesTheThirdUnplayedAndItsReplayPlaysBoth()
 	{
 		for (int i = 1; i <= 4; ++i)
 			kServer.NewPlayer("Guard" + i);
@@ -148,5 +148,16 @@ public class PvpTests : IClassFixture<SocialServer>
 		Assert.Equal("980", GameScreen.Text("ResultPanel(Clone)/PvP_PointLabel"));
 		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/1/FailGroup").activeSelf);
 		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/3/NoGameGroup").activeSelf);
+
+		Lobby(kGame);
+		GameScreen.Click("MultiPVPButton");
+		GameScreen.Click("MultiPVPPanel(Clone)/HistoryButton");
+		GameScreen.Until(() => GameObject.Find("PVPRecordListItem(Clone)") != null);
+		GameScreen.Click("PVPRecordListItem(Clone)/replayButton");
+		// The replay plays both rounds, one scene load each, to the same result.
+		Played(kGame);
+		Assert.Equal(2, kGame.GamedataManager.GetSelectMultiPVPTeamIndex());
+		Assert.Equal("Defeat", GameScreen.Text("ResultPanel(Clone)/FailTitleGroup/FailTitleLabel"));
+		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/2/FailGroup").activeSelf);
 	}
 }
