@@ -160,4 +160,23 @@ public class PvpTests : IClassFixture<SocialServer>
 		Assert.Equal("Defeat", GameScreen.Text("ResultPanel(Clone)/FailTitleGroup/FailTitleLabel"));
 		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/2/FailGroup").activeSelf);
 	}
+
+	[Fact]
+	public void ArenaEntryWithTooFewDiamondsShowsTheShortfall()
+	{
+		kServer.NewPlayer("Sentry");
+		GameManager kGame = BattleMap("Pauper");
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		kServer.Call("EFUpdateMyData", strKey, "\"uptDatas\":[{\"key\":\"set_account_asset\",\"value1\":2,\"value2\":5}]");
+		kGame.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strKey)).account);
+		Ready(kGame);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("CharacterWrapContent/0");
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		GameScreen.Until(() => GameObject.Find("PopupPanel(Clone)/MessageRoot/messageLabel") != null);
+		Assert.Equal("Not Enough Move Shop", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		Assert.Equal(5, kGame.NetdataManager.GetCurrency(2));
+		Assert.Empty(NJson.Decode<EFPvPHistory.Ack>(kServer.Call("EFPvPHistory", strKey)).atkHistory);
+	}
 }
