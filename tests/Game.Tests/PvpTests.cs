@@ -43,7 +43,7 @@ public class PvpTests : IClassFixture<SocialServer>
 			GameObject goOk = UnityHost.Find("UIRoot/PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
 			if (goOk != null && goOk.activeInHierarchy)
 				UICamera.Click(goOk);
-			UnityHost.RunFrame(0.1f);
+			UnityHost.RunFrame(0.25f);
 			System.Threading.Thread.Sleep(1);
 		}
 		Assert.Equal(strScene, Application.loadedLevelName);
@@ -88,7 +88,7 @@ public class PvpTests : IClassFixture<SocialServer>
 		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/ExitButton");
 		for (int i = 0; i < 1000 && !(Application.loadedLevelName == "Lobby_02" && kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null); ++i)
 		{
-			UnityHost.RunFrame(0.1f);
+			UnityHost.RunFrame(0.25f);
 			System.Threading.Thread.Sleep(1);
 		}
 		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
