@@ -1,0 +1,182 @@
+using System;
+using UnityEngine;
+using WELVAVEX;
+using Xunit;
+
+/// <summary>
+/// Battles that the game plays to their result by itself on the server stand-in: the weekly (ancient)
+/// dungeon, the arena against another player, the three-team arena, and the replay of a recorded
+/// arena battle.
+/// </summary>
+public class PvpTests : IClassFixture<SocialServer>
+{
+	readonly SocialServer kServer;
+
+	public PvpTests(SocialServer kServer)
+	{
+		this.kServer = kServer;
+	}
+
+	GameManager BattleMap(string strNick)
+	{
+		GameManager kGame = ModeTests.Lobby(kServer, strNick);
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		kGame.NetdataManager.SetServerTime(DateTime.Now);
+		kGame.NetworkManager.TowerJoinDateUpdate();
+		GameScreen.Until(() => kGame.NetdataManager.GetResetDate() == DateTime.Today);
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.BATTLE_MAP_PANEL) != null);
+		return kGame;
+	}
+
+	// The team panel entered, with its first three characters picked where it starts empty; each
+	// question on the way answered OK, up to the battle's panel in its scene.
+	static void Fight(GameManager kGame, string strScene, bool bPick)
+	{
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		for (int i = 0; bPick && i < 3; ++i)
+			GameScreen.Click("CharacterWrapContent/" + i);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		for (int i = 0; i < 1000 && !(Application.loadedLevelName == strScene && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null); ++i)
+		{
+			GameObject goOk = UnityHost.Find("UIRoot/PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+			if (goOk != null && goOk.activeInHierarchy)
+				UICamera.Click(goOk);
+			UnityHost.RunFrame(0.25f);
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.Equal(strScene, Application.loadedLevelName);
+	}
+
+	// The battle's frames until its result shows.
+	static void Played(GameManager kGame)
+	{
+		for (int i = 0; i < 3000 && kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) == null; ++i)
+			UnityHost.RunFrame(0.25f);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+	}
+
+	[Fact]
+	public void WeeklyStageBattlePlaysToItsVictory()
+	{
+		GameManager kGame = BattleMap("Delver");
+		GameScreen.Click("WeeklyButton");
+		GameScreen.Click("StageGroup/0/301101");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
+		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
+		Fight(kGame, "stage_forest", false);
+		Played(kGame);
+		Assert.Equal("Victory", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
+		Assert.Equal("Ruins Gate", UnityHost.Find("UIRoot/ResultPanel(Clone)/StageNameGroup/stageNameLabel").GetComponent<UILabel>().text);
+		Assert.Equal("Ancient Dungeon", UnityHost.Find("UIRoot/ResultPanel(Clone)/StageNameGroup/dungeonTypeLabel").GetComponent<UILabel>().text);
+	}
+
+	// The arena's ready panel for the first rival listed.
+	static void Ready(GameManager kGame)
+	{
+		GameScreen.Click("PVPButton");
+		GameScreen.Until(() => PVPBattleListPanel.pvpBattleList != null);
+		GameScreen.Click("PVPBattleListPanel(Clone)/ListGroup/0");
+		GameScreen.Click("PVPReadyPanel(Clone)/ReadyButton");
+	}
+
+	// Frames up to the lobby after the result's exit.
+	static void Lobby(GameManager kGame)
+	{
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/ExitButton").activeInHierarchy);
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/ExitButton");
+		for (int i = 0; i < 1000 && !(Application.loadedLevelName == "Lobby_02" && kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null); ++i)
+		{
+			UnityHost.RunFrame(0.25f);
+			System.Threading.Thread.Sleep(1);
+		}
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+	}
+
+	[Fact]
+	public void ArenaBattlePlaysToItsResultAndItsRecordReplaysIt()
+	{
+		kServer.NewPlayer("Keeper");
+		GameManager kGame = BattleMap("Gladiator");
+		Ready(kGame);
+		Fight(kGame, "stage_pvp", true);
+		Played(kGame);
+		// The result is the server's: the battle's record with its points.
+		EFPvPHistory.Result kRecord = NJson.Decode<EFPvPHistory.Ack>(kServer.Call("EFPvPHistory", kGame.NetdataManager.GetSessionKey())).atkHistory[0];
+		Assert.Equal((1000 + kRecord.points).ToString(), GameScreen.Text("ResultPanel(Clone)/PvP_PointLabel"));
+		Assert.Equal((kRecord.bWin == 1 ? "▲" : "▼") + Math.Abs(kRecord.points), GameScreen.Text("ResultPanel(Clone)/PvP_PointChangeLabel"));
+
+		// The attack records' replay plays the battle again to the same result, without its points.
+		Lobby(kGame);
+		GameScreen.Click("PVPButton");
+		GameScreen.Click("PVPBattleListPanel(Clone)/RecordButton");
+		GameScreen.Until(() => GameObject.Find("PVPRecordListItem(Clone)") != null);
+		Assert.Equal(kRecord.opNick, GameScreen.Text("PVPRecordListItem(Clone)/topLabel"));
+		GameScreen.Click("PVPRecordListItem(Clone)/replayButton");
+		Played(kGame);
+		Assert.Equal(GameBase.ReplayFuncStyle.Style_Replays, kGame.GamedataManager.GetReplayFuncStyle());
+		Assert.Equal("Arena", UnityHost.Find("UIRoot/ResultPanel(Clone)/StageNameGroup/stageNameLabel").GetComponent<UILabel>().text);
+		Assert.False(UnityHost.Find("UIRoot/ResultPanel(Clone)/PvPInfoGroup").activeSelf);
+	}
+
+	[Fact]
+	public void MultiArenaLostInTwoRoundsLeavesTheThirdUnplayedAndItsReplayPlaysBoth()
+	{
+		for (int i = 1; i <= 4; ++i)
+			kServer.NewPlayer("Guard" + i);
+		GameManager kGame = BattleMap("Tactician");
+		GameScreen.Click("MultiPVPButton");
+		GameScreen.Until(() => GameScreen.Text("MultiPVPPanel(Clone)/MyPVPPointLabel") == "1000");
+		GameScreen.Click("MultiPVPPanel(Clone)/BattleButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.MULTI_PVP_BATTLE_LIST_PANEL) != null);
+		GameScreen.Click("MultiPVPBattleListPanel(Clone)/ListGroup/0");
+		GameScreen.Click("MultiPVPReadyPanel(Clone)/ReadyButton");
+		// One character a team, each team's first; the rivals, who set no teams, meet each with all
+		// of theirs.
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("CharacterWrapContent/0");
+		for (int i = 2; i <= 3; ++i)
+		{
+			GameScreen.Click("InfoTeamNumberGroup/" + i + "_Off");
+			GameScreen.Click("CharacterWrapContent/0");
+		}
+		Fight(kGame, "stage_pvp", false);
+		Played(kGame);
+		Assert.Equal("Defeat", GameScreen.Text("ResultPanel(Clone)/FailTitleGroup/FailTitleLabel"));
+		Assert.Equal("980", GameScreen.Text("ResultPanel(Clone)/PvP_PointLabel"));
+		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/1/FailGroup").activeSelf);
+		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/3/NoGameGroup").activeSelf);
+
+		Lobby(kGame);
+		GameScreen.Click("MultiPVPButton");
+		GameScreen.Click("MultiPVPPanel(Clone)/HistoryButton");
+		GameScreen.Until(() => GameObject.Find("PVPRecordListItem(Clone)") != null);
+		GameScreen.Click("PVPRecordListItem(Clone)/replayButton");
+		// The replay plays both rounds, one scene load each, to the same result.
+		Played(kGame);
+		Assert.Equal(2, kGame.GamedataManager.GetSelectMultiPVPTeamIndex());
+		Assert.Equal("Defeat", GameScreen.Text("ResultPanel(Clone)/FailTitleGroup/FailTitleLabel"));
+		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/2/FailGroup").activeSelf);
+	}
+
+	[Fact]
+	public void ArenaEntryWithTooFewDiamondsShowsTheShortfall()
+	{
+		kServer.NewPlayer("Sentry");
+		GameManager kGame = BattleMap("Pauper");
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		kServer.Call("EFUpdateMyData", strKey, "\"uptDatas\":[{\"key\":\"set_account_asset\",\"value1\":2,\"value2\":5}]");
+		kGame.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strKey)).account);
+		Ready(kGame);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("CharacterWrapContent/0");
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		GameScreen.Until(() => GameObject.Find("PopupPanel(Clone)/MessageRoot/messageLabel") != null);
+		Assert.Equal("Not Enough Move Shop", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		Assert.Equal(5, kGame.NetdataManager.GetCurrency(2));
+		Assert.Empty(NJson.Decode<EFPvPHistory.Ack>(kServer.Call("EFPvPHistory", strKey)).atkHistory);
+	}
+}
