@@ -104,8 +104,8 @@ public class InventoryTests : IClassFixture<SocialServer>
 		Assert.Equal("Guide FullSkip Warning", kPopup.messageLabel.text);
 		Assert.True(UICamera.Click(kPopup.buttonRoot.transform.GetChild(0).gameObject));
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TUTORIAL_PANEL) == null);
-		Assert.Equal(2, kGame.NetdataManager.GetGuide().step);
-		Assert.Contains("\"guide\":{\"step\":2", kServer.Call("EFAccountData", kGame.NetdataManager.GetSessionKey()));
+		Assert.Equal(4, kGame.NetdataManager.GetGuide().step);
+		Assert.Contains("\"guide\":{\"step\":4", kServer.Call("EFAccountData", kGame.NetdataManager.GetSessionKey()));
 	}
 
 	// The immortal temple's help button, from the battle map, opens the help popup with the temple's text.

@@ -28,7 +28,7 @@ public class ModeTests : IClassFixture<SocialServer>
 		return kGame;
 	}
 
-	static GameManager BattleMap(SocialServer kServer, string strNick)
+	internal static GameManager BattleMap(SocialServer kServer, string strNick)
 	{
 		GameManager kGame = Lobby(kServer, strNick);
 		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
@@ -37,7 +37,7 @@ public class ModeTests : IClassFixture<SocialServer>
 	}
 
 	// The day's reset and week day, which the lobby asks for once a day on the server's clock.
-	static void Today(GameManager kGame)
+	internal static void Today(GameManager kGame)
 	{
 		kGame.NetdataManager.SetServerTime(DateTime.Now);
 		kGame.NetworkManager.TowerJoinDateUpdate();
@@ -87,7 +87,7 @@ public class ModeTests : IClassFixture<SocialServer>
 	}
 
 	// The loading's frames up to the battle's panel in its stage's scene.
-	static void Loaded(GameManager kGame, string strScene)
+	internal static void Loaded(GameManager kGame, string strScene)
 	{
 		for (int i = 0; i < 1000 && !(Application.loadedLevelName == strScene && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null); ++i)
 		{
@@ -99,7 +99,7 @@ public class ModeTests : IClassFixture<SocialServer>
 	}
 
 	// Each monster's death as the battle records it, then the battle's clear.
-	static void Won(GameManager kGame)
+	internal static void Won(GameManager kGame)
 	{
 		foreach (int iGid in kGame.GamedataManager.GetMonsterInfoList().Values)
 			kGame.GamedataManager.AddDeathInfo(iGid, 101, 0, 0);

@@ -391,4 +391,81 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.NetdataManager.GetAccDiamond() == lDiamonds + 100);
 		Assert.Equal(1, kGame.NetdataManager.GetFundValue(1601));
 	}
+
+	// A tower floor or weekly stage entered from its entry panel's team button, played to its
+	// victory; past the main tutorial, its result offers the exit and the retry.
+	void WonFrom(GameManager kGame, string strStage)
+	{
+		// The first story quest done, as its panel's taps in the lobby end it: the result's retry
+		// waits for that.
+		string strSession = kGame.NetdataManager.GetSessionKey();
+		kServer.Call("EFQuestReward", strSession, "\"idx\":" + kGame.NetdataManager.GetQuest().idx);
+		kGame.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strSession)).account);
+		GameScreen.Click(strStage);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		Played(kGame);
+	}
+
+	// The battle's frames (a question on the way answered OK), its monsters fallen, its result.
+	static void Played(GameManager kGame)
+	{
+		for (int i = 0; i < 1000 && !(Application.loadedLevelName == "stage_forest" && kGame.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL) != null); ++i)
+		{
+			GameObject goOk = UnityHost.Find("UIRoot/PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+			if (goOk != null && goOk.activeInHierarchy)
+				UICamera.Click(goOk);
+			UnityHost.RunFrame(0.1f);
+		}
+		ModeTests.Won(kGame);
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/ExitButton").activeInHierarchy);
+		Assert.True(GameScreen.Find("ResultPanel(Clone)/ButtonGrid/RetryButton").activeSelf);
+	}
+
+	[Fact]
+	public void TowerFloorWithTodaysEntryUsedIsEnteredAgainForDiamondsFromItsResult()
+	{
+		GameManager kGame = ModeTests.BattleMap(kServer, "Rebuyer");
+		ModeTests.Today(kGame);
+		GameScreen.Click("HeroesTowerButton");
+		GameScreen.Click("HeroesTowerMapPanel(Clone)/Towers/1");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.HEROES_TOWER_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		WonFrom(kGame, "WrapContent/2/LeftStage");
+		Assert.Equal("Heroes Tower", GameScreen.Text("ResultPanel(Clone)/StageNameGroup/dungeonTypeLabel"));
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/RetryButton");
+		Assert.Equal("No entries left on this floor today. Buy one more entry?", Message(kGame));
+		Assert.Equal("10", GameScreen.Text("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)/PopupGroup/PopupPriceLabel"));
+		long lDiamonds = kGame.NetdataManager.GetAccDiamond();
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
+		// The entry bought, the floor's battle starts again.
+		GameScreen.Until(() => kGame.NetdataManager.GetAccDiamond() == lDiamonds - 10 && kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) == null);
+		RowDataContainer.StageInfo.DataSegment kFloor = kGame.GamedataManager.GetLastSelectDungeonStageData().StageData;
+		Assert.Equal(1, kGame.NetdataManager.GetTowerStageByStageID(kFloor.DungeonID, kFloor.StageID).charge);
+	}
+
+	[Fact]
+	public void WeeklyStageWithTodaysEntriesUsedIsEnteredAgainForDiamondsFromItsResult()
+	{
+		GameManager kGame = ModeTests.BattleMap(kServer, "Returner");
+		ModeTests.Today(kGame);
+		GameScreen.Click("WeeklyButton");
+		WonFrom(kGame, "StageGroup/0/301101");
+		// The day's other two entries, each from the last result's retry.
+		for (int i = 0; i < 2; ++i)
+		{
+			GameScreen.Click("ResultPanel(Clone)/ButtonGrid/RetryButton");
+			GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) == null);
+			Played(kGame);
+		}
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/RetryButton");
+		Assert.Equal("No entries left today. Buy one more entry? (1 more can be bought today)", Message(kGame));
+		long lDiamonds = kGame.NetdataManager.GetAccDiamond();
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccDiamond() == lDiamonds - 10 && kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) == null);
+		Assert.Equal(0, kGame.NetdataManager.GetWeeklyRejoinAbleCount(kGame.GamedataManager.GetLastSelectDungeonStageData().DungeonData.DungeonID));
+	}
 }
