@@ -243,7 +243,8 @@ namespace GameServer
 		}
 
 		// One more entry to a tower stage: the tower reset goods (category 20), priced up by the
-		// TOH_Re_Enter_Rate of the entries bought on that stage today.
+		// TOH_Re_Enter_Rate of the entries bought on that stage today. As the client counts it, the
+		// floor's entries used start again from none and its charges grow by one.
 		public static void EFTowerEnterBuy(Call kCall)
 		{
 			Player kPlayer = kCall.kPlayer;
@@ -270,6 +271,16 @@ namespace GameServer
 				return;
 			}
 			kPlayer.AddBoughtToday(lStageKey, 1);
+			Dictionary<string, string> dicStage = kTables.Find("Table_GameData", "StageInfo", "StageID", kCall.Long("stageIdx").ToString());
+			if (dicStage != null)
+			{
+				TowerStage kFloor;
+				if (kPlayer.Tower(long.Parse(dicStage["DungeonID"])).dicStages.TryGetValue(kCall.Long("stageIdx"), out kFloor))
+				{
+					kFloor.iCount = 0;
+					kFloor.iCharge = iCharge + 1;
+				}
+			}
 			kCall.kAck["charge"] = iCharge + 1;
 			kCall.kAck["assets"] = kAsset;
 		}

@@ -1,8 +1,8 @@
 // Stands in for the game server: heroes' tower battles. A start is open on a floor of one of the day's
 // towers up to one past the tower's last clear (the first floor before any), while the floor's entries
-// today (its StageInfo Count and the entries bought) are not used up; it spends the floor's energy and
-// sends its monsters. An end is a clear when every monster died: it uses one entry, raises the tower's
-// clear, keeps the best stars and gives the floor's StageItem rewards.
+// (its StageInfo Count, counted again from none after each entry bought) are not used up; it spends
+// the floor's energy and sends its monsters. An end is a clear when every monster died: it uses one
+// entry, raises the tower's clear, keeps the best stars and gives the floor's StageItem rewards.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -27,7 +27,7 @@ namespace GameServer
 			long lStage = long.Parse(dicStage["StageID"]);
 			TowerRecord kTower = kPlayer.Tower(long.Parse(dicStage["DungeonID"]));
 			TowerStage kFloor;
-			if (kTower.dicStages.TryGetValue(lStage, out kFloor) && kFloor.iCount >= int.Parse(dicStage["Count"]) + kPlayer.BoughtToday(-lStage))
+			if (kTower.dicStages.TryGetValue(lStage, out kFloor) && kFloor.iCount >= int.Parse(dicStage["Count"]))
 			{
 				kCall.Fail(NoEntries);
 				return;

@@ -392,8 +392,7 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal(1, kGame.NetdataManager.GetFundValue(1601));
 	}
 
-	// A tower floor or weekly stage entered from its entry panel's team button, played to its
-	// victory; past the main tutorial, its result offers the exit and the retry.
+	// A stage entered from its entry panel's team button, played to its victory.
 	void WonFrom(GameManager kGame, string strStage)
 	{
 		// The first story quest done, as its panel's taps in the lobby end it: the result's retry
@@ -421,6 +420,11 @@ public class ShopTests : IClassFixture<SocialServer>
 			UnityHost.RunFrame(0.1f);
 		}
 		ModeTests.Won(kGame);
+	}
+
+	// Past the main tutorial, the result offers the exit and the retry.
+	static void Offered()
+	{
 		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/ExitButton").activeInHierarchy);
 		Assert.True(GameScreen.Find("ResultPanel(Clone)/ButtonGrid/RetryButton").activeSelf);
 	}
@@ -435,6 +439,7 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.HEROES_TOWER_PANEL) != null);
 		UnityHost.RunFrame(0.05f);
 		WonFrom(kGame, "WrapContent/2/LeftStage");
+		Offered();
 		Assert.Equal("Heroes Tower", GameScreen.Text("ResultPanel(Clone)/StageNameGroup/dungeonTypeLabel"));
 		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/RetryButton");
 		Assert.Equal("No entries left on this floor today. Buy one more entry?", Message(kGame));
@@ -454,12 +459,14 @@ public class ShopTests : IClassFixture<SocialServer>
 		ModeTests.Today(kGame);
 		GameScreen.Click("WeeklyButton");
 		WonFrom(kGame, "StageGroup/0/301101");
+		Offered();
 		// The day's other two entries, each from the last result's retry.
 		for (int i = 0; i < 2; ++i)
 		{
 			GameScreen.Click("ResultPanel(Clone)/ButtonGrid/RetryButton");
 			GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) == null);
 			Played(kGame);
+			Offered();
 		}
 		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/RetryButton");
 		Assert.Equal("No entries left today. Buy one more entry? (1 more can be bought today)", Message(kGame));
@@ -467,5 +474,52 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
 		GameScreen.Until(() => kGame.NetdataManager.GetAccDiamond() == lDiamonds - 10 && kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) == null);
 		Assert.Equal(0, kGame.NetdataManager.GetWeeklyRejoinAbleCount(kGame.GamedataManager.GetLastSelectDungeonStageData().DungeonData.DungeonID));
+	}
+
+	[Fact]
+	public void SkipTicketsTheDiamondsCannotPayForAreNotBoughtForTheSweep()
+	{
+		GameManager kGame = ModeTests.Lobby(kServer, "Sweeper");
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		GameScreen.Click("AdventureButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_PANEL) != null);
+		WonFrom(kGame, "StagePanel(Clone)/stageRoot/1/stageButtonRoot/10101");
+		Offered();
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/ExitButton");
+		for (int i = 0; i < 1000 && !(Application.loadedLevelName == "Lobby_02" && kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_PANEL) != null); ++i)
+			UnityHost.RunFrame(0.1f);
+		Cheat(kGame, "set_account_asset", CURRENCY.DIAMOND, 0);
+		GameScreen.Click("StagePanel(Clone)/stageRoot/1/stageButtonRoot/10101");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
+		GameScreen.Click("StageMapEnterPanel(Clone)/buttonGroup/SkipButton");
+		Assert.Equal("Not enough skip tickets: buy 1 more?", Message(kGame));
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
+		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Not Enough Move Shop");
+		Assert.Equal(0, kGame.NetdataManager.GetCurrency(17));
+	}
+
+	// Guide 1 played through leaves the step at guide 3, the first stage's clear: until it passes,
+	// the stage's result offers only the next stage; in the lobby the mage's line passes it.
+	[Fact]
+	public void BeforeTheFirstStagesGuideTheResultOffersOnlyTheNextStage()
+	{
+		GameManager kGame = ModeTests.Lobby(kServer, "Novice");
+		kServer.Call("EFGuideSetStep", kGame.NetdataManager.GetSessionKey(), "\"guide\":3");
+		kGame.NetdataManager.SetGuideStep(3);
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		GameScreen.Click("AdventureButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_PANEL) != null);
+		WonFrom(kGame, "StagePanel(Clone)/stageRoot/1/stageButtonRoot/10101");
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/NextButton").activeInHierarchy);
+		Assert.False(GameScreen.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/ExitButton").activeSelf);
+		Assert.False(GameScreen.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/RetryButton").activeSelf);
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/NextButton");
+		// Back in the lobby, the clear's level-up closed, the lobby's guide check finds guide 3.
+		for (int i = 0; i < 1000 && kGame.UIManager.GetPanel(UI_PANEL.ACCOUNT_LEVELUP_PANEL) == null; ++i)
+			UnityHost.RunFrame(0.1f);
+		GameScreen.Click("AccountLevelUpPanel(Clone)/okButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TUTORIAL_PANEL) != null);
+		Assert.Equal("Well fought! From now on you may retry a stage or leave the battle when you like.", GameScreen.Text("TutorialPanel(Clone)/DescGroup/DescLabel"));
+		GameScreen.Until(() => kGame.NetdataManager.GetGuide().step == 4);
 	}
 }
