@@ -93,6 +93,32 @@ public class InventoryTests : IClassFixture<SocialServer>
 		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.TUTORIAL_PANEL));
 	}
 
+	// Skipped from the mage's first line, the guide's arrows lead from the battle button through the
+	// battle map's adventure button and the first stage to its start; that tap ends guide 1 and saves
+	// the next step on the server.
+	[Fact]
+	public void TutorialArrowsLeadIntoTheFirstStageAndEndTheGuide()
+	{
+		GameManager kGame = NewAccountAtTheLobby("Tom");
+		// The battle power table the stage's entry reads, as the login fetches it from the CDN.
+		TableManager.BpTable = NJson.Decode<BpRef>(System.IO.File.ReadAllText(System.IO.Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
+		GameScreen.Click("TutorialPanel(Clone)/DescGroup/SkipButton");
+		foreach (string strTarget in new[] { "BattleButton", "AdventureButton", "10101", "EnterButton" })
+		{
+			GameScreen.Until(() => UnityHost.Find("UIRoot/TutorialPanel(Clone)/TargetRoot/" + strTarget + "(Clone)") != null && (UnityHost.Find("UIRoot/IndicatorPanel(Clone)/backGround") == null || !UnityHost.Find("UIRoot/IndicatorPanel(Clone)/backGround").activeInHierarchy));
+			Assert.Equal(1, kGame.NetdataManager.GetGuide().step);
+			GameScreen.Click("TargetRoot/" + strTarget + "(Clone)");
+		}
+		// The panel closes, the server's answer replaces the guide's data and the stage starts.
+		Account.Guide kSent = kGame.NetdataManager.GetGuide();
+		Assert.NotEqual(1, kSent.step);
+		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.TUTORIAL_PANEL));
+		GameScreen.Until(() => kGame.NetdataManager.GetGuide() != kSent);
+		Assert.Equal(kSent.step, kGame.NetdataManager.GetGuide().step);
+		Assert.Equal(kSent.step, (int)JsonNode.Parse(kServer.Call("EFAccountData", kGame.NetdataManager.GetSessionKey()))["account"]["guide"]["step"]);
+		GameScreen.Until(() => kGame.GamedataManager.GetMonsterInfoList().Count > 0);
+	}
+
 	// The full skip asks first, then the server moves the step past the main tutorial and the panel closes.
 	[Fact]
 	public void TutorialFullSkipAsksThenEndsTheMainTutorial()

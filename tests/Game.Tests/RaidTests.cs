@@ -36,9 +36,9 @@ public class RaidTests : IClassFixture<SocialServer>
 		GameManager kGame = ModeTests.Lobby(kServer, strNick);
 		NetworkMessenger.CDNPort = kServer.iPort.ToString();
 		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
-		GameScreen.Click("BattleMapPanel(Clone)/ScrollView/Grid/AdventureButton");
+		GameScreen.Click("BattleMapPanel(Clone)/Anchor_MidCenter/Scroll View/Center/AdventureButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_PANEL) != null);
-		GameScreen.Click("StagePanel(Clone)/stageRoot/1/stageButtonRoot/10101");
+		GameScreen.Click("StagePanel(Clone)/Anchor_MidCenter/StageRoot/1/StageButtonRoot/10101");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
 		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);

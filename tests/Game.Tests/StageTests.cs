@@ -35,9 +35,9 @@ public class StageTests : IClassFixture<SocialServer>
 	static void ToFirstStage(GameManager kGame)
 	{
 		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
-		GameScreen.Click("BattleMapPanel(Clone)/ScrollView/Grid/AdventureButton");
+		GameScreen.Click("BattleMapPanel(Clone)/Anchor_MidCenter/Scroll View/Center/AdventureButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_PANEL) != null);
-		GameScreen.Click("StagePanel(Clone)/stageRoot/1/stageButtonRoot/10101");
+		GameScreen.Click("StagePanel(Clone)/Anchor_MidCenter/StageRoot/1/StageButtonRoot/10101");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
 	}
 
@@ -64,12 +64,12 @@ public class StageTests : IClassFixture<SocialServer>
 	public void BattleMapAdventureShowsTheChapterWhoseFirstStageOpensItsEntry()
 	{
 		GameManager kGame = OpenFirstStage("Mapper");
-		Assert.False(GameScreen.Find("StagePanel(Clone)/stageRoot/1/stageButtonRoot/10102").GetComponent<Collider>().enabled);
+		Assert.False(GameScreen.Find("StagePanel(Clone)/Anchor_MidCenter/StageRoot/1/StageButtonRoot/10102").GetComponent<Collider>().enabled);
 		Assert.Equal("Chapter 1", GameScreen.Text("StageMapEnterPanel(Clone)/chapterLabel"));
 		Assert.Equal("Stage 1-1", GameScreen.Text("StageMapEnterPanel(Clone)/stageNameBackground/stageNameLabel"));
 		Assert.Equal("Easy", GameScreen.Text("StageMapEnterPanel(Clone)/difficultyLabel"));
-		Assert.NotNull(GameScreen.Find("StageMapEnterPanel(Clone)/buttonGroup/EnterButton"));
-		Assert.Null(UnityHost.Find("UIRoot/StageMapEnterPanel(Clone)/buttonGroup/SkipButton"));
+		Assert.NotNull(GameScreen.Find("StageMapEnterPanel(Clone)/Anchor_MidCenter/Center/ButtonGroup/EnterButton"));
+		Assert.Null(UnityHost.Find("UIRoot/StageMapEnterPanel(Clone)/Anchor_MidCenter/Center/ButtonGroup/SkipButton"));
 	}
 
 	[Fact]
@@ -151,12 +151,12 @@ public class StageTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.ACCOUNT_LEVELUP_PANEL) == null);
 		Assert.Equal(2, kGame.NetdataManager.GetAccLevel());
 		ToFirstStage(kGame);
-		GameScreen.Click("StageMapEnterPanel(Clone)/buttonGroup/SkipButton");
+		GameScreen.Click("StageMapEnterPanel(Clone)/Anchor_MidCenter/Center/ButtonGroup/SkipButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
 		Assert.Equal("Not enough skip tickets: buy 1 more?", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
 		GameScreen.Until(() => kGame.NetdataManager.GetCurrency(17) == 1);
-		GameScreen.Click("StageMapEnterPanel(Clone)/buttonGroup/SkipButton");
+		GameScreen.Click("StageMapEnterPanel(Clone)/Anchor_MidCenter/Center/ButtonGroup/SkipButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SKIP_RESULT_ONE_PANEL) != null);
 		Assert.Equal("100", GameScreen.Text("SkipResultOnePanel(Clone)/0/rewardScrollView/rewardGrid/003/itemCountGroup/itemCountLabel"));
 		Assert.Equal(10200, Currency(Account(kGame), 1));
