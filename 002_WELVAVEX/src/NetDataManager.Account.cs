@@ -12,7 +12,7 @@ public partial class NetDataManager
 
 	/// <summary>
 	/// The account as EFAccountData sends it; its currencies go to the currency store, its jewel and
-	/// spirit inventories and their sizes to theirs.
+	/// spirit inventories and their sizes to theirs, its arena standing and temple runs to theirs.
 	/// </summary>
 	public void SetAccount(Account kAccount)
 	{
@@ -30,6 +30,8 @@ public partial class NetDataManager
 			Tower kTower = new Tower(strTower);
 			netData.dicTower[kTower.dgIdx] = kTower;
 		}
+		netData.kPvP = kAccount.pvp;
+		kAccount.immortals.ForEach(SetImmortalInfo);
 	}
 
 	public Account GetAccount()

@@ -265,11 +265,12 @@ public partial class NetDataManager
 	}
 
 	/// <summary>
-	/// A temple not entered today, while runs are left.
+	/// A temple not entered today, while runs are left, or today's run under way (the map offers to
+	/// resume it).
 	/// </summary>
 	public bool IsJoinAbleImmortal(int iAttribute)
 	{
-		return !IsImmortalJoinedToday(GetImmortalInfo(iAttribute)) && GetImmortalEnterAbleCount() > 0;
+		return IsImmortalStateING(iAttribute) || (!IsImmortalJoinedToday(GetImmortalInfo(iAttribute)) && GetImmortalEnterAbleCount() > 0);
 	}
 
 	/// <summary>

@@ -2,7 +2,8 @@
 // DailyStage rows of type 5 name (its stage's StageOrder); a run starts there once a day (and on
 // as many temples a day as the VIP grade's Immortal_Count), from the
 // first floor or a floor up to its best (the jump asked), or again after a retry bought
-// (goods category 28, as many a day as the VIP grade allows), or resumes a run under way. The run
+// (goods category 28, as many a day as the VIP grade allows), or resumes a run under way with its team (after a new log-in, which finds the run in the account,
+// EFImmortalDetail tells of it). The run
 // is endless: each floor (link) sends the temple's mobs (ImmotalTempleMob rows of the attribute),
 // a floor's level its number up to MaxLevel and from EliteFloor on as elites (grade 4); a floor is
 // cleared when all its mobs died. The run ends when the team falls: the floors cleared and the time
@@ -65,15 +66,13 @@ namespace GameServer
 				kRun.kStart = DateTime.Now;
 				kRun.kJoinDate = DateTime.Now;
 				kRun.iState = ImmortalRun.Playing;
+				kRun.ltTeam = StageHandlers.TeamOf(kCall);
 			}
 			kRun.setFloorMonsters.Clear();
 			kPlayer.iImmortalAttribute = iAttribute;
-			kPlayer.ltTeam = StageHandlers.TeamOf(kCall);
-			JsonArray ltSlots = new JsonArray();
-			foreach (int iCharGrp in kPlayer.ltTeam)
-			{
-				ltSlots.Add(new JsonObject { ["charGrp"] = iCharGrp, ["health"] = 1, ["mana"] = 0, ["skills"] = new JsonArray(), ["coolTime"] = new JsonObject() });
-			}
+			// A resumed run goes on with its own team.
+			kPlayer.ltTeam = new List<int>(kRun.ltTeam);
+			JsonArray ltSlots = Slots(kRun);
 			kCall.kAck["gameKey"] = kPlayer.StartGame(kTables, long.Parse(dicStage["StageID"]));
 			kCall.kAck["resume"] = bResume ? 1 : 0;
 			kCall.kAck["attribute"] = iAttribute;
@@ -86,6 +85,32 @@ namespace GameServer
 			kCall.kAck["buffs"] = new JsonObject();
 			kCall.kAck["energy"] = StageHandlers.EnergyNode(kPlayer);
 			kCall.kAck["random"] = StageHandlers.RandomNode();
+		}
+
+		// The run under way of a temple, to resume: its floor, time and team.
+		public static void EFImmortalDetail(Call kCall)
+		{
+			ImmortalRun kRun = kCall.kPlayer.Immortal(kCall.Int("attribute"));
+			if (kRun.kJoinDate < DateTime.Today || kRun.iState != ImmortalRun.Playing)
+			{
+				kCall.Fail(NotOpen);
+				return;
+			}
+			kCall.kAck["lapTime"] = (int)(DateTime.Now - kRun.kStart).TotalSeconds;
+			kCall.kAck["grade"] = kRun.iFloor;
+			kCall.kAck["slots"] = Slots(kRun);
+			kCall.kAck["spirits"] = new JsonArray();
+		}
+
+		// The run's team, each whole.
+		static JsonArray Slots(ImmortalRun kRun)
+		{
+			JsonArray ltSlots = new JsonArray();
+			foreach (int iCharGrp in kRun.ltTeam)
+			{
+				ltSlots.Add(new JsonObject { ["charGrp"] = iCharGrp, ["health"] = 1, ["mana"] = 0, ["skills"] = new JsonArray(), ["coolTime"] = new JsonObject() });
+			}
+			return ltSlots;
 		}
 
 		// The next floor: the open floor, if any, must be cleared first.

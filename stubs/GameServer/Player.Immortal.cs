@@ -19,10 +19,11 @@ namespace GameServer
 		public int iMaxLvl;
 		public int iLapTime;
 		public DateTime kJoinDate;
-		// The floors cleared in the run under way, the monsters of its open floor and its start.
+		// The floors cleared in the run under way, the monsters of its open floor, its start and team.
 		public int iFloor;
 		public HashSet<int> setFloorMonsters = new HashSet<int>();
 		public DateTime kStart;
+		public List<int> ltTeam = new List<int>();
 
 		// As Account.Immortal.
 		public JsonObject Node()

@@ -1,7 +1,7 @@
 // Stands in for the game server: a player's PvP arena state: rating points, the defence team the
 // others fight, and the rivals last listed with the time a free new list is due; the same for the
 // three-team arena (multi PvP); the battle under way's draws and attack team, which its replay keeps,
-// and the three-team battle's rounds so far.
+// and the three-team battle's rounds so far. An arena season runs a week, Monday to Monday.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -15,8 +15,9 @@ namespace GameServer
 		public JsonObject kPvPTeam;
 		public List<long> ltPvPRivals;
 		public DateTime kPvPNext;
-		// The rival of the arena battle under way.
+		// The rival of the arena battle under way and the rating its win is worth.
 		public long lPvPOpponent;
+		public int iPvPWinPoints;
 		// Battle records, newest first, as the record list reads them.
 		public List<JsonObject> ltPvPAttacks = new List<JsonObject>();
 		public List<JsonObject> ltPvPDefences = new List<JsonObject>();
@@ -36,5 +37,17 @@ namespace GameServer
 		public List<int> ltMultiPvPResults = new List<int>();
 		public List<JsonObject> ltMultiPvPRounds = new List<JsonObject>();
 		public List<JsonObject> ltMultiPvPStats = new List<JsonObject>();
+
+		// The arena standing as the account's pvp reads it.
+		public JsonObject PvPNode()
+		{
+			return new JsonObject { ["points"] = iPvPPoints, ["endDate"] = PvPSeasonEnd().ToString(Wire.TimeFormat) };
+		}
+
+		// The start of next Monday.
+		public static DateTime PvPSeasonEnd()
+		{
+			return DateTime.Today.AddDays(7 - ((int)DateTime.Today.DayOfWeek + 6) % 7);
+		}
 	}
 }

@@ -151,6 +151,8 @@ namespace GameServer
 				["towers"] = TowersNode(),
 				["resetDate"] = DateTime.Today.ToString(Wire.TimeFormat),
 				["weekIdx"] = (int)DateTime.Today.DayOfWeek,
+				["pvp"] = PvPNode(),
+				["immortals"] = new JsonArray(dicImmortal.Values.Select(x => (JsonNode)x.Node()).ToArray()),
 			};
 		}
 	}

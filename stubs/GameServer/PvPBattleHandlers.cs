@@ -1,7 +1,8 @@
 // Stands in for the game server: PvP arena battles. A start is against one of the rivals last listed
 // and spends a PvP ticket, or with none the arena entry goods (category 24); the rival's defence team
 // is the opponent. An end is a win when every one of the opponent's characters died: the winner takes
-// WinPoints of rating from the loser (never below zero), and both keep a record of the battle, the
+// the rating a win against the rival's place in the list is worth (FixC PVP_ATTACK_WIN_RATING_SLOT1
+// to 4) from the loser (never below zero), and both keep a record of the battle, the
 // attacker under its attacks and the rival under its defences, and the battle's replay is kept under
 // the records' key.
 using System;
@@ -16,7 +17,6 @@ namespace GameServer
 		const string NotOpen = "Not_Available_Anymore";
 		const int PvpTicket = 18;
 		const int EntryCategory = 24;
-		const int WinPoints = 20;
 		const int RecordCount = 20;
 
 		public static void EFPvPGameStart(Call kCall)
@@ -29,7 +29,7 @@ namespace GameServer
 				return;
 			}
 			kPlayer.ltTeam = StageHandlers.TeamOf(kCall);
-			JsonObject kOpponent = PvPHandlers.Team(kRival, kRival.kPvPTeam);
+			JsonObject kOpponent = PvPHandlers.Team(kRival, kRival.kPvPTeam, kCall.kWorld);
 			kCall.kAck["gameKey"] = kPlayer.StartGame(kCall.kWorld.kTables, kCall.Long("stageIdx"));
 			// The opponent's characters are the ones to fall, by their gids.
 			foreach (JsonNode kSlot in kOpponent["slots"].AsArray())
@@ -37,6 +37,7 @@ namespace GameServer
 				kPlayer.setGameMonsters.Add((int)kSlot["gid"]);
 			}
 			kPlayer.lPvPOpponent = kRival.lUid;
+			kPlayer.iPvPWinPoints = (int)SocialTables.FixC(kCall.kWorld, "PVP_ATTACK_WIN_RATING_SLOT" + (kPlayer.ltPvPRivals.IndexOf(kRival.lUid) + 1));
 			kCall.kAck["accountExp"] = 0;
 			kCall.kAck["_monsters"] = new JsonArray();
 			kCall.kAck["buffs"] = new JsonObject();
@@ -62,16 +63,17 @@ namespace GameServer
 			bool bWin = iStars > 0;
 			Player kWinner = bWin ? kPlayer : kRival;
 			Player kLoser = bWin ? kRival : kPlayer;
-			int iGain = Math.Min(WinPoints, kLoser.iPvPPoints);
-			kWinner.iPvPPoints += WinPoints;
+			int iWinPoints = kPlayer.iPvPWinPoints;
+			int iGain = Math.Min(iWinPoints, kLoser.iPvPPoints);
+			kWinner.iPvPPoints += iWinPoints;
 			kLoser.iPvPPoints -= iGain;
 			string strKey = kCall.Long("gameKey").ToString();
-			Record(kPlayer.ltPvPAttacks, strKey, kRival, bWin, bWin ? WinPoints : -iGain);
-			Record(kRival.ltPvPDefences, strKey, kPlayer, !bWin, bWin ? -iGain : WinPoints);
+			Record(kPlayer.ltPvPAttacks, strKey, kRival, bWin, bWin ? iWinPoints : -iGain);
+			Record(kRival.ltPvPDefences, strKey, kPlayer, !bWin, bWin ? -iGain : iWinPoints);
 			kCall.kAck["bWinner"] = bWin ? 1 : 0;
 			kCall.kAck["ranking"] = Ranking(kCall.kWorld, kPlayer, p => p.iPvPPoints);
 			kCall.kAck["points"] = kPlayer.iPvPPoints;
-			kCall.kAck["gainPoints"] = bWin ? WinPoints : -iGain;
+			kCall.kAck["gainPoints"] = bWin ? iWinPoints : -iGain;
 			kCall.kAck["rewards"] = Shop.NewReward();
 			JsonObject kRound = Round(kCall, kPlayer.kPvPAttack, PvPHandlers.Team(kRival, kRival.kPvPTeam));
 			kCall.kWorld.KeepReplay(strKey, kPlayer, kRival, kPlayer.iPvPPoints, kRival.iPvPPoints, kPlayer.kPvPRandom,

@@ -55,7 +55,7 @@ namespace GameServer
 				Player kRival;
 				if (kCall.kWorld.dicPlayers.TryGetValue(lUid, out kRival))
 				{
-					ltMembers.Add(Member(kRival));
+					ltMembers.Add(Member(kRival, kCall.kWorld));
 				}
 			}
 			kCall.kAck["flag"] = ltMembers.Count == 0 ? 1 : 0;
@@ -123,10 +123,12 @@ namespace GameServer
 				if (kCall.kWorld.dicPlayers.TryGetValue(lUid, out kRival))
 				{
 					JsonObject kTeams = new JsonObject();
+					int iPower = 0;
 					for (int i = 1; i <= 3; ++i)
 					{
 						JsonObject kTeam = kRival.kMultiPvPTeams == null ? null : kRival.kMultiPvPTeams[i.ToString()] as JsonObject;
-						kTeams[i.ToString()] = Team(kRival, kTeam);
+						kTeams[i.ToString()] = Team(kRival, kTeam, kCall.kWorld);
+						iPower += (int)kTeams[i.ToString()]["teamBP"];
 					}
 					ltMembers.Add(new JsonObject
 					{
@@ -135,7 +137,7 @@ namespace GameServer
 						["level"] = kRival.iLevel,
 						["points"] = kRival.iMultiPvPPoints,
 						["ranking"] = 0,
-						["teamBP"] = 0,
+						["teamBP"] = iPower,
 						["delegatee"] = kRival.kDelegatee.DeepClone(),
 						["teams"] = kTeams,
 					});
@@ -154,25 +156,27 @@ namespace GameServer
 			kCall.kAck["defHistory"] = new JsonArray(kCall.kPlayer.ltMultiPvPDefences.ConvertAll(k => (JsonNode)k.DeepClone()).ToArray());
 		}
 
-		// A rival as the list shows it, with the characters of its defence team.
-		public static JsonObject Member(Player kRival)
+		// A rival as the list shows it, with the characters of its defence team and, given the
+		// world, their power.
+		public static JsonObject Member(Player kRival, World kWorld = null)
 		{
-			JsonObject kMember = new JsonObject
+			JsonObject kTeam = Team(kRival, kRival.kPvPTeam, kWorld);
+			return new JsonObject
 			{
 				["uid"] = kRival.lUid,
 				["nick"] = kRival.strNick,
 				["level"] = kRival.iLevel,
 				["points"] = kRival.iPvPPoints,
 				["ranking"] = 0,
-				["teamBP"] = 0,
+				["teamBP"] = kTeam["teamBP"].DeepClone(),
 				["delegatee"] = kRival.kDelegatee.DeepClone(),
+				["teams"] = kTeam,
 			};
-			kMember["teams"] = Team(kRival, kRival.kPvPTeam);
-			return kMember;
 		}
 
 		// A defence team's characters as the rival owns them; all it owns while it has set none.
-		public static JsonObject Team(Player kRival, JsonObject kSet)
+		// Given the world, teamBP is the sum of their battle points.
+		public static JsonObject Team(Player kRival, JsonObject kSet, World kWorld = null)
 		{
 			List<int> ltCharGrps = new List<int>();
 			if (kSet != null && kSet["slots"] is JsonArray ltSlots && ltSlots.Count > 0)
@@ -187,6 +191,7 @@ namespace GameServer
 				ltCharGrps.AddRange(kRival.dicCharacters.Keys);
 			}
 			JsonArray ltTeam = new JsonArray();
+			int iPower = 0;
 			foreach (int iCharGrp in ltCharGrps)
 			{
 				JsonObject kCharacter = kRival.OwnedCharacter(iCharGrp);
@@ -195,9 +200,10 @@ namespace GameServer
 					JsonObject kSlot = (JsonObject)kCharacter.DeepClone();
 					kSlot["gid"] = iCharGrp;
 					ltTeam.Add(kSlot);
+					iPower += kWorld == null ? 0 : kWorld.BattlePoints(kCharacter);
 				}
 			}
-			return new JsonObject { ["slots"] = ltTeam, ["teamBP"] = 0 };
+			return new JsonObject { ["slots"] = ltTeam, ["teamBP"] = iPower };
 		}
 	}
 }

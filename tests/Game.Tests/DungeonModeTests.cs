@@ -182,4 +182,26 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		System.Text.Json.Nodes.JsonArray ltRows = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFTopRankerList", kGame.NetdataManager.GetSessionKey(), "\"rankType\":1"))["_list"].AsArray();
 		Assert.Contains(ltRows, r => r.ToString().Split(',')[2] == "Ascetic" && r.ToString().Split(',')[6] == "1");
 	}
+
+	[Fact]
+	public void ImmortalTempleRunLeftUnderWayIsResumedAfterLoggingInAgain()
+	{
+		GameManager kGame = BattleMap(kServer, "Pilgrim");
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		int iOrder = 1;
+		while (!TableManager.IsDayOfWeekImmortal(iOrder, kGame.NetdataManager.GetWeekID()))
+			iOrder++;
+		// A run begun on the open temple and left when the game closed; the log-in's account tells of it.
+		kServer.Call("EFImmortalGameStart", strKey, "\"stageIdx\":" + TableManager.GetStageInfoByDungeonIDStageOrder(1101L, iOrder).StageID + ",\"team\":{\"slots\":[{\"charGrp\":" + kGame.NetdataManager.GetAccount().team.slots[0].charGrp + "}]}");
+		kGame.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strKey)).account);
+		GameScreen.Click("ImmortalButton");
+		Assert.True(UnityHost.Find("UIRoot/ImmortalTempleMapPanel(Clone)/TabGroup/" + (iOrder - 1) + "/IngState").activeSelf);
+		Assert.Equal("Enter", GameScreen.Text("ImmortalTempleMapPanel(Clone)/enterButton/Label"));
+		// Entering asks the server for the run (EFImmortalDetail) and resumes it with its own team.
+		GameScreen.Click("ImmortalTempleMapPanel(Clone)/enterButton");
+		Ok("Immortal Continue Play");
+		Loaded(kGame, "stage_temple");
+		Assert.Equal(kGame.NetdataManager.GetAccount().team.slots[0].charGrp, kGame.GamedataManager.GetImmortalCharInfos()[0].charGrp);
+	}
 }

@@ -250,8 +250,10 @@ public class ModeTests : IClassFixture<SocialServer>
 		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
 		Assert.Equal("Victory", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
-		Assert.Equal("1020", GameScreen.Text("ResultPanel(Clone)/PvP_PointLabel"));
-		Assert.Equal("▲20", GameScreen.Text("ResultPanel(Clone)/PvP_PointChangeLabel"));
+		// The win is worth what the rival's place in the list is worth in the table.
+		int iWin = (int)TableManager.GetFixCByParameter("PVP_ATTACK_WIN_RATING_SLOT" + (iAt + 1)).Value;
+		Assert.Equal((1000 + iWin).ToString(), GameScreen.Text("ResultPanel(Clone)/PvP_PointLabel"));
+		Assert.Equal("▲" + iWin, GameScreen.Text("ResultPanel(Clone)/PvP_PointChangeLabel"));
 
 		// The battle is in the player's attack records and the rival's defence records.
 		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/ExitButton").activeInHierarchy);
@@ -266,7 +268,7 @@ public class ModeTests : IClassFixture<SocialServer>
 		GameScreen.Click("PVPBattleListPanel(Clone)/RecordButton");
 		GameScreen.Until(() => GameScreen.Find("PVPRecordPanel(Clone)/scrollView/grid").transform.childCount == 1);
 		Assert.Equal("Champion", GameScreen.Text("PVPRecordPanel(Clone)/scrollView/grid/PVPRecordListItem(Clone)/topLabel"));
-		Assert.Equal("0m  ago : [99FA00]+20 points[-]", GameScreen.Text("PVPRecordPanel(Clone)/scrollView/grid/PVPRecordListItem(Clone)/botLabel"));
+		Assert.Equal("0m  ago : [99FA00]+" + iWin + " points[-]", GameScreen.Text("PVPRecordPanel(Clone)/scrollView/grid/PVPRecordListItem(Clone)/botLabel"));
 		Assert.Contains("\"opNick\":\"Challenger\"", kServer.Call("EFPvPHistory", strRival));
 	}
 

@@ -106,6 +106,9 @@ public class PvpTests : IClassFixture<SocialServer>
 		EFPvPHistory.Result kRecord = NJson.Decode<EFPvPHistory.Ack>(kServer.Call("EFPvPHistory", kGame.NetdataManager.GetSessionKey())).atkHistory[0];
 		Assert.Equal((1000 + kRecord.points).ToString(), GameScreen.Text("ResultPanel(Clone)/PvP_PointLabel"));
 		Assert.Equal((kRecord.bWin == 1 ? "▲" : "▼") + Math.Abs(kRecord.points), GameScreen.Text("ResultPanel(Clone)/PvP_PointChangeLabel"));
+		// A win against the first rival listed is worth what its row and the table say.
+		if (kRecord.bWin == 1)
+			Assert.Equal((int)TableManager.GetFixCByParameter("PVP_ATTACK_WIN_RATING_SLOT1").Value, kRecord.points);
 
 		// The attack records' replay plays the battle again to the same result, without its points.
 		Lobby(kGame);
@@ -159,6 +162,24 @@ public class PvpTests : IClassFixture<SocialServer>
 		Assert.Equal(2, kGame.GamedataManager.GetSelectMultiPVPTeamIndex());
 		Assert.Equal("Defeat", GameScreen.Text("ResultPanel(Clone)/FailTitleGroup/FailTitleLabel"));
 		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/2/FailGroup").activeSelf);
+	}
+
+	[Fact]
+	public void ArenaListShowsMyPointsTheWeeksSeasonEndAndEachRivalsTeamPower()
+	{
+		kServer.NewPlayer("Warden");
+		GameManager kGame = BattleMap("Challenger");
+		GameScreen.Click("PVPButton");
+		GameScreen.Until(() => PVPBattleListPanel.pvpBattleList != null && GameObject.Find("PVPBattleListPanel(Clone)/ListGroup/0") != null);
+		Assert.Equal("1000", GameScreen.Text("PVPBattleListPanel(Clone)/MyGroup/pointLabel"));
+		// The season ends at the start of next Monday.
+		DateTime kEnd = DateTime.Today.AddDays(7 - ((int)DateTime.Today.DayOfWeek + 6) % 7);
+		Assert.Equal(kEnd, kGame.NetdataManager.GetPvP().endDate);
+		Assert.StartsWith("Season ends in " + ((kEnd - DateTime.Now).Days > 0 ? (kEnd - DateTime.Now).Days + "d" : ""), GameScreen.Text("PVPBattleListPanel(Clone)/timeLabel"));
+		// A rival's power is its defence team's, as the game reckons its own.
+		EFPvPBattleList.Member kRival = PVPBattleListPanel.pvpBattleList.members[0];
+		Assert.Equal("Team power " + Util.GetTeamStrength(kRival.teams.slots.ConvertAll(c => (Character)c)), GameScreen.Text("PVPBattleListPanel(Clone)/ListGroup/0/teamStrength"));
+		Assert.Equal("+" + TableManager.GetFixCByParameter("PVP_ATTACK_WIN_RATING_SLOT1").Value + " points", GameScreen.Text("PVPBattleListPanel(Clone)/ListGroup/0/ratingLabel"));
 	}
 
 	[Fact]

@@ -37,6 +37,9 @@ namespace WELVAVEX
 		public DateTime resetDate;
 		public int weekIdx;
 		public List<string> towers = new List<string>();
+		// The arena standing with the season's end, and the immortal temples' runs.
+		public NetDataManager.PvP pvp = new NetDataManager.PvP();
+		public List<Immortal> immortals = new List<Immortal>();
 
 		/// <summary>
 		/// Account portrait: image idx, background colour idx and the kind of image.
