@@ -2,8 +2,8 @@
 // DailyStage rows of type 5 name (its stage's StageOrder); a run starts there once a day (and on
 // as many temples a day as the VIP grade's Immortal_Count), from the
 // first floor or a floor up to its best (the jump asked), or again after a retry bought
-// (goods category 28, as many a day as the VIP grade allows), or resumes a run under way with its team (after a new log-in, which finds the run in the account,
-// EFImmortalDetail tells of it). The run
+// (goods category 28, as many a day as the VIP grade allows), or resumes a run under way with its
+// team (after a new log-in, which finds the run in the account; EFImmortalDetail tells of it). The run
 // is endless: each floor (link) sends the temple's mobs (ImmotalTempleMob rows of the attribute),
 // a floor's level its number up to MaxLevel and from EliteFloor on as elites (grade 4); a floor is
 // cleared when all its mobs died. The run ends when the team falls: the floors cleared and the time
