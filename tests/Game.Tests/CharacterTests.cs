@@ -351,16 +351,22 @@ public class CharacterTests : IClassFixture<SocialServer>
 		Settle();
 	}
 
+	// The admin panel of the inventory's first spirit, from its info panel's left button (so labelled).
+	static void SpiritAdmin(GameManager kGame, string strButton)
+	{
+		SpiritInfo(kGame);
+		Assert.Equal(strButton, GameScreen.Text("SpiritInfoPanel(Clone)/LeftButton/Label"));
+		GameScreen.Click("SpiritInfoPanel(Clone)/LeftButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SPIRIT_ADMIN_PANEL) != null);
+		Settle();
+	}
+
 	[Fact]
 	public void InventorySpiritLevelsUpOnAnotherSpirit()
 	{
 		GameManager kGame = Lobby(kServer, "Spiritist");
 		Given(kServer, kGame, "[{\"key\":\"add_spirit\",\"value1\":\"2\",\"value2\":\"1\"},{\"key\":\"add_spirit\",\"value1\":\"2\",\"value2\":\"1\"}]");
-		SpiritInfo(kGame);
-		Assert.Equal("Enchant", GameScreen.Text("SpiritInfoPanel(Clone)/LeftButton/Label"));
-		GameScreen.Click("SpiritInfoPanel(Clone)/LeftButton");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SPIRIT_ADMIN_PANEL) != null);
-		Settle();
+		SpiritAdmin(kGame, "Enchant");
 		// The first row is the spirit being enchanted; the second melts into it.
 		Assert.True(UICamera.Click(GameScreen.Find("SpiritWarpcontent").transform.GetChild(1).gameObject));
 		Assert.Equal("AVD: +14[FFE400](+2)[-]", GameScreen.Text("SpiritAdminPanel(Clone)/SpiritDescRoot/Common_SpiritDesc(Clone)/DescGroup/ReforgeGroup/ValueLabel"));
@@ -387,5 +393,28 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.NetdataManager.GetAccSpiritList()[0].option[0] == 1);
 		Assert.Equal(0, kGame.NetdataManager.GetAccItemCountByItemID(2001));
 		Assert.Equal(9800, kGame.NetdataManager.GetAccGold());
+	}
+
+	[Fact]
+	public void TopLevelInventorySpiritEvolvesOnAnotherOfItsGrade()
+	{
+		GameManager kGame = Lobby(kServer, "Evolver");
+		// Two grade-1 spirits brought to their top level, each on 45 others (10 EXP apiece, 450 to level 10).
+		Given(kServer, kGame, "[" + string.Join(",", System.Linq.Enumerable.Repeat("{\"key\":\"add_spirit\",\"value1\":\"1\",\"value2\":\"1\"}", 92)) + "]");
+		string[] strGids = kGame.NetdataManager.GetAccSpiritList().ConvertAll(kSpirit => kSpirit.gid.ToString()).ToArray();
+		for (int i = 0; i < 2; ++i)
+		{
+			kServer.Call("EFSpiritLvlUp", kGame.NetdataManager.GetSessionKey(), "\"spiritGid\":" + strGids[i] + ",\"burnSpirits\":[" + string.Join(",", strGids, 2 + i * 45, 45) + "]");
+		}
+		Given(kServer, kGame, "[]");
+		SpiritAdmin(kGame, "Evolve");
+		// Both top-level spirits are listed; the tap on the one being evolved does nothing, the other is its material.
+		Assert.True(UICamera.Click(GameScreen.Find("SpiritWarpcontent").transform.GetChild(0).gameObject));
+		Assert.True(UICamera.Click(GameScreen.Find("SpiritWarpcontent").transform.GetChild(1).gameObject));
+		GameScreen.Click("SpiritAdminPanel(Clone)/ButtonGrid/EvolutionButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SPIRIT_GET_DIRECTION_PANEL) != null);
+		Assert.Equal("Blaze", GameScreen.Text("SpiritGetDirectionPanel(Clone)/EvolutionGroup/evolNameLabel"));
+		Assert.Equal(2, kGame.NetdataManager.GetAccSpiritList()[0].grade);
+		Assert.Equal(500, kGame.NetdataManager.GetAccGold());
 	}
 }
