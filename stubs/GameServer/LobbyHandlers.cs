@@ -55,15 +55,14 @@ namespace GameServer
 			kCall.kAck["rewards"] = new JsonObject();
 		}
 
-		// A main guide (Guide.GuideGrade 1, or index 0) becomes the tutorial step, and so does the
-		// step past the last main guide once that one ends (as the full skip sets it); a side guide is
+		// A main guide (Guide.GuideGrade 1, or index 0) becomes the tutorial step; a side guide is
 		// added to the list of those done.
 		public static void EFGuideSetStep(Call kCall)
 		{
 			Player kPlayer = kCall.kPlayer;
 			int iGuide = kCall.Int("guide");
 			Dictionary<string, string> dicGuide = kCall.kWorld.kTables.Find("Table_Guide", "Guide", "Index", iGuide.ToString());
-			if (iGuide == 0 || dicGuide == null || dicGuide["GuideGrade"] == "1" || (iGuide == kPlayer.iGuideStep + 1 && kPlayer.iGuideStep == TutorialHandlers.LastMainGuide(kCall.kWorld.kTables)))
+			if (iGuide == 0 || dicGuide == null || dicGuide["GuideGrade"] == "1")
 			{
 				kPlayer.iGuideStep = iGuide;
 			}

@@ -1,4 +1,4 @@
-// Stands in for the game server: skipping the main tutorial at once, and where it ends.
+// Stands in for the game server: skipping the main tutorial at once.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -18,15 +18,6 @@ namespace GameServer
 				kCall.Fail("__invalid_request");
 				return;
 			}
-			kPlayer.iGuideStep = LastMainGuide(kTables) + 1;
-			kCall.kAck["guide"] = kPlayer.iGuideStep;
-			kCall.kAck["rewards"] = NoticeHandlers.Rewards(null);
-			kCall.kAck["limits"] = new JsonObject();
-		}
-
-		// The highest index of a main guide (GuideGrade 1).
-		public static int LastMainGuide(Tables kTables)
-		{
 			int iLast = 0;
 			foreach (Dictionary<string, string> dicRow in kTables.Rows("Table_Guide", "Guide"))
 			{
@@ -35,7 +26,10 @@ namespace GameServer
 					iLast = int.Parse(dicRow["Index"]);
 				}
 			}
-			return iLast;
+			kPlayer.iGuideStep = iLast + 1;
+			kCall.kAck["guide"] = kPlayer.iGuideStep;
+			kCall.kAck["rewards"] = NoticeHandlers.Rewards(null);
+			kCall.kAck["limits"] = new JsonObject();
 		}
 	}
 }
