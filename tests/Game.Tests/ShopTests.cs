@@ -483,15 +483,15 @@ public class ShopTests : IClassFixture<SocialServer>
 		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
 		GameScreen.Click("AdventureButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_PANEL) != null);
-		WonFrom(kGame, "StagePanel(Clone)/stageRoot/1/stageButtonRoot/10101");
+		WonFrom(kGame, "StagePanel(Clone)/Anchor_MidCenter/StageRoot/1/StageButtonRoot/10101");
 		Offered();
 		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/ExitButton");
 		for (int i = 0; i < 1000 && !(Application.loadedLevelName == "Lobby_02" && kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_PANEL) != null); ++i)
 			UnityHost.RunFrame(0.1f);
 		Cheat(kGame, "set_account_asset", CURRENCY.DIAMOND, 0);
-		GameScreen.Click("StagePanel(Clone)/stageRoot/1/stageButtonRoot/10101");
+		GameScreen.Click("StagePanel(Clone)/Anchor_MidCenter/StageRoot/1/StageButtonRoot/10101");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
-		GameScreen.Click("StageMapEnterPanel(Clone)/buttonGroup/SkipButton");
+		GameScreen.Click("StageMapEnterPanel(Clone)/Anchor_MidCenter/Center/ButtonGroup/SkipButton");
 		Assert.Equal("Not enough skip tickets: buy 1 more?", Message(kGame));
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
 		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Not Enough Move Shop");
@@ -509,7 +509,7 @@ public class ShopTests : IClassFixture<SocialServer>
 		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
 		GameScreen.Click("AdventureButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_PANEL) != null);
-		WonFrom(kGame, "StagePanel(Clone)/stageRoot/1/stageButtonRoot/10101");
+		WonFrom(kGame, "StagePanel(Clone)/Anchor_MidCenter/StageRoot/1/StageButtonRoot/10101");
 		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/NextButton").activeInHierarchy);
 		Assert.False(GameScreen.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/ExitButton").activeSelf);
 		Assert.False(GameScreen.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/RetryButton").activeSelf);
