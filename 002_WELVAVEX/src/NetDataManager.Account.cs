@@ -12,7 +12,7 @@ public partial class NetDataManager
 
 	/// <summary>
 	/// The account as EFAccountData sends it; its currencies go to the currency store, its jewel and
-	/// spirit inventories and their sizes to theirs, its arena standing and temple runs to theirs.
+	/// spirit inventories and their sizes to theirs, its arena standings and temple runs to theirs.
 	/// </summary>
 	public void SetAccount(Account kAccount)
 	{
@@ -31,6 +31,7 @@ public partial class NetDataManager
 			netData.dicTower[kTower.dgIdx] = kTower;
 		}
 		netData.kPvP = kAccount.pvp;
+		netData.kMultiPvP = kAccount.multiPvp;
 		kAccount.immortals.ForEach(SetImmortalInfo);
 	}
 

@@ -15,9 +15,10 @@ namespace GameServer
 		public JsonObject kPvPTeam;
 		public List<long> ltPvPRivals;
 		public DateTime kPvPNext;
-		// The rival of the arena battle under way and the rating its win is worth.
+		// The rival of the arena battle under way and the rating and honor its win is worth.
 		public long lPvPOpponent;
 		public int iPvPWinPoints;
+		public int iPvPWinHonor;
 		// Battle records, newest first, as the record list reads them.
 		public List<JsonObject> ltPvPAttacks = new List<JsonObject>();
 		public List<JsonObject> ltPvPDefences = new List<JsonObject>();
@@ -42,6 +43,12 @@ namespace GameServer
 		public JsonObject PvPNode()
 		{
 			return new JsonObject { ["points"] = iPvPPoints, ["endDate"] = PvPSeasonEnd().ToString(Wire.TimeFormat) };
+		}
+
+		// The three-team arena's standing, its season the arena's.
+		public JsonObject MultiPvPNode()
+		{
+			return new JsonObject { ["points"] = iMultiPvPPoints, ["endDate"] = PvPSeasonEnd().ToString(Wire.TimeFormat) };
 		}
 
 		// The start of next Monday.

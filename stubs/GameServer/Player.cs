@@ -152,6 +152,7 @@ namespace GameServer
 				["resetDate"] = DateTime.Today.ToString(Wire.TimeFormat),
 				["weekIdx"] = (int)DateTime.Today.DayOfWeek,
 				["pvp"] = PvPNode(),
+				["multiPvp"] = MultiPvPNode(),
 				["immortals"] = new JsonArray(dicImmortal.Values.Select(x => (JsonNode)x.Node()).ToArray()),
 			};
 		}

@@ -2,7 +2,8 @@
 // and spends a PvP ticket, or with none the arena entry goods (category 24); the rival's defence team
 // is the opponent. An end is a win when every one of the opponent's characters died: the winner takes
 // the rating a win against the rival's place in the list is worth (FixC PVP_ATTACK_WIN_RATING_SLOT1
-// to 4) from the loser (never below zero), and both keep a record of the battle, the
+// to 4) from the loser (never below zero) and, when it is the attacker, the honor of that place
+// (PVP_ATTACK_WIN_HONOR_SLOT1 to 4) in the answer's rewards; both keep a record of the battle, the
 // attacker under its attacks and the rival under its defences, and the battle's replay is kept under
 // the records' key.
 using System;
@@ -18,6 +19,7 @@ namespace GameServer
 		const int PvpTicket = 18;
 		const int EntryCategory = 24;
 		const int RecordCount = 20;
+		const int Honor = 19;
 
 		public static void EFPvPGameStart(Call kCall)
 		{
@@ -37,7 +39,9 @@ namespace GameServer
 				kPlayer.setGameMonsters.Add((int)kSlot["gid"]);
 			}
 			kPlayer.lPvPOpponent = kRival.lUid;
-			kPlayer.iPvPWinPoints = (int)SocialTables.FixC(kCall.kWorld, "PVP_ATTACK_WIN_RATING_SLOT" + (kPlayer.ltPvPRivals.IndexOf(kRival.lUid) + 1));
+			int iSlot = kPlayer.ltPvPRivals.IndexOf(kRival.lUid) + 1;
+			kPlayer.iPvPWinPoints = (int)SocialTables.FixC(kCall.kWorld, "PVP_ATTACK_WIN_RATING_SLOT" + iSlot);
+			kPlayer.iPvPWinHonor = (int)SocialTables.FixC(kCall.kWorld, "PVP_ATTACK_WIN_HONOR_SLOT" + iSlot);
 			kCall.kAck["accountExp"] = 0;
 			kCall.kAck["_monsters"] = new JsonArray();
 			kCall.kAck["buffs"] = new JsonObject();
@@ -74,7 +78,12 @@ namespace GameServer
 			kCall.kAck["ranking"] = Ranking(kCall.kWorld, kPlayer, p => p.iPvPPoints);
 			kCall.kAck["points"] = kPlayer.iPvPPoints;
 			kCall.kAck["gainPoints"] = bWin ? iWinPoints : -iGain;
-			kCall.kAck["rewards"] = Shop.NewReward();
+			JsonObject kRewards = Shop.NewReward();
+			if (bWin && kPlayer.iPvPWinHonor > 0)
+			{
+				Shop.Grant(kPlayer, kRewards, Honor, 0, kPlayer.iPvPWinHonor);
+			}
+			kCall.kAck["rewards"] = kRewards;
 			JsonObject kRound = Round(kCall, kPlayer.kPvPAttack, PvPHandlers.Team(kRival, kRival.kPvPTeam));
 			kCall.kWorld.KeepReplay(strKey, kPlayer, kRival, kPlayer.iPvPPoints, kRival.iPvPPoints, kPlayer.kPvPRandom,
 				new List<JsonObject> { kRound }, new List<JsonObject> { Stats(kCall) }, "singleAck", kCall.kAck);

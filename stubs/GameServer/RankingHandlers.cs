@@ -1,6 +1,7 @@
 // Stands in for the game server: the rankings of the ranking screen, computed from the players'
 // state when asked. A player's value is the sum of its characters' grades (type 12, character
-// evolution), the gold it holds (13) or its best temple floor and time (1); for the other player
+// evolution), the gold it holds (13), its best temple floor and time (1), its arena points (6) or its
+// three-team arena points (16); for the other player
 // rankings this server keeps no record, so every value is 0 and level decides. Clans (type 3) rank by exp. Rows are the
 // comma-joined strings EFTopRankerList reads; a ranking period ends on Monday at midnight.
 using System;
@@ -15,6 +16,8 @@ namespace GameServer
 		const int ClanRanking = 3;
 		const int EvolutionRanking = 12;
 		const int GoldRanking = 13;
+		const int PvPRanking = 6;
+		const int MultiPvPRanking = 16;
 		const int Gold = 1;
 		const int TopCount = 50;
 
@@ -103,6 +106,14 @@ namespace GameServer
 			else if (iType == ImmortalRanking)
 			{
 				lValue = kPlayer.ImmortalBest().Item1;
+			}
+			else if (iType == PvPRanking)
+			{
+				lValue = kPlayer.iPvPPoints;
+			}
+			else if (iType == MultiPvPRanking)
+			{
+				lValue = kPlayer.iMultiPvPPoints;
 			}
 			return lValue;
 		}

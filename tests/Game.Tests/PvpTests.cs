@@ -200,4 +200,40 @@ public class PvpTests : IClassFixture<SocialServer>
 		Assert.Equal(5, kGame.NetdataManager.GetCurrency(2));
 		Assert.Empty(NJson.Decode<EFPvPHistory.Ack>(kServer.Call("EFPvPHistory", strKey)).atkHistory);
 	}
+
+	// A win by the player of the session against the first rival listed, sent as the game sends it
+	// (entry paid in diamonds, every one of the rival's characters fallen).
+	EFPvPGameEnd.Ack Win(string strKey)
+	{
+		long lRival = NJson.Decode<EFPvPBattleList.Ack>(kServer.Call("EFPvPBattleList", strKey, "\"type\":1")).members[0].uid;
+		System.Text.Json.Nodes.JsonNode kStart = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFPvPGameStart", strKey, "\"stageIdx\":170101,\"currency\":2,\"opponent\":" + lRival));
+		string strDeaths = string.Join(",", System.Linq.Enumerable.Select(kStart["opponent"]["slots"].AsArray(), s => "\"0," + s["gid"] + "\""));
+		return NJson.Decode<EFPvPGameEnd.Ack>(kServer.Call("EFPvPGameEnd", strKey, "\"gameKey\":" + kStart["gameKey"] + ",\"endType\":0,\"death\":[" + strDeaths + "]"));
+	}
+
+	[Fact]
+	public void ArenaRankFollowsPointsBeforeAccountAge()
+	{
+		kServer.NewPlayer("Elder");
+		GameManager kGame = BattleMap("Climber");
+		Win(kGame.NetdataManager.GetSessionKey());
+		Win(kGame.NetdataManager.GetSessionKey());
+		GameScreen.Click("PVPButton");
+		GameScreen.Until(() => GameScreen.Text("PVPBattleListPanel(Clone)/MyGroup/rankLabel").Trim('-').Length > 0);
+		Assert.Equal("1", GameScreen.Text("PVPBattleListPanel(Clone)/MyGroup/rankLabel"));
+	}
+
+	[Fact]
+	public void ArenaWinGrantsTheMedalsTheReadyPanelShows()
+	{
+		kServer.NewPlayer("Loser");
+		GameManager kGame = BattleMap("Medalist");
+		GameScreen.Click("PVPButton");
+		GameScreen.Until(() => PVPBattleListPanel.pvpBattleList != null);
+		GameScreen.Click("PVPBattleListPanel(Clone)/ListGroup/0");
+		string strMedals = GameScreen.Text("PVPReadyPanel(Clone)/medalLabel");
+		Asset kHonor = Win(kGame.NetdataManager.GetSessionKey()).rewards.assets.Find(a => a.currency == CURRENCY.HONOR_POINT);
+		Assert.StartsWith("+" + kHonor.count + " ", strMedals);
+		Assert.Equal(kHonor.count, NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", kGame.NetdataManager.GetSessionKey())).account.assets.Find(a => a.currency == CURRENCY.HONOR_POINT).count);
+	}
 }

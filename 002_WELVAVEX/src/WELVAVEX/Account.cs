@@ -37,8 +37,9 @@ namespace WELVAVEX
 		public DateTime resetDate;
 		public int weekIdx;
 		public List<string> towers = new List<string>();
-		// The arena standing with the season's end, and the immortal temples' runs.
+		// The arena and three-team arena standings with their seasons' end, and the immortal temples' runs.
 		public NetDataManager.PvP pvp = new NetDataManager.PvP();
+		public NetDataManager.PvP multiPvp = new NetDataManager.PvP();
 		public List<Immortal> immortals = new List<Immortal>();
 
 		/// <summary>
