@@ -203,4 +203,23 @@ public class RaidTests : IClassFixture<SocialServer>
 		Assert.Equal("Slayer", GameScreen.Text("GuildDungeonRankListItem(Clone)/nickLabel"));
 		Assert.Equal("600", GameScreen.Text("GuildDungeonRankListItem(Clone)/scoreLabel"));
 	}
+
+	[Fact]
+	public void GuildRaidEntryShowsThePlaceRewardsAndTheBossInfo()
+	{
+		GameManager kGame = RaidMap("Scout", "Lances");
+		GameScreen.Click("GuildStageButton(Clone)");
+		GameScreen.Until(() => GameObject.Find("GuildDungeonEnterPanel(Clone)/resetButton") != null);
+		GameScreen.Click("GuildDungeonEnterPanel(Clone)/rewardButton");
+		GameScreen.Until(() => GameObject.Find("GuildDungeonRewardListItem(Clone)") != null);
+		// The stage's place rewards: the first place's 100 guild points.
+		Assert.Equal("1.", GameScreen.Text("GuildDungeonRewardListItem(Clone)/rankLabel"));
+		Assert.Equal("Guild Points", GameScreen.Text("GuildDungeonRewardListItem(Clone)/rewardNameLabel"));
+		Assert.Equal("X 100", GameScreen.Text("GuildDungeonRewardListItem(Clone)/rewardCountLabel"));
+		GameScreen.Click("GuildDungeonRewardPanel(Clone)/CloseButton");
+		GameScreen.Click("GuildDungeonEnterPanel(Clone)/buffIconGrid");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.GUILD_BOSS_INFO_POPUP_PANEL) != null);
+		Assert.Equal("Orc Chief", GameScreen.Text("GuildBossInfoPopupPanel(Clone)/nameLabel"));
+		Assert.Equal("Raid the red dragon with your guild.", GameScreen.Text("GuildBossInfoPopupPanel(Clone)/DescLabel"));
+	}
 }
