@@ -43,12 +43,11 @@ namespace GameServer
 		{
 			Player kPlayer = kCall.kPlayer;
 			int iStars;
-			if (!kPlayer.EndGame(kCall, out iStars))
+			Dictionary<string, string> dicStage;
+			if (!Battle.Ended(kCall, out iStars, out dicStage))
 			{
-				kCall.Fail(NotOpen);
 				return;
 			}
-			Dictionary<string, string> dicStage = kCall.kWorld.kTables.Find("Table_GameData", "StageInfo", "StageID", kPlayer.lGameStage.ToString());
 			if (iStars > 0)
 			{
 				kPlayer.HeroesBattleLeft();

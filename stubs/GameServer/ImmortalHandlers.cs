@@ -123,7 +123,7 @@ namespace GameServer
 			}
 			if (kRun.setFloorMonsters.Count > 0)
 			{
-				if (!Dead(kCall).IsSupersetOf(kRun.setFloorMonsters))
+				if (!Battle.Dead(kCall).IsSupersetOf(kRun.setFloorMonsters))
 				{
 					kCall.Fail(NotOpen);
 					return;
@@ -160,7 +160,7 @@ namespace GameServer
 				return;
 			}
 			kPlayer.lGameKey = 0;
-			if (kRun.setFloorMonsters.Count > 0 && Dead(kCall).IsSupersetOf(kRun.setFloorMonsters))
+			if (kRun.setFloorMonsters.Count > 0 && Battle.Dead(kCall).IsSupersetOf(kRun.setFloorMonsters))
 			{
 				kRun.iFloor += 1;
 			}
@@ -227,19 +227,6 @@ namespace GameServer
 		}
 
 		// The gids of the monsters the request reports dead ("idx,gid,...").
-		static HashSet<int> Dead(Call kCall)
-		{
-			HashSet<int> setDead = new HashSet<int>();
-			if (kCall.kReq["death"] is JsonArray ltDeaths)
-			{
-				foreach (JsonNode kDeath in ltDeaths)
-				{
-					setDead.Add(int.Parse(kDeath.ToString().Split(',')[1]));
-				}
-			}
-			return setDead;
-		}
-
 		static bool OpenToday(Tables kTables, int iAttribute)
 		{
 			string strToday = ((int)DateTime.Today.DayOfWeek).ToString();

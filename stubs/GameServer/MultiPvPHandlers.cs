@@ -72,15 +72,7 @@ namespace GameServer
 				return;
 			}
 			Player kPlayer = kCall.kPlayer;
-			HashSet<int> setDead = new HashSet<int>();
-			if (kCall.kReq["death"] is JsonArray ltDeaths)
-			{
-				foreach (JsonNode kDeath in ltDeaths)
-				{
-					setDead.Add(int.Parse(kDeath.ToString().Split(',')[1]));
-				}
-			}
-			Round(kCall, kRival, setDead.IsSupersetOf(kPlayer.setGameMonsters) ? 1 : 0);
+			Round(kCall, kRival, Battle.Dead(kCall).IsSupersetOf(kPlayer.setGameMonsters) ? 1 : 0);
 			int iRound = kPlayer.ltMultiPvPResults.Count;
 			int iWins = kPlayer.ltMultiPvPResults.FindAll(r => r == 1).Count;
 			if (iRound < Rounds && iWins < 2 && iRound - iWins < 2)

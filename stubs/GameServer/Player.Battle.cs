@@ -49,14 +49,7 @@ namespace GameServer
 				return false;
 			}
 			lGameKey = 0;
-			HashSet<int> setDead = new HashSet<int>();
-			if (kCall.kReq["death"] is JsonArray ltDeaths)
-			{
-				foreach (JsonNode kDeath in ltDeaths)
-				{
-					setDead.Add(int.Parse(kDeath.ToString().Split(',')[1]));
-				}
-			}
+			HashSet<int> setDead = Battle.Dead(kCall);
 			int iFallen = 0;
 			if (kCall.kReq["slots"] is JsonArray ltSlots)
 			{
@@ -75,6 +68,34 @@ namespace GameServer
 
 	public static class Battle
 	{
+		// The gids of the monsters a battle's end request reports dead ("death": "link,gid" pairs).
+		public static HashSet<int> Dead(Call kCall)
+		{
+			HashSet<int> setDead = new HashSet<int>();
+			if (kCall.kReq["death"] is JsonArray ltDeaths)
+			{
+				foreach (JsonNode kDeath in ltDeaths)
+				{
+					setDead.Add(int.Parse(kDeath.ToString().Split(',')[1]));
+				}
+			}
+			return setDead;
+		}
+
+		// Ends the game the request names (see Player.EndGame) and finds its stage row; false, and the
+		// call failed as no longer open, when the request's key is not the game under way.
+		public static bool Ended(Call kCall, out int iStars, out Dictionary<string, string> dicStage)
+		{
+			dicStage = null;
+			if (!kCall.kPlayer.EndGame(kCall, out iStars))
+			{
+				kCall.Fail("Not_Available_Anymore");
+				return false;
+			}
+			dicStage = kCall.kWorld.kTables.Find("Table_GameData", "StageInfo", "StageID", kCall.kPlayer.lGameStage.ToString());
+			return true;
+		}
+
 		// A start on a stage for its energy: the team sent, the game's key, monsters and draws in the
 		// ack; false (and the call failed) when the energy is short.
 		public static bool Start(Call kCall, Dictionary<string, string> dicStage)

@@ -47,12 +47,11 @@ namespace GameServer
 		{
 			Player kPlayer = kCall.kPlayer;
 			int iStars;
-			if (!kPlayer.EndGame(kCall, out iStars))
+			Dictionary<string, string> dicStage;
+			if (!Battle.Ended(kCall, out iStars, out dicStage))
 			{
-				kCall.Fail(NotOpen);
 				return;
 			}
-			Dictionary<string, string> dicStage = kCall.kWorld.kTables.Find("Table_GameData", "StageInfo", "StageID", kPlayer.lGameStage.ToString());
 			bool bClear = iStars > 0;
 			JsonObject kReward = Shop.NewReward();
 			JsonArray ltCharacters = new JsonArray();
