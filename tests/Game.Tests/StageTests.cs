@@ -165,6 +165,18 @@ public class StageTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void StageOneOnesFirstZoneClearedBringsTheSecondStoryQuest()
+	{
+		GameManager kGame = OpenFirstStage("Scout");
+		// The first story quest done, as its panel's taps in the lobby end it.
+		kGame.NetdataManager.SetQuest(NJson.Decode<EFQuestReward.Ack>(kServer.Call("EFQuestReward", kGame.NetdataManager.GetSessionKey(), "\"idx\":1")).quest);
+		Enter(kGame);
+		Loaded(kGame);
+		Frames(() => kGame.UIManager.GetPanel(UI_PANEL.QUEST_PANEL) != null);
+		Assert.Equal("The forest is ahead. Stay close.", GameScreen.Text("QuestPanel(Clone)/LeftTextGroup/LeftTextLabel"));
+	}
+
+	[Fact]
 	public void BattleEndedWithMonstersStandingShowsTheFailHintsAndGivesNothing()
 	{
 		GameManager kGame = Battle("Loser");
