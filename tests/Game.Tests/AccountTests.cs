@@ -76,7 +76,7 @@ public class AccountTests : IClassFixture<SocialServer>
 		GameScreen.Click("GraphicGroup/0");
 		GameScreen.Click("PushGroup/0");
 		GameScreen.Click("GameOptionGroup/EnterButton");
-		Assert.Equal("Push Change On", Message(kGame));
+		Assert.StartsWith("Notifications OFF, night notifications OFF (", Message(kGame));
 		Assert.False(kGame.OptionManager.bPushStatus);
 		Assert.Equal(0, PlayerPrefs.GetInt(kGame.OptionManager.strPrefsPrefix + "bBGMStatus", 1));
 		Assert.Equal(OptionManager.GraphicLevel.Level_Low, kGame.OptionManager.enGraphicLevel);

@@ -174,7 +174,7 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
 		Ok("Level Warning");
 		// The buy prompt's OK is its price button.
-		GameScreen.Until(() => GameObject.Find("PopupPanel(Clone)") != null && GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "IT Retry");
+		GameScreen.Until(() => GameObject.Find("PopupPanel(Clone)") != null && GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Buy another try at this temple? (VIP 0: 1 of 1 left today)");
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
 		Loaded(kGame, "stage_temple");
 		Assert.Equal(80, kGame.NetdataManager.GetCurrency(2));
@@ -200,7 +200,7 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		Assert.Equal("Enter", GameScreen.Text("ImmortalTempleMapPanel(Clone)/enterButton/Label"));
 		// Entering asks the server for the run (EFImmortalDetail) and resumes it with its own team.
 		GameScreen.Click("ImmortalTempleMapPanel(Clone)/enterButton");
-		Ok("Immortal Continue Play");
+		Ok("Go on with your run in " + TableManager.GetStageInfoByDungeonIDStageOrder(1101L, iOrder).StageName + " from floor 1?");
 		Loaded(kGame, "stage_temple");
 		Assert.Equal(kGame.NetdataManager.GetAccount().team.slots[0].charGrp, kGame.GamedataManager.GetImmortalCharInfos()[0].charGrp);
 	}

@@ -240,7 +240,7 @@ public class ModeTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
 		FirstTeam(kGame);
 		// With no ticket, the entry is bought for diamonds: OK.
-		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "PvP Add Buy");
+		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "No arena tickets left. Buy one for 10 diamonds?");
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
 		Loaded(kGame, "stage_pvp");
 		Assert.Equal(90, kGame.NetdataManager.GetCurrency(2));

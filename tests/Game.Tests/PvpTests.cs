@@ -196,7 +196,7 @@ public class PvpTests : IClassFixture<SocialServer>
 		GameScreen.Click("CharacterWrapContent/0");
 		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
 		GameScreen.Until(() => GameObject.Find("PopupPanel(Clone)/MessageRoot/messageLabel") != null);
-		Assert.Equal("Not Enough Move Shop", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		Assert.Equal("Not enough Diamonds. Get more Diamonds in the shop?", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
 		Assert.Equal(5, kGame.NetdataManager.GetCurrency(2));
 		Assert.Empty(NJson.Decode<EFPvPHistory.Ack>(kServer.Call("EFPvPHistory", strKey)).atkHistory);
 	}

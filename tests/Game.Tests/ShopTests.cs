@@ -298,7 +298,7 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameScreen.Click("SanctumTicketShopPanel(Clone)/buyButton");
 		// The message waits for the shop to close.
 		GameScreen.Click("SanctumTicketShopPanel(Clone)/closeButton");
-		Assert.Equal("Sanctum Reset Ticket Limit", Message(kGame));
+		Assert.Equal("No more sanctum tickets fit (at most 1).", Message(kGame));
 		Assert.Equal(80, kGame.NetdataManager.GetAccDiamond());
 	}
 
@@ -494,7 +494,7 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameScreen.Click("StageMapEnterPanel(Clone)/Anchor_MidCenter/Center/ButtonGroup/SkipButton");
 		Assert.Equal("Not enough skip tickets: buy 1 more?", Message(kGame));
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
-		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Not Enough Move Shop");
+		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Not enough Diamonds. Get more Diamonds in the shop?");
 		Assert.Equal(0, kGame.NetdataManager.GetCurrency(17));
 	}
 

@@ -103,7 +103,7 @@ public class SocialTests : IClassFixture<SocialServer>, System.IDisposable
 		CreateGuild(kGame, "K");
 		Assert.Equal("Enter a guild name", GameScreen.Find("GuildCreatePopupPanel(Clone)/input").GetComponent<UIInput>().value);
 		GameScreen.Click("GuildCreatePopupPanel(Clone)/closeButton");
-		GameScreen.Until(() => Shown("PopupPanel(Clone)/MessageRoot/messageLabel") == "Guild Letter Count");
+		GameScreen.Until(() => Shown("PopupPanel(Clone)/MessageRoot/messageLabel") == "A guild name takes 2 to 12 letters.");
 		Assert.Equal(10000, kGame.NetdataManager.GetCurrency(1));
 		Assert.Equal(0, kGame.NetdataManager.GetJoinClan().gid);
 	}
