@@ -91,9 +91,9 @@ public class AccountTests : IClassFixture<SocialServer>
 		Assert.Equal("50", GameScreen.Text("NickChangeButton/CurrencyLabel"));
 		GameScreen.Find("accountGroup/nickInput").GetComponent<UIInput>().value = "Nadia";
 		GameScreen.Click("NickChangeButton");
-		Assert.Equal("AO_UI_5", GameScreen.Text("nickDiscriptionLabel"));
+		Assert.Equal("Check the nickname first.", GameScreen.Text("nickDiscriptionLabel"));
 		GameScreen.Click("NickCheckButton");
-		GameScreen.Until(() => GameScreen.Text("nickDiscriptionLabel") == "AO_UI_7");
+		GameScreen.Until(() => GameScreen.Text("nickDiscriptionLabel") == "This nickname is free.");
 		GameScreen.Click("NickChangeButton");
 		GameScreen.Until(() => GameScreen.Text("accountGroup/nicknameLabel") == "Nadia");
 		Assert.Equal("Nadia", (string)Account()["nick"]);
@@ -108,9 +108,9 @@ public class AccountTests : IClassFixture<SocialServer>
 		GameScreen.Click("OptionPanel(Clone)/AccountButton");
 		GameScreen.Find("accountGroup/nickInput").GetComponent<UIInput>().value = "Taken";
 		GameScreen.Click("NickCheckButton");
-		GameScreen.Until(() => GameScreen.Text("nickDiscriptionLabel") == "AO_UI_6");
+		GameScreen.Until(() => GameScreen.Text("nickDiscriptionLabel") == "This nickname cannot be used.");
 		GameScreen.Click("NickChangeButton");
-		Assert.Equal("AO_UI_5", GameScreen.Text("nickDiscriptionLabel"));
+		Assert.Equal("Check the nickname first.", GameScreen.Text("nickDiscriptionLabel"));
 		Assert.Equal("Tess", (string)Account()["nick"]);
 	}
 
