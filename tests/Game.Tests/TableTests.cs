@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using RowDataContainer;
 using UnityEngine;
 using Xunit;
@@ -94,5 +95,25 @@ public class TableTests
 		Assert.Equal("OK", (kRepository.GetSheetData(Repository.TableType.Table_General, "UI") as UI).GetParseUICodeByCode("OK_String_01").GetDataUnitByType<UI.DataSegment>(0).String);
 		Assert.True(File.Exists(Path.Combine(strPersistent, RowConfiguration.strDataContentName)));
 		Assert.Equal(kRepository.GetTableNamesToArray().OrderBy(x => x), Directory.GetFiles(Repository.GetContentCachePath()).Select(x => Path.GetFileName(x)).OrderBy(x => x));
+	}
+
+	[Fact]
+	public void ShippedTablesHoldARowForEveryKeyTheCodeAndThePlaceholdersName()
+	{
+		string strOut = SocialServer.NewFolder();
+		Assert.Equal(0, TableTool.Main(new[] { "build", Path.Combine(strRoot, "Data", "Tables"), strOut, "KOR" }));
+		Repository kRepository = new Repository();
+		Assert.True(kRepository.LoadTableFromPath(strOut, "Table_General"));
+		UI kUI = kRepository.GetSheetData(Repository.TableType.Table_General, "UI") as UI;
+		RowDataContainer.Message kMessage = kRepository.GetSheetData(Repository.TableType.Table_General, "Message") as RowDataContainer.Message;
+
+		// UI codes passed as literals and the key-like texts of the placeholders' labels (BasePanel
+		// parses every label); message codes passed as literals and those of StringDefine.
+		string strCode = string.Concat(new[] { "001_part", "002_WELVAVEX" }.SelectMany(x => Directory.GetFiles(Path.Combine(strRoot, x, "src"), "*.cs", SearchOption.AllDirectories)).Select(File.ReadAllText));
+		string strPlaceholders = string.Concat(Directory.GetFiles(Path.Combine(strRoot, "Resources"), "*.prefab", SearchOption.AllDirectories).Select(File.ReadAllText));
+		var ltUICodes = Regex.Matches(strCode, "ParseUICode\\s*\\(\\s*\"([^\"]*)\"\\s*[,)]").Concat(Regex.Matches(strPlaceholders, @"\.mText = ([A-Za-z]+(_[A-Za-z0-9]+)+)\r?$", RegexOptions.Multiline)).Select(x => x.Groups[1].Value);
+		var ltMessageCodes = Regex.Matches(strCode, "(ShowMessageByCode|ShowBuyMessageByCode|GetMessageByCode)\\s*\\(\\s*\"([^\"]*)\"").Select(x => x.Groups[2].Value).Concat(typeof(StringDefine).GetFields().Select(x => (string)x.GetRawConstantValue()));
+		Assert.Empty(ltUICodes.Distinct().Where(x => kUI.GetParseUICodeByCode(x) == null).ToArray());
+		Assert.Empty(ltMessageCodes.Distinct().Where(x => kMessage.GetMessageByCode(x) == null).ToArray());
 	}
 }
