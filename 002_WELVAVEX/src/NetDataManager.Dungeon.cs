@@ -265,12 +265,12 @@ public partial class NetDataManager
 	}
 
 	/// <summary>
-	/// A temple not entered today, while runs are left, or today's run under way (the map offers to
-	/// resume it).
+	/// A temple open today and not entered today, while runs are left, or today's run under way (the
+	/// map offers to resume it).
 	/// </summary>
 	public bool IsJoinAbleImmortal(int iAttribute)
 	{
-		return IsImmortalStateING(iAttribute) || (!IsImmortalJoinedToday(GetImmortalInfo(iAttribute)) && GetImmortalEnterAbleCount() > 0);
+		return IsImmortalStateING(iAttribute) || (TableManager.IsDayOfWeekImmortal(iAttribute, GetWeekID()) && !IsImmortalJoinedToday(GetImmortalInfo(iAttribute)) && GetImmortalEnterAbleCount() > 0);
 	}
 
 	/// <summary>

@@ -343,7 +343,7 @@ public class ArenaAloneTests : IClassFixture<SocialServer>
 		PVPBattleListPanel.pvpBattleList = null;
 		kGame.UIManager.ShowPanel(UI_PANEL.PVP_BATTLE_LIST_PAENL);
 		GameScreen.Until(() => GameObject.Find("messageLabel") != null);
-		Assert.Equal("  pvp empty", GameScreen.Text("messageLabel"));
+		Assert.Equal("No rival can be found right now. Try again later.", GameScreen.Text("messageLabel"));
 		Assert.False(GameScreen.Find("PVPBattleListPanel(Clone)/ListGroup").transform.GetChild(0).gameObject.activeSelf);
 	}
 }
