@@ -795,8 +795,10 @@ public class UIManager : MonoBehaviour
 	#region ShowPopupPanel
 	public GameObject ShowPopupPanel(UI_PANEL panel, System.Object data = null)
 	{
-		// While a pause popup is open, popups are queued and sorted rather than shown. The caller
-		// gets null in that case and must not use the result.
+		// While any popup other than the pause popup is open, popups (messages included) are
+		// queued and sorted rather than shown, so that they come one at a time; a message meant
+		// over an open popup is opened with OpenPopup's popup false. The caller gets null when
+		// queued and must not use the result.
 		if (GetPopupPanel (UI_PANEL.PAUSE_PANEL) != null)
 		{//인게임 내에서 퀘스트 창 띄울 경우
 			ReservePopupList.Add (new PopupOpenInfo (panel, data));
@@ -1121,9 +1123,9 @@ public class UIManager : MonoBehaviour
 			activePanel[panel].GetComponent<BasePanel>().Hide ();
 			
 			// Exactly one reserved popup is shown for each popup closed, taken from the front of
-			// the sorted queue. Nothing is taken while a pause popup is still open, so the queue
-			// waits until gameplay resumes. The queue is counted again, as closing the popup (the
-			// event popup's check) can drop its entries.
+			// the sorted queue. Nothing is taken while another popup (the pause popup aside) is
+			// still open. The queue is counted again, as closing the popup (the event popup's
+			// check) can drop its entries.
 			if (bPopupWait && ReservePopupList.Count > 0 && GetPopupPanel(UI_PANEL.PAUSE_PANEL) == null)
 			{
 				PopupOpenInfo newPopupOpenInfo = ReservePopupList[0];
