@@ -151,8 +151,8 @@ public class ShopTests : IClassFixture<SocialServer>
 			&& UnityHost.Find("UIRoot/ShopPanel(Clone)/scrollView/grid").transform.childCount == 8);
 		Open(kGame, "grid/Common_ShopItem(Clone)", UI_PANEL.SHOP_POPUP_PANEL);
 		GameScreen.Click("ShopPopupPanel(Clone)/shopItemPopupObj/buyButton");
-		// The offer waits for the open popup to close.
-		Open(kGame, "ShopPopupPanel(Clone)/shopItemPopupObj/closeButton", UI_PANEL.INDUCTION_PAYMENT_PANEL);
+		// The offer comes over the open popup.
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.INDUCTION_PAYMENT_PANEL) != null);
 		Assert.Equal(50, kGame.NetdataManager.GetAccGold());
 		GameScreen.Click("InductionPaymentPanel(Clone)/type1/1651");
 		GameScreen.Until(() => kGame.NetdataManager.GetAccGold() == 20050);
@@ -296,8 +296,6 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal("+1", GameScreen.Text("SanctumTicketShopPanel(Clone)/buyEffGroup/buyEffCountLabel"));
 		// One ticket may be held (FixC SPIRIT_SANCTUM_MAX_HAVE_COUNT).
 		GameScreen.Click("SanctumTicketShopPanel(Clone)/buyButton");
-		// The message waits for the shop to close.
-		GameScreen.Click("SanctumTicketShopPanel(Clone)/closeButton");
 		Assert.Equal("Sanctum Reset Ticket Limit", Message(kGame));
 		Assert.Equal(80, kGame.NetdataManager.GetAccDiamond());
 	}

@@ -93,8 +93,8 @@ public class SocialTests : IClassFixture<SocialServer>, System.IDisposable
 		Assert.Equal("Search Myself", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
 	}
 
-	// A guild name shorter than GUILD_MIN_NAME_LEN is refused on the spot: the field asks for a name
-	// and no gold goes.
+	// A guild name shorter than GUILD_MIN_NAME_LEN is refused on the spot, its message over the open
+	// create popup: the field asks for a name and no gold goes.
 	[Fact]
 	public void TooShortGuildNameIsRefusedAndCostsNothing()
 	{
@@ -102,8 +102,8 @@ public class SocialTests : IClassFixture<SocialServer>, System.IDisposable
 		GameManager kGame = Game("Carol", out kMe);
 		CreateGuild(kGame, "K");
 		Assert.Equal("Enter a guild name", GameScreen.Find("GuildCreatePopupPanel(Clone)/input").GetComponent<UIInput>().value);
-		GameScreen.Click("GuildCreatePopupPanel(Clone)/closeButton");
-		GameScreen.Until(() => Shown("PopupPanel(Clone)/MessageRoot/messageLabel") == "Guild Letter Count");
+		Assert.Equal("Guild Letter Count", Shown("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.GUILD_CREATE_POPUP_PANEL));
 		Assert.Equal(10000, kGame.NetdataManager.GetCurrency(1));
 		Assert.Equal(0, kGame.NetdataManager.GetJoinClan().gid);
 	}
