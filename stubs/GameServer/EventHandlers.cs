@@ -21,6 +21,7 @@ namespace GameServer
 		const int LaunchingJoin = 2;
 		// Rewards the player claims (rewardType); others are shop conditions or notices.
 		const int ClaimReward = 2;
+		const int SaleReward = 11;
 		// Coupon codes (without dashes) and the Reward rows they give.
 		static readonly Dictionary<string, int> dicCoupons = new Dictionary<string, int>
 		{
@@ -146,11 +147,6 @@ namespace GameServer
 			JsonObject kGains = Shop.NewReward();
 			kPlayer.GiveReward(kCall.kWorld, int.Parse(dicGoods["Kind"]), long.Parse(dicGoods["ID"]), int.Parse(dicGoods["Count_Max"]), kGains);
 			kCall.kWorld.dicFirstServedSold[strKey] = iSold + 1;
-			EventProgress kProgress = kPlayer.EventOf(kCall.Long("idx"));
-			string strBought = kCond["seqNo"] + ":" + kCond["num"];
-			int iBought;
-			kProgress.dicBought.TryGetValue(strBought, out iBought);
-			kProgress.dicBought[strBought] = iBought + 1;
 			kCall.kAck["bFlag"] = 1;
 			kCall.kAck["count"] = iSold + 1;
 			kCall.kAck["buyAck"] = new JsonObject
@@ -158,12 +154,41 @@ namespace GameServer
 				["result"] = "success",
 				["category"] = int.Parse(dicGoods["Category"]),
 				["idx"] = int.Parse(dicGoods["Index"]),
-				["evt"] = Item(kCall, kEvent),
+				["evt"] = Bought(kCall, kEvent, kCond, 1),
 				["basic"] = Shop.NewReward(),
 				["gains"] = kGains,
 				["vip"] = kPlayer.VipNode(),
 				["asset"] = kPrice,
 			};
+		}
+
+		// The running sale of table goods (a category 16 condition of reward type 11 naming them in
+		// type2) while fewer than its thresholdValue were bought: its event, else null.
+		internal static JsonObject Sale(Call kCall, int iGoodsIdx, out JsonObject kCond)
+		{
+			foreach (KeyValuePair<string, JsonNode> kv in kCall.kWorld.Events())
+			{
+				JsonObject kEvent = kv.Value.AsObject();
+				kCond = Running(kCall.kPlayer, kEvent) ? Conditions(kEvent).Find(x => (int)x["category"] == ShopSale && (int)x["rewardType"] == SaleReward
+					&& (int)x["type2"] == iGoodsIdx && (int)x["rewardValue"] > 0) : null;
+				if (kCond != null && Value(kCall, kEvent, kCond) < (int)kCond["thresholdValue"])
+				{
+					return kEvent;
+				}
+			}
+			kCond = null;
+			return null;
+		}
+
+		// Counts goods bought under an event's condition; the event's item after it.
+		internal static JsonObject Bought(Call kCall, JsonObject kEvent, JsonObject kCond, int iCount)
+		{
+			EventProgress kProgress = kCall.kPlayer.EventOf((long)kEvent["idx"]);
+			string strBought = kCond["seqNo"] + ":" + kCond["num"];
+			int iBought;
+			kProgress.dicBought.TryGetValue(strBought, out iBought);
+			kProgress.dicBought[strBought] = iBought + iCount;
+			return Item(kCall, kEvent);
 		}
 
 		// Each code once a player; dashes are left out by the client.

@@ -167,7 +167,6 @@ namespace GameServer
 			kCall.kAck["category"] = iCategory;
 			kCall.kAck["idx"] = iIdx;
 			kCall.kAck["specialMileage"] = 0;
-			kCall.kAck["evt"] = null;
 			kCall.kAck["basic"] = Shop.NewReward();
 			kCall.kAck["gains"] = kGains;
 			kCall.kAck["vip"] = kCall.kPlayer.VipNode(kCall.kWorld.kTables);
@@ -314,8 +313,8 @@ namespace GameServer
 		}
 
 		// Buys count of table goods: within the day's allowance and the account limit, paid with
-		// Currency (BuyID naming the item or ticket), and gives what they hold. Store goods
-		// (Currency 4) are sold through the store only.
+		// Currency (BuyID naming the item or ticket) at a running sale's discount (rewardValue
+		// percent), and gives what they hold. Store goods (Currency 4) are sold through the store only.
 		public static bool BuyTableGoods(Call kCall, Dictionary<string, string> dicGoods, int iCount, JsonObject kGains, out JsonObject kAsset, out int iLeft)
 		{
 			Player kPlayer = kCall.kPlayer;
@@ -333,10 +332,21 @@ namespace GameServer
 				kCall.Fail(Shop.LeftToday(kTables, kPlayer, iCategory) < iCount ? LowVip : NoneLeft);
 				return false;
 			}
-			if (!kPlayer.Change(Shop.Int(dicGoods, "Currency"), -Shop.Int(dicGoods, "Price_Min") * iCount, out kAsset, Shop.Long(dicGoods, "BuyID")))
+			JsonObject kSaleCond;
+			JsonObject kSale = EventHandlers.Sale(kCall, Shop.Int(dicGoods, "Index"), out kSaleCond);
+			int iPrice = Shop.Int(dicGoods, "Price_Min");
+			if (kSale != null)
+			{
+				iPrice = (int)Math.Round(iPrice * (1 - (int)kSaleCond["rewardValue"] / 100.0));
+			}
+			if (!kPlayer.Change(Shop.Int(dicGoods, "Currency"), -iPrice * iCount, out kAsset, Shop.Long(dicGoods, "BuyID")))
 			{
 				kCall.Fail(NotEnough);
 				return false;
+			}
+			if (kSale != null)
+			{
+				kCall.kAck["evt"] = EventHandlers.Bought(kCall, kSale, kSaleCond, iCount);
 			}
 			kPlayer.AddBoughtToday(iCategory, iCount);
 			int iLimit = Shop.Int(dicGoods, "Account_Limit");

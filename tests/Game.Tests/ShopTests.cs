@@ -392,6 +392,28 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal(1, kGame.NetdataManager.GetFundValue(1601));
 	}
 
+	// The running gold sale sells its goods at the discount it shows, and its purchases left drop.
+	[Fact]
+	public void TheGoldSaleChargesItsDiscountedPriceAndCountsThePurchase()
+	{
+		GameManager kGame = Lobby("Bargainer", true);
+		Open(kGame, "LT_Grid/EventButton", UI_PANEL.EVENT_MAIN_PAENL);
+		Transform kMain = kGame.UIManager.GetPanel(UI_PANEL.EVENT_MAIN_PAENL).transform;
+		EventMainListItem kSale = null;
+		GameScreen.Until(() => (kSale = System.Array.Find(kMain.GetComponentsInChildren<EventMainListItem>(), x => x.eventItem.uiType == 7)) != null);
+		Assert.True(UICamera.Click(kSale.gameObject));
+		GameScreen.Until(() => kMain.GetComponentInChildren<EventInfoSaleListItem>() != null);
+		Assert.Equal("30%", GameScreen.Text("EventInfoSaleListItem(Clone)/saleLabel"));
+		string strLeft = TableManager.ParseUICode("Induction_Payment_UI_2", false);
+		Assert.Equal(TextInterpretor.LDStringParser.Format(strLeft, "3"), GameScreen.Text("EventInfoSaleListItem(Clone)/countLabel"));
+		GameScreen.Click("EventInfoSaleListItem(Clone)/buyButton");
+		Message(kGame);
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
+		GameScreen.Until(() => GameScreen.Text("EventInfoSaleListItem(Clone)/countLabel") == TextInterpretor.LDStringParser.Format(strLeft, "2"));
+		Assert.Equal(100 - 70, kGame.NetdataManager.GetAccDiamond());
+		Assert.Equal(20000, kGame.NetdataManager.GetAccGold());
+	}
+
 	// A stage entered from its entry panel's team button, played to its victory.
 	void WonFrom(GameManager kGame, string strStage)
 	{
