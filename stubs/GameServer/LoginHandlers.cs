@@ -90,6 +90,10 @@ namespace GameServer
 
 		public static void EFAccountData(Call kCall)
 		{
+			foreach (int iTicket in Player.ltTickets)
+			{
+				kCall.kPlayer.Refill(kCall.kWorld.kTables, iTicket);
+			}
 			kCall.kAck["account"] = kCall.kPlayer.AccountNode();
 		}
 

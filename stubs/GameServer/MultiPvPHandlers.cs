@@ -58,7 +58,7 @@ namespace GameServer
 			kCall.kAck["buffs"] = new JsonObject();
 			kCall.kAck["energy"] = StageHandlers.EnergyNode(kPlayer);
 			kCall.kAck["random"] = kPlayer.kPvPRandom.DeepClone();
-			kCall.kAck["mPvPTicket"] = new JsonObject { ["count"] = kPlayer.GetCurrency(MultiPvpTicket), ["date"] = Wire.Now() };
+			kCall.kAck["mPvPTicket"] = kPlayer.Refill(kCall.kWorld.kTables, MultiPvpTicket);
 			kCall.kAck["asset"] = kAsset;
 			kCall.kAck["opponent"] = kOpponent;
 		}

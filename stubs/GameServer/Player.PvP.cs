@@ -1,7 +1,8 @@
 // Stands in for the game server: a player's PvP arena state: rating points, the defence team the
 // others fight, and the rivals last listed with the time a free new list is due; the same for the
-// three-team arena (multi PvP); the battle under way's draws and attack team, which its replay keeps,
-// and the three-team battle's rounds so far. An arena season runs a week, Monday to Monday.
+// three-team arena (multi PvP); the tickets of both; the battle under way's draws and attack team,
+// which its replay keeps, and the three-team battle's rounds so far. An arena season runs a week,
+// Monday to Monday.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -38,6 +39,46 @@ namespace GameServer
 		public List<int> ltMultiPvPResults = new List<int>();
 		public List<JsonObject> ltMultiPvPRounds = new List<JsonObject>();
 		public List<JsonObject> ltMultiPvPStats = new List<JsonObject>();
+
+		// The arena (18) and three-team arena (31) tickets refill by their Currency_Charge rows: a new
+		// player holds Stack_Max of each, and below it one comes back each Charge_Time since the
+		// last refill, the clock starting when one is spent from full.
+		public static readonly int[] ltTickets = { 18, 31 };
+		public Dictionary<int, DateTime> dicRefilled = new Dictionary<int, DateTime>();
+
+		public void StartTickets(Tables kTables)
+		{
+			foreach (int iTicket in ltTickets)
+			{
+				dicCurrencies[iTicket + ":0"] = Shop.Int(Charge(kTables, iTicket), "Stack_Max");
+			}
+		}
+
+		// The ticket's count brought up to now, in the TimeGenAsset wire form (its date the last refill).
+		public JsonObject Refill(Tables kTables, int iTicket)
+		{
+			Dictionary<string, string> dicCharge = Charge(kTables, iTicket);
+			int iMax = Shop.Int(dicCharge, "Stack_Max");
+			int iTime = Shop.Int(dicCharge, "Charge_Time");
+			DateTime kLast;
+			if (!dicRefilled.TryGetValue(iTicket, out kLast) || GetCurrency(iTicket) >= iMax || iTime <= 0)
+			{
+				kLast = DateTime.Now;
+			}
+			else
+			{
+				int iRefills = (int)((DateTime.Now - kLast).TotalSeconds / iTime);
+				dicCurrencies[iTicket + ":0"] = Math.Min(iMax, GetCurrency(iTicket) + iRefills);
+				kLast = kLast.AddSeconds((double)iRefills * iTime);
+			}
+			dicRefilled[iTicket] = kLast;
+			return new JsonObject { ["count"] = GetCurrency(iTicket), ["date"] = kLast.ToString(Wire.TimeFormat) };
+		}
+
+		static Dictionary<string, string> Charge(Tables kTables, int iCurrency)
+		{
+			return kTables.Find("Table_General", "Currency_Charge", "CurrencyID", iCurrency.ToString());
+		}
 
 		// The arena standing as the account's pvp reads it.
 		public JsonObject PvPNode()

@@ -49,7 +49,7 @@ namespace GameServer
 			kPlayer.kPvPRandom = StageHandlers.RandomNode();
 			kPlayer.kPvPAttack = Attack(kPlayer, kPlayer.ltTeam);
 			kCall.kAck["random"] = kPlayer.kPvPRandom.DeepClone();
-			kCall.kAck["pvpTicket"] = new JsonObject { ["count"] = kPlayer.GetCurrency(PvpTicket), ["date"] = Wire.Now() };
+			kCall.kAck["pvpTicket"] = kPlayer.Refill(kCall.kWorld.kTables, PvpTicket);
 			kCall.kAck["asset"] = kAsset;
 			kCall.kAck["opponent"] = kOpponent;
 		}
@@ -106,6 +106,7 @@ namespace GameServer
 			bool bPaid;
 			if (kCall.Int("currency") == iTicket)
 			{
+				kPlayer.Refill(kCall.kWorld.kTables, iTicket);
 				bPaid = kPlayer.Change(iTicket, -1, out kAsset);
 			}
 			else

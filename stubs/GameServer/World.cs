@@ -50,6 +50,7 @@ namespace GameServer
 			{
 				kPlayer = new Player(++lLastUid, strUserKey);
 				kPlayer.StartSkills(kTables);
+				kPlayer.StartTickets(kTables);
 				dicPlayersByKey.Add(strUserKey, kPlayer);
 				dicPlayers.Add(kPlayer.lUid, kPlayer);
 			}

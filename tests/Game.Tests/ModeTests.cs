@@ -239,11 +239,10 @@ public class ModeTests : IClassFixture<SocialServer>
 		GameScreen.Click("PVPReadyPanel(Clone)/ReadyButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
 		FirstTeam(kGame);
-		// With no ticket, the entry is bought for diamonds: OK.
-		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "PvP Add Buy");
-		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		// A new player holds as many arena tickets as the table lets it: the entry takes one.
 		Loaded(kGame, "stage_pvp");
-		Assert.Equal(90, kGame.NetdataManager.GetCurrency(2));
+		Assert.Equal(100, kGame.NetdataManager.GetCurrency(2));
+		Assert.Equal(TableManager.GetCurrencyChargeByCurrencyID(18).Stack_Max - 1, kGame.NetdataManager.GetTimeGetAssetCount(18));
 		// Each of the rival's fighters falls, then the battle's clear.
 		foreach (Opponent.Character kSlot in kGame.GamedataManager.GetPvpVersusData().slots)
 			kGame.GamedataManager.AddDeathInfo(kSlot.gid, 101, 0, 0);

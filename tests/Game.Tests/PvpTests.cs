@@ -188,7 +188,7 @@ public class PvpTests : IClassFixture<SocialServer>
 		kServer.NewPlayer("Sentry");
 		GameManager kGame = BattleMap("Pauper");
 		string strKey = kGame.NetdataManager.GetSessionKey();
-		kServer.Call("EFUpdateMyData", strKey, "\"uptDatas\":[{\"key\":\"set_account_asset\",\"value1\":2,\"value2\":5}]");
+		kServer.Call("EFUpdateMyData", strKey, "\"uptDatas\":[{\"key\":\"set_account_asset\",\"value1\":2,\"value2\":5},{\"key\":\"set_pvp_ticket\",\"value1\":0}]");
 		kGame.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strKey)).account);
 		Ready(kGame);
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
