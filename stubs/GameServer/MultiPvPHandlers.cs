@@ -3,8 +3,9 @@
 // 59); the player's team n meets the rival's defence team n in round n, the first one at once. A
 // round's end is won when every one of the rival's fighters of that round died; the battle is over
 // once a side has won two rounds (a round not played counts -1) or one gives up (a draw request:
-// that round lost). The winner of two rounds takes WinPoints of rating from the loser, both keep a
-// record, and the replay of its rounds is kept under the records' key.
+// that round lost). The winner of two rounds takes from the loser the rating points that the list
+// promises (Util.GetTeamPVPRatingPoint's rule on the TEAMPVP settings), both keep a record, and the
+// replay of its rounds with their stats is kept under the records' key.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -16,7 +17,6 @@ namespace GameServer
 		const string NotOpen = "Not_Available_Anymore";
 		const int MultiPvpTicket = 31;
 		const int EntryCategory = 59;
-		const int WinPoints = 20;
 		const int Rounds = 3;
 
 		public static void EFMultiPvPGameStart(Call kCall)
@@ -140,20 +140,54 @@ namespace GameServer
 			bool bWin = iWins >= 2;
 			Player kWinner = bWin ? kPlayer : kRival;
 			Player kLoser = bWin ? kRival : kPlayer;
-			int iGain = Math.Min(WinPoints, kLoser.iMultiPvPPoints);
-			kWinner.iMultiPvPPoints += WinPoints;
+			int iWinPoints = WinPoints(kCall.kWorld, kWinner.iMultiPvPPoints, kLoser.iMultiPvPPoints);
+			int iGain = Math.Min(iWinPoints, kLoser.iMultiPvPPoints);
+			kWinner.iMultiPvPPoints += iWinPoints;
 			kLoser.iMultiPvPPoints -= iGain;
 			string strKey = kCall.Long("gameKey").ToString();
-			PvPBattleHandlers.Record(kPlayer.ltMultiPvPAttacks, strKey, kRival, bWin, bWin ? WinPoints : -iGain);
-			PvPBattleHandlers.Record(kRival.ltMultiPvPDefences, strKey, kPlayer, !bWin, bWin ? -iGain : WinPoints);
+			PvPBattleHandlers.Record(kPlayer.ltMultiPvPAttacks, strKey, kRival, bWin, bWin ? iWinPoints : -iGain);
+			PvPBattleHandlers.Record(kRival.ltMultiPvPDefences, strKey, kPlayer, !bWin, bWin ? -iGain : iWinPoints);
 			kCall.kAck["gameover"] = 1;
 			kCall.kAck["ranking"] = PvPBattleHandlers.Ranking(kCall.kWorld, kPlayer, p => p.iMultiPvPPoints);
 			kCall.kAck["points"] = kPlayer.iMultiPvPPoints;
-			kCall.kAck["gainPoints"] = bWin ? WinPoints : -iGain;
+			kCall.kAck["gainPoints"] = bWin ? iWinPoints : -iGain;
 			kCall.kAck["retList"] = ltResults;
 			kCall.kAck["rewards"] = Shop.NewReward();
 			kCall.kWorld.KeepReplay(strKey, kPlayer, kRival, kPlayer.iMultiPvPPoints, kRival.iMultiPvPPoints, kPlayer.kPvPRandom,
 				kPlayer.ltMultiPvPRounds, kPlayer.ltMultiPvPStats, strAckField, kCall.kAck);
+		}
+
+		// What a win is worth to the winner: the K factor of its band (TEAMPVP_RATING1, or RATING2
+		// from TEAMPVP_RATING2_POINT on) times its odds against the loser, at least 1.
+		static int WinPoints(World kWorld, int iWinner, int iLoser)
+		{
+			string strBand = iWinner < (int)SocialTables.FixC(kWorld, "TEAMPVP_RATING2_POINT") ? "1" : "2";
+			float fOdds = 1 - (1 / (1 + (float)Math.Pow(10, (iLoser - iWinner) / 400f)));
+			return Math.Max((int)Math.Floor(SocialTables.FixC(kWorld, "TEAMPVP_RATING" + strBand + "_K_FACTOR") * fOdds), 1);
+		}
+
+		// A kept battle's stats, round n's under teamStatsn and opponentStatsn from the asking
+		// player's side; flag 0 when it fought no battle kept under the key.
+		public static void EFMultiPvPHistoryStats(Call kCall)
+		{
+			JsonObject kReplay;
+			kCall.kAck["flag"] = 0;
+			if (!kCall.kWorld.dicReplays.TryGetValue(kCall.Str("historyKey") ?? "", out kReplay) || kReplay["multiAck"] == null)
+			{
+				return;
+			}
+			string strSide = (long)kReplay["info"]["atk"]["uid"] == kCall.kPlayer.lUid ? "atk" : (long)kReplay["info"]["def"]["uid"] == kCall.kPlayer.lUid ? "def" : null;
+			if (strSide == null)
+			{
+				return;
+			}
+			JsonArray ltStats = kReplay["stats"].AsArray();
+			for (int i = 0; i < ltStats.Count; ++i)
+			{
+				kCall.kAck["teamStats" + (i + 1)] = ltStats[i][strSide].DeepClone();
+				kCall.kAck["opponentStats" + (i + 1)] = ltStats[i][strSide == "atk" ? "def" : "atk"].DeepClone();
+			}
+			kCall.kAck["flag"] = 1;
 		}
 
 		// The rival's defence team of a round.

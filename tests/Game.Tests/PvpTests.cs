@@ -148,7 +148,8 @@ public class PvpTests : IClassFixture<SocialServer>
 		Fight(kGame, "stage_pvp", false);
 		Played(kGame);
 		Assert.Equal("Defeat", GameScreen.Text("ResultPanel(Clone)/FailTitleGroup/FailTitleLabel"));
-		Assert.Equal("980", GameScreen.Text("ResultPanel(Clone)/PvP_PointLabel"));
+		// The rival takes what a win over the player is worth to it.
+		Assert.Equal((1000 - Util.GetTeamPVPRatingPoint(MultiPVPReadyPanel.selectPVPMember.points, 1000)).ToString(), GameScreen.Text("ResultPanel(Clone)/PvP_PointLabel"));
 		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/1/FailGroup").activeSelf);
 		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/3/NoGameGroup").activeSelf);
 
@@ -156,6 +157,10 @@ public class PvpTests : IClassFixture<SocialServer>
 		GameScreen.Click("MultiPVPButton");
 		GameScreen.Click("MultiPVPPanel(Clone)/HistoryButton");
 		GameScreen.Until(() => GameObject.Find("PVPRecordListItem(Clone)") != null);
+		// The record's stats show its first round's team.
+		GameScreen.Click("PVPRecordListItem(Clone)/statsButton");
+		GameScreen.Until(() => GameObject.Find("BattleStatsPanel(Clone)/characterGrid/Common_Character(Clone)") != null);
+		GameScreen.Click("BattleStatsPanel(Clone)/CloseButton");
 		GameScreen.Click("PVPRecordListItem(Clone)/replayButton");
 		// The replay plays both rounds, one scene load each, to the same result.
 		Played(kGame);
@@ -207,8 +212,36 @@ public class PvpTests : IClassFixture<SocialServer>
 	{
 		long lRival = NJson.Decode<EFPvPBattleList.Ack>(kServer.Call("EFPvPBattleList", strKey, "\"type\":1")).members[0].uid;
 		System.Text.Json.Nodes.JsonNode kStart = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFPvPGameStart", strKey, "\"stageIdx\":170101,\"currency\":2,\"opponent\":" + lRival));
-		string strDeaths = string.Join(",", System.Linq.Enumerable.Select(kStart["opponent"]["slots"].AsArray(), s => "\"0," + s["gid"] + "\""));
-		return NJson.Decode<EFPvPGameEnd.Ack>(kServer.Call("EFPvPGameEnd", strKey, "\"gameKey\":" + kStart["gameKey"] + ",\"endType\":0,\"death\":[" + strDeaths + "]"));
+		return NJson.Decode<EFPvPGameEnd.Ack>(kServer.Call("EFPvPGameEnd", strKey, "\"gameKey\":" + kStart["gameKey"] + ",\"endType\":0,\"death\":[" + Deaths(kStart) + "]"));
+	}
+
+	// Every one of an answer's opponent characters reported dead, as an end request names them.
+	static string Deaths(System.Text.Json.Nodes.JsonNode kAck)
+	{
+		return string.Join(",", System.Linq.Enumerable.Select(kAck["opponent"]["slots"].AsArray(), s => "\"0," + s["gid"] + "\""));
+	}
+
+	// A three-team win over the first rival listed, entered on a free ticket, takes the points its
+	// row promises.
+	[Fact]
+	public void MultiArenaWinTakesThePointsItsListPromises()
+	{
+		for (int i = 1; i <= 4; ++i)
+			kServer.NewPlayer("Watch" + i);
+		GameManager kGame = BattleMap("Victor");
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		GameScreen.Click("MultiPVPButton");
+		GameScreen.Click("MultiPVPPanel(Clone)/BattleButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.MULTI_PVP_BATTLE_LIST_PANEL) != null);
+		string strPromise = GameScreen.Text("MultiPVPBattleListPanel(Clone)/ListGroup/0/ratingLabel");
+		System.Text.Json.Nodes.JsonNode kStart = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFMultiPvPGameStart", strKey,
+			"\"stageIdx\":190101,\"currency\":31,\"opponent\":" + MultiPVPBattleListPanel.MultiPVPData.members[0].uid));
+		Assert.Equal(TableManager.GetCurrencyChargeByCurrencyID(31).Stack_Max - 1, (int)kStart["mPvPTicket"]["count"]);
+		System.Text.Json.Nodes.JsonNode kEnd = kStart;
+		for (int i = 0; i < 2; ++i)
+			kEnd = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFMultiPvPGameLinkEnd", strKey, "\"gameKey\":" + kStart["gameKey"] + ",\"death\":[" + Deaths(kEnd) + "]"));
+		Assert.Equal(1, (int)kEnd["gameover"]);
+		Assert.Equal(strPromise, "+" + kEnd["gainPoints"] + TableManager.ParseUICode("PVP_UI_26", true));
 	}
 
 	[Fact]
