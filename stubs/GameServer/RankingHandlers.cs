@@ -1,11 +1,13 @@
 // Stands in for the game server: the rankings of the ranking screen, computed from the players'
-// state when asked. A player's value is the sum of its characters' grades (type 12, character
-// evolution), the gold it holds (13), its best temple floor and time (1), its arena points (6) or its
-// three-team arena points (16); for the other player
-// rankings this server keeps no record, so every value is 0 and level decides. Clans (type 3) rank by exp. Rows are the
-// comma-joined strings EFTopRankerList reads; a ranking period ends on Monday at midnight.
+// state when asked. A player's value is its arena team's battle power (type 11), the sum of its
+// characters' grades (12, character evolution), the gold it holds (13), the adventure stages (14)
+// and tower floors (15) it cleared, its best temple floor and time (1), its arena points (6) or its
+// three-team arena points (16); for the other player rankings this server keeps no record, so every
+// value is 0 and level decides. Clans (type 3) rank by exp. Rows are the comma-joined strings
+// EFTopRankerList reads; a ranking period ends on Monday at midnight.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -14,8 +16,11 @@ namespace GameServer
 	{
 		const int ImmortalRanking = 1;
 		const int ClanRanking = 3;
+		const int PowerRanking = 11;
 		const int EvolutionRanking = 12;
 		const int GoldRanking = 13;
+		const int DungeonRanking = 14;
+		const int TowerRanking = 15;
 		const int PvPRanking = 6;
 		const int MultiPvPRanking = 16;
 		const int Gold = 1;
@@ -41,7 +46,7 @@ namespace GameServer
 				for (int i = 0; i < ltRanked.Count && i < TopCount; ++i)
 				{
 					Player kPlayer = ltRanked[i];
-					string strValue = iType == ImmortalRanking ? string.Join(",", kPlayer.ImmortalBest().Item1, kPlayer.ImmortalBest().Item2) : Value(kPlayer, iType).ToString();
+					string strValue = iType == ImmortalRanking ? string.Join(",", kPlayer.ImmortalBest().Item1, kPlayer.ImmortalBest().Item2) : Value(kCall.kWorld, kPlayer, iType).ToString();
 					Clan kClan = kPlayer.lClanGid == 0 ? null : kPlayer.kClan;
 					ltList.Add(string.Join(",", kPlayer.lUid, i + 1, kPlayer.strNick, kPlayer.iLevel, (int)kPlayer.kDelegatee["idx"], (int)kPlayer.kDelegatee["bg"], strValue,
 						kClan == null ? string.Empty : kClan.strName, kClan == null ? 0 : kClan.lGid, 0));
@@ -63,7 +68,7 @@ namespace GameServer
 			kCall.kAck["subKey"] = kCall.Int("subKey");
 			kCall.kAck["total"] = ltRanked.Count;
 			kCall.kAck["ranking"] = ltRanked.IndexOf(kCall.kPlayer) + 1;
-			kCall.kAck["value"] = Value(kCall.kPlayer, iType);
+			kCall.kAck["value"] = Value(kCall.kWorld, kCall.kPlayer, iType);
 		}
 
 		// Named players, highest value first, then highest level, then the oldest account.
@@ -79,7 +84,7 @@ namespace GameServer
 			}
 			ltPlayers.Sort((a, b) =>
 			{
-				long lA = Value(a, iType), lB = Value(b, iType);
+				long lA = Value(kWorld, a, iType), lB = Value(kWorld, b, iType);
 				if (lA != lB)
 				{
 					return lB.CompareTo(lA);
@@ -89,10 +94,28 @@ namespace GameServer
 			return ltPlayers;
 		}
 
-		static long Value(Player kPlayer, int iType)
+		static long Value(World kWorld, Player kPlayer, int iType)
 		{
 			long lValue = 0;
-			if (iType == EvolutionRanking)
+			if (iType == PowerRanking)
+			{
+				lValue = (int)PvPHandlers.Team(kPlayer, kPlayer.kPvPTeam, kWorld)["teamBP"];
+			}
+			else if (iType == DungeonRanking)
+			{
+				foreach (List<int> ltStars in kPlayer.dicStageStars.Values)
+				{
+					lValue += ltStars.Count;
+				}
+			}
+			else if (iType == TowerRanking)
+			{
+				foreach (TowerRecord kTower in kPlayer.dicTowers.Values)
+				{
+					lValue += kTower.dicStages.Values.Count(x => x.iStars > 0);
+				}
+			}
+			else if (iType == EvolutionRanking)
 			{
 				foreach (JsonObject kCharacter in kPlayer.dicCharacters.Values)
 				{
