@@ -74,7 +74,7 @@ namespace GameServer
 			Player kNext;
 			if (iPos > 0 && kCall.kWorld.dicPlayers.TryGetValue(kPlayer.ltSanctum[iPos - 1].lUid, out kNext))
 			{
-				kCall.kAck["opponent"] = PvPHandlers.Member(kNext);
+				kCall.kAck["opponent"] = PvPHandlers.Member(kNext, kCall.kWorld);
 			}
 			kCall.kAck["sanctumTicket"] = new JsonObject { ["count"] = kPlayer.GetCurrency(ResetTicket), ["date"] = DateTime.Now.ToString(Wire.TimeFormat) };
 			if (kAsset != null)
