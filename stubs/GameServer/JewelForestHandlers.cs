@@ -1,8 +1,8 @@
 // Stands in for the game server: the jewel forest. A bought tree grows a jewel every GrowSeconds,
 // holding up to FixC JEWEL_TREE_CREATION_MAX; its jewels are drawn from the Reward_Jewel rows
 // listed under the tree's index (ItemID). A fast harvest pays by the time left (JewelTreePrice, in
-// the currency of the Goods category 50 row of the tree type) and adds a mileage point; FixC
-// JEWEL_TREE_MILEAGE_MAX points give a shining jewel of the forest.
+// the currency of the Goods category 50 row of the tree type) and adds a mileage point, up to FixC
+// JEWEL_TREE_MILEAGE_MAX; that many points give a shining jewel of the forest.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -122,7 +122,7 @@ namespace GameServer
 			JsonObject kRewards = NoticeHandlers.Rewards(null);
 			((JsonArray)kRewards["jewels"]).Add(Jewel(kCall, Pool(kCall, kTree.iIdx)));
 			kTree.kDate = kCall.kPlayer.Now().AddSeconds(GrowSeconds);
-			kPlayer.iJewelTreeMileage++;
+			kPlayer.iJewelTreeMileage = Math.Min(kPlayer.iJewelTreeMileage + 1, FixC(kCall, "JEWEL_TREE_MILEAGE_MAX"));
 			TreeAck(kCall, kTree);
 			kCall.kAck["mileage"] = kPlayer.iJewelTreeMileage;
 			kCall.kAck["asset"] = kAsset;
