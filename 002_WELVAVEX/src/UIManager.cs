@@ -1898,7 +1898,8 @@ public class UIManager : MonoBehaviour
 	
 	public void FriendAddAck(string data)
 	{
-		//친구요청 할 것이 없었음.
+		// The request sent joins the friend data that the friend panel lists on its return.
+		Singleton<GameManager>.instance.NetworkManager.FriendTDataReq();
 	}
 
 	public void ShowGuildPanel()

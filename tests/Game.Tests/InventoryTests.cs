@@ -152,7 +152,7 @@ public class InventoryTests : IClassFixture<SocialServer>
 	}
 
 	// A ranked player's row opens that player's summary; found by nickname on the friends screen, the
-	// player is visited from its row.
+	// player is visited from its row and asked to be a friend.
 	[Fact]
 	public void RankedPlayersSummaryOpensAndAFoundPlayerIsVisited()
 	{
@@ -179,6 +179,11 @@ public class InventoryTests : IClassFixture<SocialServer>
 		UnityHost.RunFrame();
 		Assert.Equal("Vera", GameScreen.Text("VisitPanel(Clone)/AccountGroup/nameLabel"));
 		Assert.Equal("1", GameScreen.Text("VisitPanel(Clone)/AccountGroup/levelLabel"));
+		// A friend request sent from the visit joins the sent requests that the friends screen lists.
+		GameScreen.Click("VisitPanel(Clone)/addFriendButton");
+		GameScreen.Until(() => GameObject.Find("PopupPanel(Clone)") != null);
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		GameScreen.Until(() => kGame.NetdataManager.GetFriendsList().request.Count == 1);
 	}
 
 	// A first stage cleared in an earlier battle levels the account up at the lobby's check; the survey
