@@ -54,6 +54,8 @@ public class CharacterTests : IClassFixture<SocialServer>
 		Assert.Equal("3", GameScreen.Text("CharacterListPanel(Clone)/CharacterCount"));
 		Assert.Equal(" / 5", GameScreen.Text("CharacterListPanel(Clone)/CharacterMaxCount"));
 		Assert.Equal("40 / 20", GameScreen.Text("CharacterListParent/101/SoulStoneGroup/SoulStoneValue"));
+		// The guardian, not owned but with its soul stones, heads the list.
+		Assert.Equal("104", GameScreen.Find("CharacterListParent").transform.GetChild(0).name);
 	}
 
 	[Fact]
