@@ -286,6 +286,7 @@ public class CharacterInfoCostumeListItem : BaseUIObject
     public void EFCostumeBuyAck(string data)
     {
         EFShopBuyGoods.Ack ack = NJson.Decode<EFShopBuyGoods.Ack>(data);
+        Singleton<GameManager>.instance.NetdataManager.AddCostume(costume.CostumeID);
         Singleton<GameManager>.instance.UIManager.HidePanel(UI_PANEL.COSTUME_INFO_PANEL);
         Singleton<GameManager>.instance.NetworkManager.ShopBuyCallback(ack);
 
@@ -298,6 +299,7 @@ public class CharacterInfoCostumeListItem : BaseUIObject
     private void EFCostumeOnAck(string data)
     {
         EFCostumeOn.Ack ack = NJson.Decode<EFCostumeOn.Ack>(data);
+        Singleton<GameManager>.instance.NetdataManager.AddCostume(ack.preCostume.id);
         CharacterInfoPanel characterInfoPanel = Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.CHARACTER_INFO_PANEL).GetComponent<CharacterInfoPanel>();
 
         WELVAVEX.Character character = Singleton<GameManager>.instance.NetdataManager.GetCharacter(characterInfoPanel.charProperty.Evolution_Group_Index);

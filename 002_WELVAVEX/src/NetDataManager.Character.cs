@@ -467,17 +467,30 @@ public partial class NetDataManager
 	#region Costumes
 
 	/// <summary>
-	/// 0 not owned and not on sale, 1 worn with time left, 3 worn with its time ended, 5 on sale
-	/// and its conditions met, 6 on sale with conditions unmet.
+	/// A costume the answers tell is owned: bought, or taken off.
+	/// </summary>
+	public void AddCostume(int iCostumeID)
+	{
+		netData.setCostume.Add(iCostumeID);
+	}
+
+	/// <summary>
+	/// 0 not owned and not on sale, 1 worn with time left (id 0 wears the default), 3 worn with its
+	/// time ended or owned (the character's own, not sold, or one bought), 5 on sale and its
+	/// conditions met, 6 on sale with conditions unmet.
 	/// </summary>
 	public int GetCostumeState(int iCharGrp, int iCostumeID)
 	{
 		Character kCharacter = GetCharacter(iCharGrp);
-		if (kCharacter != null && kCharacter.costume.id == iCostumeID)
+		if (kCharacter != null && TableManager.GetCharacterCostumeByCostumeID(iCharGrp, kCharacter.costume.id).CostumeID == iCostumeID)
 		{
 			return kCharacter.costume.expire == 0 || GetCostumeExpireDate(kCharacter.costume) > GetServerTime() ? 1 : 3;
 		}
 		RowDataContainer.CharacterCostume.DataSegment kCostume = TableManager.GetCharacterCostumeByCostumeID(iCostumeID);
+		if (kCharacter != null && kCostume != null && (kCostume.Costume_Type != 1 || netData.setCostume.Contains(iCostumeID)))
+		{
+			return 3;
+		}
 		if (kCostume != null && TableManager.GetCostumeShopList().Contains(kCostume))
 		{
 			return CostumeInfoPanel.CheckShopCostumeCondtion(kCostume) ? 5 : 6;

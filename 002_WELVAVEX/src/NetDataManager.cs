@@ -32,6 +32,7 @@ public class NetData
 
 	public Account kAccount;
 	public Dictionary<string, Character> dicCharacter = new Dictionary<string, Character>();
+	public HashSet<int> setCostume = new HashSet<int>();
 	public EFFriendsList.Ack friendsList = new EFFriendsList.Ack();
 	public Clan kClan;
 

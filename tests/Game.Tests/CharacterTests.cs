@@ -128,6 +128,9 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Click("buttonRoot/Common_CurrencyButton(Clone)");
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101).costume.id == 1012);
 		Assert.Equal(70, kGame.NetdataManager.GetAccDiamond());
+		// The basic costume is still owned and is worn again.
+		GameScreen.Click("1011/equipGroup/equipButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101).costume.id == 1011);
 	}
 
 	// A post written on the character's board (the test server's guest-book port).
