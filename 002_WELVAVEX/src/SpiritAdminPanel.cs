@@ -299,7 +299,7 @@ public class SpiritAdminPanel : BasePanel
 				}
 				else
 				{
-					simple.SetData(spiritInfoList[Mathf.Abs(realIndex)]);
+					simple.SetData(spiritInfoList[Mathf.Abs(realIndex)], Common_SpiritSimple.State.NONE);
 				}
 			}
 		}

@@ -372,7 +372,8 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameManager kGame = Lobby(kServer, "Spiritist");
 		Given(kServer, kGame, "[{\"key\":\"add_spirit\",\"value1\":\"2\",\"value2\":\"1\"},{\"key\":\"add_spirit\",\"value1\":\"2\",\"value2\":\"1\"}]");
 		SpiritAdmin(kGame, "Enchant");
-		// The first row is the spirit being enchanted; the second melts into it.
+		// The first row is the spirit being enchanted; the second, not yet chosen, melts into it.
+		Assert.False(GameScreen.Find("SpiritWarpcontent").transform.GetChild(1).Find("selectCheck").gameObject.activeSelf);
 		Assert.True(UICamera.Click(GameScreen.Find("SpiritWarpcontent").transform.GetChild(1).gameObject));
 		Assert.Equal("AVD: +14[FFE400](+2)[-]", GameScreen.Text("SpiritAdminPanel(Clone)/SpiritDescRoot/Common_SpiritDesc(Clone)/DescGroup/ReforgeGroup/ValueLabel"));
 		GameScreen.Click("SpiritAdminPanel(Clone)/ButtonGrid/ReforgeButton");
