@@ -274,6 +274,7 @@ public partial class NetDataManager
 			{
 				netData.dicCategoryLimit[int.Parse(kv.Key)] = kv.Value;
 			}
+			EventListener.TriggerEvent("UpdateVipInfo");
 		}
 	}
 

@@ -24,8 +24,6 @@ namespace GameServer
 	{
 		public const int TrainTicketCurrency = 12;
 		public Dictionary<int, TrainingSlot> dicTrainingSlots = new Dictionary<int, TrainingSlot>();
-		public int iTicketsBought;
-		public DateTime kTicketsBoughtDay;
 		// Seconds the developer console moved this player's clock on (add_seconds).
 		public double dClockShift;
 

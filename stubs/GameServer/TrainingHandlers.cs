@@ -153,24 +153,18 @@ namespace GameServer
 
 		// Tickets for diamonds: the first Goods row of category 17 gives Count_Max tickets for
 		// Price_Min plus the PRICE_RATE Training_Ticket_Rate (in 1/10000) of the day's next buy;
-		// the VIP grade's Training_Ticket_Count buys a day.
+		// the VIP grade's Training_Ticket_Count buys a day, whose left count the answer's VIP item carries.
 		public static void EFTrainBuyTicket(Call kCall)
 		{
 			Player kPlayer = kCall.kPlayer;
 			Tables kTables = kCall.kWorld.kTables;
-			if (kPlayer.kTicketsBoughtDay != DateTime.Today)
-			{
-				kPlayer.kTicketsBoughtDay = DateTime.Today;
-				kPlayer.iTicketsBought = 0;
-			}
 			Dictionary<string, string> dicGoods = InventoryHandlers.FirstGoods(kTables, TicketCategory);
-			Dictionary<string, string> dicVip = kTables.Find("Table_VIP", "VIP", "Grade", "0");
-			if (dicGoods == null || dicVip == null || kPlayer.iTicketsBought >= int.Parse(dicVip["Training_Ticket_Count"]))
+			if (dicGoods == null || Shop.LeftToday(kTables, kPlayer, TicketCategory) <= 0)
 			{
 				kCall.Fail("TrainningTicket_cannot_buy");
 				return;
 			}
-			Dictionary<string, string> dicRate = kTables.Find("Table_VIP", "PRICE_RATE", "Buy_Count", (kPlayer.iTicketsBought + 1).ToString());
+			Dictionary<string, string> dicRate = kTables.Find("Table_VIP", "PRICE_RATE", "Buy_Count", (kPlayer.BoughtToday(TicketCategory) + 1).ToString());
 			long lPrice = long.Parse(dicGoods["Price_Min"]);
 			lPrice += dicRate == null ? 0 : lPrice * long.Parse(dicRate["Training_Ticket_Rate"]) / 10000;
 			JsonObject kAsset;
@@ -181,9 +175,9 @@ namespace GameServer
 			}
 			JsonObject kTickets;
 			kPlayer.Change(Player.TrainTicketCurrency, long.Parse(dicGoods["Count_Max"]), out kTickets);
-			kPlayer.iTicketsBought++;
+			kPlayer.AddBoughtToday(TicketCategory, 1);
 			kCall.kAck["asset"] = kAsset;
-			kCall.kAck["vip"] = kPlayer.AccountNode()["vip"].DeepClone();
+			kCall.kAck["vip"] = kPlayer.VipNode(kTables);
 			kCall.kAck["rewards"] = NoticeHandlers.Rewards(kTickets);
 		}
 

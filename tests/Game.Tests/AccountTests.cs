@@ -312,8 +312,8 @@ public class AccountTests : IClassFixture<SocialServer>
 		Assert.Equal(80, kGame.NetdataManager.GetCurrency(2));
 	}
 
-	// VIP 0 buys tickets once a day: once the five bought are spent, the server refuses the next
-	// offer's OK with its message.
+	// VIP 0 buys tickets once a day, which the answer counts off: once the five bought are spent,
+	// the next offer's OK is refused with the message.
 	[Fact]
 	public void TicketsBeyondTheDaysBuysAreRefused()
 	{
@@ -322,6 +322,7 @@ public class AccountTests : IClassFixture<SocialServer>
 		Message(kGame);
 		Assert.True(UICamera.Click(kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL).GetComponent<PopupPanel2>().buttonRoot.transform.GetChild(0).gameObject));
 		GameScreen.Until(() => kGame.NetdataManager.GetTrainingTicket() == 5);
+		Assert.Equal(0, kGame.NetdataManager.GetVipInfoLeftValue(17));
 		for (int i = 0; i < 5; ++i)
 		{
 			GameScreen.Click("trainingGrid/0/OpenGroup/TrainingButton");

@@ -133,6 +133,7 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameScreen.Click("GoldShopPanel(Clone)/buyButton");
 		GameScreen.Until(() => Shown("goldCountLabel") == "11,000" && Shown("diaCountLabel") == "90");
 		Assert.Equal("+1,000", GameScreen.Text("buyEffGroup/buyEffCountLabel"));
+		Assert.Equal("4 left", GameScreen.Text("GoldShopPanel(Clone)/leftCountLabel"));
 		GameScreen.Click("GoldShopPanel(Clone)/closeButton");
 
 		Open(kGame, "energyGroup/energyButton", UI_PANEL.ENERGY_SHOP_PANEL);
