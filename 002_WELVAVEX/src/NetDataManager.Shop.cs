@@ -24,12 +24,18 @@ public partial class NetDataManager
 	#region Goods and purchase limits
 
 	/// <summary>
-	/// The goods' price, less the discount of a running sale event.
+	/// The goods' price, less the discount of a running sale event; gold is dearer by the PRICE_RATE
+	/// Gold_Add_Rate (in 1/10000) of the day's next purchase.
 	/// </summary>
 	public int GetGoodsPrice(RowDataContainer.Goods.DataSegment kGoods)
 	{
 		float fDiscount = Singleton<GameManager>.instance.EventManager.GetDiscountRate(kGoods);
-		return (int)Math.Round(kGoods.Price_Min * (1f - fDiscount));
+		int iPrice = (int)Math.Round(kGoods.Price_Min * (1f - fDiscount));
+		if (kGoods.Category == CATEGORY_TYPE.GOLD)
+		{
+			iPrice = (int)Math.Floor(iPrice * (1 + TableManager.GetPriceRate(PRICE_RATE_TYPE.GOLD, GetVipInfoValue(kGoods.Category) + 1) * 0.0001));
+		}
+		return iPrice;
 	}
 
 	/// <summary>

@@ -133,13 +133,17 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameScreen.Click("GoldShopPanel(Clone)/buyButton");
 		GameScreen.Until(() => Shown("goldCountLabel") == "11,000" && Shown("diaCountLabel") == "90");
 		Assert.Equal("+1,000", GameScreen.Text("buyEffGroup/buyEffCountLabel"));
+		// The day's second purchase is dearer by the price rate, as shown and as charged.
 		Assert.Equal("4 left", GameScreen.Text("GoldShopPanel(Clone)/leftCountLabel"));
+		Assert.Equal("15", GameScreen.Text("GoldShopPanel(Clone)/currencyCountLabel"));
+		GameScreen.Click("GoldShopPanel(Clone)/buyButton");
+		GameScreen.Until(() => Shown("diaCountLabel") == "75");
 		GameScreen.Click("GoldShopPanel(Clone)/closeButton");
 
 		Open(kGame, "energyGroup/energyButton", UI_PANEL.ENERGY_SHOP_PANEL);
 		Assert.Equal("x 50", GameScreen.Text("EnergyShopPanel(Clone)/energyCountLabel"));
 		GameScreen.Click("EnergyShopPanel(Clone)/buyButton");
-		GameScreen.Until(() => Shown("energyCountLabel") == "110" && Shown("diaCountLabel") == "85");
+		GameScreen.Until(() => Shown("energyCountLabel") == "110" && Shown("diaCountLabel") == "70");
 	}
 
 	[Fact]
