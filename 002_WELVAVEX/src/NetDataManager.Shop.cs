@@ -577,6 +577,7 @@ public partial class NetDataManager
 			kGoods.sold = 1;
 		}
 		netData.WeeklyGachaGauge = iPickCount;
+		EventListener.TriggerEvent("WeeklyGachaInfoUpdate");
 	}
 
 	#endregion

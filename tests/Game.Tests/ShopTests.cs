@@ -234,17 +234,14 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal("0 / 10", GameScreen.Text("WeeklyGachaPanel(Clone)/GaugeLabel"));
 		Assert.Single(kGame.NetdataManager.GetNetData().WeeklyGachaList.FindAll(x => x.sold == 1));
 
-		// The day's free draw is spent: opened again, the panel offers the paid draw.
-		GameScreen.Click("TopRightGrid/HomeButton");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.WEEKLY_GACHA_PANEL) == null);
-		Open(kGame, "RM_Grid/WeeklyGachaButton", UI_PANEL.WEEKLY_GACHA_PANEL);
+		// The day's free draw is spent: the panel offers the paid draw at once.
 		Transform kPanel = kGame.UIManager.GetPanel(UI_PANEL.WEEKLY_GACHA_PANEL).transform;
 		Assert.False(kPanel.Find("VIPFreeOpenButton").gameObject.activeSelf);
 		Assert.Equal("50", kPanel.Find("OpenButton/OpenButtonLabel").GetComponent<UILabel>().text);
 		long lDiamonds = kGame.NetdataManager.GetAccDiamond();
 		Assert.True(UICamera.Click(kPanel.Find("OpenButton").gameObject));
 		Spin(kGame, 2);
-		Assert.Equal(1, kGame.NetdataManager.GetNetData().WeeklyGachaGauge);
+		Assert.Equal("1 / 10", GameScreen.Text("WeeklyGachaPanel(Clone)/GaugeLabel"));
 		Assert.True(kGame.NetdataManager.GetAccDiamond() <= lDiamonds - 50 + 20);
 	}
 
