@@ -121,10 +121,7 @@ public class StageTests : IClassFixture<SocialServer>
 	public void BattleWonWhenEveryMonsterDiedShowsThreeStarsAndTheStagesGoldLevelsTheAccountUpAndItsSweepRepeatsTheGoldForASkipTicket()
 	{
 		GameManager kGame = Battle("Winner");
-		// Each monster's death as the battle records it, then the battle's clear.
-		foreach (int iGid in kGame.GamedataManager.GetMonsterInfoList().Values)
-			kGame.GamedataManager.AddDeathInfo(iGid, 101, 0, 0);
-		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
+		Win(kGame);
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
 		Assert.Equal("Victory", GameScreen.Text("ResultPanel(Clone)/TitleGroup/TitleLabel"));
 		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/TitleGroup/StarGrid").activeInHierarchy);
@@ -164,6 +161,43 @@ public class StageTests : IClassFixture<SocialServer>
 		Assert.Equal(50, Currency(Account(kGame), 8));
 	}
 
+	// The first stage cleared on the server with all its monsters down and nobody fallen.
+	void Clear(string strKey)
+	{
+		JsonNode kStart = JsonNode.Parse(kServer.Call("EFDungeonGameStart", strKey, "\"stageIdx\":10101,\"team\":{\"slots\":[{\"charGrp\":101}]}"));
+		string strDeaths = string.Join(",", kStart["_monsters"].AsArray().Select(m => "\"1," + m.ToString().Split(',')[1] + ",101,0\""));
+		kServer.Call("EFDungeonGameEnd", strKey, "\"gameKey\":" + kStart["gameKey"] + ",\"endType\":0,\"death\":[" + strDeaths + "],\"slots\":[{\"charGrp\":101,\"hp\":100}]");
+	}
+
+	// Every monster of the running battle dead, and the battle's clear.
+	static void Win(GameManager kGame)
+	{
+		foreach (int iGid in kGame.GamedataManager.GetMonsterInfoList().Values)
+			kGame.GamedataManager.AddDeathInfo(iGid, 101, 0, 0);
+		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
+	}
+
+	[Fact]
+	public void AutoPlayOfAThreeStarStageGoesIntoTheBattleAndStartsItAgainFromTheResult()
+	{
+		GameManager kGame = OpenFirstStage("Repeater");
+		// The stage cleared with three stars (its first clear found the ruins) offers its auto-play; the
+		// result's retry waits for the first story quest's end.
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		Clear(strKey);
+		kGame.NetdataManager.SetQuest(NJson.Decode<EFQuestReward.Ack>(kServer.Call("EFQuestReward", strKey, "\"idx\":" + kGame.NetdataManager.GetQuest().idx)).quest);
+		kGame.NetdataManager.SetStageByDungeon(new Dungeon { dgIdx = 1, stages = { new Dungeon.Stage { stars = 3 } } });
+		GameScreen.Click("StagePanel(Clone)/Anchor_MidCenter/StageRoot/1/StageButtonRoot/10101");
+		GameScreen.Click("StageMapEnterPanel(Clone)/Anchor_MidCenter/Center/ButtonGroup/AutoButton");
+		Loaded(kGame);
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.AUTO_PLAY_PANEL));
+		Win(kGame);
+		Frames(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+		// The result counts down to the next run's battle.
+		Loaded(kGame);
+		Assert.Equal("18/20", GameScreen.Text("AutoPlayPanel(Clone)/IngameGroup/IngameDescLabel"));
+	}
+
 	[Fact]
 	public void BattleEndedWithMonstersStandingShowsTheFailHintsAndGivesNothing()
 	{
@@ -180,9 +214,7 @@ public class StageTests : IClassFixture<SocialServer>
 	{
 		// A friend who cleared the first stage with all its monsters down and nobody fallen.
 		(string strFriend, Account kFriend) = kServer.NewPlayer("Veteran");
-		JsonNode kStart = JsonNode.Parse(kServer.Call("EFDungeonGameStart", strFriend, "\"stageIdx\":10101,\"team\":{\"slots\":[{\"charGrp\":101}]}"));
-		string strDeaths = string.Join(",", kStart["_monsters"].AsArray().Select(m => "\"1," + m.ToString().Split(',')[1] + ",101,0\""));
-		kServer.Call("EFDungeonGameEnd", strFriend, "\"gameKey\":" + kStart["gameKey"] + ",\"endType\":0,\"death\":[" + strDeaths + "],\"slots\":[{\"charGrp\":101,\"hp\":100}]");
+		Clear(strFriend);
 		GameManager kGame = OpenFirstStage("Rookie");
 		kServer.Call("EFFriendAdd", kGame.NetdataManager.GetSessionKey(), "\"uid\":" + kFriend.uid);
 		kServer.Call("EFFriendAccept", strFriend, "\"uid\":" + kGame.NetdataManager.GetAccountUID());
