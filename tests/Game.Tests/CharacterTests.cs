@@ -65,7 +65,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 		Assert.Equal("Lv.5", GameScreen.Text("charInfoGroup/charInfoLevelLabel"));
 		Assert.Equal("EXP 0 / 600", GameScreen.Text("CharacterInfoTabCharacter(Clone)/expLabel"));
 		GameScreen.Click("CharacterInfoTabCharacter(Clone)/DetailButton");
-		Assert.Contains("ATK: [EAEAEA] 134", GameScreen.Text("CharacterInfoDetailPanel(Clone)/statLabel"));
+		Assert.Contains("ATK: [EAEAEA] 137", GameScreen.Text("CharacterInfoDetailPanel(Clone)/statLabel"));
 	}
 
 	[Fact]
@@ -73,7 +73,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 	{
 		GameManager kGame = Info(kServer, "Evolver", "101");
 		GameScreen.Click("CharacterInfoTabCharacter(Clone)/button");
-		Assert.Equal("Team power: 344", GameScreen.Text("CharacterInfoEvolutionPanel(Clone)/nowBPLabel"));
+		Assert.Equal("Team power: 350", GameScreen.Text("CharacterInfoEvolutionPanel(Clone)/nowBPLabel"));
 		Assert.Equal("2,000", GameScreen.Text("CharacterInfoEvolutionPanel(Clone)/priceLabel"));
 		GameScreen.Click("CharacterInfoEvolutionPanel(Clone)/evolutionButton");
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101).grade == 2);
@@ -195,6 +195,9 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Click("advenceGroup/AdvenceButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_ADVENCE_RESULT_PANEL) != null);
 		Assert.Equal("[00FF00]+1[-]", GameScreen.Text("etcInfoGroup/etcInfoAdvanceLabel"));
+		// The advance adds its bonus to each part's stat.
+		Assert.Equal("ATK : 139", GameScreen.Text("CharacterAdvenceResultPanel(Clone)/atkNowLabel"));
+		Assert.Equal("140", GameScreen.Text("CharacterAdvenceResultPanel(Clone)/atkNextLabel"));
 		GameScreen.Click("CharacterAdvenceResultPanel(Clone)/closeButton");
 		// The next grade needs steel, which the quick evolution makes from ore and leather.
 		GameScreen.Until(() => GameScreen.Text("evolutionGroup/evoButton/evoButtonLabel") == "Quick evolve");

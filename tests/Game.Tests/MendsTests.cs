@@ -18,11 +18,12 @@ public class MendsTests
 
 		LDBattlePoint.Result kResult = LDBattlePoint.CalculateBP(kCharacter, kBpRef);
 
-		// Level 10 stats with the grade 2 bonus of 10 %, then ATK and DEF at 1, HP and MP at 0.1 a point.
-		Assert.Equal(220, kResult.stats["ATK"]);
-		Assert.Equal(2200, kResult.stats["HP"]);
-		Assert.Equal(220 + 110 + 220 + 55, kResult.points.stats);
+		// Level 10 stats and 3 of the equipment (grade 1 parts, advance 0 counted as 1) with the grade 2
+		// bonus of 10 %, then ATK and DEF at 1, HP and MP at 0.1 a point.
+		Assert.Equal(223, kResult.stats["ATK"]);
+		Assert.Equal(2203, kResult.stats["HP"]);
+		Assert.Equal(223 + 113 + 220 + 55, kResult.points.stats);
 		// Skill points: (3 active slots - 1 skill + level 3) and 2 empty passive slots, 5 points each.
-		Assert.Equal(605 + 25 + 10, kResult.totalBp);
+		Assert.Equal(611 + 25 + 10, kResult.totalBp);
 	}
 }
