@@ -54,6 +54,8 @@ public class CharacterTests : IClassFixture<SocialServer>
 		Assert.Equal("3", GameScreen.Text("CharacterListPanel(Clone)/CharacterCount"));
 		Assert.Equal(" / 5", GameScreen.Text("CharacterListPanel(Clone)/CharacterMaxCount"));
 		Assert.Equal("40 / 20", GameScreen.Text("CharacterListParent/101/SoulStoneGroup/SoulStoneValue"));
+		// The guardian, not owned but with its soul stones, heads the list.
+		Assert.Equal("104", GameScreen.Find("CharacterListParent").transform.GetChild(0).name);
 	}
 
 	[Fact]
@@ -63,7 +65,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 		Assert.Equal("Lv.5", GameScreen.Text("charInfoGroup/charInfoLevelLabel"));
 		Assert.Equal("EXP 0 / 600", GameScreen.Text("CharacterInfoTabCharacter(Clone)/expLabel"));
 		GameScreen.Click("CharacterInfoTabCharacter(Clone)/DetailButton");
-		Assert.Contains("ATK: [EAEAEA] 134", GameScreen.Text("CharacterInfoDetailPanel(Clone)/statLabel"));
+		Assert.Contains("ATK: [EAEAEA] 137", GameScreen.Text("CharacterInfoDetailPanel(Clone)/statLabel"));
 	}
 
 	[Fact]
@@ -71,7 +73,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 	{
 		GameManager kGame = Info(kServer, "Evolver", "101");
 		GameScreen.Click("CharacterInfoTabCharacter(Clone)/button");
-		Assert.Equal("Team power: 344", GameScreen.Text("CharacterInfoEvolutionPanel(Clone)/nowBPLabel"));
+		Assert.Equal("Team power: 350", GameScreen.Text("CharacterInfoEvolutionPanel(Clone)/nowBPLabel"));
 		Assert.Equal("2,000", GameScreen.Text("CharacterInfoEvolutionPanel(Clone)/priceLabel"));
 		GameScreen.Click("CharacterInfoEvolutionPanel(Clone)/evolutionButton");
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101).grade == 2);
@@ -126,6 +128,9 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Click("buttonRoot/Common_CurrencyButton(Clone)");
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101).costume.id == 1012);
 		Assert.Equal(70, kGame.NetdataManager.GetAccDiamond());
+		// The basic costume is still owned and is worn again.
+		GameScreen.Click("1011/equipGroup/equipButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101).costume.id == 1011);
 	}
 
 	// A post written on the character's board (the test server's guest-book port).
@@ -190,6 +195,9 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Click("advenceGroup/AdvenceButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_ADVENCE_RESULT_PANEL) != null);
 		Assert.Equal("[00FF00]+1[-]", GameScreen.Text("etcInfoGroup/etcInfoAdvanceLabel"));
+		// The advance adds its bonus to each part's stat.
+		Assert.Equal("ATK : 139", GameScreen.Text("CharacterAdvenceResultPanel(Clone)/atkNowLabel"));
+		Assert.Equal("140", GameScreen.Text("CharacterAdvenceResultPanel(Clone)/atkNextLabel"));
 		GameScreen.Click("CharacterAdvenceResultPanel(Clone)/closeButton");
 		// The next grade needs steel, which the quick evolution makes from ore and leather.
 		GameScreen.Until(() => GameScreen.Text("evolutionGroup/evoButton/evoButtonLabel") == "Quick evolve");
@@ -367,7 +375,8 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameManager kGame = Lobby(kServer, "Spiritist");
 		Given(kServer, kGame, "[{\"key\":\"add_spirit\",\"value1\":\"2\",\"value2\":\"1\"},{\"key\":\"add_spirit\",\"value1\":\"2\",\"value2\":\"1\"}]");
 		SpiritAdmin(kGame, "Enchant");
-		// The first row is the spirit being enchanted; the second melts into it.
+		// The first row is the spirit being enchanted; the second, not yet chosen, melts into it.
+		Assert.False(GameScreen.Find("SpiritWarpcontent").transform.GetChild(1).Find("selectCheck").gameObject.activeSelf);
 		Assert.True(UICamera.Click(GameScreen.Find("SpiritWarpcontent").transform.GetChild(1).gameObject));
 		Assert.Equal("AVD: +14[FFE400](+2)[-]", GameScreen.Text("SpiritAdminPanel(Clone)/SpiritDescRoot/Common_SpiritDesc(Clone)/DescGroup/ReforgeGroup/ValueLabel"));
 		GameScreen.Click("SpiritAdminPanel(Clone)/ButtonGrid/ReforgeButton");
