@@ -7,8 +7,7 @@ using UnityEngine;
 /// <summary>
 /// Fetches bundle files by URL into the bundle cache folder (a cached file is read instead of
 /// downloaded) and reports progress, completion and errors to the per-call callbacks and to the
-/// global ones. The engine stand-in builds no AssetBundle from the bytes, so a finished handle
-/// carries a null kAssetBundle.
+/// global ones. A finished handle carries the AssetBundle read from the bytes.
 /// </summary>
 public class BundleLoader : MonoBehaviour
 {
@@ -85,8 +84,12 @@ public class BundleLoader : MonoBehaviour
 
 			if (!string.IsNullOrEmpty(www.error))
 				strError = "LoadBundleByURLAsync - " + kHandle.kBundleURI + " error : " + www.error;
-			else if (!bCached)
-				EncryptionUtility.WriteBytesToFile(www.bytes, strCacheFile);
+			else
+			{
+				if (!bCached)
+					EncryptionUtility.WriteBytesToFile(www.bytes, strCacheFile);
+				kHandle.kAssetBundle = www.assetBundle;
+			}
 			www.Dispose();
 		}
 

@@ -1,5 +1,5 @@
 // Stands in for the Unity engine: Resources.Load reading the Resources/ folder under the host's root (text assets,
-// blank placeholder prefabs), TextAsset, AssetBundle and Caching (asset bundles stay off).
+// blank placeholder prefabs), TextAsset, AssetBundle (from a placeholder file) and Caching.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -141,21 +141,31 @@ namespace UnityEngine
 		}
 	}
 
+	// A bundle file is a placeholder file (see SceneLoader.cs) whose root objects are its assets, each named as the
+	// bundle stores it.
 	public class AssetBundle : Object
 	{
+		readonly List<GameObject> m_ltAssets;
+
+		internal AssetBundle(byte[] abyBytes, string strFile)
+		{
+			m_ltAssets = SceneLoader.Build(Encoding.UTF8.GetString(abyBytes).TrimStart('\uFEFF').Split('\n'), strFile);
+		}
+
 		public Object Load(string name)
 		{
-			return null;
+			return Load(name, typeof(Object));
 		}
 
 		public Object Load(string name, Type type)
 		{
-			return null;
+			GameObject go = m_ltAssets.Find(x => x.name == name);
+			return type.IsAssignableFrom(typeof(GameObject)) ? go : null;
 		}
 
 		public Object[] LoadAll()
 		{
-			return new Object[0];
+			return m_ltAssets.ToArray();
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)

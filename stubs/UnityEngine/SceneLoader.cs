@@ -89,7 +89,7 @@ namespace UnityEngine
 			string strFile = Path.Combine(ScenesFolder, strName + ".scene");
 			if (File.Exists(strFile))
 			{
-				Engine.EnterWorld(Build(strFile));
+				Engine.EnterWorld(Build(File.ReadAllLines(strFile), strFile));
 			}
 			else
 			{
@@ -116,7 +116,7 @@ namespace UnityEngine
 
 		internal static GameObject LoadPrefab(string strFile)
 		{
-			List<GameObject> ltRoots = Build(strFile);
+			List<GameObject> ltRoots = Build(File.ReadAllLines(strFile), strFile);
 			if (ltRoots.Count == 0)
 				return new GameObject(Path.GetFileNameWithoutExtension(strFile), false);
 			return ltRoots[0];
@@ -263,14 +263,15 @@ namespace UnityEngine
 			return kAt.GetComponent(t) ?? kAt.gameObject.AddComponent(t);
 		}
 
-		// Builds the objects of a placeholder file as assets (outside the world, no messages yet) and returns the roots.
-		static List<GameObject> Build(string strFile)
+		// Builds the objects of a placeholder file's lines as assets (outside the world, no messages yet) and returns the
+		// roots.
+		internal static List<GameObject> Build(string[] astrLines, string strFile)
 		{
 			List<GameObject> ltRoots = new List<GameObject>();
 			List<GameObject> ltStack = new List<GameObject>();
 			List<Component> ltNamed = new List<Component>();
 			List<KeyValuePair<GameObject, string>> ltSettings = new List<KeyValuePair<GameObject, string>>();
-			foreach (string strRaw in File.ReadAllLines(strFile))
+			foreach (string strRaw in astrLines)
 			{
 				string strLine = strRaw.TrimEnd();
 				string strTrimmed = strLine.Trim();

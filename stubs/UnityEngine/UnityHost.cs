@@ -17,8 +17,9 @@
 //                                            the frame in which the game called Application.Quit)
 //   UnityHost.QuitRequested, OpenedURLs      what Application.Quit and Application.OpenURL recorded
 //   UnityHost.Platform, ScreenWidth, ScreenHeight, RequestTimeoutSeconds   settings (Android, 1280x720, 30 s)
-// HTTP requests made with WWW are waited for at the start of the next frame (up to RequestTimeoutSeconds), so a
-// request is done one frame after it was made. Script exceptions are written to standard output and the frame goes on.
+// HTTP requests made with WWW are waited for at the start of the next frame (up to RequestTimeoutSeconds) and file
+// reads made with WWW are done then, so a request is done one frame after it was made. Script exceptions are written
+// to standard output and the frame goes on.
 using System.Collections.Generic;
 using System.IO;
 

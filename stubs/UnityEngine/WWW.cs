@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: WWW, real HTTP GET/POST through HttpClient, and file:// reads.
+// Stands in for the Unity engine: WWW, real HTTP GET/POST through HttpClient, file:// reads and the asset bundle in them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,8 +15,10 @@ namespace UnityEngine
 		static readonly HttpClient s_kClient = new HttpClient();
 		static readonly List<Task> s_ltPending = new List<Task>();
 
+		readonly string m_strURL;
 		byte[] m_abyBytes = new byte[0];
 		string m_strError;
+		AssetBundle m_kAssetBundle;
 		Dictionary<string, string> m_dicHeaders = new Dictionary<string, string>();
 		volatile bool m_bDone;
 
@@ -27,9 +29,12 @@ namespace UnityEngine
 		// With postData the request is a POST; headers go on the request (Content-* ones on its body).
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
+			m_strURL = url;
 			if (url.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
 			{
-				ReadFile(url);
+				// Read at the start of the next frame, when requests are answered.
+				lock (s_ltPending)
+					s_ltPending.Add(new Task(() => ReadFile(url)));
 				return;
 			}
 			HttpRequestMessage kRequest = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, url);
@@ -100,7 +105,8 @@ namespace UnityEngine
 			m_bDone = true;
 		}
 
-		// Blocks until the requests in flight are answered, so that a request made in one frame is done by the next.
+		// Reads the files asked for and blocks until the requests in flight are answered, so that a request made in one
+		// frame is done by the next.
 		internal static void WaitForPending()
 		{
 			Task[] akTasks;
@@ -108,6 +114,11 @@ namespace UnityEngine
 			{
 				akTasks = s_ltPending.ToArray();
 				s_ltPending.Clear();
+			}
+			foreach (Task kTask in akTasks)
+			{
+				if (kTask.Status == TaskStatus.Created)
+					kTask.RunSynchronously();
 			}
 			if (akTasks.Length > 0)
 				Task.WaitAll(akTasks, TimeSpan.FromSeconds(UnityHost.RequestTimeoutSeconds));
@@ -136,6 +147,17 @@ namespace UnityEngine
 		public string text
 		{
 			get { return m_bDone ? Encoding.UTF8.GetString(m_abyBytes).TrimStart('\uFEFF') : ""; }
+		}
+
+		// The bundle in the bytes (a placeholder file, see AssetBundle), built once.
+		public AssetBundle assetBundle
+		{
+			get
+			{
+				if (m_kAssetBundle == null && m_bDone && m_strError == null)
+					m_kAssetBundle = new AssetBundle(m_abyBytes, Path.GetFileName(m_strURL));
+				return m_kAssetBundle;
+			}
 		}
 
 		public Dictionary<string, string> responseHeaders
