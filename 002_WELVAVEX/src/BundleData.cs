@@ -12,6 +12,8 @@ public class BundleData
 		Style_NormalBundle,
 		// Textures of UI atlases, set on the atlas materials once loaded.
 		Style_AtlasBundle,
+		// A scene, loaded by its name once the bundle is loaded.
+		Style_SceneBundle,
 	}
 
 	public string strBundleName = "";
