@@ -177,6 +177,19 @@ public class DeveloperTests : IClassFixture<SocialServer>
 		Assert.Equal(Enum.GetValues(typeof(Repository.TableType)).Length, kLoaded.GetTableDataCount());
 	}
 
+	// The bundle list and the blank bundles from the CDN stand-in: the scene bundle's scene loads, and the prefab
+	// bundle's prefab is instantiated.
+	[Fact]
+	public void BundleSamplesLoadTheBundledSceneAndInstantiateTheBundledPrefab()
+	{
+		Scene(SocialServer.strRoot, "DemoSceneBundle", 0);
+		// The samples read the CDN's address when they start, on the first frame.
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		Until(() => Application.loadedLevelName == "BundleScene_C");
+		Scene(SocialServer.strRoot, "DemoBundleManager", 1);
+		Until(() => UnityHost.Find("ObleTix$BundleManager$Resources$Prefabs$pf_wildboar01(Clone)") != null);
+	}
+
 	[Fact]
 	public void CameraSampleButtonsSwitchTheCameraMode()
 	{
