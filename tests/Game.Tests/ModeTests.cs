@@ -188,6 +188,11 @@ public class ModeTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => GameObject.Find("myRankRoot/PVPUserListItem(Clone)") != null);
 		Assert.Equal("Exorcist", GameScreen.Text("myRankRoot/PVPUserListItem(Clone)/topLabel"));
 		Assert.Equal("Floor 0[FFFFFF] / 00:00:00[-]", GameScreen.Text("myRankRoot/PVPUserListItem(Clone)/botLabel"));
+		// It opens over the map, which closing it shows again.
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.IMMORTAL_TEMPLE_MAP_PANEL));
+		GameScreen.Click("ImmortalRankPanel(Clone)/CloseButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.IMMORTAL_RANK_PANEL) == null);
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.IMMORTAL_TEMPLE_MAP_PANEL));
 	}
 
 	[Fact]
