@@ -83,6 +83,16 @@ namespace UnityEngine
 			Step(deltaTime);
 		}
 
+		// An object going inactive drops its animator's state and parameters (Unity's default, without
+		// keepAnimatorStateOnDisable).
+		internal void Rebind()
+		{
+			m_dicBools.Clear();
+			m_setTriggers.Clear();
+			m_strState = null;
+			m_fNormalizedTime = 0f;
+		}
+
 		public void ForceStateNormalizedTime(float normalizedTime)
 		{
 			m_fNormalizedTime = normalizedTime;

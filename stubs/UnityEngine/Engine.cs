@@ -108,6 +108,8 @@ namespace UnityEngine
 					}
 					Scheduler.Stop(mb, null, null);
 				}
+				else if (c is Animator kAnimator)
+					kAnimator.Rebind();
 			}
 			foreach (Transform kChild in go.transform.m_ltChildren.ToArray())
 			{

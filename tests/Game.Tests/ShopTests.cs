@@ -192,6 +192,13 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal("Touch to go on", GameScreen.Text("LuckyBoxResultPanel(Clone)/DescLabel"));
 		Assert.Equal("Free Diamond Box", strBox);
 		Assert.Equal(100, kGame.NetdataManager.GetAccDiamond());
+		// Back returns to the box, whose paid draw then plays as the first did.
+		GameScreen.Click("LuckyBoxResultPanel(Clone)/BackButton");
+		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.LUCKY_BOX_RESULT_PANEL));
+		GameScreen.Click("LuckyBoxPanel(Clone)/BuyButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.LUCKY_BOX_RESULT_PANEL) != null
+			&& kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) == null);
+		Assert.Equal(0, kGame.NetdataManager.GetAccDiamond());
 	}
 
 	// The weekly gacha's slots marked received (a panel closed before may still be about).
