@@ -187,6 +187,12 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => GameObject.Find("advenceGroup/AdvenceButton") != null);
 		Assert.Equal(9400, kGame.NetdataManager.GetAccGold());
 		Assert.Equal(2, kGame.NetdataManager.GetAccItemCountByItemID(1001));
+		// The grade it advances to, over the six parts, above the character's panel.
+		GameScreen.Click("advenceGroup/AdvenceInfoButton");
+		Assert.Equal("Evolve every part to advance to [00FF00]Rare +1[-]", GameScreen.Text("CharacterInfoAdvenceInfoPanel(Clone)/descLabel"));
+		Assert.Equal(6, GameScreen.Find("CharacterInfoAdvenceInfoPanel(Clone)/grid").transform.childCount);
+		GameScreen.Click("CharacterInfoAdvenceInfoPanel(Clone)/closeButton");
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_INFO_PANEL));
 		GameScreen.Click("advenceGroup/AdvenceButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_ADVENCE_RESULT_PANEL) != null);
 		Assert.Equal("[00FF00]+1[-]", GameScreen.Text("etcInfoGroup/etcInfoAdvanceLabel"));
