@@ -181,6 +181,9 @@ public class SocialTests : IClassFixture<SocialServer>, System.IDisposable
 		GameScreen.Until(() => FirstRanked() == "Gina");
 		Assert.Equal("Ranked by gold held.", GameScreen.Text("RankingPanel(Clone)/descGroup/descLabel"));
 		Assert.Equal("Hank", GameScreen.Text("myRankRoot/PVPUserListItem(Clone)/topLabel"));
+		// The arena group's button shows its rankings' buttons.
+		GameScreen.Click("RankingPanel(Clone)/buttonGrid/30");
+		Assert.True(GameScreen.Find("RankingPanel(Clone)/buttonGrid/6,0").activeInHierarchy);
 	}
 
 	// A line typed in the chat comes back over the web socket in the world channel, and in the
