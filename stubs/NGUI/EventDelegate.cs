@@ -115,7 +115,8 @@ public class EventDelegate
 		object[] args = new object[infos.Length];
 		for (int i = 0; i < infos.Length; i++)
 		{
-			object value = mParameters[i] != null ? mParameters[i].Value : null;
+			// A parameter the delegate does not bind gets a blank one, as NGUI gives it.
+			object value = mParameters != null && i < mParameters.Length && mParameters[i] != null ? mParameters[i].Value : null;
 			if (value is Component && infos[i].ParameterType == typeof(GameObject))
 			{
 				value = ((Component)value).gameObject;

@@ -148,6 +148,11 @@ public class CharacterTests : IClassFixture<SocialServer>
 		Assert.Equal("Hello board", GameScreen.Text("messageRoot/descLabel"));
 		Assert.Equal("Writer", GameScreen.Text("messageRoot/nickLabel"));
 		Assert.True(GameScreen.Find("messageRoot/deleteButton").activeSelf);
+		// The best tab holds no post yet; the latest tab lists it again.
+		GameScreen.Click("CharacterInfoBoardPanel(Clone)/bestTab");
+		GameScreen.Until(() => GameObject.Find("messageRoot/descLabel") == null);
+		GameScreen.Click("CharacterInfoBoardPanel(Clone)/latelyTab");
+		GameScreen.Until(() => GameObject.Find("messageRoot/descLabel") != null);
 	}
 
 	[Fact]
