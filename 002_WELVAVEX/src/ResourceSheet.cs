@@ -5,6 +5,7 @@ using UnityEngine;
 /// </summary>
 public class ResourceSheet : MonoBehaviour
 {
+	[System.Serializable]
 	public class ResourceData
 	{
 		public string strKey;

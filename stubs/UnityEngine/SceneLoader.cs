@@ -11,7 +11,8 @@
 //       text, number, true/false or enum member name as such;
 //       an object or component: its path of names below that object, or below the file's root when it starts with
 //       '/' (made blank where no line names it), or '@' and the Resources path of a prefab; ':Type' after a path
-//       names the component (or GameObject) meant where the field's type does not (an event delegate's parameter);
+//       names the component (or GameObject, or engine asset such as AnimationClip) meant where the field's type does
+//       not (an event delegate's parameter, an Object array's item);
 //       an asset (material, texture...): its Resources path (blank when no file is there);
 //       an array, list or serializable class: JSON, with serialized fields by name, enum members by name and objects
 //       and assets by path as above;
@@ -223,7 +224,7 @@ namespace UnityEngine
 			if (iType >= 0)
 			{
 				string strType = strPath.Substring(iType + 1);
-				t = strType == "GameObject" ? typeof(GameObject) : TypeRegistry.Find(strType) ?? t;
+				t = strType == "GameObject" ? typeof(GameObject) : TypeRegistry.Find(strType) ?? typeof(Object).Assembly.GetType("UnityEngine." + strType) ?? t;
 				strPath = strPath.Substring(0, iType);
 			}
 			if (t == typeof(Object))

@@ -164,6 +164,19 @@ public class StageTests : IClassFixture<SocialServer>
 		Assert.Equal(50, Currency(Account(kGame), 8));
 	}
 
+	// The camera a battle's skill and victory shots add: its clips come from the shared template.
+	[Fact]
+	public void BattleCameraTakesItsSkillAndVictoryClipsFromTheTemplate()
+	{
+		Account kAccount;
+		GameScreen.Game(kServer, "Director", out kAccount);
+		GameObject goCamera = new GameObject("OverlayCamera");
+		goCamera.AddComponent<Camera>();
+		LDCameraAnimation kAnimation = goCamera.AddComponent<LDCameraAnimation>();
+		Assert.Equal("CameraDirection", kAnimation.dicCommonAnimClips["Common_Directions"].Single().name);
+		Assert.Equal("CameraCeremony", kAnimation.dicCommonAnimClips["Common_Ceremonys"].Single().name);
+	}
+
 	[Fact]
 	public void BattleEndedWithMonstersStandingShowsTheFailHintsAndGivesNothing()
 	{
