@@ -184,6 +184,7 @@ public class StageTests : IClassFixture<SocialServer>
 		// The battle's end when the whole team fell.
 		((APP_STATE_GAME)kGame.AppStateManager.GetAppStateBase()).GB.OnAllTeamDie();
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_FAIL_PANEL) != null);
+		Assert.Equal("Defeat", GameScreen.Text("StageFailPanel(Clone)/TitleLabel"));
 		Assert.Equal("Level your heroes in the training ground", GameScreen.Text("StageFailPanel(Clone)/Grid/StageFailTrainningItem(Clone)/descLabel"));
 		Assert.Equal(10000, Currency(Account(kGame), 1));
 	}
