@@ -61,16 +61,21 @@ public class StartTests : IDisposable
 		return output.ToString();
 	}
 
-	// Logos, tables from the CDN, guest sign-in, the first server, a nickname, the intro's dialogue read and the intro skipped: the lobby's main
-	// panel with the asset bar showing the new account as the server holds it.
-	[Fact]
-	public void NewPlayerReachesTheLobby()
+	// Logos, tables from the CDN, guest sign-in, the first server, a nickname and the intro's opening dialogue read.
+	void ToTheIntro()
 	{
 		Program.Start(strRoot, Path.Combine(strRoot, "PersistentData"));
 		Assert.Contains("ServerLabel \"Local 1\"", Run("frames 400", "ui"));
 		Run("click ServerSelectButton", "frames 30", "click EnterButton", "frames 60");
 		Run("type nickInput Tester", "click checkButton", "frames 30", "click okButton", "frames 150");
 		Run("click NextButton", "frames 10", "click NextButton", "frames 10", "click NextButton", "frames 10", "click NextButton", "frames 40");
+	}
+
+	// The intro skipped: the lobby's main panel with the asset bar showing the new account as the server holds it.
+	[Fact]
+	public void NewPlayerReachesTheLobby()
+	{
+		ToTheIntro();
 		Run("click BaseGamePanel(Clone)/SkipButton", "frames 10", "click buttonRoot/Common_LabelButton(Clone)", "frames 150");
 		Run("click IntroEndPanel(Clone)/SkipButton", "frames 150", "click IntroEndPanel(Clone)/EventButton", "frames 30");
 		string strScreen = Run("click IntroEndPanel(Clone)/EventButton", "frames 200", "ui");
@@ -84,5 +89,17 @@ public class StartTests : IDisposable
 		// The day's reset came with the account: the lobby's daily check finds no day passed and asks for no refresh.
 		Assert.Null(Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.POPUP_PANEL));
 		Assert.False(Singleton<GameManager>.instance.UIManager.IsReservedPopup(UI_PANEL.POPUP_PANEL));
+	}
+
+	// The intro played: its first wave cleared, the mage warns of the chief, whose wave follows, then the intro ends.
+	[Fact]
+	public void IntroPlayedFightsTheChiefAndEnds()
+	{
+		ToTheIntro();
+		Assert.Contains("RightTextLabel \"Their chief is coming. Strike him down!\"", Run("frames 300", "ui"));
+		Run("click DialoguePanel(Clone)/NextButton", "frames 10", "click DialoguePanel(Clone)/NextButton");
+		Assert.Contains("bossInfoGroup", Run("frames 100", "ui"));
+		Run("frames 600");
+		Assert.NotNull(Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.INTRO_END_PANEL));
 	}
 }
