@@ -141,6 +141,11 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		GameScreen.Click("ImmortalTempleMapPanel(Clone)/enterButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
 		UnityHost.RunFrame(0.05f);
+		// The floor to start from, picked over the team: the first.
+		GameScreen.Click("TeamSelectPanel(Clone)/StepPopupButton");
+		Assert.Equal("Start from the first floor", GameScreen.Text("ImmortalJumpPanel(Clone)/scrollView/grid/00000/label"));
+		GameScreen.Click("ImmortalJumpPanel(Clone)/scrollView/grid/00000");
+		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.IMMORTAL_JUMP_PANEL));
 		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
 		Ok("Level Warning");
 		Loaded(kGame, "stage_temple");
