@@ -180,6 +180,13 @@ public class PvpTests : IClassFixture<SocialServer>
 		EFPvPBattleList.Member kRival = PVPBattleListPanel.pvpBattleList.members[0];
 		Assert.Equal("Team power " + Util.GetTeamStrength(kRival.teams.slots.ConvertAll(c => (Character)c)), GameScreen.Text("PVPBattleListPanel(Clone)/ListGroup/0/teamStrength"));
 		Assert.Equal("+" + TableManager.GetFixCByParameter("PVP_ATTACK_WIN_RATING_SLOT1").Value + " points", GameScreen.Text("PVPBattleListPanel(Clone)/ListGroup/0/ratingLabel"));
+		// The ranking opens over the list, which closing it shows again.
+		GameScreen.Click("PVPBattleListPanel(Clone)/RankRewardButton");
+		GameScreen.Until(() => GameObject.Find("PVPRankRewardPanel(Clone)/rankGroup/myRankRoot/PVPUserListItem(Clone)") != null);
+		Assert.Equal("Challenger", GameScreen.Text("PVPRankRewardPanel(Clone)/rankGroup/myRankRoot/PVPUserListItem(Clone)/topLabel"));
+		GameScreen.Click("PVPRankRewardPanel(Clone)/CloseButton");
+		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.PVP_RANK_REWARD_PANEL));
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.PVP_BATTLE_LIST_PAENL));
 	}
 
 	[Fact]
