@@ -153,6 +153,11 @@ public class CharacterTests : IClassFixture<SocialServer>
 		Assert.Equal("Hello board", GameScreen.Text("messageRoot/descLabel"));
 		Assert.Equal("Writer", GameScreen.Text("messageRoot/nickLabel"));
 		Assert.True(GameScreen.Find("messageRoot/deleteButton").activeSelf);
+		// The best tab holds no post yet; the latest tab lists it again.
+		GameScreen.Click("CharacterInfoBoardPanel(Clone)/bestTab");
+		GameScreen.Until(() => GameObject.Find("messageRoot/descLabel") == null);
+		GameScreen.Click("CharacterInfoBoardPanel(Clone)/latelyTab");
+		GameScreen.Until(() => GameObject.Find("messageRoot/descLabel") != null);
 	}
 
 	[Fact]
@@ -192,6 +197,12 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => GameObject.Find("advenceGroup/AdvenceButton") != null);
 		Assert.Equal(9400, kGame.NetdataManager.GetAccGold());
 		Assert.Equal(2, kGame.NetdataManager.GetAccItemCountByItemID(1001));
+		// The grade it advances to, over the six parts, above the character's panel.
+		GameScreen.Click("advenceGroup/AdvenceInfoButton");
+		Assert.Equal("Evolve every part to advance to [00FF00]Rare +1[-]", GameScreen.Text("CharacterInfoAdvenceInfoPanel(Clone)/descLabel"));
+		Assert.Equal(6, GameScreen.Find("CharacterInfoAdvenceInfoPanel(Clone)/grid").transform.childCount);
+		GameScreen.Click("CharacterInfoAdvenceInfoPanel(Clone)/closeButton");
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_INFO_PANEL));
 		GameScreen.Click("advenceGroup/AdvenceButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_ADVENCE_RESULT_PANEL) != null);
 		Assert.Equal("[00FF00]+1[-]", GameScreen.Text("etcInfoGroup/etcInfoAdvanceLabel"));

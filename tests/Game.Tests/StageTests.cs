@@ -210,6 +210,19 @@ public class StageTests : IClassFixture<SocialServer>
 		Assert.Equal("The forest is ahead. Stay close.", GameScreen.Text("QuestPanel(Clone)/LeftTextGroup/LeftTextLabel"));
 	}
 
+	// The camera a battle's skill and victory shots add: its clips come from the shared template.
+	[Fact]
+	public void BattleCameraTakesItsSkillAndVictoryClipsFromTheTemplate()
+	{
+		Account kAccount;
+		GameScreen.Game(kServer, "Director", out kAccount);
+		GameObject goCamera = new GameObject("OverlayCamera");
+		goCamera.AddComponent<Camera>();
+		LDCameraAnimation kAnimation = goCamera.AddComponent<LDCameraAnimation>();
+		Assert.Equal("CameraDirection", kAnimation.dicCommonAnimClips["Common_Directions"].Single().name);
+		Assert.Equal("CameraCeremony", kAnimation.dicCommonAnimClips["Common_Ceremonys"].Single().name);
+	}
+
 	[Fact]
 	public void BattleEndedWithMonstersStandingShowsTheFailHintsAndGivesNothing()
 	{
@@ -217,6 +230,7 @@ public class StageTests : IClassFixture<SocialServer>
 		// The battle's end when the whole team fell.
 		((APP_STATE_GAME)kGame.AppStateManager.GetAppStateBase()).GB.OnAllTeamDie();
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_FAIL_PANEL) != null);
+		Assert.Equal("Defeat", GameScreen.Text("StageFailPanel(Clone)/TitleLabel"));
 		Assert.Equal("Level your heroes in the training ground", GameScreen.Text("StageFailPanel(Clone)/Grid/StageFailTrainningItem(Clone)/descLabel"));
 		Assert.Equal(10000, Currency(Account(kGame), 1));
 	}
