@@ -167,27 +167,10 @@ namespace GameServer
 		}
 
 		// A kept battle's stats, round n's under teamStatsn and opponentStatsn from the asking
-		// player's side; flag 0 when it fought no battle kept under the key.
+		// player's side.
 		public static void EFMultiPvPHistoryStats(Call kCall)
 		{
-			JsonObject kReplay;
-			kCall.kAck["flag"] = 0;
-			if (!kCall.kWorld.dicReplays.TryGetValue(kCall.Str("historyKey") ?? "", out kReplay) || kReplay["multiAck"] == null)
-			{
-				return;
-			}
-			string strSide = (long)kReplay["info"]["atk"]["uid"] == kCall.kPlayer.lUid ? "atk" : (long)kReplay["info"]["def"]["uid"] == kCall.kPlayer.lUid ? "def" : null;
-			if (strSide == null)
-			{
-				return;
-			}
-			JsonArray ltStats = kReplay["stats"].AsArray();
-			for (int i = 0; i < ltStats.Count; ++i)
-			{
-				kCall.kAck["teamStats" + (i + 1)] = ltStats[i][strSide].DeepClone();
-				kCall.kAck["opponentStats" + (i + 1)] = ltStats[i][strSide == "atk" ? "def" : "atk"].DeepClone();
-			}
-			kCall.kAck["flag"] = 1;
+			ReplayHandlers.HistoryStats(kCall, "multiAck");
 		}
 
 		// The rival's defence team of a round.

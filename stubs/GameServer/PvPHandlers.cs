@@ -76,6 +76,12 @@ namespace GameServer
 			kCall.kAck["defHistory"] = new JsonArray(kCall.kPlayer.ltPvPDefences.ConvertAll(k => (JsonNode)k.DeepClone()).ToArray());
 		}
 
+		// A record's stats, kept with its replay, from the asking player's side.
+		public static void EFPvPHistoryStats(Call kCall)
+		{
+			ReplayHandlers.HistoryStats(kCall, "singleAck");
+		}
+
 		static List<long> Rivals(World kWorld, Player kPlayer, Func<Player, int> fnPoints)
 		{
 			List<Player> ltOthers = new List<Player>();

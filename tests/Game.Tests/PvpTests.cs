@@ -81,6 +81,14 @@ public class PvpTests : IClassFixture<SocialServer>
 		GameScreen.Click("PVPReadyPanel(Clone)/ReadyButton");
 	}
 
+	// The result's statistics, once its buttons show, with the first team's characters.
+	static void Statistics()
+	{
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/StatisticsButton").activeInHierarchy);
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/StatisticsButton");
+		GameScreen.Until(() => GameObject.Find("BattleStatsPanel(Clone)/characterGrid/Common_Character(Clone)") != null);
+	}
+
 	// Frames up to the lobby after the result's exit.
 	static void Lobby(GameManager kGame)
 	{
@@ -121,6 +129,8 @@ public class PvpTests : IClassFixture<SocialServer>
 		Assert.Equal(GameBase.ReplayFuncStyle.Style_Replays, kGame.GamedataManager.GetReplayFuncStyle());
 		Assert.Equal("Arena", UnityHost.Find("UIRoot/ResultPanel(Clone)/StageNameGroup/stageNameLabel").GetComponent<UILabel>().text);
 		Assert.False(UnityHost.Find("UIRoot/ResultPanel(Clone)/PvPInfoGroup").activeSelf);
+		// Its statistics are the record's, kept with the battle.
+		Statistics();
 	}
 
 	[Fact]
