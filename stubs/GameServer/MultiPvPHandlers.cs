@@ -4,8 +4,9 @@
 // round's end is won when every one of the rival's fighters of that round died; the battle is over
 // once a side has won two rounds (a round not played counts -1) or one gives up (a draw request:
 // that round lost). The winner of two rounds takes from the loser the rating points that the list
-// promises (Util.GetTeamPVPRatingPoint's rule on the TEAMPVP settings), both keep a record, and the
-// replay of its rounds with their stats is kept under the records' key.
+// promises (Util.GetTeamPVPRatingPoint's rule on the TEAMPVP settings), both keep a record, the end
+// answer carries each round's stats, and the replay of its rounds with their stats is kept under the
+// records' key.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -153,6 +154,7 @@ namespace GameServer
 			kCall.kAck["gainPoints"] = bWin ? iWinPoints : -iGain;
 			kCall.kAck["retList"] = ltResults;
 			kCall.kAck["rewards"] = Shop.NewReward();
+			ReplayHandlers.SideStats(kCall.kAck, kPlayer.ltMultiPvPStats, "atk", true);
 			kCall.kWorld.KeepReplay(strKey, kPlayer, kRival, kPlayer.iMultiPvPPoints, kRival.iMultiPvPPoints, kPlayer.kPvPRandom,
 				kPlayer.ltMultiPvPRounds, kPlayer.ltMultiPvPStats, strAckField, kCall.kAck);
 		}

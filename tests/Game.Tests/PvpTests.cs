@@ -162,6 +162,9 @@ public class PvpTests : IClassFixture<SocialServer>
 		Assert.Equal((1000 - Util.GetTeamPVPRatingPoint(MultiPVPReadyPanel.selectPVPMember.points, 1000)).ToString(), GameScreen.Text("ResultPanel(Clone)/PvP_PointLabel"));
 		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/1/FailGroup").activeSelf);
 		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/3/NoGameGroup").activeSelf);
+		// The result's statistics show the first round's team as the battle reported it.
+		Statistics();
+		GameScreen.Click("BattleStatsPanel(Clone)/CloseButton");
 
 		Lobby(kGame);
 		GameScreen.Click("MultiPVPButton");
