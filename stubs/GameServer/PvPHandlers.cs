@@ -128,14 +128,8 @@ namespace GameServer
 				Player kRival;
 				if (kCall.kWorld.dicPlayers.TryGetValue(lUid, out kRival))
 				{
-					JsonObject kTeams = new JsonObject();
-					int iPower = 0;
-					for (int i = 1; i <= 3; ++i)
-					{
-						JsonObject kTeam = kRival.kMultiPvPTeams == null ? null : kRival.kMultiPvPTeams[i.ToString()] as JsonObject;
-						kTeams[i.ToString()] = Team(kRival, kTeam, kCall.kWorld);
-						iPower += (int)kTeams[i.ToString()]["teamBP"];
-					}
+					int iPower;
+					JsonObject kTeams = MultiTeams(kRival, kCall.kWorld, out iPower);
 					ltMembers.Add(new JsonObject
 					{
 						["uid"] = kRival.lUid,
@@ -160,6 +154,20 @@ namespace GameServer
 		{
 			kCall.kAck["atkHistory"] = new JsonArray(kCall.kPlayer.ltMultiPvPAttacks.ConvertAll(k => (JsonNode)k.DeepClone()).ToArray());
 			kCall.kAck["defHistory"] = new JsonArray(kCall.kPlayer.ltMultiPvPDefences.ConvertAll(k => (JsonNode)k.DeepClone()).ToArray());
+		}
+
+		// A player's three-team arena defence teams by their numbers and the sum of their power.
+		public static JsonObject MultiTeams(Player kRival, World kWorld, out int iPower)
+		{
+			JsonObject kTeams = new JsonObject();
+			iPower = 0;
+			for (int i = 1; i <= 3; ++i)
+			{
+				JsonObject kTeam = kRival.kMultiPvPTeams == null ? null : kRival.kMultiPvPTeams[i.ToString()] as JsonObject;
+				kTeams[i.ToString()] = Team(kRival, kTeam, kWorld);
+				iPower += (int)kTeams[i.ToString()]["teamBP"];
+			}
+			return kTeams;
 		}
 
 		// A rival as the list shows it, with the characters of its defence team and, given the

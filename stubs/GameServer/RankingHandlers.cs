@@ -1,10 +1,10 @@
 // Stands in for the game server: the rankings of the ranking screen, computed from the players'
-// state when asked. A player's value is its arena team's battle power (type 11), the sum of its
-// characters' grades (12, character evolution), the gold it holds (13), the adventure stages (14)
-// and tower floors (15) it cleared, its best temple floor and time (1), its arena points (6) or its
-// three-team arena points (16); for the other player rankings this server keeps no record, so every
-// value is 0 and level decides. Clans (type 3) rank by exp. Rows are the comma-joined strings
-// EFTopRankerList reads; a ranking period ends on Monday at midnight.
+// state when asked. A player's value is its arena team's battle power (type 11), its three-team
+// arena teams' (18), the sum of its characters' grades (12, character evolution), the gold it holds
+// (13), the adventure stages (14) and tower floors (15) it cleared, its best temple floor and time
+// (1), its arena points (6) or its three-team arena points (16); for the other player rankings this
+// server keeps no record, so every value is 0 and level decides. Clans (type 3) rank by exp. Rows
+// are the comma-joined strings EFTopRankerList reads; a ranking period ends on Monday at midnight.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +17,7 @@ namespace GameServer
 		const int ImmortalRanking = 1;
 		const int ClanRanking = 3;
 		const int PowerRanking = 11;
+		const int MultiPowerRanking = 18;
 		const int EvolutionRanking = 12;
 		const int GoldRanking = 13;
 		const int DungeonRanking = 14;
@@ -100,6 +101,12 @@ namespace GameServer
 			if (iType == PowerRanking)
 			{
 				lValue = (int)PvPHandlers.Team(kPlayer, kPlayer.kPvPTeam, kWorld)["teamBP"];
+			}
+			else if (iType == MultiPowerRanking)
+			{
+				int iPower;
+				PvPHandlers.MultiTeams(kPlayer, kWorld, out iPower);
+				lValue = iPower;
 			}
 			else if (iType == DungeonRanking)
 			{
