@@ -162,8 +162,13 @@ public class PvpTests : IClassFixture<SocialServer>
 		Assert.Equal((1000 - Util.GetTeamPVPRatingPoint(MultiPVPReadyPanel.selectPVPMember.points, 1000)).ToString(), GameScreen.Text("ResultPanel(Clone)/PvP_PointLabel"));
 		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/1/FailGroup").activeSelf);
 		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/3/NoGameGroup").activeSelf);
-		// The result's statistics show the first round's team as the battle reported it.
+		// The result's statistics show the first round's team as the battle reported it; the arrow
+		// turns to the second round, the team button to the rival's team.
 		Statistics();
+		GameScreen.Click("BattleStatsPanel(Clone)/MultiPVPGroup/RightArrowGroup/RightButton");
+		Assert.Equal("Defence team 2", GameScreen.Text("BattleStatsPanel(Clone)/MultiPVPGroup/CurrentTitleLabel"));
+		GameScreen.Click("BattleStatsPanel(Clone)/teamSelectButton");
+		Assert.Matches("^Guard[1-4] team$", GameScreen.Text("BattleStatsPanel(Clone)/titleLabel"));
 		GameScreen.Click("BattleStatsPanel(Clone)/CloseButton");
 
 		Lobby(kGame);
