@@ -195,6 +195,20 @@ public class PvpTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void ArenaRankRewardTabsListTheirTiersRewards()
+	{
+		BattleMap("Laureate");
+		GameScreen.Click("PVPButton");
+		GameScreen.Click("PVPBattleListPanel(Clone)/RankRewardButton");
+		// The season's tiers, then the day's, the first tier's reward on top.
+		Func<string> fnFirst = () => GameObject.Find("rankRewardRoot/ImmortalRewardListItem(Clone)/rewardLabel0")?.GetComponent<UILabel>().text;
+		GameScreen.Click("PVPRankRewardPanel(Clone)/TabGroup/1");
+		GameScreen.Until(() => fnFirst() == "X 300");
+		GameScreen.Click("PVPRankRewardPanel(Clone)/TabGroup/2");
+		GameScreen.Until(() => fnFirst() == "X 100");
+	}
+
+	[Fact]
 	public void ArenaEntryWithTooFewDiamondsShowsTheShortfall()
 	{
 		kServer.NewPlayer("Sentry");
