@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The dungeon modes that fight from the battle map: the immortal temple's link run, the heroes
-/// battle and the spirit sanctum, against the server stand-in.
+/// battle, the weekly dungeon's second stage and the spirit sanctum, against the server stand-in.
 /// </summary>
 public class DungeonModeTests : IClassFixture<SocialServer>
 {
@@ -102,6 +102,26 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		GameScreen.Click("ListGroup/0");
 		Ok("Hero Sparring Dungeon Retry");
 		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL));
+	}
+
+	[Fact]
+	public void WeeklySecondStageTeamPanelListsItsMonstersAndItsBattleStarts()
+	{
+		GameManager kGame = BattleMap(kServer, "Delver");
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		// The first stage cleared, as the battle sends it, opens the second.
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		System.Text.Json.Nodes.JsonNode kStart = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFAncientGameStart", strKey, "\"stageIdx\":301101,\"team\":{\"slots\":[{\"charGrp\":101}]}"));
+		kServer.Call("EFAncientGameEnd", strKey, "\"gameKey\":" + kStart["gameKey"] + ",\"endType\":0,\"death\":" + kStart["_monsters"].ToJsonString() + ",\"slots\":[{\"hp\":100}]");
+		GameScreen.Click("WeeklyButton");
+		GameScreen.Click("StageGroup/1/301102");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
+		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null && GameScreen.Find("monsterListRoot").transform.childCount == 3);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
+		Ok("Level Warning");
+		Loaded(kGame, "stage_forest");
+		Assert.Equal("Ruins Hall", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
 	}
 
 	[Fact]
