@@ -132,6 +132,10 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		NetworkMessenger.CDNPort = kServer.iPort.ToString();
 		GameScreen.Click("SpiritSanctumButton");
 		GameScreen.Until(() => GameObject.Find("StageGroup/1/1") != null);
+		// A position's reward box previews its stage's rewards.
+		GameScreen.Click("RewardGroup/2/SpiritSanctumRewardBox(Clone)");
+		Assert.Equal("1,000", GameScreen.Text("ItemPreviewPanel(Clone)/rewardGrid/001/itemCountGroup/itemCountLabel"));
+		GameScreen.Click("ItemPreviewPanel(Clone)/okButton");
 		GameScreen.Click("StageGroup/1/1");
 		string strNick = kGame.GamedataManager.GetSpiritSanctumLickAck().opponent.nick;
 		Assert.Equal(strNick, GameScreen.Text("SpiritSanctumReadyPanel(Clone)/OtherGroup/nameLabel"));
