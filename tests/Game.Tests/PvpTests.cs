@@ -168,7 +168,7 @@ public class PvpTests : IClassFixture<SocialServer>
 		GameScreen.Click("BattleStatsPanel(Clone)/MultiPVPGroup/RightArrowGroup/RightButton");
 		Assert.Equal("Defence team 2", GameScreen.Text("BattleStatsPanel(Clone)/MultiPVPGroup/CurrentTitleLabel"));
 		GameScreen.Click("BattleStatsPanel(Clone)/teamSelectButton");
-		Assert.Matches("^Guard[1-4] team$", GameScreen.Text("BattleStatsPanel(Clone)/titleLabel"));
+		Assert.Equal(MultiPVPReadyPanel.selectPVPMember.nick + " team", GameScreen.Text("BattleStatsPanel(Clone)/titleLabel"));
 		GameScreen.Click("BattleStatsPanel(Clone)/CloseButton");
 
 		Lobby(kGame);
