@@ -141,6 +141,8 @@ public class PvpTests : IClassFixture<SocialServer>
 		GameManager kGame = BattleMap("Tactician");
 		GameScreen.Click("MultiPVPButton");
 		GameScreen.Until(() => GameScreen.Text("MultiPVPPanel(Clone)/MyPVPPointLabel") == "1000");
+		// The season reward of the player's place (rank reward class 91).
+		GameScreen.Until(() => GameScreen.Text("MultiPVPPanel(Clone)/RewardCurrencyGroup/CurrencyLabel").StartsWith("X "));
 		GameScreen.Click("MultiPVPPanel(Clone)/BattleButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.MULTI_PVP_BATTLE_LIST_PANEL) != null);
 		GameScreen.Click("MultiPVPBattleListPanel(Clone)/ListGroup/0");
