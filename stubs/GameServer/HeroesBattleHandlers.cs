@@ -2,7 +2,7 @@
 // of the stages cleared. A start is open on any stage of the day's DailyStage dungeon of type 4
 // while entries are left today; it spends the stage's energy and sends its monsters. An end is a
 // clear when every monster died: it uses an entry, keeps the best stars and gives the stage's
-// StageItem rewards.
+// StageItem rewards. A three-star stage is swept as an adventure stage is, an entry a sweep.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -24,19 +24,42 @@ namespace GameServer
 
 		public static void EFSTDungeonGameStart(Call kCall)
 		{
+			Dictionary<string, string> dicStage = Entry(kCall, 1);
+			if (dicStage != null)
+			{
+				Battle.Start(kCall, dicStage);
+			}
+		}
+
+		// count sweeps of a three-star stage, each using an entry (see StageHandlers.Sweep).
+		public static void EFSTDungeonGameSkip(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			int iCount;
+			if (StageHandlers.Sweep(kCall, Entry, kPlayer.dicHeroesBattleStars, out iCount) != null)
+			{
+				kPlayer.iHeroesBattleUsed += iCount;
+				kCall.kAck["count"] = kPlayer.HeroesBattleLeft();
+			}
+		}
+
+		// The request's stage when it is of today's dungeon with iCount entries left; null (and the call
+		// failed) otherwise.
+		static Dictionary<string, string> Entry(Call kCall, int iCount)
+		{
 			Tables kTables = kCall.kWorld.kTables;
 			Dictionary<string, string> dicStage = kTables.Find("Table_GameData", "StageInfo", "StageID", kCall.Long("stageIdx").ToString());
 			if (dicStage == null || !TodaysDungeon(kTables, dicStage["DungeonID"]))
 			{
 				kCall.Fail(NotOpen);
-				return;
+				return null;
 			}
-			if (kCall.kPlayer.HeroesBattleLeft() <= 0)
+			if (kCall.kPlayer.HeroesBattleLeft() < iCount)
 			{
 				kCall.Fail(NoEntries);
-				return;
+				return null;
 			}
-			Battle.Start(kCall, dicStage);
+			return dicStage;
 		}
 
 		public static void EFSTDungeonGameEnd(Call kCall)

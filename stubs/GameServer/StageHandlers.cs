@@ -1,8 +1,8 @@
 // Stands in for the game server: adventure stage battles. A start spends the stage's energy and sends
 // its monsters (LinkInfo rows) with their gids; an end is a clear when every one of them died, its stars
 // are three less one for each fallen fighter, and a clear gives the stage's StageItem rewards and exp;
-// a sweep repeats the rewards of a three-star stage for a skip ticket and the energy each; the clear
-// decks are the teams of friends who cleared the stage.
+// a sweep (of these stages or of another mode's) repeats the rewards of a three-star stage for the
+// stage's skip tickets and energy each; the clear decks are the teams of friends who cleared the stage.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -16,7 +16,7 @@ namespace GameServer
 		const int NormalDungeon = 1;
 		const int SkipTicket = 17;
 		const int TrainingTicket = 12;
-		const int SweepStars = 3;
+		public const int SweepStars = 3;
 
 		public static void EFDungeonGameStart(Call kCall)
 		{
@@ -70,33 +70,53 @@ namespace GameServer
 			kCall.kAck["characters"] = ltCharacters;
 		}
 
-		// count sweeps of a three-star stage: a skip ticket and the stage's energy each.
+		// count sweeps of a three-star stage (see Sweep).
 		public static void EFDungeonGameSkip(Call kCall)
 		{
 			Player kPlayer = kCall.kPlayer;
 			Dictionary<string, string> dicStage = Stage(kCall);
-			int iCount = Math.Max(1, kCall.Int("count"));
-			if (dicStage == null || kPlayer.StageStars(long.Parse(dicStage["DungeonID"]), int.Parse(dicStage["StageOrder"])) < SweepStars)
+			if (dicStage == null)
 			{
 				kCall.Fail(NotOpen);
 				return;
 			}
-			int iEnergy = int.Parse(dicStage["EnergySpend"]) * iCount;
-			if (kPlayer.GetCurrency(SkipTicket) < iCount || kPlayer.GetCurrency(Currency.Energy) < iEnergy)
+			if (Sweep(kCall, dicStage, kPlayer.StageStars(long.Parse(dicStage["DungeonID"]), int.Parse(dicStage["StageOrder"])), Math.Max(1, kCall.Int("count"))))
+			{
+				kCall.kAck["friendStage"] = 0;
+			}
+		}
+
+		// iCount sweeps of a stage whose best clear has iStars (fewer than three can't be swept), each
+		// for the stage's skip price (Skip_Price_Count of Skip_Price_Type) and its energy, and each giving
+		// what fnClear gives into its GameReward (a clear's StageItem rewards and exp when null): the skip's
+		// answer, a GameStart.Ack without battle and a GameReward a sweep; false, and the call failed, when
+		// the stage can't be swept or the price is short.
+		public static bool Sweep(Call kCall, Dictionary<string, string> dicStage, int iStars, int iCount, Func<JsonObject, JsonArray> fnClear = null)
+		{
+			Player kPlayer = kCall.kPlayer;
+			if (iStars < SweepStars)
+			{
+				kCall.Fail(NotOpen);
+				return false;
+			}
+			int iTicket = Shop.Int(dicStage, "Skip_Price_Type");
+			int iTickets = Shop.Int(dicStage, "Skip_Price_Count") * iCount;
+			int iEnergy = Shop.Int(dicStage, "EnergySpend") * iCount;
+			if (kPlayer.GetCurrency(iTicket) < iTickets || kPlayer.GetCurrency(Currency.Energy) < iEnergy)
 			{
 				kCall.Fail(NotEnough);
-				return;
+				return false;
 			}
 			JsonObject kAsset;
 			kPlayer.Change(Currency.Energy, -iEnergy, out kAsset);
-			kPlayer.Change(SkipTicket, -iCount, out kAsset);
+			kPlayer.Change(iTicket, -iTickets, out kAsset);
 			kPlayer.ltTeam = TeamOf(kCall);
 			JsonArray ltRewards = new JsonArray();
 			JsonArray ltCharacters = new JsonArray();
 			for (int i = 0; i < iCount; ++i)
 			{
 				JsonObject kReward = Shop.NewReward();
-				ltCharacters = GiveClear(kCall, dicStage, kReward);
+				ltCharacters = fnClear == null ? GiveClear(kCall, dicStage, kReward) : fnClear(kReward);
 				ltRewards.Add(kReward);
 			}
 			kCall.kAck["gameKey"] = 0;
@@ -108,7 +128,21 @@ namespace GameServer
 			kCall.kAck["rewards"] = ltRewards;
 			kCall.kAck["characters"] = ltCharacters;
 			kCall.kAck["asset"] = kAsset;
-			kCall.kAck["friendStage"] = 0;
+			return true;
+		}
+
+		// count sweeps (one when unsaid) of the stage fnEntry finds open with as many entries left, whose
+		// best stars dicStars keeps (see Sweep above): the stage, or null (and the call failed).
+		public static Dictionary<string, string> Sweep(Call kCall, Func<Call, int, Dictionary<string, string>> fnEntry, Dictionary<long, int> dicStars, out int iCount)
+		{
+			iCount = Math.Max(1, kCall.Int("count"));
+			Dictionary<string, string> dicStage = fnEntry(kCall, iCount);
+			int iStars = 0;
+			if (dicStage != null)
+			{
+				dicStars.TryGetValue(long.Parse(dicStage["StageID"]), out iStars);
+			}
+			return dicStage != null && Sweep(kCall, dicStage, iStars, iCount) ? dicStage : null;
 		}
 
 		// The teams of friends who cleared the stage, with their stars.

@@ -2,7 +2,8 @@
 // towers up to one past the tower's last clear (the first floor before any), while the floor's entries
 // (its StageInfo Count, counted again from none after each entry bought) are not used up; it spends
 // the floor's energy and sends its monsters. An end is a clear when every monster died: it uses one
-// entry, raises the tower's clear, keeps the best stars and gives the floor's StageItem rewards.
+// entry, raises the tower's clear, keeps the best stars and gives the floor's StageItem rewards. A
+// three-star floor is swept as a stage is, within its entries left.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -16,23 +17,50 @@ namespace GameServer
 
 		public static void EFTowerGameStart(Call kCall)
 		{
-			Player kPlayer = kCall.kPlayer;
+			Dictionary<string, string> dicStage = Entry(kCall, 1);
+			if (dicStage != null)
+			{
+				Battle.Start(kCall, dicStage);
+			}
+		}
+
+		// count sweeps of a three-star floor, each using one of its entries (see StageHandlers.Sweep).
+		public static void EFTowerGameSkip(Call kCall)
+		{
+			int iCount = Math.Max(1, kCall.Int("count"));
+			Dictionary<string, string> dicStage = Entry(kCall, iCount);
+			if (dicStage == null)
+			{
+				return;
+			}
+			TowerStage kFloor;
+			kCall.kPlayer.Tower(long.Parse(dicStage["DungeonID"])).dicStages.TryGetValue(long.Parse(dicStage["StageID"]), out kFloor);
+			if (StageHandlers.Sweep(kCall, dicStage, kFloor == null ? 0 : kFloor.iStars, iCount))
+			{
+				kFloor.iCount += iCount;
+				kCall.kAck["count"] = kFloor.iCount;
+				kCall.kAck["charge"] = kFloor.iCharge;
+			}
+		}
+
+		// The request's floor when it is open on one of the day's towers with iCount of its entries left;
+		// null (and the call failed) otherwise.
+		static Dictionary<string, string> Entry(Call kCall, int iCount)
+		{
 			Tables kTables = kCall.kWorld.kTables;
 			Dictionary<string, string> dicStage = kTables.Find("Table_GameData", "StageInfo", "StageID", kCall.Long("stageIdx").ToString());
 			if (dicStage == null || !TowerHandlers.TodayTowers(kTables).Contains(long.Parse(dicStage["DungeonID"])) || !Open(kCall, dicStage))
 			{
 				kCall.Fail(NotOpen);
-				return;
+				return null;
 			}
-			long lStage = long.Parse(dicStage["StageID"]);
-			TowerRecord kTower = kPlayer.Tower(long.Parse(dicStage["DungeonID"]));
 			TowerStage kFloor;
-			if (kTower.dicStages.TryGetValue(lStage, out kFloor) && kFloor.iCount >= int.Parse(dicStage["Count"]))
+			if (kCall.kPlayer.Tower(long.Parse(dicStage["DungeonID"])).dicStages.TryGetValue(long.Parse(dicStage["StageID"]), out kFloor) && kFloor.iCount + iCount > int.Parse(dicStage["Count"]))
 			{
 				kCall.Fail(NoEntries);
-				return;
+				return null;
 			}
-			Battle.Start(kCall, dicStage);
+			return dicStage;
 		}
 
 		public static void EFTowerGameEnd(Call kCall)

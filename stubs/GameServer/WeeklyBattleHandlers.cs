@@ -2,7 +2,8 @@
 // the day's DailyStage rows of type 3, on its first stage or one after a starred stage, while entries
 // are left today: the first stage's Count, and the re-entries bought today (goods category 37) once
 // those are used; it spends the stage's energy and sends its monsters. An end is a clear when every
-// monster died: it uses an entry, keeps the best stars and gives the stage's StageItem rewards.
+// monster died: it uses an entry, keeps the best stars and gives the stage's StageItem rewards. A
+// three-star stage is swept as an adventure stage is, an entry a sweep.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -17,24 +18,50 @@ namespace GameServer
 
 		public static void EFAncientGameStart(Call kCall)
 		{
+			Dictionary<string, string> dicStage = Entry(kCall, 1);
+			if (dicStage != null && Battle.Start(kCall, dicStage))
+			{
+				kCall.kAck["resetDate"] = DateTime.Today.ToString(Wire.TimeFormat);
+			}
+		}
+
+		// count sweeps of a three-star stage, each using an entry (see StageHandlers.Sweep).
+		public static void EFAncientGameSkip(Call kCall)
+		{
 			Player kPlayer = kCall.kPlayer;
+			int iCount;
+			Dictionary<string, string> dicStage = StageHandlers.Sweep(kCall, Entry, kPlayer.dicWeeklyStars, out iCount);
+			if (dicStage == null)
+			{
+				return;
+			}
+			long lDungeon = long.Parse(dicStage["DungeonID"]);
+			for (int i = 0; i < iCount; ++i)
+			{
+				kPlayer.AddWeeklyJoin(lDungeon);
+			}
+			kCall.kAck["joinCount"] = kPlayer.WeeklyJoins(lDungeon);
+			kCall.kAck["addCount"] = AddCount(kCall, lDungeon);
+		}
+
+		// The request's stage when it is open today with iCount entries left; null (and the call failed)
+		// otherwise.
+		static Dictionary<string, string> Entry(Call kCall, int iCount)
+		{
 			Tables kTables = kCall.kWorld.kTables;
 			Dictionary<string, string> dicStage = kTables.Find("Table_GameData", "StageInfo", "StageID", kCall.Long("stageIdx").ToString());
 			if (dicStage == null || !Today(kTables, dicStage["DungeonID"]) || !Open(kCall, dicStage))
 			{
 				kCall.Fail(NotOpen);
-				return;
+				return null;
 			}
 			long lDungeon = long.Parse(dicStage["DungeonID"]);
-			if (AddCount(kCall, lDungeon) + Math.Max(0, Entries(kTables, lDungeon) - kPlayer.WeeklyJoins(lDungeon)) <= 0)
+			if (AddCount(kCall, lDungeon) + Math.Max(0, Entries(kTables, lDungeon) - kCall.kPlayer.WeeklyJoins(lDungeon)) < iCount)
 			{
 				kCall.Fail(NoEntries);
-				return;
+				return null;
 			}
-			if (Battle.Start(kCall, dicStage))
-			{
-				kCall.kAck["resetDate"] = DateTime.Today.ToString(Wire.TimeFormat);
-			}
+			return dicStage;
 		}
 
 		public static void EFAncientGameEnd(Call kCall)

@@ -104,6 +104,58 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL));
 	}
 
+	// A stage's battle (strMode's Start and End) cleared on the server with every monster down and nobody
+	// fallen: three stars.
+	internal static void Clear(SocialServer kServer, string strKey, string strMode, long lStage)
+	{
+		System.Text.Json.Nodes.JsonNode kStart = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call(strMode + "Start", strKey, "\"stageIdx\":" + lStage + ",\"team\":{\"slots\":[{\"charGrp\":101}]}"));
+		kServer.Call(strMode + "End", strKey, "\"gameKey\":" + kStart["gameKey"] + ",\"endType\":0,\"death\":" + kStart["_monsters"].ToJsonString() + ",\"slots\":[{\"hp\":100}]");
+	}
+
+	// The stage entry's sweep, until its result shows the stage's gold.
+	static void Sweep(GameManager kGame, string strGold)
+	{
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
+		GameScreen.Click("StageMapEnterPanel(Clone)/Anchor_MidCenter/Center/ButtonGroup/SkipButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SKIP_RESULT_ONE_PANEL) != null);
+		Assert.Equal(strGold, GameScreen.Text("SkipResultOnePanel(Clone)/0/rewardScrollView/rewardGrid/003/itemCountGroup/itemCountLabel"));
+		GameScreen.Until(() => GameObject.Find("SkipResultOnePanel(Clone)/okButton") != null);
+		GameScreen.Click("SkipResultOnePanel(Clone)/okButton");
+	}
+
+	[Fact]
+	public void WeeklyAndHeroesBattleStagesClearedWithThreeStarsAreSweptForTheirGoldATicketTheirEnergyAndAnEntryEach()
+	{
+		GameManager kGame = LobbyMap(kServer, "Sweeper");
+		ModeTests.Today(kGame);
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		// Both first stages cleared, as their battles end, and two skip tickets bought.
+		Clear(kServer, strKey, "EFAncientGame", 301101);
+		Clear(kServer, strKey, "EFSTDungeonGame", 311101);
+		kGame.NetdataManager.SetWeeklyStageStarCount(3011, 301101, 3);
+		kGame.NetdataManager.SetWeeklyDungeonJoinCount(3011, 1);
+		kGame.NetdataManager.SetSTDungeon(NJson.Decode<EFSTDungeonInfo.Ack>(kServer.Call("EFSTDungeonInfo", strKey)).stDungeons);
+		kGame.GamedataManager.skipCallBack(kServer.Call("EFSkipTicketBuy", strKey, "\"count\":2"));
+		Assert.Equal(2, kGame.NetdataManager.GetCurrency(17));
+
+		GameScreen.Click("WeeklyButton");
+		GameScreen.Click("StageGroup/0/301101");
+		Sweep(kGame, "200");
+		Assert.Equal("Entries left 1 (re-entries 1)", GameScreen.Text("WeeklyDungeonMapPanel(Clone)/leftInfoLabel"));
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		// The weekly dungeon's panels go once their closing ends.
+		GameScreen.Until(() => GameObject.Find("StageMapEnterPanel(Clone)") == null);
+		GameScreen.Click("HeroesBattleButton");
+		GameScreen.Click("ListGroup/0");
+		Sweep(kGame, "250");
+		Assert.Equal(1, kGame.NetdataManager.GetAccount().stDungeons.count);
+		// Each clear and each sweep took the stage's 6 energy; each sweep a ticket and gave the stage's gold.
+		Assert.Equal(0, kGame.NetdataManager.GetCurrency(17));
+		Assert.Equal(60 - 4 * 6, kGame.NetdataManager.GetTimeGetAssetCount(8));
+		Assert.Equal(10000 + 2 * 200 + 2 * 250, kGame.NetdataManager.GetCurrency(1));
+	}
+
 	[Fact]
 	public void WeeklySecondStageTeamPanelListsItsMonstersAndItsBattleStarts()
 	{

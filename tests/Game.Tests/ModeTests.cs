@@ -131,6 +131,23 @@ public class ModeTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void TowerFloorSweptUsesItsEntriesAndWaitsForOneBoughtOnceTheyAreUsed()
+	{
+		(string strKey, Account kMe) = kServer.NewPlayer("Stepper");
+		DungeonModeTests.Clear(kServer, strKey, "EFTowerGame", 101101);
+		kServer.Call("EFSkipTicketBuy", strKey, "\"count\":2");
+		// The clear used the floor's one entry of the day.
+		Assert.Contains("Not_Enough_Count", kServer.Call("EFTowerGameSkip", strKey, "\"stageIdx\":101101,\"count\":1"));
+		kServer.Call("EFTowerEnterBuy", strKey, "\"stageIdx\":101101");
+		System.Text.Json.Nodes.JsonNode kSkip = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFTowerGameSkip", strKey, "\"stageIdx\":101101,\"count\":1"));
+		Assert.Equal(1, (int)kSkip["count"]);
+		Assert.Equal(1, (int)kSkip["charge"]);
+		Assert.Equal(150, (int)kSkip["rewards"][0]["assets"][0]["count"]);
+		Assert.Equal(1, (int)kSkip["asset"]["remain"]);
+		Assert.Contains("Not_Enough_Count", kServer.Call("EFTowerGameSkip", strKey, "\"stageIdx\":101101,\"count\":1"));
+	}
+
+	[Fact]
 	public void WeeklyDungeonShowsTodaysDungeonItsStagesAndEntriesLeft()
 	{
 		GameManager kGame = BattleMap(kServer, "Explorer");
