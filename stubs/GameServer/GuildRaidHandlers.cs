@@ -4,7 +4,8 @@
 // monster) then stands with its MonsterParameter HP for every member, who may fight it FixC GUILD_DUNGEON_JOIN_COUNT times; an end takes the damage off the
 // boss's health (beaten at 0, raising the clan's clear), keeps the member's last and best scores and
 // gives the RankReward rows (RewardClass 2, RankType 3) of the member's place among the best scores.
-// The stage's ranking lists every player's best score on it, under the first clan that beat it.
+// A member with a score may sweep the boss for a try, dealing the best score as a fight would. The
+// stage's ranking lists every player's best score on it, under the first clan that beat it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -91,20 +92,9 @@ namespace GameServer
 
 		public static void EFClanDungeonStart(Call kCall)
 		{
-			Clan kClan = Member(kCall);
-			Dictionary<string, string> dicStage = Stage(kCall);
-			RaidStage kStage;
-			if (kClan == null || dicStage == null || !kCall.kWorld.ClanRaid(kClan.lGid).dicStages.TryGetValue(long.Parse(dicStage["StageID"]), out kStage) || kStage.iState != Open)
-			{
-				kCall.Fail(NotOpen);
-				return;
-			}
-			if (Joins(kCall, kStage) >= JewelHandlers.FixC(kCall, "GUILD_DUNGEON_JOIN_COUNT"))
-			{
-				kCall.Fail("Not_Enough_Count");
-				return;
-			}
-			if (!Battle.Start(kCall, dicStage))
+			Dictionary<string, string> dicStage;
+			RaidStage kStage = Entry(kCall, out dicStage);
+			if (kStage == null || !Battle.Start(kCall, dicStage))
 			{
 				return;
 			}
@@ -127,27 +117,81 @@ namespace GameServer
 			}
 			kPlayer.lGameKey = 0;
 			kPlayer.kRaidGame = null;
-			long lDamage = Math.Min(Math.Max(0, kCall.Long("damage")), kStage.lHealth);
+			JsonObject kReward = Shop.NewReward();
+			Hit(kCall, kClan, kStage, kPlayer.lGameStage, kCall.Long("damage"), kReward);
+			kCall.kAck["rewards"] = kReward;
+		}
+
+		// A sweep of the boss for one of the member's tries, once the member has a score on it: it deals the
+		// member's best score as an end does (see StageHandlers.Sweep).
+		public static void EFClanDungeonSkip(Call kCall)
+		{
+			Dictionary<string, string> dicStage;
+			RaidStage kStage = Entry(kCall, out dicStage);
+			if (kStage == null)
+			{
+				return;
+			}
+			long lBest;
+			bool bScored = kStage.dicBest.TryGetValue(kCall.kPlayer.lUid, out lBest);
+			Clan kClan = kCall.kPlayer.kClan;
+			if (StageHandlers.Sweep(kCall, dicStage, bScored ? StageHandlers.SweepStars : 0, 1, kReward =>
+			{
+				Hit(kCall, kClan, kStage, long.Parse(dicStage["StageID"]), lBest, kReward);
+				return new JsonArray();
+			}))
+			{
+				kStage.dicJoins[kCall.kPlayer.lUid] = Joins(kCall, kStage) + 1;
+				kCall.kAck["joinNum"] = Joins(kCall, kStage);
+			}
+		}
+
+		// The request's stage when the asker's clan opened it, its boss stands and the asker has tries left;
+		// null (and the call failed) otherwise.
+		static RaidStage Entry(Call kCall, out Dictionary<string, string> dicStage)
+		{
+			Clan kClan = Member(kCall);
+			dicStage = Stage(kCall);
+			RaidStage kStage;
+			if (kClan == null || dicStage == null || !kCall.kWorld.ClanRaid(kClan.lGid).dicStages.TryGetValue(long.Parse(dicStage["StageID"]), out kStage) || kStage.iState != Open)
+			{
+				kCall.Fail(NotOpen);
+				return null;
+			}
+			if (Joins(kCall, kStage) >= JewelHandlers.FixC(kCall, "GUILD_DUNGEON_JOIN_COUNT"))
+			{
+				kCall.Fail("Not_Enough_Count");
+				return null;
+			}
+			return kStage;
+		}
+
+		// The damage of a member's fight off the stage's boss (beaten at 0, raising the clan's clear), the
+		// member's last and best scores and place among the clan's, and the place's RankReward rows into
+		// kReward.
+		static void Hit(Call kCall, Clan kClan, RaidStage kStage, long lStage, long lHit, JsonObject kReward)
+		{
+			Player kPlayer = kCall.kPlayer;
+			long lDamage = Math.Min(Math.Max(0, lHit), kStage.lHealth);
 			kStage.lHealth -= lDamage;
 			ClanRaid kRaid = kCall.kWorld.ClanRaid(kClan.lGid);
 			if (kStage.lHealth == 0)
 			{
-				if (!kCall.kWorld.dicRaidFirsts.ContainsKey(kPlayer.lGameStage))
+				if (!kCall.kWorld.dicRaidFirsts.ContainsKey(lStage))
 				{
-					kCall.kWorld.dicRaidFirsts[kPlayer.lGameStage] = kClan.lGid;
+					kCall.kWorld.dicRaidFirsts[lStage] = kClan.lGid;
 				}
 				kStage.iState = Beaten;
-				kRaid.lClearIdx = Math.Max(kRaid.lClearIdx, kPlayer.lGameStage);
+				kRaid.lClearIdx = Math.Max(kRaid.lClearIdx, lStage);
 			}
 			long lBest;
 			kStage.dicBest.TryGetValue(kPlayer.lUid, out lBest);
 			kStage.dicBest[kPlayer.lUid] = Math.Max(lBest, lDamage);
 			kStage.dicLast[kPlayer.lUid] = lDamage;
 			int iRanking = 1 + kStage.dicBest.Count(kv => kv.Value > kStage.dicBest[kPlayer.lUid] && kClan.dicMembers.ContainsKey(kv.Key));
-			JsonObject kReward = Shop.NewReward();
 			foreach (Dictionary<string, string> dicTier in kCall.kWorld.kTables.Rows("Table_Reward", "RankReward"))
 			{
-				if (dicTier["RewardClass"] == "2" && dicTier["RankType"] == "3" && dicTier["RankTypeValue"] == kPlayer.lGameStage.ToString()
+				if (dicTier["RewardClass"] == "2" && dicTier["RankType"] == "3" && dicTier["RankTypeValue"] == lStage.ToString()
 					&& Shop.Int(dicTier, "Min") <= iRanking && iRanking <= Shop.Int(dicTier, "Max"))
 				{
 					foreach (Dictionary<string, string> dicRow in kCall.kWorld.kTables.Rows("Table_Reward", "Reward").FindAll(x => x["RewardID"] == dicTier["RewardID"]))
@@ -160,7 +204,6 @@ namespace GameServer
 			kCall.kAck["last"] = lDamage;
 			kCall.kAck["best"] = kStage.dicBest[kPlayer.lUid];
 			kCall.kAck["ranking"] = iRanking;
-			kCall.kAck["rewards"] = kReward;
 		}
 
 		// The guild raid's ranking of a stage (subKey): the first clan to beat it and every player's best.

@@ -165,7 +165,7 @@ public class RaidTests : IClassFixture<SocialServer>
 		Assert.Equal("Not under way", GameScreen.Text("GuildDungeonEnterPanel(Clone)/bossInfoGroup/BossRaidTimeLabel"));
 		GameScreen.Click("GuildDungeonEnterPanel(Clone)/resetButton");
 		GameScreen.Until(() => GameObject.Find("GuildDungeonEnterPanel(Clone)/enterButton") != null);
-		Assert.Equal("Tries left : 1", GameScreen.Text("challengeGroup/ChallengeGroup/ChallengeCountLabel"));
+		Assert.Equal("Tries left : 2", GameScreen.Text("challengeGroup/ChallengeGroup/ChallengeCountLabel"));
 
 		GameScreen.Click("GuildDungeonEnterPanel(Clone)/enterButton");
 		FirstTeam(kGame);
@@ -182,15 +182,45 @@ public class RaidTests : IClassFixture<SocialServer>
 		Assert.Equal(250, (long)kDetail["scores"][kGame.NetdataManager.GetAccountUID().ToString()]);
 	}
 
+	// A new player's guild with its raid's stage opened: the game, and the requests' clan and stage.
+	(GameManager, string) OpenedRaid(string strNick, string strGuild)
+	{
+		GameManager kGame = RaidMap(strNick, strGuild);
+		string strClan = "\"clanGid\":" + kGame.NetdataManager.GetJoinClan().gid + ",\"stageIdx\":201101";
+		kServer.Call("EFClanDungeonOpen", kGame.NetdataManager.GetSessionKey(), strClan);
+		return (kGame, strClan);
+	}
+
+	// The raid's boss fought for the damage given, as the battle starts and ends.
+	void Hit(string strSession, string strClan, long lDamage)
+	{
+		long lKey = (long)JsonNode.Parse(kServer.Call("EFClanDungeonStart", strSession, strClan + ",\"team\":{\"slots\":[{\"charGrp\":101}]}"))["gameKey"];
+		kServer.Call("EFClanDungeonEnd", strSession, strClan + ",\"gameKey\":" + lKey + ",\"damage\":" + lDamage);
+	}
+
+	[Fact]
+	public void GuildRaidSweepDealsTheMembersBestScoreForATry()
+	{
+		(GameManager kGame, string strClan) = OpenedRaid("Reaver", "Claws");
+		string strSession = kGame.NetdataManager.GetSessionKey();
+		// Without a score there is nothing to sweep.
+		Assert.Contains("Not_Available_Anymore", kServer.Call("EFClanDungeonSkip", strSession, strClan));
+		Hit(strSession, strClan, 250);
+		JsonNode kSkip = JsonNode.Parse(kServer.Call("EFClanDungeonSkip", strSession, strClan));
+		Assert.Equal(600 - 2 * 250, (long)kSkip["health"]);
+		Assert.Equal(250, (long)kSkip["last"]);
+		Assert.Equal(2, (int)kSkip["joinNum"]);
+		// The first place's 100 guild points, as a fight gives them.
+		Assert.Equal(100, (int)kSkip["rewards"][0]["assets"][0]["count"]);
+		Assert.Contains("Not_Enough_Count", kServer.Call("EFClanDungeonSkip", strSession, strClan));
+	}
+
 	[Fact]
 	public void GuildRaidRankingListsTheBestScoresUnderTheFirstGuildToBeatIt()
 	{
-		GameManager kGame = RaidMap("Slayer", "Wyrms");
-		string strClan = "\"clanGid\":" + kGame.NetdataManager.GetJoinClan().gid + ",\"stageIdx\":201101";
+		(GameManager kGame, string strClan) = OpenedRaid("Slayer", "Wyrms");
 		string strSession = kGame.NetdataManager.GetSessionKey();
-		kServer.Call("EFClanDungeonOpen", strSession, strClan);
-		long lKey = (long)JsonNode.Parse(kServer.Call("EFClanDungeonStart", strSession, strClan + ",\"team\":{\"slots\":[{\"charGrp\":101}]}"))["gameKey"];
-		kServer.Call("EFClanDungeonEnd", strSession, strClan + ",\"gameKey\":" + lKey + ",\"damage\":600");
+		Hit(strSession, strClan, 600);
 		// A beaten boss takes no more starts.
 		Assert.Contains("Not_Available_Anymore", kServer.Call("EFClanDungeonStart", strSession, strClan));
 
