@@ -8,7 +8,8 @@
 // a floor's level its number up to MaxLevel and from EliteFloor on as elites (grade 4); a floor is
 // cleared when all its mobs died. The run ends when the team falls: the floors cleared and the time
 // are kept as the temple's best when higher (or as high and sooner), and the player is placed among
-// the server's players by their best floor, then time.
+// the server's players by their best floor, then time. A sweep spends the day's run of a temple whose
+// best has passed a floor, ending it at once there.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -37,26 +38,11 @@ namespace GameServer
 		{
 			Player kPlayer = kCall.kPlayer;
 			Tables kTables = kCall.kWorld.kTables;
-			Dictionary<string, string> dicStage = kTables.Find("Table_GameData", "StageInfo", "StageID", kCall.Long("stageIdx").ToString());
-			int iAttribute = dicStage == null ? 0 : int.Parse(dicStage["StageOrder"]);
-			if (dicStage == null || dicStage["DungeonID"] != TempleDungeon || !OpenToday(kTables, iAttribute))
+			Dictionary<string, string> dicStage;
+			bool bResume;
+			ImmortalRun kRun = Entry(kCall, out dicStage, out bResume);
+			if (kRun == null)
 			{
-				kCall.Fail(NotOpen);
-				return;
-			}
-			ImmortalRun kRun = kPlayer.Immortal(iAttribute);
-			bool bToday = kRun.kJoinDate >= DateTime.Today;
-			bool bResume = bToday && kCall.Int("resume") == 1 && kRun.iState == ImmortalRun.Playing;
-			// A retry bought is the next start's, whether or not the request says so.
-			bool bRetry = bToday && kRun.iState == ImmortalRun.Retry;
-			int iRunsToday = 0;
-			foreach (ImmortalRun kOther in kPlayer.dicImmortal.Values)
-			{
-				iRunsToday += kOther.kJoinDate >= DateTime.Today ? 1 : 0;
-			}
-			if (!bResume && !bRetry && (bToday || iRunsToday >= Shop.Int(kPlayer.VipRow(kTables), "Immortal_Count")))
-			{
-				kCall.Fail(NoEntries);
 				return;
 			}
 			if (!bResume)
@@ -69,13 +55,13 @@ namespace GameServer
 				kRun.ltTeam = StageHandlers.TeamOf(kCall);
 			}
 			kRun.setFloorMonsters.Clear();
-			kPlayer.iImmortalAttribute = iAttribute;
+			kPlayer.iImmortalAttribute = kRun.iAttribute;
 			// A resumed run goes on with its own team.
 			kPlayer.ltTeam = new List<int>(kRun.ltTeam);
 			JsonArray ltSlots = Slots(kRun);
 			kCall.kAck["gameKey"] = kPlayer.StartGame(kTables, long.Parse(dicStage["StageID"]));
 			kCall.kAck["resume"] = bResume ? 1 : 0;
-			kCall.kAck["attribute"] = iAttribute;
+			kCall.kAck["attribute"] = kRun.iAttribute;
 			kCall.kAck["startIdx"] = kRun.iFloor;
 			kCall.kAck["joinDate"] = kRun.kJoinDate.ToString(Wire.TimeFormat);
 			kCall.kAck["lapTime"] = (int)(DateTime.Now - kRun.kStart).TotalSeconds;
@@ -85,6 +71,63 @@ namespace GameServer
 			kCall.kAck["buffs"] = new JsonObject();
 			kCall.kAck["energy"] = StageHandlers.EnergyNode(kPlayer);
 			kCall.kAck["random"] = StageHandlers.RandomNode();
+		}
+
+		// Today's run of a temple swept: it ends at once on the temple's best floor, as a run that reached
+		// it (which gives nothing), for a temple whose best has passed a floor.
+		public static void EFImmortalGameSkip(Call kCall)
+		{
+			Dictionary<string, string> dicStage;
+			bool bResume;
+			ImmortalRun kRun = Entry(kCall, out dicStage, out bResume);
+			if (kRun == null)
+			{
+				return;
+			}
+			if (kRun.iMaxLvl == 0)
+			{
+				kCall.Fail(NotOpen);
+				return;
+			}
+			kRun.iFloor = kRun.iMaxLvl;
+			kRun.kStart = kRun.kJoinDate = DateTime.Now;
+			kRun.iState = ImmortalRun.End;
+			kCall.kAck["attribute"] = kRun.iAttribute;
+			kCall.kAck["rewards"] = Shop.NewReward();
+			kCall.kAck["energy"] = StageHandlers.EnergyNode(kCall.kPlayer);
+		}
+
+		// The request's temple when it is open today and a run is left: a retry bought, or none run today
+		// within the VIP grade's Immortal_Count, or its run under way when asked to resume (bResume); null
+		// (and the call failed) otherwise.
+		static ImmortalRun Entry(Call kCall, out Dictionary<string, string> dicStage, out bool bResume)
+		{
+			Player kPlayer = kCall.kPlayer;
+			Tables kTables = kCall.kWorld.kTables;
+			dicStage = kTables.Find("Table_GameData", "StageInfo", "StageID", kCall.Long("stageIdx").ToString());
+			int iAttribute = dicStage == null ? 0 : int.Parse(dicStage["StageOrder"]);
+			bResume = false;
+			if (dicStage == null || dicStage["DungeonID"] != TempleDungeon || !OpenToday(kTables, iAttribute))
+			{
+				kCall.Fail(NotOpen);
+				return null;
+			}
+			ImmortalRun kRun = kPlayer.Immortal(iAttribute);
+			bool bToday = kRun.kJoinDate >= DateTime.Today;
+			bResume = bToday && kCall.Int("resume") == 1 && kRun.iState == ImmortalRun.Playing;
+			// A retry bought is the next start's, whether or not the request says so.
+			bool bRetry = bToday && kRun.iState == ImmortalRun.Retry;
+			int iRunsToday = 0;
+			foreach (ImmortalRun kOther in kPlayer.dicImmortal.Values)
+			{
+				iRunsToday += kOther.kJoinDate >= DateTime.Today ? 1 : 0;
+			}
+			if (!bResume && !bRetry && (bToday || iRunsToday >= Shop.Int(kPlayer.VipRow(kTables), "Immortal_Count")))
+			{
+				kCall.Fail(NoEntries);
+				return null;
+			}
+			return kRun;
 		}
 
 		// The run under way of a temple, to resume: its floor, time and team.

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using WELVAVEX;
 using Xunit;
@@ -262,6 +263,31 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		// The temple ranking lists the best floor.
 		System.Text.Json.Nodes.JsonArray ltRows = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFTopRankerList", kGame.NetdataManager.GetSessionKey(), "\"rankType\":1"))["_list"].AsArray();
 		Assert.Contains(ltRows, r => r.ToString().Split(',')[2] == "Ascetic" && r.ToString().Split(',')[6] == "1");
+	}
+
+	[Fact]
+	public void ImmortalTempleSweepSpendsTheDaysRunOfATempleWhoseBestPassedAFloor()
+	{
+		GameManager kGame = BattleMap(kServer, "Hermit");
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		int iOrder = 1;
+		while (!TableManager.IsDayOfWeekImmortal(iOrder, kGame.NetdataManager.GetWeekID()))
+			iOrder++;
+		string strStage = "\"stageIdx\":" + TableManager.GetStageInfoByDungeonIDStageOrder(1101L, iOrder).StageID;
+		// A temple never run has no floor to sweep to.
+		Assert.Contains("Not_Available_Anymore", kServer.Call("EFImmortalGameSkip", strKey, strStage));
+		// A run whose first floor's mobs all fall.
+		string strRun = "\"attribute\":" + iOrder + ",\"gameKey\":" + System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFImmortalGameStart", strKey, strStage + ",\"team\":{\"slots\":[{\"charGrp\":101}]}"))["gameKey"];
+		System.Text.Json.Nodes.JsonArray ltMons = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFImmortalLinkStart", strKey, strRun))["link"]["mons"].AsArray();
+		kServer.Call("EFImmortalGameEnd", strKey, strRun + ",\"death\":[" + string.Join(",", ltMons.Select(m => "\"" + m["idx"] + "," + m["gid"] + "\"")) + "]");
+		// That was the day's run; a retry bought is swept instead, and ends on the best floor.
+		Assert.Contains("Not_Enough_Count", kServer.Call("EFImmortalGameSkip", strKey, strStage));
+		kServer.Call("EFImmortalGameRetry", strKey, strStage);
+		Assert.Equal(iOrder, (int)System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFImmortalGameSkip", strKey, strStage))["attribute"]);
+		Account.Immortal kRun = NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strKey)).account.immortals.Find(r => r.attribute == iOrder);
+		Assert.Equal((int)Define.Act.State.END, kRun.state);
+		Assert.Equal(1, kRun.maxLvl);
+		Assert.Contains("Not_Enough_Count", kServer.Call("EFImmortalGameSkip", strKey, strStage));
 	}
 
 	[Fact]
