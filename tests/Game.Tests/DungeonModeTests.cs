@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using WELVAVEX;
 using Xunit;
@@ -102,6 +103,58 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		GameScreen.Click("ListGroup/0");
 		Ok("Hero Sparring Dungeon Retry");
 		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL));
+	}
+
+	// A stage's battle (strMode's Start and End) cleared on the server with every monster down and nobody
+	// fallen: three stars.
+	internal static void Clear(SocialServer kServer, string strKey, string strMode, long lStage)
+	{
+		System.Text.Json.Nodes.JsonNode kStart = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call(strMode + "Start", strKey, "\"stageIdx\":" + lStage + ",\"team\":{\"slots\":[{\"charGrp\":101}]}"));
+		kServer.Call(strMode + "End", strKey, "\"gameKey\":" + kStart["gameKey"] + ",\"endType\":0,\"death\":" + kStart["_monsters"].ToJsonString() + ",\"slots\":[{\"hp\":100}]");
+	}
+
+	// The stage entry's sweep, until its result shows the stage's gold.
+	static void Sweep(GameManager kGame, string strGold)
+	{
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
+		GameScreen.Click("StageMapEnterPanel(Clone)/Anchor_MidCenter/Center/ButtonGroup/SkipButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SKIP_RESULT_ONE_PANEL) != null);
+		Assert.Equal(strGold, GameScreen.Text("SkipResultOnePanel(Clone)/0/rewardScrollView/rewardGrid/003/itemCountGroup/itemCountLabel"));
+		GameScreen.Until(() => GameObject.Find("SkipResultOnePanel(Clone)/okButton") != null);
+		GameScreen.Click("SkipResultOnePanel(Clone)/okButton");
+	}
+
+	[Fact]
+	public void WeeklyAndHeroesBattleStagesClearedWithThreeStarsAreSweptForTheirGoldATicketTheirEnergyAndAnEntryEach()
+	{
+		GameManager kGame = LobbyMap(kServer, "Sweeper");
+		ModeTests.Today(kGame);
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		// Both first stages cleared, as their battles end, and two skip tickets bought.
+		Clear(kServer, strKey, "EFAncientGame", 301101);
+		Clear(kServer, strKey, "EFSTDungeonGame", 311101);
+		kGame.NetdataManager.SetWeeklyStageStarCount(3011, 301101, 3);
+		kGame.NetdataManager.SetWeeklyDungeonJoinCount(3011, 1);
+		kGame.NetdataManager.SetSTDungeon(NJson.Decode<EFSTDungeonInfo.Ack>(kServer.Call("EFSTDungeonInfo", strKey)).stDungeons);
+		kGame.GamedataManager.skipCallBack(kServer.Call("EFSkipTicketBuy", strKey, "\"count\":2"));
+		Assert.Equal(2, kGame.NetdataManager.GetCurrency(17));
+
+		GameScreen.Click("WeeklyButton");
+		GameScreen.Click("StageGroup/0/301101");
+		Sweep(kGame, "200");
+		Assert.Equal("Entries left 1 (re-entries 1)", GameScreen.Text("WeeklyDungeonMapPanel(Clone)/leftInfoLabel"));
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		// The weekly dungeon's panels go once their closing ends.
+		GameScreen.Until(() => GameObject.Find("StageMapEnterPanel(Clone)") == null);
+		GameScreen.Click("HeroesBattleButton");
+		GameScreen.Click("ListGroup/0");
+		Sweep(kGame, "250");
+		Assert.Equal(1, kGame.NetdataManager.GetAccount().stDungeons.count);
+		// Each clear and each sweep took the stage's 6 energy; each sweep a ticket and gave the stage's gold.
+		Assert.Equal(0, kGame.NetdataManager.GetCurrency(17));
+		Assert.Equal(60 - 4 * 6, kGame.NetdataManager.GetTimeGetAssetCount(8));
+		Assert.Equal(10000 + 2 * 200 + 2 * 250, kGame.NetdataManager.GetCurrency(1));
 	}
 
 	[Fact]
@@ -210,6 +263,31 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		// The temple ranking lists the best floor.
 		System.Text.Json.Nodes.JsonArray ltRows = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFTopRankerList", kGame.NetdataManager.GetSessionKey(), "\"rankType\":1"))["_list"].AsArray();
 		Assert.Contains(ltRows, r => r.ToString().Split(',')[2] == "Ascetic" && r.ToString().Split(',')[6] == "1");
+	}
+
+	[Fact]
+	public void ImmortalTempleSweepSpendsTheDaysRunOfATempleWhoseBestPassedAFloor()
+	{
+		GameManager kGame = BattleMap(kServer, "Hermit");
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		int iOrder = 1;
+		while (!TableManager.IsDayOfWeekImmortal(iOrder, kGame.NetdataManager.GetWeekID()))
+			iOrder++;
+		string strStage = "\"stageIdx\":" + TableManager.GetStageInfoByDungeonIDStageOrder(1101L, iOrder).StageID;
+		// A temple never run has no floor to sweep to.
+		Assert.Contains("Not_Available_Anymore", kServer.Call("EFImmortalGameSkip", strKey, strStage));
+		// A run whose first floor's mobs all fall.
+		string strRun = "\"attribute\":" + iOrder + ",\"gameKey\":" + System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFImmortalGameStart", strKey, strStage + ",\"team\":{\"slots\":[{\"charGrp\":101}]}"))["gameKey"];
+		System.Text.Json.Nodes.JsonArray ltMons = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFImmortalLinkStart", strKey, strRun))["link"]["mons"].AsArray();
+		kServer.Call("EFImmortalGameEnd", strKey, strRun + ",\"death\":[" + string.Join(",", ltMons.Select(m => "\"" + m["idx"] + "," + m["gid"] + "\"")) + "]");
+		// That was the day's run; a retry bought is swept instead, and ends on the best floor.
+		Assert.Contains("Not_Enough_Count", kServer.Call("EFImmortalGameSkip", strKey, strStage));
+		kServer.Call("EFImmortalGameRetry", strKey, strStage);
+		Assert.Equal(iOrder, (int)System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFImmortalGameSkip", strKey, strStage))["attribute"]);
+		Account.Immortal kRun = NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strKey)).account.immortals.Find(r => r.attribute == iOrder);
+		Assert.Equal((int)Define.Act.State.END, kRun.state);
+		Assert.Equal(1, kRun.maxLvl);
+		Assert.Contains("Not_Enough_Count", kServer.Call("EFImmortalGameSkip", strKey, strStage));
 	}
 
 	[Fact]
