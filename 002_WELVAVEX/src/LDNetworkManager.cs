@@ -1030,8 +1030,6 @@ public class LDNetworkManager : NetworkManager
 			endReq = new EFAncientGameEnd.Req();
 		else if( endDungeonModeIdx == PopupModeDefine.HEROES_BATTLE )
 			endReq = new EFSTDungeonGameEnd.Req();
-		else if( endDungeonModeIdx == PopupModeDefine.SANCTUM )
-			endReq = new EFSanctumEnd.Req();
 
 		// 각 모드에 맞는 packet을 사용
 		if( endReq != null )

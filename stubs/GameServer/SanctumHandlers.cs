@@ -3,7 +3,7 @@
 // positions when fewer are there). The position to fight is the first not yet fought; a reset
 // ticket (currency 33) draws a new ladder. A battle starts against that position's opponent and
 // its defence team; it ends as a win when every one of the opponent's characters died, else as a
-// loss, and either way the position is fought.
+// loss, and either way the position is fought and the battle's stats kept under its history key.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -18,6 +18,7 @@ namespace GameServer
 		const int Won = 1;
 		const int Lost = 2;
 		const string NotOpen = "Not_Available_Anymore";
+		const string StatsField = "sanctumAck";
 
 		public static void EFSanctumList(Call kCall)
 		{
@@ -125,6 +126,15 @@ namespace GameServer
 			kCall.kAck["info"] = Info(kCall.kWorld, kSlot);
 			kCall.kAck["rewards"] = Shop.NewReward();
 			kCall.kAck["accountExp"] = kPlayer.lExp;
+			// The sanctum sends no replay: only the stats are kept.
+			kCall.kWorld.KeepReplay(kSlot.strHistoryKey, kPlayer, kCall.kWorld.dicPlayers[kSlot.lUid], 0, 0, new JsonObject(), new List<JsonObject>(),
+				new List<JsonObject> { PvPBattleHandlers.Stats(kCall) }, StatsField, kCall.kAck);
+		}
+
+		// A fought position's battle stats, as the arena's records give them.
+		public static void EFSanctumHistory(Call kCall)
+		{
+			ReplayHandlers.HistoryStats(kCall, StatsField);
 		}
 
 		// A position of the ladder as the list shows it; "0" for an opponent no longer there.

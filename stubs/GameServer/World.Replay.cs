@@ -1,6 +1,7 @@
 // Stands in for the game server: replays of arena battles by their history key, as both fighters'
 // records name them: the rounds (the recorded events with the attack and defence teams), the draws
-// the battle was played with, the two players, each round's stats and the battle's end answer.
+// the battle was played with, the two players, each round's stats and the battle's end answer (a
+// sanctum battle keeps no rounds or draws).
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using WELVAVEX;
 using Xunit;
@@ -154,6 +155,10 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		System.Text.Json.Nodes.JsonNode kList = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFSanctumList", kGame.NetdataManager.GetSessionKey()));
 		Assert.Equal(1, (int)kList["listInfo"]["1"]["bWin"]);
 		Assert.Equal(2, (int)kList["pos"]);
+		// Its history is the battle's stats, the team's as the end sent them.
+		EFSanctumHistory.Ack kHistory = NJson.Decode<EFSanctumHistory.Ack>(kServer.Call("EFSanctumHistory", kGame.NetdataManager.GetSessionKey(), "\"historyKey\":\"" + kList["listInfo"]["1"]["historyKey"] + "\""));
+		Assert.Equal(1, kHistory.flag);
+		Assert.Equal(kGame.GamedataManager.GetSelectCharacterList(), kHistory.teamStats.Values.Select(k => k.charGrp).ToArray());
 	}
 
 	[Fact]
