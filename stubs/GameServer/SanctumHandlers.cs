@@ -3,7 +3,10 @@
 // positions when fewer are there). The position to fight is the first not yet fought; a reset
 // ticket (currency 33) draws a new ladder. A battle starts against that position's opponent and
 // its defence team; it ends as a win when every one of the opponent's characters died, else as a
-// loss, and either way the position is fought and the battle's stats kept under its history key.
+// loss, and either way the position is fought and the battle's stats kept under its history key. A
+// sweep wins the position without a battle for SPIRIT_SANCTUM_NEED_SKIPTICKET_<position> of the
+// currency SPIRIT_SANCTUM_NEED_CURRENCY (FixC). A fought position's box gives its stage's StageItem
+// rewards once: a won one any time, a lost one once every box below it was taken.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -17,6 +20,7 @@ namespace GameServer
 		const int TicketReset = 1;
 		const int Won = 1;
 		const int Lost = 2;
+		const int SanctumDungeon = 4001;
 		const string NotOpen = "Not_Available_Anymore";
 		const string StatsField = "sanctumAck";
 
@@ -87,11 +91,10 @@ namespace GameServer
 		public static void EFSanctumStart(Call kCall)
 		{
 			Player kPlayer = kCall.kPlayer;
-			int iPos = kPlayer.ltSanctum == null ? -1 : kPlayer.ltSanctum.FindIndex(k => k.iWin == 0);
 			Player kOpponent;
-			if (iPos < 0 || kPlayer.ltSanctum[iPos].lUid != kCall.Long("opUid") || !kCall.kWorld.dicPlayers.TryGetValue(kCall.Long("opUid"), out kOpponent))
+			int iPos = ToFight(kCall, out kOpponent);
+			if (iPos < 0)
 			{
-				kCall.Fail(NotOpen);
 				return;
 			}
 			kPlayer.ltTeam = StageHandlers.TeamOf(kCall);
@@ -131,10 +134,67 @@ namespace GameServer
 				new List<JsonObject> { PvPBattleHandlers.Stats(kCall) }, StatsField, kCall.kAck);
 		}
 
+		// The position to fight won without a battle, for its price.
+		public static void EFSanctumSkip(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			int iPos = ToFight(kCall, out _);
+			if (iPos < 0)
+			{
+				return;
+			}
+			JsonObject kAsset;
+			int iCurrency = (int)SocialTables.FixC(kCall.kWorld, "SPIRIT_SANCTUM_NEED_CURRENCY");
+			if (!kPlayer.Change(iCurrency, -SocialTables.FixC(kCall.kWorld, "SPIRIT_SANCTUM_NEED_SKIPTICKET_" + (iPos + 1)), out kAsset))
+			{
+				kCall.Fail("Not_Enough_Capital");
+				return;
+			}
+			kPlayer.ltTeam = StageHandlers.TeamOf(kCall);
+			kPlayer.ltSanctum[iPos].iWin = Won;
+			kCall.kAck["info"] = Info(kCall.kWorld, kPlayer.ltSanctum[iPos]);
+			kCall.kAck["asset"] = kAsset;
+		}
+
+		// The box of the lowest fought position of the opponent not yet taken.
+		public static void EFSanctumReward(Call kCall)
+		{
+			Player kPlayer = kCall.kPlayer;
+			long lUid = kCall.Long("opUid");
+			List<SanctumSlot> ltSlots = kPlayer.ltSanctum ?? new List<SanctumSlot>();
+			int iPos = ltSlots.FindIndex(k => k.lUid == lUid && k.iWin != 0 && k.iReward == 0);
+			if (iPos < 0 || ltSlots[iPos].iWin == Lost && ltSlots.FindIndex(k => k.iReward == 0) < iPos)
+			{
+				kCall.Fail(iPos < 0 && ltSlots.Exists(k => k.lUid == lUid && k.iReward != 0) ? "__already_rewarded" : NotOpen);
+				return;
+			}
+			Dictionary<string, string> dicStage = kCall.kWorld.kTables.Rows("Table_GameData", "StageInfo").Find(r => r["DungeonID"] == SanctumDungeon.ToString() && r["StageOrder"] == (iPos + 1).ToString());
+			JsonObject kReward = Shop.NewReward();
+			StageHandlers.GiveClear(kCall, dicStage, kReward);
+			ltSlots[iPos].iReward = 1;
+			kCall.kAck["pos"] = iPos + 1;
+			kCall.kAck["rewards"] = kReward;
+		}
+
 		// A fought position's battle stats, as the arena's records give them.
 		public static void EFSanctumHistory(Call kCall)
 		{
 			ReplayHandlers.HistoryStats(kCall, StatsField);
+		}
+
+		// The index of the position to fight when it is the request's opponent's, else -1 (and the call
+		// failed).
+		static int ToFight(Call kCall, out Player kOpponent)
+		{
+			List<SanctumSlot> ltSlots = kCall.kPlayer.ltSanctum;
+			int iPos = ltSlots == null ? -1 : ltSlots.FindIndex(k => k.iWin == 0);
+			kOpponent = null;
+			if (iPos < 0 || ltSlots[iPos].lUid != kCall.Long("opUid") || !kCall.kWorld.dicPlayers.TryGetValue(kCall.Long("opUid"), out kOpponent))
+			{
+				kCall.Fail(NotOpen);
+				return -1;
+			}
+			return iPos;
 		}
 
 		// A position of the ladder as the list shows it; "0" for an opponent no longer there.

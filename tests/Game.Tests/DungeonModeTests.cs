@@ -40,6 +40,17 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		return kGame;
 	}
 
+	// The sanctum's map, its ladder drawn with strRival among the others.
+	static GameManager SanctumMap(SocialServer kServer, string strRival, string strNick)
+	{
+		kServer.NewPlayer(strRival);
+		GameManager kGame = BattleMap(kServer, strNick);
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		GameScreen.Click("SpiritSanctumButton");
+		GameScreen.Until(() => GameObject.Find("StageGroup/1/1") != null);
+		return kGame;
+	}
+
 	// The loading's frames up to the battle's panel in its stage's scene.
 	static void Loaded(GameManager kGame, string strScene)
 	{
@@ -128,11 +139,7 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 	[Fact]
 	public void SpiritSanctumBattleWonShowsItsVictoryAndMovesToTheNextPosition()
 	{
-		kServer.NewPlayer("Keeper");
-		GameManager kGame = BattleMap(kServer, "Pilgrim");
-		NetworkMessenger.CDNPort = kServer.iPort.ToString();
-		GameScreen.Click("SpiritSanctumButton");
-		GameScreen.Until(() => GameObject.Find("StageGroup/1/1") != null);
+		GameManager kGame = SanctumMap(kServer, "Keeper", "Pilgrim");
 		// A position's reward box previews its stage's rewards.
 		GameScreen.Click("RewardGroup/2/SpiritSanctumRewardBox(Clone)");
 		Assert.Equal("1,000", GameScreen.Text("ItemPreviewPanel(Clone)/rewardGrid/001/itemCountGroup/itemCountLabel"));
@@ -159,6 +166,33 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		EFSanctumHistory.Ack kHistory = NJson.Decode<EFSanctumHistory.Ack>(kServer.Call("EFSanctumHistory", kGame.NetdataManager.GetSessionKey(), "\"historyKey\":\"" + kList["listInfo"]["1"]["historyKey"] + "\""));
 		Assert.Equal(1, kHistory.flag);
 		Assert.Equal(kGame.GamedataManager.GetSelectCharacterList(), kHistory.teamStats.Values.Select(k => k.charGrp).ToArray());
+	}
+
+	[Fact]
+	public void SpiritSanctumSweepWinsThePositionWhoseBoxThenGivesItsRewardsOnce()
+	{
+		GameManager kGame = SanctumMap(kServer, "Warden", "Sweeper");
+		string strOpponent = "\"opUid\":" + kGame.GamedataManager.GetSpiritSanctumLickAck().listInfo["1"].uid;
+		// No box before its position is fought.
+		Assert.Contains("Not_Available_Anymore", kServer.Call("EFSanctumReward", kGame.NetdataManager.GetSessionKey(), strOpponent));
+		int iGold = kGame.NetdataManager.GetCurrency(1);
+		GameScreen.Click("StageGroup/1/1");
+		GameScreen.Click("SpiritSanctumReadyPanel(Clone)/ReadyButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/SkipButton");
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");
+		// The first position's price: one gold.
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SKIP_VICTORY_PANEL) != null);
+		Assert.Equal(iGold - 1, kGame.NetdataManager.GetCurrency(1));
+		GameScreen.Until(() => GameObject.Find("SkipVictoryPanel(Clone)/OkButton") != null);
+		GameScreen.Click("SkipVictoryPanel(Clone)/OkButton");
+		GameScreen.Until(() => GameObject.Find("RewardGroup/1/SpiritSanctumRewardBox(Clone)/GetRewardGroupTop") != null);
+		// The box gives the first stage's 500 gold, once.
+		GameScreen.Click("RewardGroup/1/SpiritSanctumRewardBox(Clone)");
+		GameScreen.Until(() => kGame.NetdataManager.GetCurrency(1) == iGold + 499);
+		Assert.Null(GameObject.Find("RewardGroup/1/SpiritSanctumRewardBox(Clone)/GetRewardGroupTop"));
+		Assert.Contains("__already_rewarded", kServer.Call("EFSanctumReward", kGame.NetdataManager.GetSessionKey(), strOpponent));
 	}
 
 	[Fact]
