@@ -206,12 +206,22 @@ public class RaidTests : IClassFixture<SocialServer>
 		// Without a score there is nothing to sweep.
 		Assert.Contains("Not_Available_Anymore", kServer.Call("EFClanDungeonSkip", strSession, strClan));
 		Hit(strSession, strClan, 250);
-		JsonNode kSkip = JsonNode.Parse(kServer.Call("EFClanDungeonSkip", strSession, strClan));
-		Assert.Equal(600 - 2 * 250, (long)kSkip["health"]);
-		Assert.Equal(250, (long)kSkip["last"]);
-		Assert.Equal(2, (int)kSkip["joinNum"]);
+		// The map's list taken again, as the server opened the stage after the map listed it; the sweep
+		// from the stage's team panel shows its result over the panel.
+		kGame.NetdataManager.SetClanStage(NJson.Decode<EFClanDungeonList.Ack>(kServer.Call("EFClanDungeonList", strSession, strClan)));
+		GameScreen.Click("GuildStageButton(Clone)");
+		GameScreen.Until(() => GameObject.Find("GuildDungeonEnterPanel(Clone)/enterButton") != null);
+		GameScreen.Click("GuildDungeonEnterPanel(Clone)/enterButton");
+		GameScreen.Until(() => GameObject.Find("TeamSelectPanel(Clone)/buttonGroup/SkipButton") != null);
+		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/SkipButton");
+		GameScreen.Until(() => GameObject.Find("ResultPanel(Clone)/ButtonGrid/ExitButton") != null);
+		Assert.Equal("250", GameScreen.Text("ResultPanel(Clone)/GD_LastScoreLabel"));
 		// The first place's 100 guild points, as a fight gives them.
-		Assert.Equal(100, (int)kSkip["rewards"][0]["assets"][0]["count"]);
+		Assert.EndsWith(" 100", GameScreen.Text("ResultPanel(Clone)/GD_GoldLabel"));
+		// Exit leads back to the team panel, with the boss's health left: 100 of 600.
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/ExitButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) == null);
+		Assert.Equal("16%", GameScreen.Text("TeamSelectPanel(Clone)/AttributeGroup/guildDungeonGroup/HPLabel"));
 		Assert.Contains("Not_Enough_Count", kServer.Call("EFClanDungeonSkip", strSession, strClan));
 	}
 

@@ -193,7 +193,8 @@ public class StageTests : IClassFixture<SocialServer>
 		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.AUTO_PLAY_PANEL));
 		Win(kGame);
 		Frames(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
-		// The result counts down to the next run's battle.
+		// The result, over the battle's panel, counts down to the next run's battle.
+		Frames(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) == null);
 		Loaded(kGame);
 		Assert.Equal("18/20", GameScreen.Text("AutoPlayPanel(Clone)/IngameGroup/IngameDescLabel"));
 	}
