@@ -138,7 +138,7 @@ public class AccountTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => bOpen);
 		GameScreen.Click("optionGroup/GameInfoButton");
 		GameScreen.Click("LogoutButton");
-		Assert.Equal("LogOut Question", Message(kGame));
+		Assert.Equal("Log out?", Message(kGame));
 		Ok(kGame);
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.LOGO_PANEL) != null);
 		Assert.False(DradevoSessionManager.isOpened());
@@ -150,9 +150,9 @@ public class AccountTests : IClassFixture<SocialServer>
 		GameManager kGame = Options("Wendy");
 		GameScreen.Click("optionGroup/GameInfoButton");
 		GameScreen.Click("WithDrawButton");
-		Assert.Equal("Game Drop Out", Message(kGame));
+		Assert.Equal("Delete your account? It is deleted after 7 days; until then you can cancel the deletion by logging in.", Message(kGame));
 		Ok(kGame);
-		Assert.Equal("Game Drop Out Ok", Message(kGame));
+		Assert.Equal("Your account will be deleted in 7 days. Log in before then to cancel the deletion.", Message(kGame));
 		Assert.Equal(1, (int)JsonNode.Parse(kServer.Call("EFUserWithdrawStatus", strKey))["status"]);
 	}
 
@@ -337,7 +337,7 @@ public class AccountTests : IClassFixture<SocialServer>
 			for (int i = 0; i < 20; ++i)
 				UnityHost.RunFrame();
 		}
-		Assert.Equal("TrainningTicket cannot buy", Message(kGame));
+		Assert.Equal("No more training tickets can be bought today.", Message(kGame));
 	}
 
 	[Fact]

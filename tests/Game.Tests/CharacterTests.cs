@@ -89,7 +89,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 		Assert.Equal("5 / 20", GameScreen.Text("CharacterInfoEvolutionPanel(Clone)/soulStoneLabel"));
 		GameScreen.Click("CharacterInfoEvolutionPanel(Clone)/evolutionButton");
 		GameScreen.Until(() => GameObject.Find("PopupPanel(Clone)/MessageRoot/messageLabel") != null
-			&& GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "  character soul stone lack");
+			&& GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Not enough soul stones.");
 	}
 
 	[Fact]
@@ -335,7 +335,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 	{
 		Post(kServer, "Eraser", "102", "Gone soon");
 		GameScreen.Click("messageRoot/deleteButton");
-		Assert.Equal("Bbs Info Delete", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		Assert.Equal("Delete this message?", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
 		Ok();
 		GameScreen.Until(() => GameObject.Find("messageRoot/descLabel") == null);
 		Assert.Equal("More", GameScreen.Text("CharacterInfoBoardPanel(Clone)/scrollView/listRoot/-1/moreRoot/ContentLabel"));

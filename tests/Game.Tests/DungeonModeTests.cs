@@ -82,7 +82,7 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
 		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
-		Ok("Level Warning");
+		Ok("Your heroes are below this stage's recommended level. Start anyway?");
 		Loaded(kGame, "stage_forest");
 		Assert.Equal("Orc Chief", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
 		foreach (int iGid in kGame.GamedataManager.GetMonsterInfoList().Values)
@@ -112,7 +112,7 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		GameScreen.Click("HeroesBattleButton");
 		Assert.Equal("Entries left today: 0", GameScreen.Text("HeroesBattleMainPanel(Clone)/countLabel"));
 		GameScreen.Click("ListGroup/0");
-		Ok("Hero Sparring Dungeon Retry");
+		Ok("No Heroes Battle entries are left today.");
 		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL));
 	}
 
@@ -183,7 +183,7 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		GameScreen.Click("StageMapEnterPanel(Clone)/teamSelectButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null && GameScreen.Find("monsterListRoot").transform.childCount == 3);
 		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
-		Ok("Level Warning");
+		Ok("Your heroes are below this stage's recommended level. Start anyway?");
 		Loaded(kGame, "stage_forest");
 		Assert.Equal("Ruins Hall", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
 	}
@@ -262,7 +262,7 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		GameScreen.Click("ImmortalJumpPanel(Clone)/scrollView/grid/00000");
 		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.IMMORTAL_JUMP_PANEL));
 		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
-		Ok("Level Warning");
+		Ok("Your heroes are below this stage's recommended level. Start anyway?");
 		Loaded(kGame, "stage_temple");
 		// The first floor's mobs come from the server; all fall, then the team.
 		GameScreen.Until(() => kGame.GamedataManager.GetImmortalLink() != null && kGame.GamedataManager.GetImmortalLink().mons.Count > 0);
@@ -292,7 +292,7 @@ public class DungeonModeTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
 		UnityHost.RunFrame(0.05f);
 		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
-		Ok("Level Warning");
+		Ok("Your heroes are below this stage's recommended level. Start anyway?");
 		// The buy prompt's OK is its price button.
 		GameScreen.Until(() => GameObject.Find("PopupPanel(Clone)") != null && GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Buy another try at this temple? (VIP 0: 1 of 1 left today)");
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_CurrencyButton(Clone)");

@@ -127,7 +127,7 @@ public class InventoryTests : IClassFixture<SocialServer>
 		GameScreen.Click("TutorialPanel(Clone)/DescGroup/FullSkipButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
 		PopupPanel2 kPopup = kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL).GetComponent<PopupPanel2>();
-		Assert.Equal("Guide FullSkip Warning", kPopup.messageLabel.text);
+		Assert.Equal("Skip the rest of the guide? It will not be shown again.", kPopup.messageLabel.text);
 		Assert.True(UICamera.Click(kPopup.buttonRoot.transform.GetChild(0).gameObject));
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TUTORIAL_PANEL) == null);
 		Assert.Equal(4, kGame.NetdataManager.GetGuide().step);

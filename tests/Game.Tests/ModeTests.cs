@@ -82,7 +82,7 @@ public class ModeTests : IClassFixture<SocialServer>
 		GameScreen.Click("CharacterWrapContent/0");
 		GameScreen.Click("TeamSelectPanel(Clone)/buttonGroup/EnterButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
-		Assert.StartsWith("Addable Character", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		Assert.Contains("still has room for more heroes", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
 	}
 
@@ -173,7 +173,7 @@ public class ModeTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.TEAM_SELECT_PANEL) != null);
 		FirstTeam(kGame);
 		// The stage's recommended level is above the team's: the game warns, OK.
-		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Level Warning");
+		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Your heroes are below this stage's recommended level. Start anyway?");
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
 		Loaded(kGame, "stage_forest");
 		Assert.Equal("Ruins Gate", GameScreen.Text("BaseGamePanel(Clone)/stageNameLabel"));
@@ -318,7 +318,7 @@ public class ModeTests : IClassFixture<SocialServer>
 		GameScreen.Click("GuildDungeonButton");
 		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.GUILD_DUNGEON_MAP_PANEL));
 		GameScreen.Until(() => GameObject.Find("messageLabel") != null);
-		Assert.Equal("Need Guild", GameScreen.Text("messageLabel"));
+		Assert.Equal("Join a guild to enter the guild raid.", GameScreen.Text("messageLabel"));
 	}
 
 	[Fact]

@@ -82,7 +82,7 @@ public class RaidTests : IClassFixture<SocialServer>
 		GameScreen.Click("FriendBossMainPanel(Clone)/BottomGroup/StartButton");
 		FirstTeam(kGame);
 		// The stage's recommended level is above the team's: the warning's OK.
-		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Level Warning");
+		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Your heroes are below this stage's recommended level. Start anyway?");
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
 		Loaded(kGame, "stage_forest", UI_PANEL.BASE_GAME_PANEL);
 		kGame.GamedataManager.SetFriendBossDamage(lDamage);

@@ -219,7 +219,7 @@ public class RewardTests : IClassFixture<SocialServer>
 		kGame.UIManager.ShowPanel(UI_PANEL.COUPON_PANEL);
 		Type("CouponPanel(Clone)/input", "ABC-123");
 		GameScreen.Click("CouponPanel(Clone)/OKButton");
-		Assert.Equal("UNKNOWN COUPON", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		Assert.Equal("That coupon code is not valid.", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
 		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.COUPON_PANEL));
 	}
 

@@ -115,7 +115,7 @@ public class ShopTests : IClassFixture<SocialServer>
 
 		Open(kGame, "ItemListGrid/CashShopItem(Clone)", UI_PANEL.SHOP_POPUP_PANEL);
 		GameScreen.Click("ShopPopupPanel(Clone)/shopDiaPopupObj/buyButton");
-		Assert.Equal("Buy Diamond Cancel", Message(kGame));
+		Assert.Equal("The purchase was not completed.", Message(kGame));
 		Assert.Equal(100, kGame.NetdataManager.GetAccDiamond());
 		Assert.Equal(0, kGame.NetdataManager.GetVIP().points);
 		// Leaving the shop lets go of its events.

@@ -90,7 +90,7 @@ public class SocialTests : IClassFixture<SocialServer>, System.IDisposable
 		GameScreen.Click("FriendMainPanel(Clone)/tabs/2");
 		GameScreen.Find("requestGroup/findInput").GetComponent<UIInput>().value = "Jack";
 		GameScreen.Click("requestGroup/findButton");
-		Assert.Equal("Search Myself", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		Assert.Equal("That is your own nickname.", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
 	}
 
 	// A guild name shorter than GUILD_MIN_NAME_LEN is refused on the spot, its message over the open

@@ -115,5 +115,8 @@ public class TableTests
 		var ltMessageCodes = Regex.Matches(strCode, "(ShowMessageByCode|ShowBuyMessageByCode|GetMessageByCode)\\s*\\(\\s*\"([^\"]*)\"").Select(x => x.Groups[2].Value).Concat(typeof(StringDefine).GetFields().Select(x => (string)x.GetRawConstantValue()));
 		Assert.Empty(ltUICodes.Distinct().Where(x => kUI.GetParseUICodeByCode(x) == null).ToArray());
 		Assert.Empty(ltMessageCodes.Distinct().Where(x => kMessage.GetMessageByCode(x) == null).ToArray());
+		// A message's text is a sentence, not its key spelled out.
+		Assert.Empty(kMessage.dicMessageByCodeRegistry.Keys.Select(x => (RowDataContainer.Message.DataSegment)kMessage.GetMessageByCode(x).GetDataUnit(0))
+			.Where(x => string.Equals(x.Message.Trim(), x.Code.Replace('_', ' ').Trim(), StringComparison.OrdinalIgnoreCase)).Select(x => x.Code).ToArray());
 	}
 }
