@@ -15,9 +15,13 @@ namespace GameServer
 			}
 			JsonObject kAccount = kOther.AccountNode();
 			JsonArray ltCharacters = new JsonArray();
+			// The characters owned, not those held as soul stones only (grade 0).
 			foreach (JsonObject kCharacter in kOther.dicCharacters.Values)
 			{
-				ltCharacters.Add(kCharacter.DeepClone());
+				if (TrainingHandlers.Num(kCharacter["grade"]) > 0)
+				{
+					ltCharacters.Add(kCharacter.DeepClone());
+				}
 			}
 			JsonObject kClan = (JsonObject)kAccount["joinClan"];
 			kCall.kAck["summary"] = new JsonObject

@@ -186,6 +186,30 @@ public class SocialTests : IClassFixture<SocialServer>, System.IDisposable
 		Assert.True(GameScreen.Find("RankingPanel(Clone)/buttonGrid/6,0").activeInHierarchy);
 	}
 
+	// A visited player's character list shows the heroes it owns, with their levels, and not the one
+	// it holds as soul stones only.
+	[Fact]
+	public void VisitedPlayersCharacterListShowsTheHeroesItOwnsWithTheirLevels()
+	{
+		kGame = ModeTests.Lobby(kServer, "Lena");
+		Account kMaya = kServer.NewPlayer("Maya").Item2;
+		// The visit shows the visited team where the lobby scene places the player's.
+		UnityHost.LoadScene("Lobby_02");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null);
+		kGame.UIManager.ShowVisitPanel(kMaya.uid);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.VISIT_PANEL) != null);
+		GameScreen.Click("VisitPanel(Clone)/CharacterButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_LIST_PANEL) != null);
+		UnityHost.RunFrame();
+		Transform kList = GameScreen.Find("CharacterListPanel(Clone)/CharacterListObject/CharacterListParent").transform;
+		System.Collections.Generic.List<string> ltNames = new System.Collections.Generic.List<string>();
+		foreach (Transform kItem in kList)
+			if (kItem.gameObject.activeSelf)
+				ltNames.Add(kItem.Find("Name").GetComponent<UILabel>().text);
+		ltNames.Sort();
+		Assert.Equal(new[] { "Lv.1 Archer[FFFFFF]+0[-]", "Lv.1 Mage[FFFFFF]+0[-]", "Lv.5 Knight[FFFFFF]+0[-]" }, ltNames);
+	}
+
 	// A line typed in the chat comes back over the web socket in the world channel, and in the
 	// guild channel once the player has a guild.
 	[Fact]
