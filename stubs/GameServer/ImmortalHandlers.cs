@@ -7,8 +7,8 @@
 // is endless: each floor (link) sends the temple's mobs (ImmotalTempleMob rows of the attribute),
 // a floor's level its number up to MaxLevel and from EliteFloor on as elites (grade 4); a floor is
 // cleared when all its mobs died. The run ends when the team falls: the floors cleared and the time
-// are kept as the temple's best when higher (or as high and sooner), and the player is placed among
-// the server's players by their best floor, then time. A sweep spends the day's run of a temple whose
+// are kept as the temple's best when higher (or as high and sooner), and the player is placed on the
+// temple's ranking, in the ranking's order. A sweep spends the day's run of a temple whose
 // best has passed a floor, ending it at once there.
 using System;
 using System.Collections.Generic;
@@ -29,7 +29,7 @@ namespace GameServer
 
 		public static void EFImmortalRank(Call kCall)
 		{
-			JsonObject kPlace = Place(kCall.kWorld, kCall.kPlayer);
+			JsonObject kPlace = Place(kCall.kWorld, kCall.kPlayer, 0);
 			kCall.kAck["count"] = kPlace;
 			kCall.kAck["rate"] = kPlace.DeepClone();
 		}
@@ -208,7 +208,7 @@ namespace GameServer
 				kRun.iFloor += 1;
 			}
 			kRun.setFloorMonsters.Clear();
-			int iBefore = (int)Place(kCall.kWorld, kPlayer)["ranking"];
+			int iBefore = (int)Place(kCall.kWorld, kPlayer, kRun.iAttribute)["ranking"];
 			int iLapTime = (int)(DateTime.Now - kRun.kStart).TotalSeconds;
 			if (kRun.iFloor > kRun.iMaxLvl || (kRun.iFloor == kRun.iMaxLvl && iLapTime < kRun.iLapTime))
 			{
@@ -216,7 +216,7 @@ namespace GameServer
 				kRun.iLapTime = iLapTime;
 			}
 			kRun.iState = ImmortalRun.End;
-			int iRanking = (int)Place(kCall.kWorld, kPlayer)["ranking"];
+			int iRanking = (int)Place(kCall.kWorld, kPlayer, kRun.iAttribute)["ranking"];
 			kCall.kAck["stage"] = kRun.Node();
 			kCall.kAck["rewards"] = Shop.NewReward();
 			kCall.kAck["maxLink"] = kRun.iFloor;
@@ -276,26 +276,11 @@ namespace GameServer
 			return kTables.Rows("Table_GameData", "DailyStage").Exists(r => r["Type"] == TempleType && r["Value"] == TempleDungeon && r["Attribute"] == iAttribute.ToString() && r["Available_Day"] == strToday);
 		}
 
-		// The player's best floor among the server's named players: higher floors first, then the
-		// sooner, then the older account.
-		static JsonObject Place(World kWorld, Player kPlayer)
+		// The player's place on a temple's ranking (0: every temple's), as the ranking lists it.
+		static JsonObject Place(World kWorld, Player kPlayer, int iAttribute)
 		{
-			(int iBest, int iTime) = kPlayer.ImmortalBest();
-			int iTotal = 0, iAbove = 0;
-			foreach (Player kOther in kWorld.dicPlayers.Values)
-			{
-				if (kOther.strNick.Length == 0)
-				{
-					continue;
-				}
-				iTotal++;
-				(int iOtherBest, int iOtherTime) = kOther.ImmortalBest();
-				if (kOther != kPlayer && (iOtherBest > iBest || (iOtherBest == iBest && (iOtherTime < iTime || (iOtherTime == iTime && kOther.lUid < kPlayer.lUid)))))
-				{
-					iAbove++;
-				}
-			}
-			return new JsonObject { ["idx"] = iBest, ["total"] = iTotal, ["ranking"] = iAbove + 1 };
+			List<Player> ltRanked = RankingHandlers.Ranked(kWorld, RankingHandlers.ImmortalRanking, iAttribute);
+			return new JsonObject { ["idx"] = iAttribute, ["total"] = ltRanked.Count, ["ranking"] = ltRanked.IndexOf(kPlayer) + 1 };
 		}
 	}
 }

@@ -149,7 +149,7 @@ namespace GameServer
 			PvPBattleHandlers.Record(kPlayer.ltMultiPvPAttacks, strKey, kRival, bWin, bWin ? iWinPoints : -iGain);
 			PvPBattleHandlers.Record(kRival.ltMultiPvPDefences, strKey, kPlayer, !bWin, bWin ? -iGain : iWinPoints);
 			kCall.kAck["gameover"] = 1;
-			kCall.kAck["ranking"] = PvPBattleHandlers.Ranking(kCall.kWorld, kPlayer, p => p.iMultiPvPPoints);
+			kCall.kAck["ranking"] = RankingHandlers.Ranked(kCall.kWorld, RankingHandlers.MultiPvPRanking).IndexOf(kPlayer) + 1;
 			kCall.kAck["points"] = kPlayer.iMultiPvPPoints;
 			kCall.kAck["gainPoints"] = bWin ? iWinPoints : -iGain;
 			kCall.kAck["retList"] = ltResults;

@@ -61,19 +61,22 @@ namespace GameServer
 			return kRun;
 		}
 
-		// The best floor over every temple, and the time it took.
-		public (int, int) ImmortalBest()
+		// The best floor of a temple's runs (of every temple's for 0), the time it took and its temple;
+		// temple 0 when none was run.
+		public (int, int, int) ImmortalBest(int iAttribute)
 		{
-			int iBest = 0, iTime = 0;
+			int iBest = 0, iTime = 0, iTemple = 0;
 			foreach (ImmortalRun kRun in dicImmortal.Values)
 			{
-				if (kRun.iMaxLvl > iBest || (kRun.iMaxLvl == iBest && kRun.iLapTime < iTime))
+				if ((iAttribute == 0 || kRun.iAttribute == iAttribute) && kRun.kJoinDate != default(DateTime)
+					&& (iTemple == 0 || kRun.iMaxLvl > iBest || (kRun.iMaxLvl == iBest && kRun.iLapTime < iTime)))
 				{
 					iBest = kRun.iMaxLvl;
 					iTime = kRun.iLapTime;
+					iTemple = kRun.iAttribute;
 				}
 			}
-			return (iBest, iTime);
+			return (iBest, iTime, iTemple);
 		}
 	}
 }

@@ -75,7 +75,7 @@ namespace GameServer
 			Record(kPlayer.ltPvPAttacks, strKey, kRival, bWin, bWin ? iWinPoints : -iGain);
 			Record(kRival.ltPvPDefences, strKey, kPlayer, !bWin, bWin ? -iGain : iWinPoints);
 			kCall.kAck["bWinner"] = bWin ? 1 : 0;
-			kCall.kAck["ranking"] = Ranking(kCall.kWorld, kPlayer, p => p.iPvPPoints);
+			kCall.kAck["ranking"] = RankingHandlers.Ranked(kCall.kWorld, RankingHandlers.PvPRanking).IndexOf(kPlayer) + 1;
 			kCall.kAck["points"] = kPlayer.iPvPPoints;
 			kCall.kAck["gainPoints"] = bWin ? iWinPoints : -iGain;
 			JsonObject kRewards = Shop.NewReward();
@@ -168,17 +168,6 @@ namespace GameServer
 			{
 				ltRecords.RemoveAt(RecordCount);
 			}
-		}
-
-		// One more than the players with more rating points.
-		public static int Ranking(World kWorld, Player kPlayer, Func<Player, int> fnPoints)
-		{
-			int iRank = 1;
-			foreach (Player kOther in kWorld.dicPlayers.Values)
-			{
-				iRank += fnPoints(kOther) > fnPoints(kPlayer) ? 1 : 0;
-			}
-			return iRank;
 		}
 	}
 }

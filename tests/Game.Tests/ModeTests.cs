@@ -212,6 +212,63 @@ public class ModeTests : IClassFixture<SocialServer>
 		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.IMMORTAL_TEMPLE_MAP_PANEL));
 	}
 
+	// A temple run by the server's messages, its first floor's mobs fallen, ended after iWait ms.
+	EFImmortalGameEnd.Ack TempleRun(string strKey, int iAttribute, int iWait)
+	{
+		string strStage = "\"stageIdx\":" + TableManager.GetStageInfoByDungeonIDStageOrder(1101L, iAttribute).StageID;
+		string strRun = "\"attribute\":" + iAttribute + ",\"gameKey\":" + System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFImmortalGameStart", strKey, strStage + ",\"team\":{\"slots\":[{\"charGrp\":101}]}"))["gameKey"];
+		string strDeaths = "";
+		foreach (System.Text.Json.Nodes.JsonNode kMon in System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFImmortalLinkStart", strKey, strRun))["link"]["mons"].AsArray())
+			strDeaths += (strDeaths.Length > 0 ? "," : "") + "\"" + kMon["idx"] + "," + kMon["gid"] + "\"";
+		System.Threading.Thread.Sleep(iWait);
+		return NJson.Decode<EFImmortalGameEnd.Ack>(kServer.Call("EFImmortalGameEnd", strKey, strRun + ",\"death\":[" + strDeaths + "]"));
+	}
+
+	// The temple ranking's rows shown, "place. nick".
+	static string TempleRows()
+	{
+		System.Collections.Generic.List<string> ltRows = new System.Collections.Generic.List<string>();
+		foreach (PVPUserListItem kRow in UnityHost.Find("UIRoot/ImmortalRankPanel(Clone)/rankGroup/rankScrollView/rankWrapContent").GetComponentsInChildren<PVPUserListItem>(true))
+			if (kRow.gameObject.activeInHierarchy)
+				ltRows.Add(kRow.rankFrontLabel.text + kRow.rankBackLabel.text + " " + kRow.topLabel.text);
+		ltRows.Sort();
+		return string.Join(", ", ltRows);
+	}
+
+	// Each temple's tab lists the players who ran it, the sooner first on the same floor, and the
+	// run's result gives the place its tab lists; the "All" tab's own row shows the best temple's run.
+	[Fact]
+	public void ImmortalTempleTabsListTheirTemplesRunsWithTheResultsPlace()
+	{
+		string strHermit = kServer.NewPlayer("Hermit").Item1, strNomad = kServer.NewPlayer("Nomad").Item1;
+		GameManager kGame = BattleMap(kServer, "Pilgrim");
+		Today(kGame);
+		int iFirst = 1;
+		while (!TableManager.IsDayOfWeekImmortal(iFirst, kGame.NetdataManager.GetWeekID()))
+			++iFirst;
+		int iSecond = iFirst + 1;
+		while (!TableManager.IsDayOfWeekImmortal(iSecond, kGame.NetdataManager.GetWeekID()))
+			++iSecond;
+		// The older Hermit and the player reach the first temple's floor 1, the player sooner; Nomad
+		// runs the second temple only.
+		TempleRun(strHermit, iFirst, 1100);
+		TempleRun(strNomad, iSecond, 0);
+		EFImmortalGameEnd.Ack kEnd = TempleRun(kGame.NetdataManager.GetSessionKey(), iFirst, 0);
+		kGame.NetworkManager.SetImmortalGameEndInfo(kEnd);
+		Assert.Equal(1, kEnd.ranking);
+
+		GameScreen.Click("ImmortalButton");
+		GameScreen.Click("ImmortalTempleMapPanel(Clone)/rankButton");
+		GameScreen.Until(() => TempleRows() == "1. Nomad, 2. Pilgrim, 3. Hermit" && GameObject.Find("myRankRoot/PVPUserListItem(Clone)") != null);
+		Assert.Equal("Floor 1[FFFFFF] / 00:00:00[-]", GameScreen.Text("myRankRoot/PVPUserListItem(Clone)/botLabel"));
+		// The tabs: All, Fire (3), Aqua (2), Earth (1), Wind (4).
+		int[] arrTabs = { 0, 3, 2, 1, 4 };
+		GameScreen.Click("ImmortalRankPanel(Clone)/TabGroup/" + arrTabs[iFirst]);
+		GameScreen.Until(() => TempleRows() == "1. Pilgrim, 2. Hermit");
+		GameScreen.Click("ImmortalRankPanel(Clone)/TabGroup/" + arrTabs[iSecond]);
+		GameScreen.Until(() => TempleRows() == "1. Nomad");
+	}
+
 	[Fact]
 	public void SpiritSanctumLaddersOtherPlayersWithTheFirstPositionToFight()
 	{
