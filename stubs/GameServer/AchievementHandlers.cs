@@ -1,6 +1,7 @@
 // Stands in for the game server: achievements. Each AchievementType row is worked on one
 // Achievement level at a time; taking a level's reward moves it to the next level.
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -8,9 +9,11 @@ namespace GameServer
 	public static class AchievementHandlers
 	{
 		// AchievementType Type: 3300 is the account level reached, 1400 counts the action named in
-		// Type_Condition1 (Player.Progress*).
+		// Type_Condition1 (Player.Progress*), but for Collection: the characters owned (the starting ones
+		// too) of the Char_List category in Type_Condition2.
 		const int LevelType = 3300;
 		const int CountType = 1400;
+		const string Collection = "Collection";
 
 		// Lines "idx,level,value".
 		public static void EFAchieveList(Call kCall)
@@ -33,7 +36,7 @@ namespace GameServer
 					continue;
 				}
 				Dictionary<string, string> dicLevel = LevelRow(kTables, iID, Level(kPlayer, iID));
-				if (dicLevel != null && Value(kPlayer, dicType) >= long.Parse(dicLevel["Value"]))
+				if (dicLevel != null && Value(kTables, kPlayer, dicType) >= long.Parse(dicLevel["Value"]))
 				{
 					kPlayer.GiveRewardRows(kCall.kWorld, int.Parse(dicLevel["RewardID"]), kReward);
 					kPlayer.dicAchievementLevels[iID] = Level(kPlayer, iID) + 1;
@@ -55,7 +58,7 @@ namespace GameServer
 			foreach (Dictionary<string, string> dicType in kCall.kWorld.kTables.Rows("Table_SubSystems", "AchievementType"))
 			{
 				int iID = int.Parse(dicType["ID"]);
-				ltLines.Add(iID + "," + Level(kCall.kPlayer, iID) + "," + Value(kCall.kPlayer, dicType));
+				ltLines.Add(iID + "," + Level(kCall.kPlayer, iID) + "," + Value(kCall.kWorld.kTables, kCall.kPlayer, dicType));
 			}
 			return ltLines;
 		}
@@ -72,12 +75,17 @@ namespace GameServer
 			return kTables.Rows("Table_SubSystems", "Achievement").Find(dicRow => dicRow["MstID"] == iID.ToString() && dicRow["Level"] == iLevel.ToString());
 		}
 
-		static long Value(Player kPlayer, Dictionary<string, string> dicType)
+		static long Value(Tables kTables, Player kPlayer, Dictionary<string, string> dicType)
 		{
 			long lValue = 0;
 			if (int.Parse(dicType["Type"]) == LevelType)
 			{
 				lValue = kPlayer.iLevel;
+			}
+			else if (dicType["Type_Condition1"] == Collection)
+			{
+				lValue = kPlayer.dicCharacters.Values.Count(c => TrainingHandlers.Num(c["grade"]) > 0
+					&& kTables.Find("Table_Character", "Char_List", "Evolution_Group_Index", c["charGrp"].ToString())["CharacterCategory"] == dicType["Type_Condition2"]);
 			}
 			else if (int.Parse(dicType["Type"]) == CountType)
 			{
