@@ -82,6 +82,22 @@ public class CharacterTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void RecruitedGuardiansEnterLeadsBackToTheListWhereItIsOwned()
+	{
+		GameManager kGame = Info(kServer, "Recruiter", "104");
+		GameScreen.Click("CharacterInfoTabCharacter(Clone)/button");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_GET_DIRECTION_PANEL) != null);
+		// Enter takes taps once the guardian's model has loaded and the panel's delay has passed.
+		UnityHost.RunFrame(2f);
+		GameScreen.Click("CharacterGetDirectionPanel(Clone)/enterButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_GET_DIRECTION_PANEL) == null);
+		GameScreen.Click("AssetPanel(Clone)/Anchor_TopLeft/A_Top1/BackButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_LIST_PANEL) != null && GameObject.Find("CharacterListParent/104/Name") != null);
+		Assert.Equal("4", GameScreen.Text("CharacterListPanel(Clone)/CharacterCount"));
+		Assert.Equal("Lv.1 Guardian[FFFFFF]+0[-]", GameScreen.Text("CharacterListParent/104/Name"));
+	}
+
+	[Fact]
 	public void EvolutionWithTooFewSoulStonesShowsItsMessage()
 	{
 		Info(kServer, "Short", "102");
