@@ -118,10 +118,17 @@ public class CharacterTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
-	public void CostumeBoughtForDiamondsIsWorn()
+	public void CostumeFromTheCostumeShopIsBoughtForDiamondsAndWorn()
 	{
-		GameManager kGame = Info(kServer, "Dresser", "101");
-		GameScreen.Click("CharacterInfoPanel(Clone)/Tabs/5");
+		GameManager kGame = Lobby(kServer, "Dresser");
+		UnityHost.LoadScene("Lobby_02");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null);
+		// The lobby's costume shop lists the costumes on sale; one opens its character's costume tab.
+		GameScreen.Click("RM_Grid/CostumeButton");
+		GameScreen.Until(() => GameObject.Find("costumeGrid/CostumeShopItem(Clone)") != null);
+		Assert.Equal("Crimson Knight", GameScreen.Text("costumeGrid/CostumeShopItem(Clone)/costumeName"));
+		GameScreen.Click("costumeGrid/CostumeShopItem(Clone)");
+		GameScreen.Until(() => GameObject.Find("1012/buyGroup/buyButton") != null);
 		Assert.Equal("30", GameScreen.Text("1012/buyGroup/buyButton/priceLabel"));
 		GameScreen.Click("1012/buyGroup/buyButton");
 		GameScreen.Until(() => GameObject.Find("buttonRoot/Common_CurrencyButton(Clone)") != null);
@@ -314,6 +321,8 @@ public class CharacterTests : IClassFixture<SocialServer>
 	{
 		GameManager kGame = Info(kServer, "Promoter", "103", kLobby => Given(kServer, kLobby, "[{\"key\":\"add_jewel\",\"value1\":\"32\",\"value2\":\"1\"}]"));
 		GameScreen.Click("CharacterInfoPanel(Clone)/Tabs/4");
+		// The emerald's main stat with its level's upgrade (ItemUpgradeValue).
+		Assert.Contains("HP: +220", GameScreen.Text("Common_JewelDesc(Clone)/LabelPanel/LTLabel"));
 		Assert.Equal("Promote", GameScreen.Text("CharacterInfoTabJewel(Clone)/ButtonGrid/ReforgeButton/EnterCurrencyGroup/EnterCurrency1/TitleLabel"));
 		GameScreen.Click("CharacterInfoTabJewel(Clone)/ButtonGrid/ReforgeButton");
 		Ok();

@@ -303,10 +303,16 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameScreen.Click("SanctumTicketShopPanel(Clone)/buyButton");
 		GameScreen.Until(() => Shown("energyCountLabel") == "1" && Shown("diaCountLabel") == "80");
 		Assert.Equal("+1", GameScreen.Text("SanctumTicketShopPanel(Clone)/buyEffGroup/buyEffCountLabel"));
+		Assert.Equal("", GameScreen.Text("energyGroup/energyMaxCountLabel"));
 		// One ticket may be held (FixC SPIRIT_SANCTUM_MAX_HAVE_COUNT).
 		GameScreen.Click("SanctumTicketShopPanel(Clone)/buyButton");
 		Assert.Equal("No more sanctum tickets fit (at most 1).", Message(kGame));
 		Assert.Equal(80, kGame.NetdataManager.GetAccDiamond());
+		// The slot's tip tells how tickets refill (Currency_Charge).
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		GameScreen.Click("SanctumTicketShopPanel(Clone)/closeButton");
+		Open(kGame, "energyGroup/energyInfoButton", UI_PANEL.ENERGY_TIP_PANEL);
+		Assert.StartsWith("\nOne ticket every 24 hours, up to 1.", GameScreen.Text("EnergyTipPanel(Clone)/descLabel"));
 	}
 
 	// The store's billing starts as the login starts it.
