@@ -65,7 +65,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 		Assert.Equal("Lv.5", GameScreen.Text("charInfoGroup/charInfoLevelLabel"));
 		Assert.Equal("EXP 0 / 600", GameScreen.Text("CharacterInfoTabCharacter(Clone)/expLabel"));
 		GameScreen.Click("CharacterInfoTabCharacter(Clone)/DetailButton");
-		Assert.Contains("ATK: [EAEAEA] 137", GameScreen.Text("CharacterInfoDetailPanel(Clone)/statLabel"));
+		Assert.Contains("Attack: [EAEAEA] 137", GameScreen.Text("CharacterInfoDetailPanel(Clone)/statLabel"));
 	}
 
 	[Fact]
@@ -110,7 +110,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 	{
 		GameManager kGame = Info(kServer, "Smith", "101");
 		GameScreen.Click("CharacterInfoPanel(Clone)/Tabs/1");
-		Assert.Equal("ATK: 6", GameScreen.Text("evolutionGroup/evoValueLabel"));
+		Assert.Equal("Attack: 6", GameScreen.Text("evolutionGroup/evoValueLabel"));
 		Assert.Equal("8 [FFFFFF]/ 1", GameScreen.Text("evoMaterialItemGrid/Common_Item(Clone)/MaterialCount"));
 		GameScreen.Click("evolutionGroup/evoButton");
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101).items.ContainsKey("1") && kGame.NetdataManager.GetCharacter(101).items["1"].grade == 2);
@@ -207,7 +207,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_ADVENCE_RESULT_PANEL) != null);
 		Assert.Equal("[00FF00]+1[-]", GameScreen.Text("etcInfoGroup/etcInfoAdvanceLabel"));
 		// The advance adds its bonus to each part's stat.
-		Assert.Equal("ATK : 139", GameScreen.Text("CharacterAdvenceResultPanel(Clone)/atkNowLabel"));
+		Assert.Equal("Attack : 139", GameScreen.Text("CharacterAdvenceResultPanel(Clone)/atkNowLabel"));
 		Assert.Equal("140", GameScreen.Text("CharacterAdvenceResultPanel(Clone)/atkNextLabel"));
 		GameScreen.Click("CharacterAdvenceResultPanel(Clone)/closeButton");
 		// The next grade needs steel, which the quick evolution makes from ore and leather.
@@ -292,7 +292,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.JEWEL_ADMIN_PANEL) != null);
 		Settle();
 		GameScreen.Click("JewelWarpcotent/Common_JewelSimple(Clone)");
-		Assert.Equal("DEF: +12[FFE400](+2)[-]", GameScreen.Text("ReforgeGroup/ValueLabel"));
+		Assert.Equal("Defence: +12[FFE400](+2)[-]", GameScreen.Text("ReforgeGroup/ValueLabel"));
 		GameScreen.Click("JewelAdminPanel(Clone)/ButtonGrid/ReforgeButton");
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacterJewelSlot(101, 1).level == 1);
 		Assert.Empty(kGame.NetdataManager.GetAccJewelList());
@@ -389,7 +389,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 		// The first row is the spirit being enchanted; the second, not yet chosen, melts into it.
 		Assert.False(GameScreen.Find("SpiritWarpcontent").transform.GetChild(1).Find("selectCheck").gameObject.activeSelf);
 		Assert.True(UICamera.Click(GameScreen.Find("SpiritWarpcontent").transform.GetChild(1).gameObject));
-		Assert.Equal("AVD: +14[FFE400](+2)[-]", GameScreen.Text("SpiritAdminPanel(Clone)/SpiritDescRoot/Common_SpiritDesc(Clone)/DescGroup/ReforgeGroup/ValueLabel"));
+		Assert.Equal("Dodge: +14[FFE400](+2)[-]", GameScreen.Text("SpiritAdminPanel(Clone)/SpiritDescRoot/Common_SpiritDesc(Clone)/DescGroup/ReforgeGroup/ValueLabel"));
 		GameScreen.Click("SpiritAdminPanel(Clone)/ButtonGrid/ReforgeButton");
 		GameScreen.Until(() => kGame.NetdataManager.GetAccSpiritList().Count == 1);
 		Assert.Equal(2, kGame.NetdataManager.GetAccSpiritList()[0].level);

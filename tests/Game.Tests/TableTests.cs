@@ -116,4 +116,32 @@ public class TableTests
 		Assert.Empty(ltUICodes.Distinct().Where(x => kUI.GetParseUICodeByCode(x) == null).ToArray());
 		Assert.Empty(ltMessageCodes.Distinct().Where(x => kMessage.GetMessageByCode(x) == null).ToArray());
 	}
+
+	[Fact]
+	public void ShippedUITableHoldsARowForEveryStatCodeTheScreensShow()
+	{
+		string strOut = SocialServer.NewFolder();
+		Assert.Equal(0, TableTool.Main(new[] { "build", Path.Combine(strRoot, "Data", "Tables"), strOut, "KOR" }));
+		Repository kRepository = new Repository();
+		foreach (string strTable in new[] { "Table_General", "Table_Item", "Table_Jewel", "Table_Spirit", "Table_Character" })
+			Assert.True(kRepository.LoadTableFromPath(strOut, strTable));
+		UI kUI = kRepository.GetSheetData(Repository.TableType.Table_General, "UI") as UI;
+
+		// Util.GetStatValueString passes its code to ParseUICode: the codes the sources give it (literals
+		// and Equipment.Property.Effect's), and those of the table columns the stat lists give it.
+		string strCode = string.Concat(new[] { "001_part", "002_WELVAVEX" }.SelectMany(x => Directory.GetFiles(Path.Combine(strRoot, x, "src"), "*.cs", SearchOption.AllDirectories)).Select(File.ReadAllText));
+		var ltStatCodes = Regex.Matches(strCode, @"GetStatValueString\(\s*(""(\w+)""|WELVAVEX\.Equipment\.Property\.Effect\.(\w+))").Select(x => x.Groups[2].Success ? x.Groups[2].Value : (string)typeof(WELVAVEX.Equipment.Property.Effect).GetField(x.Groups[3].Value).GetRawConstantValue()).ToList();
+		foreach ((string strTable, string strSheet, string strColumn) in new[] { ("Table_Item", "Equipment_Parts", "StatC"), ("Table_Jewel", "JewelStatus", "Main_Status"), ("Table_Jewel", "JewelStatus", "Ability"),
+			("Table_Spirit", "Spirit", "Main_Status"), ("Table_Spirit", "Spirit", "Sub_Status"), ("Table_Spirit", "SpiritAwakenAbility", "Awaken_Ability"), ("Table_Character", "CharacterCostume", "Costume_stat") })
+		{
+			SheetData kSheet = kRepository.GetTableData(strTable).GetSheetData(strSheet);
+			for (int i = 0; i < kSheet.GetDataUnitCount(); i++)
+			{
+				object kValue = kSheet.GetDataUnit(i).GetType().GetField(strColumn).GetValue(kSheet.GetDataUnit(i));
+				ltStatCodes.AddRange(kValue is System.Collections.Generic.Dictionary<string, float> dicStats ? dicStats.Keys : new[] { (string)kValue });
+			}
+		}
+		Assert.Contains("ATKSPD", ltStatCodes);
+		Assert.Empty(ltStatCodes.Distinct().Where(x => kUI.GetParseUICodeByCode(x) == null).ToArray());
+	}
 }
