@@ -335,7 +335,7 @@ public class TeamSet_AttributeGroup : MonoBehaviour
             // 2500 of 10000 gives "25%".
             hpLabel.text = ((int)((clanDungeonDetail.health / statInfo.GetBasicMaxHP()) * 100)).ToString() + "%";
             // The time shown is the server time minus the open date, at minute precision.
-            bossRaidTimeLabel.text = Util.ParseRemainTime(Singleton<GameManager>.instance.NetdataManager.GetServerTime() - clanDungeonDetail.openDate, Util.REMAINTIME_LIMIT.LIMIT_MINUTE) + " " + TableManager.ParseUICode("Guild_Dungeon_UI_5");
+            bossRaidTimeLabel.text = TextInterpretor.LDStringParser.Format(TableManager.ParseUICode("Guild_Dungeon_UI_5", false), Util.ParseRemainTime(Singleton<GameManager>.instance.NetdataManager.GetServerTime() - clanDungeonDetail.openDate, Util.REMAINTIME_LIMIT.LIMIT_MINUTE));
 
             hpValue.value = (clanDungeonDetail.health / statInfo.GetBasicMaxHP());
         }
