@@ -1168,7 +1168,7 @@ public class ResultPanel : BasePanel
 
 						if (isRetry)
 						{
-							Singleton<GameManager>.instance.PopupManager.ShowMessageByCode("Friend_Dungeon_Retry", new object[] { Singleton<GameManager>.instance.NetdataManager.GetGoodsPrice(ltSpendCurrencys.Find(x => x.Currency == (int)Currency.Money)).ToString() }, isEnterAction);
+							Singleton<GameManager>.instance.PopupManager.ShowMessageByCode("Friend_Dungeon_Retry", new object[] { Singleton<GameManager>.instance.NetdataManager.GetGoodsPrice(ltSpendCurrencys.Find(x => x.Currency == (int)Currency.C_GEM)).ToString() }, isEnterAction);
 						}
 						else
 						{

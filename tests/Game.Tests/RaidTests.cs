@@ -118,6 +118,29 @@ public class RaidTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void RuinsResultRetryAsksTheDiamondsItChargesAndStartsTheFight()
+	{
+		GameManager kGame = Finder("Retrier");
+		ToRuins(kGame);
+		Fight(kGame, 500);
+		// The fight's relic taken from the depot (RELIC_LIMIT 1), which the retry needs room in.
+		string strSession = kGame.NetdataManager.GetSessionKey();
+		kServer.Call("EFUpdateMyData", strSession, "\"uptDatas\":[{\"key\":\"set_account_asset\",\"value1\":25,\"value2\":0}]");
+		int iDiamonds = kGame.NetdataManager.GetAccDiamond();
+		GameScreen.Until(() => GameObject.Find("ResultPanel(Clone)/ButtonGrid/RetryButton") != null);
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/RetryButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.POPUP_PANEL) != null);
+		// Goods 3401, the retry's price: 10 diamonds.
+		Assert.Contains(" 10 ", GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel"));
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) == null);
+		Loaded(kGame, "stage_forest", UI_PANEL.BASE_GAME_PANEL);
+		Assert.Equal(iDiamonds - 10, kGame.NetdataManager.GetAccDiamond());
+		JsonNode kBoss = JsonNode.Parse(kServer.Call("EFFriendBossList", strSession))["iList"][0];
+		Assert.Equal(2, (int)kBoss["joins"][kGame.NetdataManager.GetAccountUID().ToString()]["num"]);
+	}
+
+	[Fact]
 	public void RelicOpenedInTheDepotGivesItsFind()
 	{
 		GameManager kGame = ModeTests.Lobby(kServer, "Keeper");
