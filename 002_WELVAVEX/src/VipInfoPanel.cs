@@ -335,8 +335,8 @@ public class VipInfoPanel : BasePanel
         bool prevButtonSetting = true;
         bool nextButtonSetting = true;
 
-        // Grade 1 is treated as the lowest grade, so there is no previous button.
-        if (grade == 1)     // vip1 라면
+        // Grade 1 and the table's VIP 0 below it have no previous button.
+        if (grade <= 1)     // vip1 라면
         {
             prevButtonSetting = false;
         }

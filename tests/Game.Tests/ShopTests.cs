@@ -182,6 +182,20 @@ public class ShopTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void VipInfoPrevStopsAtTheLowestGrade()
+	{
+		GameManager kGame = Lobby("Newcomer");
+		Open(kGame, "AssetPanel(Clone)/VIPRoot", UI_PANEL.VIP_INFO_PANEL);
+		Assert.Equal("VIP 0 box", GameScreen.Text("VipInfoPanel(Clone)/goodsNameLabel"));
+		Assert.False(GameScreen.Find("UIRoot/VipInfoPanel(Clone)/prevButton").activeSelf);
+		GameScreen.Click("VipInfoPanel(Clone)/nextButton");
+		GameScreen.Click("VipInfoPanel(Clone)/nextButton");
+		GameScreen.Click("VipInfoPanel(Clone)/prevButton");
+		Assert.Equal("VIP 1 box", GameScreen.Text("VipInfoPanel(Clone)/goodsNameLabel"));
+		Assert.False(GameScreen.Find("UIRoot/VipInfoPanel(Clone)/prevButton").activeSelf);
+	}
+
+	[Fact]
 	public void TheDailyFreeDiamondBoxOpensToACardThatShowsWhatItGave()
 	{
 		GameManager kGame = Lobby("Gambler");
