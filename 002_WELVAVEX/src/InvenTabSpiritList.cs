@@ -39,6 +39,7 @@ public class InvenTabSpiritList : InvenTabBase
 		base.Start();
 
 		UIEventListener.Get( ExtendButton ).onClick = ExtendButtonClicked;
+		EventListener.RegistEvent( ShowSpiritInfoPanel );
 
         Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.INVEN_PANEL).GetComponent<InvenPanel>().CheckTabNewObj();
 	}
@@ -46,6 +47,13 @@ public class InvenTabSpiritList : InvenTabBase
 	public override void OnDestroy()
 	{
 		base.OnDestroy();
+		EventListener.RemoveEvent( ShowSpiritInfoPanel );
+	}
+
+	// The spirits changed under the spirit info panel opened from this tab: the tab lists them anew.
+	void ShowSpiritInfoPanel()
+	{
+		UpdateList( true );
 	}
 	#endregion
 

@@ -292,6 +292,7 @@ public class SpiritBreakPanel : BasePanel
 		this.UseSpiritInfoGIDList.Clear();
 		
 		ShowSpiritBreakPanel();
+		EventListener.TriggerEvent("ShowSpiritInfoPanel");
 	}
 	
 	

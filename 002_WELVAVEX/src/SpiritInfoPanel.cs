@@ -81,6 +81,12 @@ public class SpiritInfoPanel : BasePanel
 
     void ShowSpiritInfoPanel()
     {
+        // The spirit shown was broken: the panel closes to the inventory.
+        if (selectSpiritInfo != null && Singleton<GameManager>.instance.NetdataManager.GetAccSpirit(selectSpiritInfo.gid) == null)
+        {
+            CloseClick();
+            return;
+        }
         UpdateSpiritDesc();
         UpdateSpiritList(true);
         UpdateBotButton();

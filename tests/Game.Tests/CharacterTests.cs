@@ -355,6 +355,9 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Click("SpiritBreakPanel(Clone)/ButtonGrid/BreakButton");
 		GameScreen.Until(() => kGame.NetdataManager.GetAccSpiritList().Count == 0);
 		Assert.Equal(1, kGame.NetdataManager.GetAccItemCountByItemID(2001));
+		// The broken spirit leaves its info panel, which closes, and the inventory's tab.
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SPIRIT_INFO_PANEL) == null);
+		Assert.Equal("0", GameScreen.Text("TabRoot2/2/CurStashCountLabel"));
 	}
 
 	// The inventory's spirit tab (as the lobby's inventory button opens it) and the info panel of
