@@ -1441,12 +1441,11 @@ public class ResultPanel : BasePanel
 		{
 			if ((int)Singleton<GameManager>.instance.GamedataManager.GetReplayFuncStyle() == (int)GameBase.ReplayFuncStyle.Style_ReplayFirst)
 			{
+				// As for the arena: the popped page's panel and relay value say where to return.
 				relayData = Singleton<GameManager>.instance.UIManager.pagePanelStack.Pop();
-				// Two entries are popped: the first supplies the relay value, the second supplies
-				// the panel.
 				reserveInfo = new object[] { 
 					"Lobby",
-					Singleton<GameManager>.instance.UIManager.pagePanelStack.Pop().panel,
+					relayData.panel,
 					GameLoadingPanel.LoadType.TYPE_LOBBY,
 					null,
 					relayData.relayValue

@@ -1,4 +1,5 @@
-// Stands in for the game server: another player's summary, for visits and profile popups.
+// Stands in for the game server: another player's summary, for visits, profile popups and the arena views (its
+// arena defence team under "2" and its three-team arena teams, as its rivals meet them).
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -20,6 +21,7 @@ namespace GameServer
 				ltCharacters.Add(kCharacter.DeepClone());
 			}
 			JsonObject kClan = (JsonObject)kAccount["joinClan"];
+			int iMultiPower;
 			kCall.kAck["summary"] = new JsonObject
 			{
 				["uid"] = kOther.lUid,
@@ -29,8 +31,8 @@ namespace GameServer
 				["delegatee"] = kOther.kDelegatee.DeepClone(),
 				["clan"] = new JsonObject { ["gid"] = kClan["gid"].DeepClone(), ["name"] = kClan["name"].DeepClone(), ["emblemIdx"] = 0 },
 				["characters"] = ltCharacters,
-				["team"] = new JsonObject { ["1"] = kAccount["team"].DeepClone() },
-				["multiPvPTeam"] = new JsonObject(),
+				["team"] = new JsonObject { ["1"] = kAccount["team"].DeepClone(), ["2"] = PvPHandlers.Team(kOther, kOther.kPvPTeam) },
+				["multiPvPTeam"] = PvPHandlers.MultiTeams(kOther, kCall.kWorld, out iMultiPower),
 			};
 		}
 	}

@@ -102,6 +102,19 @@ public class PvpTests : IClassFixture<SocialServer>
 		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
 	}
 
+	// The replay's Exit, with the first story quest done (the lobby opens on the main panel while it
+	// is under way), back in the lobby to the page under the records list the replay was started from.
+	void ReplayExit(GameManager kGame, UI_PANEL ePage)
+	{
+		kGame.NetdataManager.SetQuest(NJson.Decode<EFQuestReward.Ack>(kServer.Call("EFQuestReward", kGame.NetdataManager.GetSessionKey(), "\"idx\":1")).quest);
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ResultPanel(Clone)/ButtonGrid/ExitButton").activeInHierarchy);
+		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/ExitButton");
+		for (int i = 0; i < 400 && !(Application.loadedLevelName == "Lobby_02" && kGame.UIManager.GetPanel(ePage) != null); ++i)
+			UnityHost.RunFrame(0.25f);
+		Assert.Equal(ePage, kGame.UIManager.curPagePanel);
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.ASSET_PANEL));
+	}
+
 	[Fact]
 	public void ArenaBattlePlaysToItsResultAndItsRecordReplaysIt()
 	{
@@ -131,6 +144,8 @@ public class PvpTests : IClassFixture<SocialServer>
 		Assert.False(UnityHost.Find("UIRoot/ResultPanel(Clone)/PvPInfoGroup").activeSelf);
 		// Its statistics are the record's, kept with the battle.
 		Statistics();
+		GameScreen.Click("BattleStatsPanel(Clone)/CloseButton");
+		ReplayExit(kGame, UI_PANEL.PVP_BATTLE_LIST_PAENL);
 	}
 
 	[Fact]
@@ -187,6 +202,7 @@ public class PvpTests : IClassFixture<SocialServer>
 		Assert.Equal(2, kGame.GamedataManager.GetSelectMultiPVPTeamIndex());
 		Assert.Equal("Defeat", GameScreen.Text("ResultPanel(Clone)/FailTitleGroup/FailTitleLabel"));
 		Assert.True(UnityHost.Find("UIRoot/ResultPanel(Clone)/TeamResultGroup/2/FailGroup").activeSelf);
+		ReplayExit(kGame, UI_PANEL.MULTI_PVP_PANEL);
 	}
 
 	[Fact]
@@ -309,5 +325,36 @@ public class PvpTests : IClassFixture<SocialServer>
 		Asset kHonor = Win(kGame.NetdataManager.GetSessionKey()).rewards.assets.Find(a => a.currency == CURRENCY.HONOR_POINT);
 		Assert.StartsWith("+" + kHonor.count + " ", strMedals);
 		Assert.Equal(kHonor.count, NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", kGame.NetdataManager.GetSessionKey())).account.assets.Find(a => a.currency == CURRENCY.HONOR_POINT).count);
+	}
+
+	// A row of the arena's team power ranking opens the rival's arena view beside the player's own,
+	// which closes back to the ranking; a row of the three-team power ranking opens its three-team view,
+	// on the rival's first team, which the asset bar's back leaves for the ranking.
+	[Fact]
+	public void RankingRowsOpenTheRivalsArenaViewsThatCloseBackToTheRanking()
+	{
+		string strRival = kServer.NewPlayer("Paragon").Item1;
+		kServer.Call("EFUpdateMyData", strRival, "\"uptDatas\":[{\"key\":\"set_character_level\",\"value1\":101,\"value2\":30}]");
+		GameManager kGame = ModeTests.Lobby(kServer, "Onlooker");
+		kGame.UIManager.ShowPanel(UI_PANEL.RANKING_PANEL, new BaseUIRelayData(UI_PANEL.RANKING_PANEL, new object[] { "30", "11,0" }));
+		// The rival's row in the ranking on the screen (a ranking left for a page closes a moment later).
+		Func<GameObject> fnRival = () => Array.Find(kGame.UIManager.GetPanel(UI_PANEL.RANKING_PANEL).GetComponentsInChildren<PVPUserListItem>(), r => r.transform.parent.name == "rankWrapContent" && r.topLabel.text == "Paragon")?.button.gameObject;
+		GameScreen.Until(() => fnRival() != null);
+		Assert.True(UICamera.Click(fnRival()));
+		GameScreen.Until(() => GameScreen.Text("PVPViewPanel(Clone)/OtherGroup/teamStrength").Length > 0);
+		Assert.Equal("Onlooker", GameScreen.Text("PVPViewPanel(Clone)/MyGroup/nameLabel"));
+		Assert.Equal("Paragon", GameScreen.Text("PVPViewPanel(Clone)/OtherGroup/nameLabel"));
+		Assert.NotNull(GameObject.Find("PVPViewPanel(Clone)/OtherGroup/scrollView/grid/Common_Character(Clone)"));
+		GameScreen.Click("PVPViewPanel(Clone)/CloseButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RANKING_PANEL) != null);
+
+		Assert.True(UICamera.Click(kGame.UIManager.GetPanel(UI_PANEL.RANKING_PANEL).transform.Find("buttonGrid/18,0").gameObject));
+		GameScreen.Until(() => fnRival() != null);
+		Assert.True(UICamera.Click(fnRival()));
+		GameScreen.Until(() => GameScreen.Text("MultiPVPViewPanel(Clone)/CurrentTeamTitleLabel") == "Defence team 1");
+		Assert.Equal("Paragon", GameScreen.Text("MultiPVPViewPanel(Clone)/OtherGroup/nameLabel"));
+		Assert.NotNull(GameObject.Find("MultiPVPViewPanel(Clone)/OtherGroup/scrollView/grid/Common_Character(Clone)"));
+		Assert.True(UICamera.Click(kGame.UIManager.GetPanel(UI_PANEL.ASSET_PANEL).transform.Find("Anchor_TopLeft/A_Top1/BackButton").gameObject));
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RANKING_PANEL) != null);
 	}
 }
