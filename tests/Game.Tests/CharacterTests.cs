@@ -338,7 +338,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameManager kGame = Info(kServer, "Promoter", "103", kLobby => Given(kServer, kLobby, "[{\"key\":\"add_jewel\",\"value1\":\"32\",\"value2\":\"1\"}]"));
 		GameScreen.Click("CharacterInfoPanel(Clone)/Tabs/4");
 		// The emerald's main stat with its level's upgrade (ItemUpgradeValue).
-		Assert.Contains("HP: +220", GameScreen.Text("Common_JewelDesc(Clone)/LabelPanel/LTLabel"));
+		Assert.Contains("Health: +220", GameScreen.Text("Common_JewelDesc(Clone)/LabelPanel/LTLabel"));
 		Assert.Equal("Promote", GameScreen.Text("CharacterInfoTabJewel(Clone)/ButtonGrid/ReforgeButton/EnterCurrencyGroup/EnterCurrency1/TitleLabel"));
 		GameScreen.Click("CharacterInfoTabJewel(Clone)/ButtonGrid/ReforgeButton");
 		Ok();
