@@ -386,7 +386,7 @@ public class ModeTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => GameObject.Find("FriendBossMainRuinsListItem(Clone)") != null);
 		Assert.Equal("No ruins", GameScreen.Text("FriendBossMainRuinsListItem(Clone)/CloseStatusRoot/kCloseNameLabel"));
 		Assert.Equal("No ruins have been found.", GameScreen.Text("FriendBossMainPanel(Clone)/kStatusMessageLabel"));
-		Assert.Equal("0/1", GameScreen.Text("FriendBossMainPanel(Clone)/BottomGroup/DepotButton/CountLabel"));
+		Assert.Equal("0/5", GameScreen.Text("FriendBossMainPanel(Clone)/BottomGroup/DepotButton/CountLabel"));
 	}
 
 	[Fact]

@@ -113,7 +113,8 @@ public class RaidTests : IClassFixture<SocialServer>
 		Assert.Equal(1, kGame.NetdataManager.GetCurrency(25, 0));
 		JsonNode kBoss = JsonNode.Parse(kServer.Call("EFFriendBossList", kGame.NetdataManager.GetSessionKey()))["iList"][0];
 		Assert.Equal(50000 - 1200, (long)kBoss["health"]);
-		// The relic fills the depot (RELIC_LIMIT 1): the retry waits until it is opened.
+		// The depot filled to RELIC_LIMIT (5): the retry waits until relics are opened.
+		kServer.Call("EFUpdateMyData", kGame.NetdataManager.GetSessionKey(), "\"uptDatas\":[{\"key\":\"set_account_asset\",\"value1\":25,\"value2\":5}]");
 		Assert.Contains("Not_Enough_Friend_Box", kServer.Call("EFFriendBossStart", kGame.NetdataManager.GetSessionKey(), "\"uid\":" + kGame.NetdataManager.GetAccountUID() + ",\"stageIdx\":140101,\"retry\":1"));
 	}
 
@@ -123,9 +124,7 @@ public class RaidTests : IClassFixture<SocialServer>
 		GameManager kGame = Finder("Retrier");
 		ToRuins(kGame);
 		Fight(kGame, 500);
-		// The fight's relic taken from the depot (RELIC_LIMIT 1), which the retry needs room in.
 		string strSession = kGame.NetdataManager.GetSessionKey();
-		kServer.Call("EFUpdateMyData", strSession, "\"uptDatas\":[{\"key\":\"set_account_asset\",\"value1\":25,\"value2\":0}]");
 		int iDiamonds = kGame.NetdataManager.GetAccDiamond();
 		GameScreen.Until(() => GameObject.Find("ResultPanel(Clone)/ButtonGrid/RetryButton") != null);
 		GameScreen.Click("ResultPanel(Clone)/ButtonGrid/RetryButton");
@@ -144,21 +143,21 @@ public class RaidTests : IClassFixture<SocialServer>
 	public void RelicOpenedInTheDepotGivesItsFind()
 	{
 		GameManager kGame = ModeTests.Lobby(kServer, "Keeper");
-		// A relic from an earlier fight: the depot holds RELIC_LIMIT (1).
+		// A relic from an earlier fight.
 		kServer.Call("EFUpdateMyData", kGame.NetdataManager.GetSessionKey(), "\"uptDatas\":[{\"key\":\"set_account_asset\",\"value1\":25,\"value2\":1}]");
 		kGame.NetdataManager.SetCurrency(25, 1, 0);
 		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
 		GameScreen.Click("FriendBossButton");
 		GameScreen.Until(() => GameObject.Find("FriendBossMainRuinsListItem(Clone)") != null);
-		Assert.Equal("1/1", GameScreen.Text("FriendBossMainPanel(Clone)/BottomGroup/DepotButton/CountLabel"));
+		Assert.Equal("1/5", GameScreen.Text("FriendBossMainPanel(Clone)/BottomGroup/DepotButton/CountLabel"));
 		GameScreen.Click("FriendBossMainPanel(Clone)/BottomGroup/DepotButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.FRIENDBOSS_RUINS_PANEL) != null);
-		Assert.Equal("Relics 1/1", GameScreen.Text("RuinsDepotPanel(Clone)/TopGroup/kTopRuinsCountLabel"));
+		Assert.Equal("Relics 1/5", GameScreen.Text("RuinsDepotPanel(Clone)/TopGroup/kTopRuinsCountLabel"));
 		GameScreen.Click("Grid/FriendBossRuinsPackageListItem(Clone)/kBaseLayerGroup/OpenButton");
 		GameScreen.Until(() => GameObject.Find("FriendBossRuinsPackageListItem(Clone)/kResultLayerGroup") != null);
 		// FRIEND_DUNGEON_REWARD_DISPLAY's rewards: 500 gold, shown on the slot, and 10 diamonds.
 		Assert.Equal("500", GameScreen.Text("FriendBossRuinsPackageListItem(Clone)/Common_Item(Clone)/itemCountGroup/itemCountLabel"));
-		Assert.Equal("Relics 0/1", GameScreen.Text("RuinsDepotPanel(Clone)/TopGroup/kTopRuinsCountLabel"));
+		Assert.Equal("Relics 0/5", GameScreen.Text("RuinsDepotPanel(Clone)/TopGroup/kTopRuinsCountLabel"));
 		Assert.Equal(10500, kGame.NetdataManager.GetCurrency(1, 0));
 		Assert.Equal(110, kGame.NetdataManager.GetCurrency(2, 0));
 	}
