@@ -84,8 +84,8 @@ namespace GameServer
 			}
 			else if (dicType["Type_Condition1"] == Collection)
 			{
-				lValue = kPlayer.dicCharacters.Values.Count(c => TrainingHandlers.Num(c["grade"]) > 0
-					&& kTables.Find("Table_Character", "Char_List", "Evolution_Group_Index", c["charGrp"].ToString())["CharacterCategory"] == dicType["Type_Condition2"]);
+				lValue = kPlayer.dicCharacters.Keys.Count(iCharGrp => kPlayer.OwnedCharacter(iCharGrp) != null
+					&& kTables.Find("Table_Character", "Char_List", "Evolution_Group_Index", iCharGrp.ToString())["CharacterCategory"] == dicType["Type_Condition2"]);
 			}
 			else if (int.Parse(dicType["Type"]) == CountType)
 			{

@@ -16,12 +16,12 @@ namespace GameServer
 			}
 			JsonObject kAccount = kOther.AccountNode();
 			JsonArray ltCharacters = new JsonArray();
-			// The characters owned, not those held as soul stones only (grade 0).
-			foreach (JsonObject kCharacter in kOther.dicCharacters.Values)
+			// The characters owned, not those held as soul stones only.
+			foreach (int iCharGrp in kOther.dicCharacters.Keys)
 			{
-				if (TrainingHandlers.Num(kCharacter["grade"]) > 0)
+				if (kOther.OwnedCharacter(iCharGrp) != null)
 				{
-					ltCharacters.Add(kCharacter.DeepClone());
+					ltCharacters.Add(kOther.dicCharacters[iCharGrp].DeepClone());
 				}
 			}
 			JsonObject kClan = (JsonObject)kAccount["joinClan"];
