@@ -357,4 +357,20 @@ public class PvpTests : IClassFixture<SocialServer>
 		Assert.True(UICamera.Click(kGame.UIManager.GetPanel(UI_PANEL.ASSET_PANEL).transform.Find("Anchor_TopLeft/A_Top1/BackButton").gameObject));
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.RANKING_PANEL) != null);
 	}
+
+	// A won battle's stats, as its replay's result opens them, mark the hero the record leaves
+	// without health defeated and not the one still standing.
+	[Fact]
+	public void WonBattlesStatsMarkOnlyTheFallenDefeated()
+	{
+		GameManager kGame = ModeTests.Lobby(kServer, "Survivor");
+		EFReplayDataGet.Ack kReplay = NJson.Decode<EFReplayDataGet.Ack>("{\"flag\":1,\"info\":{\"atk\":{\"nick\":\"Survivor\"},\"def\":{\"nick\":\"Rival\"}},\"singleAck\":{\"bWinner\":1},"
+			+ "\"stats\":[{\"atk\":{\"101\":{\"charGrp\":101,\"level\":5,\"grade\":1,\"hp\":50,\"maxHp\":100},\"102\":{\"charGrp\":102,\"level\":1,\"grade\":1,\"hp\":0,\"maxHp\":100}}}]}");
+		kGame.NetdataManager.SetReplayData(kReplay);
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_STATS_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_STATS_PANEL, kReplay));
+		GameScreen.Until(() => GameObject.Find("BattleStatsPanel(Clone)/characterGrid/Common_Character(Clone)") != null);
+		Common_Character[] akHeroes = GameScreen.Find("BattleStatsPanel(Clone)/characterGrid").GetComponentsInChildren<Common_Character>();
+		Assert.Equal(new[] { false, true }, Array.ConvertAll(akHeroes, k => k.LabelGroupLabel.gameObject.activeInHierarchy));
+		Assert.Equal("Defeated", akHeroes[1].LabelGroupLabel.text);
+	}
 }
