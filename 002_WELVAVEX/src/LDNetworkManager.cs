@@ -1641,6 +1641,11 @@ public class LDNetworkManager : NetworkManager
         if (EndAck.accountExp != 0)
 			Singleton<GameManager>.instance.NetdataManager.SetAccTotalExp(EndAck.accountExp);
 		Singleton<GameManager>.instance.NetdataManager.SetTimeGenAsset((int)Define.Asset.STAMINA, EndAck.energy);
+		// A shop the end opened is offered by the result (ResultPanel.CheckOpenShop).
+		if (EndAck.hiddenShop == 1)
+			Singleton<GameManager>.instance.GamedataManager.SetIsHiddenShopOpen(true);
+		if (EndAck.darkShop == 1)
+			Singleton<GameManager>.instance.GamedataManager.SetIsDakShopOpen(true);
 
         if (EndAck.success == 1)
         {

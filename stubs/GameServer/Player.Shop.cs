@@ -24,6 +24,10 @@ namespace GameServer
 		public Dictionary<int, ShopList> dicShopLists = new Dictionary<int, ShopList>();
 		// Slots bought beyond the category's Sell_Count.
 		public Dictionary<int, int> dicShopSlots = new Dictionary<int, int>();
+		// Stages and tower floors won: every third stage opens the secret shop, every second floor
+		// the dark shop.
+		public int iStagesWon;
+		public int iFloorsWon;
 		// Purchases on kBoughtDay by shop category (tower entries by minus the stage), and by
 		// Goods.Account_Limit for good.
 		public Dictionary<long, int> dicBoughtToday = new Dictionary<long, int>();

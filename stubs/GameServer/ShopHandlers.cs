@@ -1,4 +1,5 @@
-// Stands in for the game server: the item shops (server goods lists, paid refresh, extra slots),
+// Stands in for the game server: the item shops (server goods lists, paid refresh, extra slots; the
+// secret and the dark shop sell while a win opened them, see StageHandlers and TowerBattleHandlers),
 // purchases of table goods (energy, tickets, lucky boxes), gold charge and the ticket purchases
 // of the dungeons. Prices, allowances and what is given come from the Shop, VIP and Item tables; a
 // purchase the player cannot pay is refused.
@@ -22,6 +23,10 @@ namespace GameServer
 			{ 58, new[] { "TeamPvP_Shop_Renew", "TeamPvP_Shop_Rate" } },
 		};
 
+		// The secret and the dark shop: open only once a stage or tower win opened them (Open).
+		public const int SecretShop = 15;
+		public const int DarkShop = 29;
+
 		const string NotEnough = "Not_Enough_Capital";
 		const string NoneLeft = "Not_Available_Anymore";
 		const string LowVip = "Low_VIP_Action";
@@ -44,6 +49,11 @@ namespace GameServer
 			kPlayer.dicShopLists.TryGetValue(iCategory, out kList);
 			if (kList == null || kList.kEndDate <= DateTime.Now)
 			{
+				if (iCategory == SecretShop || iCategory == DarkShop)
+				{
+					kCall.Fail(NoneLeft);
+					return;
+				}
 				kList = new ShopList { iCategory = iCategory, iGeneration = kList == null ? 0 : kList.iGeneration + 1 };
 				FillList(kTables, kPlayer, kList);
 				kPlayer.dicShopLists[iCategory] = kList;
@@ -73,6 +83,21 @@ namespace GameServer
 			kCall.kAck["endDate"] = kList.kEndDate.ToString(Wire.TimeFormat);
 			kCall.kAck["goodsList"] = GoodsNodes(kList);
 			kCall.kAck["vip"] = kPlayer.VipNode(kCall.kWorld.kTables);
+		}
+
+		// Opens the secret or the dark shop, when closed, with a new list until midnight: 1 when it
+		// opened, 0 when it was open.
+		public static int Open(Call kCall, int iCategory)
+		{
+			ShopList kList;
+			if (kCall.kPlayer.dicShopLists.TryGetValue(iCategory, out kList) && kList.kEndDate > DateTime.Now)
+			{
+				return 0;
+			}
+			kList = new ShopList { iCategory = iCategory, iGeneration = kList == null ? 0 : kList.iGeneration + 1 };
+			FillList(kCall.kWorld.kTables, kCall.kPlayer, kList);
+			kCall.kPlayer.dicShopLists[iCategory] = kList;
+			return 1;
 		}
 
 		// Opens the next slot of the category: the Goods row of category 26 whose Kind is the

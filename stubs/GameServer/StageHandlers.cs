@@ -1,8 +1,9 @@
 // Stands in for the game server: adventure stage battles. A start spends the stage's energy and sends
 // its monsters (LinkInfo rows) with their gids; an end is a clear when every one of them died, its stars
-// are three less one for each fallen fighter, and a clear gives the stage's StageItem rewards and exp;
-// a sweep (of these stages or of another mode's) repeats the rewards of a three-star stage for the
-// stage's skip tickets and energy each; the clear decks are the teams of friends who cleared the stage.
+// are three less one for each fallen fighter, and a clear gives the stage's StageItem rewards and exp
+// (every third clear opens the secret shop); a sweep (of these stages or of another mode's) repeats the
+// rewards of a three-star stage for the stage's skip tickets and energy each; the clear decks are the
+// teams of friends who cleared the stage.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -63,6 +64,7 @@ namespace GameServer
 			kCall.kAck["success"] = bClear ? 1 : 0;
 			kCall.kAck["stars"] = iStars;
 			kCall.kAck["friendStage"] = bClear ? FriendBossHandlers.Find(kCall) : 0;
+			kCall.kAck["hiddenShop"] = bClear && ++kPlayer.iStagesWon % 3 == 0 ? ShopHandlers.Open(kCall, ShopHandlers.SecretShop) : 0;
 			kCall.kAck["accountExp"] = kPlayer.lExp;
 			kCall.kAck["energy"] = EnergyNode(kPlayer);
 			kCall.kAck["rewards"] = kReward;

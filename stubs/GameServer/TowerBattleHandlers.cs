@@ -2,8 +2,8 @@
 // towers up to one past the tower's last clear (the first floor before any), while the floor's entries
 // (its StageInfo Count, counted again from none after each entry bought) are not used up; it spends
 // the floor's energy and sends its monsters. An end is a clear when every monster died: it uses one
-// entry, raises the tower's clear, keeps the best stars and gives the floor's StageItem rewards. A
-// three-star floor is swept as a stage is, within its entries left.
+// entry, raises the tower's clear, keeps the best stars and gives the floor's StageItem rewards (every
+// second clear opens the dark shop). A three-star floor is swept as a stage is, within its entries left.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -87,6 +87,7 @@ namespace GameServer
 				kTower.lClearIdx = Math.Max(kTower.lClearIdx, lStage);
 			}
 			Battle.End(kCall, dicStage, iStars);
+			kCall.kAck["darkShop"] = iStars > 0 && ++kPlayer.iFloorsWon % 2 == 0 ? ShopHandlers.Open(kCall, ShopHandlers.DarkShop) : 0;
 			kFloor.iCharge = kPlayer.BoughtToday(-lStage);
 			kCall.kAck["count"] = kFloor.iCount;
 			kCall.kAck["charge"] = kFloor.iCharge;

@@ -571,4 +571,73 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal("Well fought! From now on you may retry a stage or leave the battle when you like.", GameScreen.Text("TutorialPanel(Clone)/DescGroup/DescLabel"));
 		GameScreen.Until(() => kGame.NetdataManager.GetGuide().step == 4);
 	}
+
+	// The shop a result offers, accepted: the lobby's shop opens on its tab with its goods.
+	static void Accepted(GameManager kGame, string strMessage, int iGroup)
+	{
+		Assert.Equal(strMessage, Message(kGame));
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		for (int i = 0; i < 1000 && UnityHost.Find("UIRoot/ShopPanel(Clone)/scrollView/grid/Common_ShopItem(Clone)") == null; ++i)
+			UnityHost.RunFrame(0.1f);
+		Assert.True(GameScreen.Find("ShopPanel(Clone)/tapGrid/" + iGroup).activeSelf);
+		Open(kGame, "grid/Common_ShopItem(Clone)", UI_PANEL.SHOP_POPUP_PANEL);
+	}
+
+	// Every third stage won opens the secret shop, every second tower floor won the dark shop.
+	[Fact]
+	public void TheSecretShopOpensFromTheStagesAndTheDarkShopFromTheTowerAndSellTheirGoods()
+	{
+		GameManager kGame = ModeTests.BattleMap(kServer, "Wanderer");
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		DungeonModeTests.Clear(kServer, strKey, "EFDungeonGame", 10101);
+		DungeonModeTests.Clear(kServer, strKey, "EFDungeonGame", 10101);
+		DungeonModeTests.Clear(kServer, strKey, "EFTowerGame", 101101);
+		kServer.Call("EFTowerEnterBuy", strKey, "\"stageIdx\":101101");
+		ModeTests.Today(kGame);
+		GameScreen.Click("AdventureButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_PANEL) != null);
+		WonFrom(kGame, "StagePanel(Clone)/Anchor_MidCenter/StageRoot/1/StageButtonRoot/10101");
+		Accepted(kGame, "A secret shop has appeared! Visit it now?", 10);
+		long lGold = kGame.NetdataManager.GetAccGold();
+		GameScreen.Click("ShopPopupPanel(Clone)/shopItemPopupObj/buyButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccGold() == lGold - 500);
+
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_MAP_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_MAP_PANEL, 0));
+		GameScreen.Click("HeroesTowerButton");
+		GameScreen.Click("HeroesTowerMapPanel(Clone)/Towers/1");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.HEROES_TOWER_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+		WonFrom(kGame, "WrapContent/2/LeftStage");
+		Accepted(kGame, "A dark shop has appeared! Visit it now?", 24);
+		long lDiamonds = kGame.NetdataManager.GetAccDiamond();
+		GameScreen.Click("ShopPopupPanel(Clone)/shopItemPopupObj/buyButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetAccDiamond() == lDiamonds - 30);
+		// The second goods without the diamonds.
+		Cheat(kGame, "set_account_asset", CURRENCY.DIAMOND, 0);
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ShopPopupPanel(Clone)") == null);
+		UICamera.Click(GameScreen.Find("ShopPanel(Clone)/scrollView/grid").transform.GetChild(1).gameObject);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SHOP_POPUP_PANEL) != null);
+		GameScreen.Click("ShopPopupPanel(Clone)/shopItemPopupObj/buyButton");
+		Assert.Equal("Not enough Diamonds. Get more Diamonds in the shop?", Message(kGame));
+	}
+
+	[Fact]
+	public void TeamArenaShopGoodsAreBoughtWithTheTeamArenasPoints()
+	{
+		GameManager kGame = Lobby("Tactician");
+		GameScreen.Click("RM_Grid/ShopButton");
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ShopPanel(Clone)/tapGrid/53") != null);
+		GameScreen.Click("ShopPanel(Clone)/tapGrid/53");
+		// The tab's two goods, three upgrade stones each for 20 points.
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ShopPanel(Clone)/scrollView/grid").transform.childCount == 2);
+		Open(kGame, "grid/Common_ShopItem(Clone)", UI_PANEL.SHOP_POPUP_PANEL);
+		GameScreen.Click("ShopPopupPanel(Clone)/shopItemPopupObj/buyButton");
+		Assert.Equal("Not enough Team Arena Points.", Message(kGame));
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		GameScreen.Until(() => UnityHost.Find("UIRoot/ShopPopupPanel(Clone)") == null);
+		Cheat(kGame, "set_account_asset", CURRENCY.VICTORY_POINT, 50);
+		Open(kGame, "grid/Common_ShopItem(Clone)", UI_PANEL.SHOP_POPUP_PANEL);
+		GameScreen.Click("ShopPopupPanel(Clone)/shopItemPopupObj/buyButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetCurrency(CURRENCY.VICTORY_POINT) == 30);
+	}
 }

@@ -965,6 +965,11 @@ namespace WELVAVEX
             public GameReward rewards = new GameReward();
             public GameReward first = new GameReward();
             public List<Character> characters = new List<Character>();
+            /// <summary>
+            /// 1 when this end opened the secret (hidden) shop or the dark shop.
+            /// </summary>
+            public int hiddenShop;
+            public int darkShop;
 
             public class Character
             {
