@@ -4,9 +4,10 @@
 // round's end is won when every one of the rival's fighters of that round died; the battle is over
 // once a side has won two rounds (a round not played counts -1) or one gives up (a draw request:
 // that round lost). The winner of two rounds takes from the loser the rating points that the list
-// promises (Util.GetTeamPVPRatingPoint's rule on the TEAMPVP settings), both keep a record, the end
-// answer carries each round's stats, and the replay of its rounds with their stats is kept under the
-// records' key.
+// promises (Util.GetTeamPVPRatingPoint's rule on the TEAMPVP settings) and the attacker, when it wins,
+// the victory points of the rival's place in the list (TEAMPVP_ATTACK_WIN_HONOR_SLOT1 to 4), the team
+// arena shop's currency; both keep a record, the end answer carries each round's stats, and the
+// replay of its rounds with their stats is kept under the records' key.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -19,6 +20,7 @@ namespace GameServer
 		const int MultiPvpTicket = 31;
 		const int EntryCategory = 59;
 		const int Rounds = 3;
+		const int VictoryPoint = 32;
 
 		public static void EFMultiPvPGameStart(Call kCall)
 		{
@@ -153,7 +155,13 @@ namespace GameServer
 			kCall.kAck["points"] = kPlayer.iMultiPvPPoints;
 			kCall.kAck["gainPoints"] = bWin ? iWinPoints : -iGain;
 			kCall.kAck["retList"] = ltResults;
-			kCall.kAck["rewards"] = Shop.NewReward();
+			JsonObject kRewards = Shop.NewReward();
+			int iSlot = kPlayer.ltMultiPvPRivals.IndexOf(kRival.lUid) + 1;
+			if (bWin && iSlot > 0)
+			{
+				Shop.Grant(kPlayer, kRewards, VictoryPoint, 0, (int)SocialTables.FixC(kCall.kWorld, "TEAMPVP_ATTACK_WIN_HONOR_SLOT" + iSlot));
+			}
+			kCall.kAck["rewards"] = kRewards;
 			ReplayHandlers.SideStats(kCall.kAck, kPlayer.ltMultiPvPStats, "atk", true);
 			kCall.kWorld.KeepReplay(strKey, kPlayer, kRival, kPlayer.iMultiPvPPoints, kRival.iMultiPvPPoints, kPlayer.kPvPRandom,
 				kPlayer.ltMultiPvPRounds, kPlayer.ltMultiPvPStats, strAckField, kCall.kAck);

@@ -299,6 +299,7 @@ public class PvpTests : IClassFixture<SocialServer>
 			kEnd = System.Text.Json.Nodes.JsonNode.Parse(kServer.Call("EFMultiPvPGameLinkEnd", strKey, "\"gameKey\":" + kStart["gameKey"] + ",\"death\":[" + Deaths(kEnd) + "]"));
 		Assert.Equal(1, (int)kEnd["gameover"]);
 		Assert.Equal(strPromise, "+" + kEnd["gainPoints"] + TableManager.ParseUICode("PVP_UI_26", true));
+		Assert.Contains(kEnd["rewards"]["assets"].AsArray(), a => (int)a["currency"] == CURRENCY.VICTORY_POINT && (int)a["count"] == Util.GetPVPVictoryPoint(1));
 	}
 
 	[Fact]
