@@ -1,7 +1,9 @@
 // Stand-in for NGUI's UICamera: the input side of the UI. The touch state that handlers read is
 // kept here, and Click delivers a tap to an object (press, release, then the click unless a
 // press handler cancelled it) when the object can take input: its layer is in an event mask of
-// the UI cameras, and it is not a disabled button or behind a disabled collider.
+// the UI cameras, and it is not a disabled button or behind a disabled collider. Drag moves the
+// touch between press and release (no click then). A touch at a screen point meets no widget
+// (widgets have no place on the screen here) and goes to fallThrough.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -41,6 +43,9 @@ public class UICamera : MonoBehaviour
 	static readonly MouseOrTouch sTouch = new MouseOrTouch();
 
 	public int eventReceiverMask = -1;
+
+	// The object that gets the touches no widget takes.
+	public static GameObject fallThrough;
 
 	// The camera of the first UI camera object.
 	public static Camera currentCamera
@@ -110,16 +115,49 @@ public class UICamera : MonoBehaviour
 	// A tap on go, as the touch screen delivers it; false when go cannot take input.
 	public static bool Click(GameObject go)
 	{
+		return Drag(go, Vector2.zero);
+	}
+
+	// A press on go, a drag by delta (none: a tap) and the release; false when go cannot take input.
+	public static bool Drag(GameObject go, Vector2 delta)
+	{
 		if (go == null || !go.activeInHierarchy || !TakesInput(go))
 		{
 			return false;
 		}
+		Touch(go, Vector2.zero, delta);
+		return true;
+	}
+
+	// A touch at a screen point, dragged by delta; false when nothing takes it.
+	public static bool Touch(Vector2 pos, Vector2 delta)
+	{
+		if (fallThrough == null)
+		{
+			return false;
+		}
+		Touch(fallThrough, pos, delta);
+		return true;
+	}
+
+	static void Touch(GameObject go, Vector2 pos, Vector2 delta)
+	{
 		currentTouch = new MouseOrTouch();
 		currentTouchID = 0;
+		currentTouch.pos = pos;
 		currentTouch.pressed = go;
-		Process(true, true);
+		Process(true, false);
+		if (delta != Vector2.zero)
+		{
+			currentTouch.clickNotification = ClickNotification.None;
+			currentTouch.delta = currentTouch.totalDelta = delta;
+			currentTouch.pos += delta;
+			go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+			currentTouch.delta = Vector2.zero;
+			go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+		}
+		Process(false, true);
 		currentTouch.current = null;
-		return true;
 	}
 
 	static bool TakesInput(GameObject go)

@@ -3,7 +3,9 @@
 //   frames N          runs N frames
 //   ui                the active objects under the UI roots, with label texts, sprite names and input values
 //   click PATH        a tap on the object at PATH (a path from a root, or its end; PATH#N: the N-th such object), else
-//                     on the OnGUI button labelled PATH
+//                     on the OnGUI button labelled PATH; an object under no UI root is tapped where the main camera
+//                     sees it
+//   drag PATH DX DY   a drag by DX, DY pixels on the object at PATH, tapped as click does
 //   type PATH TEXT    sets the input at PATH to TEXT and submits it
 //   quit
 // Arguments: [command file] [--data DIR] [--scene NAME]; without --data the persistent data folder is a new temporary
@@ -103,7 +105,17 @@ public static class Program
 				else if (goClick == null)
 					output.WriteLine("no object at " + strArgument);
 				else
-					output.WriteLine((UICamera.Click(goClick) ? "clicked " : "takes no input: ") + strArgument);
+					output.WriteLine((Touch(goClick, Vector2.zero) ? "clicked " : "takes no input: ") + strArgument);
+				break;
+			case "drag":
+				string[] astrDrag = strArgument.Split(' ');
+				float fX, fY;
+				GameObject goDrag = astrDrag.Length < 3 ? null : Find(string.Join(" ", astrDrag, 0, astrDrag.Length - 2));
+				if (goDrag == null || !float.TryParse(astrDrag[astrDrag.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture, out fX)
+					|| !float.TryParse(astrDrag[astrDrag.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out fY))
+					output.WriteLine("no object to drag: " + strArgument);
+				else
+					output.WriteLine((Touch(goDrag, new Vector2(fX, fY)) ? "dragged " : "takes no input: ") + strArgument);
 				break;
 			case "type":
 				string[] astrParts = strArgument.Split(new char[] { ' ' }, 2);
@@ -122,10 +134,23 @@ public static class Program
 				UnityHost.Quit();
 				return false;
 			default:
-				output.WriteLine("unknown command " + astrWords[0] + " (frames N, ui, click PATH, type PATH TEXT, quit)");
+				output.WriteLine("unknown command " + astrWords[0] + " (frames N, ui, click PATH, drag PATH DX DY, type PATH TEXT, quit)");
 				break;
 		}
 		return true;
+	}
+
+	// A touch on go dragged by vDelta: on a widget under a UI root, else at the screen point where the main camera sees
+	// it (its collider's centre), if that is on the screen.
+	static bool Touch(GameObject go, Vector2 vDelta)
+	{
+		if (NGUITools.FindInParents<UIRoot>(go) != null)
+			return UICamera.Drag(go, vDelta);
+		Camera kCamera = Camera.main;
+		Collider kCollider = go.GetComponent<Collider>();
+		Vector3 vScreen = kCamera == null ? Vector3.zero : kCamera.WorldToScreenPoint(kCollider != null ? kCollider.bounds.center : go.transform.position);
+		bool bOnScreen = vScreen.z > 0f && vScreen.x >= 0f && vScreen.x <= Screen.width && vScreen.y >= 0f && vScreen.y <= Screen.height;
+		return bOnScreen && UICamera.Touch(new Vector2(vScreen.x, vScreen.y), vDelta);
 	}
 
 	// The object at a path from a root, else an active object whose path ends with it: the first, or the N-th for a

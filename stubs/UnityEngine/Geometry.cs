@@ -88,6 +88,9 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
+		public Collider collider;
+		public Vector3 point;
+		public float distance;
 	}
 
 	public struct Plane

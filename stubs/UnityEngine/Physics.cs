@@ -1,7 +1,46 @@
 // Stands in for the Unity engine: colliders, rigid bodies, joints, navigation and particles. Nothing is simulated;
-// the values are kept.
+// the values are kept. A ray cast meets the colliders by their bounds.
 namespace UnityEngine
 {
+	public static class Physics
+	{
+		// The nearest enabled collider of an active object that the ray meets.
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+		{
+			hitInfo = new RaycastHit();
+			foreach (Object o in Engine.FindObjectsOfType(typeof(Collider)))
+			{
+				Collider c = (Collider)o;
+				float fEnter;
+				if (c.enabled && Enter(c.bounds, ray, out fEnter) && (hitInfo.collider == null || fEnter < hitInfo.distance))
+					hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(fEnter), distance = fEnter };
+			}
+			return hitInfo.collider != null;
+		}
+
+		// The distance along the ray to where it enters the box, through the three pairs of its faces.
+		static bool Enter(Bounds b, Ray ray, out float fEnter)
+		{
+			float[] afOrigin = { ray.origin.x, ray.origin.y, ray.origin.z }, afDirection = { ray.direction.x, ray.direction.y, ray.direction.z };
+			float[] afMin = { b.min.x, b.min.y, b.min.z }, afMax = { b.max.x, b.max.y, b.max.z };
+			float fNear = 0f, fFar = float.MaxValue;
+			for (int i = 0; i < 3; ++i)
+			{
+				if (System.Math.Abs(afDirection[i]) < 1e-6f)
+				{
+					if (afOrigin[i] < afMin[i] || afOrigin[i] > afMax[i])
+						fFar = -1f;
+					continue;
+				}
+				float f1 = (afMin[i] - afOrigin[i]) / afDirection[i], f2 = (afMax[i] - afOrigin[i]) / afDirection[i];
+				fNear = System.Math.Max(fNear, System.Math.Min(f1, f2));
+				fFar = System.Math.Min(fFar, System.Math.Max(f1, f2));
+			}
+			fEnter = fNear;
+			return fNear <= fFar;
+		}
+	}
+
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;

@@ -1,5 +1,5 @@
 // Stands in for the Unity engine: cameras, renderers, materials, textures and the other drawing types. Nothing is
-// drawn; they keep the values they are given.
+// drawn; they keep the values they are given, and a camera turns screen points into rays and world points back.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -43,9 +43,20 @@ namespace UnityEngine
 		{
 		}
 
+		// A perspective camera looking down its forward axis; fieldOfView is the vertical angle of the screen.
 		public Ray ScreenPointToRay(Vector3 position)
 		{
-			return new Ray(transform.position, transform.forward);
+			float fTan = (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			Vector3 v = new Vector3((2f * position.x / Screen.width - 1f) * fTan * Screen.width / Screen.height, (2f * position.y / Screen.height - 1f) * fTan, 1f);
+			return new Ray(transform.position, transform.TransformDirection(v));
+		}
+
+		// The screen point in pixels, z the distance in front of the camera.
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			float fTan = (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			Vector3 v = transform.InverseTransformPoint(position);
+			return new Vector3((v.x / (v.z * fTan * Screen.width / Screen.height) + 1f) * Screen.width * 0.5f, (v.y / (v.z * fTan) + 1f) * Screen.height * 0.5f, v.z);
 		}
 
 		public Vector3 WorldToViewportPoint(Vector3 position)

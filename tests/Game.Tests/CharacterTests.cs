@@ -156,6 +156,28 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101).costume.id == 1011);
 	}
 
+	// A lobby hero tapped where the camera sees it is focused, its card showing; a drag turns it; the ground
+	// tapped goes back.
+	[Fact]
+	public void LobbyHeroTappedIsFocusedTurnedByADragAndLeftOnTheGround()
+	{
+		GameManager kGame = Lobby(kServer, "Focuser");
+		UnityHost.LoadScene("Lobby_02");
+		GameScreen.Until(() => GameObject.Find("characterGroupFront/3/Common_3dCharacter(Clone)") != null);
+		System.IO.StringWriter kOutput = new System.IO.StringWriter();
+		Program.Execute("click MainGroupObj/Positions/1", kOutput);
+		GameScreen.Until(() => GameObject.Find("MainFocusPlayerInfo(Clone)") != null);
+		Assert.Equal("Young Knight", GameScreen.Text("MainFocusPlayerInfo(Clone)/NameLabel"));
+		Assert.Equal("Lv.5", GameScreen.Text("MainFocusPlayerInfo(Clone)/LevelLabel"));
+		Assert.Equal("Team power: 350", GameScreen.Text("MainFocusPlayerInfo(Clone)/BattlePointLabel"));
+		Transform tModel = GameScreen.Find("MainGroupObj/Positions/1").GetComponentInChildren<LDPawn>().transform;
+		float fYaw = tModel.localEulerAngles.y;
+		Program.Execute("drag MainGroupObj/Positions/1 30 0", kOutput);
+		Assert.Equal((fYaw + 330f) % 360f, tModel.localEulerAngles.y, 2);
+		Program.Execute("click MainGroupObj/Terrain", kOutput);
+		GameScreen.Until(() => GameObject.Find("MainFocusPlayerInfo(Clone)") == null);
+	}
+
 	// A post written on the character's board (the test server's guest-book port).
 	static void Post(SocialServer kServer, string strNick, string strCharGrp, string strText)
 	{

@@ -220,6 +220,30 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal(0, kGame.NetdataManager.GetAccDiamond());
 	}
 
+	// A drag on the lucky box turns it from the diamond box to the gold box, whose free draw goes through; without
+	// the gold its paid draw is refused for the gold offers.
+	[Fact]
+	public void LuckyBoxDraggedToTheGoldBoxDrawsThereAndNotWithoutTheGold()
+	{
+		GameManager kGame = Lobby("Turner");
+		Open(kGame, "RM_Grid/LuckyShopButton", UI_PANEL.LUCKY_BOX_PANEL);
+		Assert.Equal("Free Diamond Box", GameScreen.Text("LuckyBoxPanel(Clone)/TitleLabel"));
+		Assert.True(Program.Execute("drag LuckyBoxPanel(Clone)/MidBackObject -1 0", new System.IO.StringWriter()));
+		Assert.Equal("Free Gold Box", GameScreen.Text("LuckyBoxPanel(Clone)/TitleLabel"));
+		GameScreen.Click("LuckyBoxPanel(Clone)/FreeButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.LUCKY_BOX_RESULT_PANEL) != null
+			&& kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) == null);
+		GameScreen.Click("ResultRoot/LuckyBoxResultItem(Clone)");
+		GameScreen.Until(() => GameObject.Find("ResultItemRoot/Common_Item(Clone)") != null);
+		GameScreen.Click("LuckyBoxResultPanel(Clone)/BackButton");
+		Assert.Equal("Gold Box", GameScreen.Text("LuckyBoxPanel(Clone)/TitleLabel"));
+		Cheat(kGame, "set_account_asset", CURRENCY.GOLD, 500);
+		GameScreen.Click("LuckyBoxPanel(Clone)/BuyButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.INDUCTION_PAYMENT_PANEL) != null);
+		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.LUCKY_BOX_RESULT_PANEL));
+		Assert.Equal(500, kGame.NetdataManager.GetAccGold());
+	}
+
 	// The weekly gacha's slots marked received (a panel closed before may still be about).
 	static int Received(GameManager kGame)
 	{
