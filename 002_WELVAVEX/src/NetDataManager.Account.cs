@@ -12,7 +12,8 @@ public partial class NetDataManager
 
 	/// <summary>
 	/// The account as EFAccountData sends it; its currencies go to the currency store, its jewel and
-	/// spirit inventories and their sizes to theirs, its arena standings and temple runs to theirs.
+	/// spirit inventories and their sizes to theirs, its arena standings, temple runs, stage stars and
+	/// weekly dungeons to theirs.
 	/// </summary>
 	public void SetAccount(Account kAccount)
 	{
@@ -33,6 +34,17 @@ public partial class NetDataManager
 		netData.kPvP = kAccount.pvp;
 		netData.kMultiPvP = kAccount.multiPvp;
 		kAccount.immortals.ForEach(SetImmortalInfo);
+		kAccount.dungeons.ForEach(SetStageByDungeon);
+		foreach (Account.WeeklyDungeon kWeekly in kAccount.weeklyDungeons)
+		{
+			SetWeeklyDungeonResetDate(kWeekly.dgIdx, kAccount.resetDate);
+			SetWeeklyDungeonJoinCount(kWeekly.dgIdx, kWeekly.joinCount);
+			SetWeeklyDungeonAddCount(kWeekly.dgIdx, kWeekly.addCount);
+			foreach (KeyValuePair<string, Dungeon.Stage> kv in kWeekly.stages)
+			{
+				SetWeeklyStageStarCount(kWeekly.dgIdx, long.Parse(kv.Key), kv.Value.stars);
+			}
+		}
 	}
 
 	public Account GetAccount()

@@ -95,6 +95,7 @@ namespace GameServer
 				kCall.kPlayer.Refill(kCall.kWorld.kTables, iTicket);
 			}
 			kCall.kAck["account"] = kCall.kPlayer.AccountNode();
+			kCall.kAck["account"]["weeklyDungeons"] = WeeklyBattleHandlers.Node(kCall);
 		}
 
 		public static void EFNickCheck(Call kCall)

@@ -53,6 +53,22 @@ namespace GameServer
 			}
 		}
 
+		// The Account dungeons: each dungeon's cleared stages' stars, in stage order.
+		public JsonArray DungeonsNode()
+		{
+			JsonArray ltDungeons = new JsonArray();
+			foreach (KeyValuePair<long, List<int>> kv in dicStageStars)
+			{
+				JsonArray ltStages = new JsonArray();
+				foreach (int iStars in kv.Value)
+				{
+					ltStages.Add(new JsonObject { ["stars"] = iStars });
+				}
+				ltDungeons.Add(new JsonObject { ["dgIdx"] = kv.Key, ["stages"] = ltStages });
+			}
+			return ltDungeons;
+		}
+
 		// Every skill of the characters' Char_Skill rows at its Start_Level: the level a battle fights with
 		// until the skill is raised (auras, SkillType 2, under passive).
 		public void StartSkills(Tables kTables)

@@ -154,6 +154,7 @@ namespace GameServer
 				["pvp"] = PvPNode(),
 				["multiPvp"] = MultiPvPNode(),
 				["immortals"] = new JsonArray(dicImmortal.Values.Select(x => (JsonNode)x.Node()).ToArray()),
+				["dungeons"] = DungeonsNode(),
 			};
 		}
 	}

@@ -3,7 +3,8 @@
 // are left today: the first stage's Count, and the re-entries bought today (goods category 37) once
 // those are used; it spends the stage's energy and sends its monsters. An end is a clear when every
 // monster died: it uses an entry, keeps the best stars and gives the stage's StageItem rewards. A
-// three-star stage is swept as an adventure stage is, an entry a sweep.
+// three-star stage is swept as an adventure stage is, an entry a sweep. The login's account carries
+// each weekly dungeon's entries and stars.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -15,6 +16,7 @@ namespace GameServer
 		const string NotOpen = "Not_Available_Anymore";
 		const string NoEntries = "Not_Enough_Count";
 		const int ReEntryCategory = 37;
+		const string WeeklyDungeon = "3001";
 
 		public static void EFAncientGameStart(Call kCall)
 		{
@@ -84,6 +86,33 @@ namespace GameServer
 			Battle.End(kCall, dicStage, iStars);
 			kCall.kAck["joinCount"] = kPlayer.WeeklyJoins(lDungeon);
 			kCall.kAck["addCount"] = AddCount(kCall, lDungeon);
+		}
+
+		// The Account weeklyDungeons: each weekly dungeon's entries used today, re-entries left and its
+		// stages' best stars by stage id.
+		public static JsonArray Node(Call kCall)
+		{
+			Tables kTables = kCall.kWorld.kTables;
+			JsonArray ltDungeons = new JsonArray();
+			foreach (Dictionary<string, string> dicDungeon in kTables.Rows("Table_GameData", "DungeonInfo"))
+			{
+				if (dicDungeon["Type"] != WeeklyDungeon)
+				{
+					continue;
+				}
+				long lDungeon = long.Parse(dicDungeon["DungeonID"]);
+				JsonObject kStages = new JsonObject();
+				foreach (Dictionary<string, string> dicStage in kTables.Rows("Table_GameData", "StageInfo"))
+				{
+					int iStars;
+					if (dicStage["DungeonID"] == dicDungeon["DungeonID"] && kCall.kPlayer.dicWeeklyStars.TryGetValue(long.Parse(dicStage["StageID"]), out iStars))
+					{
+						kStages[dicStage["StageID"]] = new JsonObject { ["stars"] = iStars };
+					}
+				}
+				ltDungeons.Add(new JsonObject { ["dgIdx"] = lDungeon, ["joinCount"] = kCall.kPlayer.WeeklyJoins(lDungeon), ["addCount"] = AddCount(kCall, lDungeon), ["stages"] = kStages });
+			}
+			return ltDungeons;
 		}
 
 		// The entries a day gives: the dungeon's first stage's Count.

@@ -17,8 +17,9 @@ public class StageTests : IClassFixture<SocialServer>
 		this.kServer = kServer;
 	}
 
-	// The battle map's adventure button, then the first stage's button on the stage map.
-	GameManager OpenFirstStage(string strNick)
+	// The battle map's adventure button, then the first stage's button on the stage map; fnLogIn is
+	// done at the lobby first.
+	GameManager OpenFirstStage(string strNick, System.Action<GameManager> fnLogIn = null)
 	{
 		Account kAccount;
 		GameManager kGame = GameScreen.Game(kServer, strNick, out kAccount);
@@ -28,6 +29,7 @@ public class StageTests : IClassFixture<SocialServer>
 		TableManager.BpTable = NJson.Decode<BpRef>(System.IO.File.ReadAllText(System.IO.Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
 		kGame.NetworkManager.CharacterListByGrpIDReq(new System.Collections.Generic.List<int>(kGame.NetdataManager.GetCharacterGroupIndexList()));
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101) != null);
+		fnLogIn?.Invoke(kGame);
 		ToFirstStage(kGame);
 		return kGame;
 	}
@@ -197,6 +199,21 @@ public class StageTests : IClassFixture<SocialServer>
 		Frames(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) == null);
 		Loaded(kGame);
 		Assert.Equal("18/20", GameScreen.Text("AutoPlayPanel(Clone)/IngameGroup/IngameDescLabel"));
+	}
+
+	[Fact]
+	public void ClearedStagesComeBackWithTheAccountAtTheNextLogIn()
+	{
+		// The first stage cleared on the server, then the account as a new log-in fetches it.
+		GameManager kGame = OpenFirstStage("Returner", kLobby =>
+		{
+			string strKey = kLobby.NetdataManager.GetSessionKey();
+			Clear(strKey);
+			kLobby.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strKey)).account);
+		});
+		Assert.True(GameScreen.Find("StagePanel(Clone)/Anchor_MidCenter/StageRoot/1/StageButtonRoot/10101/starGroup/Star3").activeInHierarchy);
+		Assert.True(GameScreen.Find("StagePanel(Clone)/Anchor_MidCenter/StageRoot/1/StageButtonRoot/10102").GetComponent<Collider>().enabled);
+		Assert.NotNull(GameScreen.Find("StageMapEnterPanel(Clone)/Anchor_MidCenter/Center/ButtonGroup/AutoButton"));
 	}
 
 	[Fact]

@@ -41,6 +41,10 @@ namespace WELVAVEX
 		public NetDataManager.PvP pvp = new NetDataManager.PvP();
 		public NetDataManager.PvP multiPvp = new NetDataManager.PvP();
 		public List<Immortal> immortals = new List<Immortal>();
+		// The adventure stages' stars by dungeon and the weekly dungeons' records, which otherwise only a
+		// game's end brings.
+		public List<Dungeon> dungeons = new List<Dungeon>();
+		public List<WeeklyDungeon> weeklyDungeons = new List<WeeklyDungeon>();
 
 		/// <summary>
 		/// Account portrait: image idx, background colour idx and the kind of image.
@@ -81,6 +85,18 @@ namespace WELVAVEX
 			public int maxLvl;
 			public int lapTime;
 			public DateTime joinDate;
+		}
+
+		/// <summary>
+		/// A weekly dungeon: today's entries used, bought entries left and the stars of each cleared stage,
+		/// keyed by stage id.
+		/// </summary>
+		public class WeeklyDungeon
+		{
+			public long dgIdx;
+			public int joinCount;
+			public int addCount;
+			public Dictionary<string, Dungeon.Stage> stages = new Dictionary<string, Dungeon.Stage>();
 		}
 
 		/// <summary>
