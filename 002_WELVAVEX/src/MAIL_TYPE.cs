@@ -17,7 +17,11 @@ public enum MAIL_VIEW { TYPE_READY = 1 }
 
 public enum MAIL_BTN_TAG { TYPE_READ = 2 }
 
-public enum MSGBOX_CATEGORY { TYPE_SYSTEM, TYPE_USER }
+/// <summary>
+/// Inbox categories as GiftItem reads them too: 1 a player's message, 3 a message of a UI code and
+/// its arguments (EFMailBoxList.Ack.Msg); guild mail is of category 3, its box's number.
+/// </summary>
+public enum MSGBOX_CATEGORY { TYPE_USER = 1, TYPE_SYSTEM = 3 }
 
 /// <summary>
 /// Prohibit apply codes with no PROHIBIT counterpart; only PROHIBIT_CHAT leaves markup out.

@@ -5,7 +5,8 @@
 // boss's health (beaten at 0, raising the clan's clear), keeps the member's last and best scores and
 // gives the RankReward rows (RewardClass 2, RankType 3) of the member's place among the best scores.
 // A member with a score may sweep the boss for a try, dealing the best score as a fight would. The
-// stage's ranking lists every player's best score on it, under the first clan that beat it.
+// stage's ranking lists every player's best score on it, under the first clan that beat it. The boss's
+// fall leaves guild mail for every member.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -181,6 +182,10 @@ namespace GameServer
 				{
 					kCall.kWorld.dicRaidFirsts[lStage] = kClan.lGid;
 				}
+				if (kStage.iState != Beaten)
+				{
+					BeatenMail(kCall, kClan, lStage);
+				}
 				kStage.iState = Beaten;
 				kRaid.lClearIdx = Math.Max(kRaid.lClearIdx, lStage);
 			}
@@ -204,6 +209,21 @@ namespace GameServer
 			kCall.kAck["last"] = lDamage;
 			kCall.kAck["best"] = kStage.dicBest[kPlayer.lUid];
 			kCall.kAck["ranking"] = iRanking;
+		}
+
+		// Every member finds the boss's fall in the guild box, from the member who beat it, the stage named.
+		static void BeatenMail(Call kCall, Clan kClan, long lStage)
+		{
+			Dictionary<string, string> dicStage = kCall.kWorld.kTables.Find("Table_GameData", "StageInfo", "StageID", lStage.ToString());
+			JsonObject kMsg = new JsonObject
+			{
+				["code"] = "Guild_Mail_Raid_Beaten",
+				["argv"] = new JsonArray(new JsonObject { ["type"] = 0, ["key"] = dicStage == null ? string.Empty : dicStage["StageName"] }),
+			};
+			foreach (long lMember in kClan.dicMembers.Keys)
+			{
+				kCall.kWorld.dicPlayers[lMember].SendClanMail(kCall.kWorld, kCall.kPlayer, kMsg.ToJsonString());
+			}
 		}
 
 		// The guild raid's ranking of a stage (subKey): the first clan to beat it and every player's best.

@@ -11,9 +11,11 @@ namespace GameServer
 		public const int MessageBox = 1;
 		public const int GiftBox = 2;
 		public const int ClanBox = 3;
-		// Inbox categories: a player's message, a gift titled by a UI code, by an event string.
+		// Inbox categories: a player's message, a gift titled by a UI code, a message of a UI code and
+		// its arguments (JSON), a gift titled by an event string.
 		public const int UserMail = 1;
 		public const int CodeGift = 2;
+		public const int CodeMail = 3;
 		public const int EventGift = 4;
 		// Days a gift waits in the gift box.
 		const int iGiftDays = 7;
@@ -67,6 +69,11 @@ namespace GameServer
 		public void SendMessage(World kWorld, Player kFrom, string strContext)
 		{
 			dicMailBoxes[MessageBox].Add(NewMail(kWorld, UserMail, kFrom, strContext, DateTime.Now, new JsonArray()));
+		}
+
+		public void SendClanMail(World kWorld, Player kFrom, string strContext)
+		{
+			dicMailBoxes[ClanBox].Add(NewMail(kWorld, CodeMail, kFrom, strContext, DateTime.Now, new JsonArray()));
 		}
 
 		static JsonObject NewMail(World kWorld, int iCategory, Player kFrom, string strContext, DateTime kDate, JsonArray ltItems)

@@ -255,6 +255,50 @@ public class SocialTests : IClassFixture<SocialServer>, System.IDisposable
 		return null;
 	}
 
+	// The frames until the mail box's requests are answered.
+	static void Settle()
+	{
+		UnityHost.RunFrame(0.05f);
+		GameScreen.Until(() => GameObject.Find("IndicatorPanel(Clone)/backGround") == null);
+	}
+
+	// Herald's guild raid boss, beaten by him, leaves guild mail for every member: Gwen, a member, reads
+	// it in the mail's guild tab, its quick move leads to the guild, and delete-all empties the tab.
+	[Fact]
+	public void BeatenRaidBossLeavesGuildMailThatMembersReadAndDelete()
+	{
+		(string strHerald, Account kHerald) = kServer.NewPlayer("Herald");
+		string strClan = "\"clanGid\":" + NJson.Decode<EFClanOpen.Ack>(kServer.Call("EFClanOpen", strHerald, "\"name\":\"Horns\",\"intro\":\"Hi\",\"joinType\":0")).clanGid;
+		Account kMe;
+		GameManager kGame = Game("Gwen", out kMe);
+		kServer.Call("EFClanJoin", kGame.NetdataManager.GetSessionKey(), strClan);
+		kGame.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", kGame.NetdataManager.GetSessionKey())).account);
+		string strStage = strClan + ",\"stageIdx\":201101";
+		kServer.Call("EFClanDungeonOpen", strHerald, strStage);
+		long lKey = NJson.Decode<EFClanDungeonStart.Ack>(kServer.Call("EFClanDungeonStart", strHerald, strStage + ",\"team\":{\"slots\":[{\"charGrp\":101}]}")).gameKey;
+		kServer.Call("EFClanDungeonEnd", strHerald, strStage + ",\"gameKey\":" + lKey + ",\"damage\":600");
+
+		kGame.UIManager.ShowPanel(UI_PANEL.MAIL_PANEL);
+		Settle();
+		GameScreen.Click("MailPanel(Clone)/GuildTap");
+		GameScreen.Until(() => Shown("GuildItem(Clone)/SenderLabel") == "From Herald");
+		GameScreen.Click("GuildItem(Clone)/ReadButton");
+		GameScreen.Until(() => Shown("MailReadPanel(Clone)/ContextLabel") == "Our guild beat the boss of Red Dragon in the guild raid!");
+		GameScreen.Click("MailReadPanel(Clone)/GuildQuickMoveButton");
+		GameScreen.Until(() => Shown("GuildMainPanel(Clone)/infoGroup/nameLabel") == "Horns" && kGame.UIManager.GetPanel(UI_PANEL.MAIL_READ_PANEL) == null);
+
+		kGame.UIManager.ShowPanel(UI_PANEL.MAIL_PANEL);
+		Settle();
+		GameScreen.Click("MailPanel(Clone)/GuildTap");
+		Settle();
+		GameScreen.Click("MailPanel(Clone)/AllDeleteButton");
+		GameScreen.Until(() => Shown("PopupPanel(Clone)/MessageRoot/messageLabel") == "Delete all guild mail?");
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		GameScreen.Until(() => Shown("MailPanel(Clone)/guildEmptyLabel") != null);
+		Assert.Equal(0, NJson.Decode<EFMailBoxInfo.Ack>(kServer.Call("EFMailBoxInfo", kGame.NetdataManager.GetSessionKey())).clanBox.total);
+		Assert.Equal(1, NJson.Decode<EFMailBoxInfo.Ack>(kServer.Call("EFMailBoxInfo", strHerald)).clanBox.total);
+	}
+
 	// The guild screen's create popup, with the name typed and create tapped.
 	static void CreateGuild(GameManager kGame, string strName)
 	{
