@@ -12,12 +12,14 @@ public partial class NetDataManager
 
 	/// <summary>
 	/// The account as EFAccountData sends it; its currencies go to the currency store, its jewel and
-	/// spirit inventories and their sizes to theirs, its arena standings and temple runs to theirs.
+	/// spirit inventories and their sizes to theirs, its arena standings and temple runs to theirs, the
+	/// sanctum ticket's last refill to the refilling currencies.
 	/// </summary>
 	public void SetAccount(Account kAccount)
 	{
 		netData.kAccount = kAccount;
 		SetAssetInfoList(kAccount.assets);
+		SetTimeGenAsset(CURRENCY.SANCTUM_RESET_TICKET, kAccount.sanctumTicket);
 		netData.dicJewel = kAccount.jewels.ToDictionary(x => x.gid);
 		netData.dicSpirit = kAccount.spirits.ToDictionary(x => x.gid);
 		SetAccLimitJewel(kAccount.jewelSize);

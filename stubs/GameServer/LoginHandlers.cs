@@ -94,7 +94,9 @@ namespace GameServer
 			{
 				kCall.kPlayer.Refill(kCall.kWorld.kTables, iTicket);
 			}
+			JsonObject kSanctumTicket = kCall.kPlayer.Refill(kCall.kWorld.kTables, Player.SanctumTicket);
 			kCall.kAck["account"] = kCall.kPlayer.AccountNode();
+			kCall.kAck["account"]["sanctumTicket"] = kSanctumTicket;
 		}
 
 		public static void EFNickCheck(Call kCall)

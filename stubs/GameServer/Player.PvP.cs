@@ -42,8 +42,10 @@ namespace GameServer
 
 		// The arena (18) and three-team arena (31) tickets refill by their Currency_Charge rows: a new
 		// player holds Stack_Max of each, and below it one comes back each Charge_Time since the
-		// last refill, the clock starting when one is spent from full.
+		// last refill, the clock starting when one is spent from full. The sanctum ticket (33) refills so
+		// too, a new player holding none and its clock starting at the first log-in.
 		public static readonly int[] ltTickets = { 18, 31 };
+		public const int SanctumTicket = 33;
 		public Dictionary<int, DateTime> dicRefilled = new Dictionary<int, DateTime>();
 
 		public void StartTickets(Tables kTables)
@@ -54,7 +56,8 @@ namespace GameServer
 			}
 		}
 
-		// The ticket's count brought up to now, in the TimeGenAsset wire form (its date the last refill).
+		// The ticket's count brought up to now on the player's clock (as training's), in the TimeGenAsset
+		// wire form (its date the last refill).
 		public JsonObject Refill(Tables kTables, int iTicket)
 		{
 			Dictionary<string, string> dicCharge = Charge(kTables, iTicket);
@@ -63,11 +66,11 @@ namespace GameServer
 			DateTime kLast;
 			if (!dicRefilled.TryGetValue(iTicket, out kLast) || GetCurrency(iTicket) >= iMax || iTime <= 0)
 			{
-				kLast = DateTime.Now;
+				kLast = Now();
 			}
 			else
 			{
-				int iRefills = (int)((DateTime.Now - kLast).TotalSeconds / iTime);
+				int iRefills = (int)((Now() - kLast).TotalSeconds / iTime);
 				dicCurrencies[iTicket + ":0"] = Math.Min(iMax, GetCurrency(iTicket) + iRefills);
 				kLast = kLast.AddSeconds((double)iRefills * iTime);
 			}

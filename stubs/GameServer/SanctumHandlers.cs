@@ -6,7 +6,8 @@
 // loss, and either way the position is fought and the battle's stats kept under its history key. A
 // sweep wins the position without a battle for SPIRIT_SANCTUM_NEED_SKIPTICKET_<position> of the
 // currency SPIRIT_SANCTUM_NEED_CURRENCY (FixC). A fought position's box gives its stage's StageItem
-// rewards once: a won one any time, a lost one once every box below it was taken.
+// rewards once: a won one any time, a lost one once every box below it was taken. The reset
+// ticket refills by its Currency_Charge row.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -28,6 +29,7 @@ namespace GameServer
 		{
 			Player kPlayer = kCall.kPlayer;
 			JsonObject kAsset = null;
+			kPlayer.Refill(kCall.kWorld.kTables, ResetTicket);
 			if (kCall.Int("reset") == TicketReset && kPlayer.ltSanctum != null)
 			{
 				if (!kPlayer.Change(ResetTicket, -1, out kAsset))
@@ -81,7 +83,7 @@ namespace GameServer
 			{
 				kCall.kAck["opponent"] = PvPHandlers.Member(kNext, kCall.kWorld);
 			}
-			kCall.kAck["sanctumTicket"] = new JsonObject { ["count"] = kPlayer.GetCurrency(ResetTicket), ["date"] = DateTime.Now.ToString(Wire.TimeFormat) };
+			kCall.kAck["sanctumTicket"] = kPlayer.Refill(kCall.kWorld.kTables, ResetTicket);
 			if (kAsset != null)
 			{
 				kCall.kAck["asset"] = kAsset;

@@ -329,6 +329,32 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.StartsWith("\nOne ticket every 24 hours, up to 1.", GameScreen.Text("EnergyTipPanel(Clone)/descLabel"));
 	}
 
+	// The sanctum ticket refills one a day from the date the server keeps: the log-in brings it and the
+	// slot's tip counts down from it; a day later on the player's clock the server gives the ticket, which
+	// the next log-in brings to the slot and the map's reset spends.
+	[Fact]
+	public void SanctumTicketTipCountsDownToTheRefillTheServerGives()
+	{
+		kServer.NewPlayer("VigilRival");
+		GameManager kGame = Lobby("Vigil");
+		Assert.InRange(kGame.NetdataManager.GetCurrencyChargeByChargeTime(CURRENCY.SANCTUM_RESET_TICKET), 86000, 86400);
+		Open(kGame, "RBBtnGroup/BattleButton", UI_PANEL.BATTLE_MAP_PANEL);
+		Open(kGame, "SpiritSanctumButton", UI_PANEL.SPIRIT_SANCTUM_MAP_PANEL);
+		GameScreen.Until(() => GameScreen.Text("AssetPanel(Clone)/titleGroup/titleLabel") == "Spirit Sanctum");
+		Open(kGame, "energyGroup/energyInfoButton", UI_PANEL.ENERGY_TIP_PANEL);
+		Assert.Matches(@"Next ticket in (23:59|24:00):\d\d\nFull in (23:59|24:00):\d\d$", GameScreen.Text("EnergyTipPanel(Clone)/descLabel"));
+		GameScreen.Click("EnergyTipPanel(Clone)/BackCollider");
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		GameScreen.Until(() => GameObject.Find("IndicatorPanel(Clone)/backGround") == null);
+		kServer.Call("EFUpdateMyData", strKey, "\"uptDatas\":[{\"key\":\"add_seconds\",\"value1\":86400}]");
+		kGame.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strKey)).account);
+		GameScreen.Until(() => Shown("energyCountLabel") == "1");
+		GameScreen.Click("SpiritSanctumMapPanel(Clone)/ResetButton");
+		Assert.Equal("Use a sanctum ticket to draw new opponents? The sanctum starts over.", Message(kGame));
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		GameScreen.Until(() => Shown("energyCountLabel") == "0");
+	}
+
 	// The store's billing starts as the login starts it.
 	static void StartBilling(GameManager kGame)
 	{

@@ -16,6 +16,8 @@ namespace WELVAVEX
 		public int lastQuestIdx;
 		public List<int> charGrps = new List<int>();
 		public List<Asset> assets = new List<Asset>();
+		// The sanctum ticket's count and last refill.
+		public TimeGenAsset sanctumTicket;
 		public Quest quest = new Quest();
 		public Guide guide = new Guide();
 		public Delegatee delegatee = new Delegatee();
