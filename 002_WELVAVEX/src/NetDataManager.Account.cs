@@ -13,12 +13,13 @@ public partial class NetDataManager
 	/// <summary>
 	/// The account as EFAccountData sends it; its currencies go to the currency store, its jewel and
 	/// spirit inventories and their sizes to theirs, its arena standings, temple runs, stage stars and
-	/// weekly dungeons to theirs.
+	/// weekly dungeons to theirs, the sanctum ticket's last refill to the refilling currencies.
 	/// </summary>
 	public void SetAccount(Account kAccount)
 	{
 		netData.kAccount = kAccount;
 		SetAssetInfoList(kAccount.assets);
+		SetTimeGenAsset(CURRENCY.SANCTUM_RESET_TICKET, kAccount.sanctumTicket);
 		netData.dicJewel = kAccount.jewels.ToDictionary(x => x.gid);
 		netData.dicSpirit = kAccount.spirits.ToDictionary(x => x.gid);
 		SetAccLimitJewel(kAccount.jewelSize);
