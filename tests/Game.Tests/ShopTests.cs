@@ -678,16 +678,16 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameScreen.Click("RM_Grid/ShopButton");
 		GameScreen.Until(() => UnityHost.Find("UIRoot/ShopPanel(Clone)/tapGrid/53") != null);
 		GameScreen.Click("ShopPanel(Clone)/tapGrid/53");
-		// The tab's two goods, three upgrade stones each for 20 points.
+		// The tab's two goods, three upgrade stones each for a point, what a three-team arena win gives.
 		GameScreen.Until(() => UnityHost.Find("UIRoot/ShopPanel(Clone)/scrollView/grid").transform.childCount == 2);
 		Open(kGame, "grid/Common_ShopItem(Clone)", UI_PANEL.SHOP_POPUP_PANEL);
 		GameScreen.Click("ShopPopupPanel(Clone)/shopItemPopupObj/buyButton");
 		Assert.Equal("Not enough Team Arena Points.", Message(kGame));
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
 		GameScreen.Until(() => UnityHost.Find("UIRoot/ShopPopupPanel(Clone)") == null);
-		Cheat(kGame, "set_account_asset", CURRENCY.VICTORY_POINT, 50);
+		Cheat(kGame, "set_account_asset", CURRENCY.VICTORY_POINT, 2);
 		Open(kGame, "grid/Common_ShopItem(Clone)", UI_PANEL.SHOP_POPUP_PANEL);
 		GameScreen.Click("ShopPopupPanel(Clone)/shopItemPopupObj/buyButton");
-		GameScreen.Until(() => kGame.NetdataManager.GetCurrency(CURRENCY.VICTORY_POINT) == 30);
+		GameScreen.Until(() => kGame.NetdataManager.GetCurrency(CURRENCY.VICTORY_POINT) == 1);
 	}
 }
