@@ -54,9 +54,7 @@ namespace GameServer
 					kCall.Fail(NoneLeft);
 					return;
 				}
-				kList = new ShopList { iCategory = iCategory, iGeneration = kList == null ? 0 : kList.iGeneration + 1 };
-				FillList(kTables, kPlayer, kList);
-				kPlayer.dicShopLists[iCategory] = kList;
+				kList = NewList(kTables, kPlayer, iCategory);
 			}
 			JsonObject kAsset = null;
 			if (kCall.Int("refresh") == 1)
@@ -94,10 +92,19 @@ namespace GameServer
 			{
 				return 0;
 			}
-			kList = new ShopList { iCategory = iCategory, iGeneration = kList == null ? 0 : kList.iGeneration + 1 };
-			FillList(kCall.kWorld.kTables, kCall.kPlayer, kList);
-			kCall.kPlayer.dicShopLists[iCategory] = kList;
+			NewList(kCall.kWorld.kTables, kCall.kPlayer, iCategory);
 			return 1;
+		}
+
+		// The category's next list, filled and kept as the player's.
+		static ShopList NewList(Tables kTables, Player kPlayer, int iCategory)
+		{
+			ShopList kOld;
+			kPlayer.dicShopLists.TryGetValue(iCategory, out kOld);
+			ShopList kList = new ShopList { iCategory = iCategory, iGeneration = kOld == null ? 0 : kOld.iGeneration + 1 };
+			FillList(kTables, kPlayer, kList);
+			kPlayer.dicShopLists[iCategory] = kList;
+			return kList;
 		}
 
 		// Opens the next slot of the category: the Goods row of category 26 whose Kind is the
