@@ -81,10 +81,10 @@ public class SpiritInfoPanel : BasePanel
 
     void ShowSpiritInfoPanel()
     {
-        // The spirit shown was broken: the panel closes to the inventory.
+        // The spirit shown was broken: the page goes back to the inventory.
         if (selectSpiritInfo != null && Singleton<GameManager>.instance.NetdataManager.GetAccSpirit(selectSpiritInfo.gid) == null)
         {
-            CloseClick();
+            BackClick();
             return;
         }
         UpdateSpiritDesc();

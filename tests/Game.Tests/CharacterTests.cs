@@ -402,9 +402,10 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Click("SpiritBreakPanel(Clone)/ButtonGrid/BreakButton");
 		GameScreen.Until(() => kGame.NetdataManager.GetAccSpiritList().Count == 0);
 		Assert.Equal(1, kGame.NetdataManager.GetAccItemCountByItemID(2001));
-		// The broken spirit leaves its info panel, which closes, and the inventory's tab.
+		// The broken spirit leaves its info page, which goes back to the inventory's spirit tab under its title.
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SPIRIT_INFO_PANEL) == null);
 		Assert.Equal("0", GameScreen.Text("TabRoot2/2/CurStashCountLabel"));
+		Assert.Equal("Inventory", kGame.UIManager.GetPanel(UI_PANEL.ASSET_PANEL).GetComponent<AssetPanel>().titleLabel.text);
 	}
 
 	// The inventory's spirit tab (as the lobby's inventory button opens it) and the info panel of
