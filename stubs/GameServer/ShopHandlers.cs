@@ -392,6 +392,7 @@ namespace GameServer
 			{
 				Shop.GrantGoods(kTables, kPlayer, kGains, dicGoods, kCall.kWorld.kRandom);
 			}
+			kAsset["remain"] = kPlayer.GetCurrency((int)kAsset["currency"], (long)kAsset["value"]);
 			kPlayer.AddVipPoints(kTables, Shop.Int(dicGoods, "VIP_Point") * iCount);
 			if (iLeft != int.MaxValue)
 			{

@@ -221,11 +221,14 @@ public class ShopTests : IClassFixture<SocialServer>
 	}
 
 	// A drag on the lucky box turns it from the diamond box to the gold box, whose free draw goes through; without
-	// the gold its paid draw is refused for the gold offers.
+	// the gold its paid draw is refused for the gold offers, with it the ten-draw goes through. The gold the draws
+	// win is counted as the server counts it.
 	[Fact]
 	public void LuckyBoxDraggedToTheGoldBoxDrawsThereAndNotWithoutTheGold()
 	{
 		GameManager kGame = Lobby("Turner");
+		System.Func<int> fnServerGold = () => NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData",
+			kGame.NetdataManager.GetSessionKey())).account.assets.Find(x => x.currency == (int)CURRENCY.GOLD).remain;
 		Open(kGame, "RM_Grid/LuckyShopButton", UI_PANEL.LUCKY_BOX_PANEL);
 		Assert.Equal("Free Diamond Box", GameScreen.Text("LuckyBoxPanel(Clone)/TitleLabel"));
 		Assert.True(Program.Execute("drag LuckyBoxPanel(Clone)/MidBackObject -1 0", new System.IO.StringWriter()));
@@ -237,11 +240,16 @@ public class ShopTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => GameObject.Find("ResultItemRoot/Common_Item(Clone)") != null);
 		GameScreen.Click("LuckyBoxResultPanel(Clone)/BackButton");
 		Assert.Equal("Gold Box", GameScreen.Text("LuckyBoxPanel(Clone)/TitleLabel"));
+		Assert.Equal(fnServerGold(), kGame.NetdataManager.GetAccGold());
 		Cheat(kGame, "set_account_asset", CURRENCY.GOLD, 500);
 		GameScreen.Click("LuckyBoxPanel(Clone)/BuyButton");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.INDUCTION_PAYMENT_PANEL) != null);
 		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.LUCKY_BOX_RESULT_PANEL));
 		Assert.Equal(500, kGame.NetdataManager.GetAccGold());
+		Cheat(kGame, "set_account_asset", CURRENCY.GOLD, 9000);
+		GameScreen.Click("LuckyBoxPanel(Clone)/MultiBuyButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.LUCKY_BOX_RESULT_PANEL) != null);
+		Assert.Equal(fnServerGold(), kGame.NetdataManager.GetAccGold());
 	}
 
 	// The weekly gacha's slots marked received (a panel closed before may still be about).
