@@ -179,12 +179,11 @@ public class StageTests : IClassFixture<SocialServer>
 		kGame.NetworkManager.GameEndReq(Define.GAME_END_STATE.STATE_COMPLETE);
 	}
 
-	[Fact]
-	public void AutoPlayOfAThreeStarStageGoesIntoTheBattleAndStartsItAgainFromTheResult()
+	// The stage cleared with three stars (its first clear found the ruins) offers its auto-play; the
+	// result's retry waits for the first story quest's end. Returns in its first run's battle.
+	GameManager AutoPlay(string strNick)
 	{
-		GameManager kGame = OpenFirstStage("Repeater");
-		// The stage cleared with three stars (its first clear found the ruins) offers its auto-play; the
-		// result's retry waits for the first story quest's end.
+		GameManager kGame = OpenFirstStage(strNick);
 		string strKey = kGame.NetdataManager.GetSessionKey();
 		Clear(strKey);
 		kGame.NetdataManager.SetQuest(NJson.Decode<EFQuestReward.Ack>(kServer.Call("EFQuestReward", strKey, "\"idx\":" + kGame.NetdataManager.GetQuest().idx)).quest);
@@ -193,12 +192,37 @@ public class StageTests : IClassFixture<SocialServer>
 		GameScreen.Click("StageMapEnterPanel(Clone)/Anchor_MidCenter/Center/ButtonGroup/AutoButton");
 		Loaded(kGame);
 		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.AUTO_PLAY_PANEL));
+		return kGame;
+	}
+
+	[Fact]
+	public void AutoPlayOfAThreeStarStageGoesIntoTheBattleAndStartsItAgainFromTheResult()
+	{
+		GameManager kGame = AutoPlay("Repeater");
 		Win(kGame);
 		Frames(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
 		// The result, over the battle's panel, counts down to the next run's battle.
 		Frames(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) == null);
 		Loaded(kGame);
 		Assert.Equal("18/20", GameScreen.Text("AutoPlayPanel(Clone)/IngameGroup/IngameDescLabel"));
+	}
+
+	[Fact]
+	public void AutoPlaysCancelEndsItAtTheResultAndItsRestartTakesItBack()
+	{
+		GameManager kGame = AutoPlay("Canceller");
+		GameScreen.Click("AutoPlayPanel(Clone)/IngameGroup/IngameCancelButton");
+		GameScreen.Click("AutoPlayPanel(Clone)/IngameGroup/IngameRestartButton");
+		Assert.Equal("19/20", GameScreen.Text("AutoPlayPanel(Clone)/IngameGroup/IngameDescLabel"));
+		GameScreen.Click("AutoPlayPanel(Clone)/IngameGroup/IngameCancelButton");
+		Assert.True(GameScreen.Find("AutoPlayPanel(Clone)/IngameGroup/IngameRestartButton").activeSelf);
+		// Cancelled, the result ends the auto-play and stays: no next run.
+		Win(kGame);
+		Frames(() => kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL) != null);
+		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.AUTO_PLAY_PANEL));
+		for (int i = 0; i < 100; ++i)
+			UnityHost.RunFrame(0.1f);
+		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.RESULT_PANEL));
 	}
 
 	[Fact]
