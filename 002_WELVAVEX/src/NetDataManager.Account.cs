@@ -41,6 +41,7 @@ public partial class NetDataManager
 			SetWeeklyDungeonResetDate(kWeekly.dgIdx, kAccount.resetDate);
 			SetWeeklyDungeonJoinCount(kWeekly.dgIdx, kWeekly.joinCount);
 			SetWeeklyDungeonAddCount(kWeekly.dgIdx, kWeekly.addCount);
+			GetWeeklyDungeon(kWeekly.dgIdx).iBoughtCount = kWeekly.boughtCount;
 			foreach (KeyValuePair<string, Dungeon.Stage> kv in kWeekly.stages)
 			{
 				SetWeeklyStageStarCount(kWeekly.dgIdx, long.Parse(kv.Key), kv.Value.stars);

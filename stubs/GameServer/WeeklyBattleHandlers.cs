@@ -4,7 +4,7 @@
 // those are used; it spends the stage's energy and sends its monsters. An end is a clear when every
 // monster died: it uses an entry, keeps the best stars and gives the stage's StageItem rewards. A
 // three-star stage is swept as an adventure stage is, an entry a sweep. The login's account carries
-// each weekly dungeon's entries and stars.
+// each weekly dungeon's entries, re-entries bought today and stars.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -88,8 +88,8 @@ namespace GameServer
 			kCall.kAck["addCount"] = AddCount(kCall, lDungeon);
 		}
 
-		// The Account weeklyDungeons: each weekly dungeon's entries used today, re-entries left and its
-		// stages' best stars by stage id.
+		// The Account weeklyDungeons: each weekly dungeon's entries used today, re-entries left, re-entries
+		// bought today and its stages' best stars by stage id.
 		public static JsonArray Node(Call kCall)
 		{
 			Tables kTables = kCall.kWorld.kTables;
@@ -110,7 +110,7 @@ namespace GameServer
 						kStages[dicStage["StageID"]] = new JsonObject { ["stars"] = iStars };
 					}
 				}
-				ltDungeons.Add(new JsonObject { ["dgIdx"] = lDungeon, ["joinCount"] = kCall.kPlayer.WeeklyJoins(lDungeon), ["addCount"] = AddCount(kCall, lDungeon), ["stages"] = kStages });
+				ltDungeons.Add(new JsonObject { ["dgIdx"] = lDungeon, ["joinCount"] = kCall.kPlayer.WeeklyJoins(lDungeon), ["addCount"] = AddCount(kCall, lDungeon), ["boughtCount"] = kCall.kPlayer.BoughtToday(ReEntryCategory), ["stages"] = kStages });
 			}
 			return ltDungeons;
 		}

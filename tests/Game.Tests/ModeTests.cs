@@ -183,6 +183,29 @@ public class ModeTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void WeeklyReEntryBoughtAndUsedTodayIsNotOfferedAgainAfterTheNextLogIn()
+	{
+		GameManager kGame = BattleMap(kServer, "Rejoiner");
+		Today(kGame);
+		// The day's three entries and the one re-entry VIP 0 may buy, all used on the server, then the
+		// account as a new log-in fetches it.
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		for (int i = 0; i < 3; ++i)
+			DungeonModeTests.Clear(kServer, strKey, "EFAncientGame", 301101);
+		kServer.Call("EFAncientGameTicketBuy", strKey, "\"dgIdx\":3011");
+		DungeonModeTests.Clear(kServer, strKey, "EFAncientGame", 301101);
+		kGame.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strKey)).account);
+		GameScreen.Click("WeeklyButton");
+		Assert.Equal("VIP 0: 0 more entries to buy today", GameScreen.Text("WeeklyDungeonMapPanel(Clone)/vipInfoLabel"));
+		GameScreen.Click("StageGroup/0/301101");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
+		Enter(kGame);
+		// The team's free places' question, then the client's own refusal.
+		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
+		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Entering the weekly dungeon again opens at VIP 3. Reach VIP 3 with 300 more VIP points.");
+	}
+
+	[Fact]
 	public void ImmortalTempleOpensTodaysTemplesAndOffersTheFirstRun()
 	{
 		GameManager kGame = BattleMap(kServer, "Exorcist");

@@ -90,14 +90,15 @@ namespace WELVAVEX
 		}
 
 		/// <summary>
-		/// A weekly dungeon: today's entries used, bought entries left and the stars of each cleared stage,
-		/// keyed by stage id.
+		/// A weekly dungeon: today's entries used, bought entries left, entries bought today and the stars
+		/// of each cleared stage, keyed by stage id.
 		/// </summary>
 		public class WeeklyDungeon
 		{
 			public long dgIdx;
 			public int joinCount;
 			public int addCount;
+			public int boughtCount;
 			public Dictionary<string, Dungeon.Stage> stages = new Dictionary<string, Dungeon.Stage>();
 		}
 
