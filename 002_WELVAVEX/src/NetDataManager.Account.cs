@@ -11,13 +11,15 @@ public partial class NetDataManager
 	#region Account
 
 	/// <summary>
-	/// The account as EFAccountData sends it; its currencies go to the currency store, its jewel and
-	/// spirit inventories and their sizes to theirs, its arena standings, temple runs, stage stars and
-	/// weekly dungeons to theirs, the sanctum ticket's last refill to the refilling currencies.
+	/// The account as EFAccountData sends it; its VIP item's limits (what is left today) go to the
+	/// category limits, its currencies to the currency store, its jewel and spirit inventories and
+	/// their sizes to theirs, its arena standings, temple runs, stage stars and weekly dungeons to
+	/// theirs, the sanctum ticket's last refill to the refilling currencies.
 	/// </summary>
 	public void SetAccount(Account kAccount)
 	{
 		netData.kAccount = kAccount;
+		SetVipItem(kAccount.vip);
 		SetAssetInfoList(kAccount.assets);
 		SetTimeGenAsset(CURRENCY.SANCTUM_RESET_TICKET, kAccount.sanctumTicket);
 		netData.dicJewel = kAccount.jewels.ToDictionary(x => x.gid);

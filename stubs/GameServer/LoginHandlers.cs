@@ -96,6 +96,7 @@ namespace GameServer
 			}
 			JsonObject kSanctumTicket = kCall.kPlayer.Refill(kCall.kWorld.kTables, Player.SanctumTicket);
 			kCall.kAck["account"] = kCall.kPlayer.AccountNode();
+			kCall.kAck["account"]["vip"] = kCall.kPlayer.VipNode(kCall.kWorld.kTables);
 			kCall.kAck["account"]["weeklyDungeons"] = WeeklyBattleHandlers.Node(kCall);
 			kCall.kAck["account"]["sanctumTicket"] = kSanctumTicket;
 		}

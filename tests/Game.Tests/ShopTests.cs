@@ -252,6 +252,26 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal(fnServerGold(), kGame.NetdataManager.GetAccGold());
 	}
 
+	// What was used today of the daily allowances comes back with the next log-in: the free gold box
+	// drawn and a gold pack bought on the server, then the account fetched again as a log-in does.
+	[Fact]
+	public void DailyAllowancesUsedTodayAreNotOfferedAgainAfterTheNextLogIn()
+	{
+		GameManager kGame = Lobby("Regular");
+		string strKey = kGame.NetdataManager.GetSessionKey();
+		kServer.Call("EFShopBuyGoods", strKey, "\"category\":7,\"idx\":1661");
+		kServer.Call("EFShopChargeGold", strKey, "\"idx\":1,\"count\":1");
+		kGame.NetdataManager.SetAccount(NJson.Decode<EFAccountData.Ack>(kServer.Call("EFAccountData", strKey)).account);
+		Open(kGame, "goldGroup/goldButton", UI_PANEL.GOLD_SHOP_PANEL);
+		Assert.Equal("4 left", GameScreen.Text("GoldShopPanel(Clone)/leftCountLabel"));
+		GameScreen.Click("GoldShopPanel(Clone)/closeButton");
+		Open(kGame, "RM_Grid/LuckyShopButton", UI_PANEL.LUCKY_BOX_PANEL);
+		Assert.True(Program.Execute("drag LuckyBoxPanel(Clone)/MidBackObject -1 0", new System.IO.StringWriter()));
+		Assert.Equal("Gold Box", GameScreen.Text("LuckyBoxPanel(Clone)/TitleLabel"));
+		Assert.True(UnityHost.Find("UIRoot/LuckyBoxPanel(Clone)/BuyButton").activeSelf);
+		Assert.False(UnityHost.Find("UIRoot/LuckyBoxPanel(Clone)/FreeButton").activeSelf);
+	}
+
 	// The weekly gacha's slots marked received (a panel closed before may still be about).
 	static int Received(GameManager kGame)
 	{
