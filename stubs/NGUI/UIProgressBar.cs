@@ -1,5 +1,6 @@
 // Stand-in for NGUI's UIProgressBar, UISlider and UIScrollBar: a value from 0 to 1, rounded to
-// numberOfSteps when that is above 1; a change runs onChange.
+// numberOfSteps when that is above 1; a change runs onChange. A drag on a slider moves its value by
+// the drag's share of the foreground widget's width.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -34,6 +35,13 @@ public class UIProgressBar : MonoBehaviour
 
 public class UISlider : UIProgressBar
 {
+	void OnDrag(Vector2 delta)
+	{
+		if (foregroundWidget != null && foregroundWidget.width > 0)
+		{
+			value += delta.x / foregroundWidget.width;
+		}
+	}
 }
 
 public class UIScrollBar : UISlider

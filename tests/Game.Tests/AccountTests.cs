@@ -167,11 +167,14 @@ public class AccountTests : IClassFixture<SocialServer>
 		UnityHost.RunFrame();
 		Assert.Equal("Iron Ore", GameScreen.Text("ItemSellPanel(Clone)/nameLabel"));
 		Assert.Equal("8", GameScreen.Text("ItemSellPanel(Clone)/sellSliderMaxLabel"));
-		GameScreen.Find("ItemSellPanel(Clone)/sellSlider").GetComponent<UISlider>().value = 1f;
-		Assert.Equal("80", GameScreen.Text("ItemSellPanel(Clone)/sellButton/sellCountLabel"));
+		// Half-way along the slider's 400 pixels: 5 of 1..8.
+		Assert.True(UICamera.Drag(GameScreen.Find("ItemSellPanel(Clone)/sellSlider"), new Vector2(200f, 0f)));
+		Assert.Equal("5", GameScreen.Text("ItemSellPanel(Clone)/sellSliderCurLabel"));
+		Assert.Equal("50", GameScreen.Text("ItemSellPanel(Clone)/sellButton/sellCountLabel"));
 		GameScreen.Click("ItemSellPanel(Clone)/sellButton");
-		GameScreen.Until(() => kGame.NetdataManager.GetCurrency(1) == 10080);
-		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.ITEM_SELL_PANEL));
+		GameScreen.Until(() => kGame.NetdataManager.GetCurrency(1) == 10050);
+		Assert.Equal(3, kGame.NetdataManager.GetAccItemCountByItemID(1001));
+		Assert.Equal("3", GameScreen.Text("ItemSellPanel(Clone)/sellSliderMaxLabel"));
 	}
 
 	[Fact]
