@@ -197,6 +197,8 @@ public partial class NetDataManager
 					return kVip.Immortal_ReEnter;
 				case CATEGORY_TYPE.WEEKLY_RE_ENTER:
 					return kVip.Ancient_ReEnter;
+				case CATEGORY_TYPE.SANCTUM_TICKET:
+					return kVip.Spirit_Sanctum;
 			}
 		}
 		return GetCategorySellCount(iCategory);

@@ -181,6 +181,7 @@ namespace GameServer
 				case 20: return Int(dicVip, "TOH_Re_Enter");
 				case 28: return Int(dicVip, "Immortal_ReEnter");
 				case 37: return Int(dicVip, "Ancient_ReEnter");
+				case 57: return Int(dicVip, "Spirit_Sanctum");
 			}
 			return Int(Category(kTables, iCategory), "Sell_Count");
 		}

@@ -202,7 +202,7 @@ public class ModeTests : IClassFixture<SocialServer>
 		Enter(kGame);
 		// The team's free places' question, then the client's own refusal.
 		GameScreen.Click("PopupPanel(Clone)/buttonRoot/Common_LabelButton(Clone)");
-		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Entering the weekly dungeon again opens at VIP 3. Reach VIP 3 with 300 more VIP points.");
+		GameScreen.Until(() => GameScreen.Text("PopupPanel(Clone)/MessageRoot/messageLabel") == "Entering the weekly dungeon again opens at VIP 1. Reach VIP 1 with 100 more VIP points.");
 	}
 
 	[Fact]
