@@ -1,5 +1,6 @@
 // Stand-in for NGUI's UIPopupList: a list of items with one selected value. Setting another
-// value runs onChange, then onSelectionChange with the value.
+// value runs onChange, then onSelectionChange with the value. A tap opens the list, and Choose
+// then picks one of its items, as a tap on the item does, and closes it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,6 +18,7 @@ public class UIPopupList : MonoBehaviour
 
 	[SerializeField]
 	string mSelectedItem;
+	bool mOpen;
 
 	public string value
 	{
@@ -44,6 +46,23 @@ public class UIPopupList : MonoBehaviour
 	public void Clear()
 	{
 		items.Clear();
+	}
+
+	// The item of the open list whose text is item; false when the list is not open or has no such item.
+	public bool Choose(string item)
+	{
+		if (!mOpen || !items.Contains(item))
+		{
+			return false;
+		}
+		mOpen = false;
+		value = item;
+		return true;
+	}
+
+	void OnClick()
+	{
+		mOpen = enabled && items.Count > 0;
 	}
 
 	void Start()

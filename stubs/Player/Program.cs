@@ -1,12 +1,14 @@
 // The player: plays Unity's part for the game's classes. It starts the engine stand-in at the repository root,
 // loads the first scene and runs the frame loop on typed commands, one a line, from standard input or a file:
 //   frames N          runs N frames
-//   ui                the active objects under the UI roots, with label texts, sprite names and input values
+//   ui                the active objects under the UI roots, with label texts, sprite names, input values and
+//                     popup lists' items
 //   click PATH        a tap on the object at PATH (a path from a root, or its end; PATH#N: the N-th such object), else
 //                     on the OnGUI button labelled PATH; an object under no UI root is tapped where the main camera
 //                     sees it
 //   drag PATH DX DY   a drag by DX, DY pixels on the object at PATH, tapped as click does
 //   type PATH TEXT    sets the input at PATH to TEXT and submits it
+//   choose PATH TEXT  taps the popup list at PATH, then its item TEXT
 //   quit
 // Arguments: [command file] [--data DIR] [--scene NAME]; without --data the persistent data folder is a new temporary
 // folder; --scene names the first scene (default Boot), e.g. a sample scene.
@@ -130,11 +132,25 @@ public static class Program
 				input.Submit();
 				output.WriteLine("typed " + input.value + " into " + astrParts[0]);
 				break;
+			case "choose":
+				string[] astrChoice = strArgument.Split(new char[] { ' ' }, 2);
+				string strItem = astrChoice.Length > 1 ? astrChoice[1] : "";
+				GameObject goList = Find(astrChoice[0]);
+				UIPopupList popup = goList != null ? goList.GetComponent<UIPopupList>() : null;
+				if (popup == null)
+					output.WriteLine("no popup list at " + astrChoice[0]);
+				else if (!UICamera.Click(goList))
+					output.WriteLine("takes no input: " + astrChoice[0]);
+				else if (!popup.Choose(strItem))
+					output.WriteLine("no item \"" + strItem + "\" in " + astrChoice[0] + ": " + string.Join(" | ", popup.items));
+				else
+					output.WriteLine("chose " + strItem + " in " + astrChoice[0]);
+				break;
 			case "quit":
 				UnityHost.Quit();
 				return false;
 			default:
-				output.WriteLine("unknown command " + astrWords[0] + " (frames N, ui, click PATH, drag PATH DX DY, type PATH TEXT, quit)");
+				output.WriteLine("unknown command " + astrWords[0] + " (frames N, ui, click PATH, drag PATH DX DY, type PATH TEXT, choose PATH TEXT, quit)");
 				break;
 		}
 		return true;
@@ -201,6 +217,9 @@ public static class Program
 		UIInput input = go.GetComponent<UIInput>();
 		if (input != null)
 			strLine += " input \"" + input.value + "\"";
+		UIPopupList popup = go.GetComponent<UIPopupList>();
+		if (popup != null)
+			strLine += " popup \"" + popup.value + "\": " + string.Join(" | ", popup.items);
 		UIToggle toggle = go.GetComponent<UIToggle>();
 		if (toggle != null)
 			strLine += toggle.value ? " on" : " off";

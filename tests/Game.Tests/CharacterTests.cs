@@ -156,6 +156,36 @@ public class CharacterTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101).costume.id == 1011);
 	}
 
+	// The hero list's order chosen from its sort popups as the player chooses it: the owned heroes (Knight 101 Lv.5
+	// with 40 soul stones, Archer 102 with 5, Mage 103 with none) between the guardian that can be recruited and the
+	// priest that cannot.
+	[Fact]
+	public void CharacterListSortPopupsChosenReorderTheHeroes()
+	{
+		GameManager kGame = Lobby(kServer, "Sorter");
+		UnityHost.LoadScene("Lobby_02");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null);
+		GameScreen.Click("RM_Grid/CharacterButton");
+		GameScreen.Until(() => GameObject.Find("CharacterListParent") != null);
+		System.Func<string> fnOrder = () =>
+		{
+			string strOrder = "";
+			foreach (Transform t in GameScreen.Find("CharacterListParent").transform)
+				strOrder += t.gameObject.activeSelf ? (strOrder.Length > 0 ? " " : "") + t.name : "";
+			return strOrder;
+		};
+		GameScreen.Until(() => fnOrder() == "104 102 103 101 105");
+		System.IO.StringWriter kOutput = new System.IO.StringWriter();
+		Program.Execute("choose SortList1 Descending", kOutput);
+		Assert.Equal("104 101 103 102 105", fnOrder());
+		Program.Execute("choose SortList2 Soul stones", kOutput);
+		Assert.Equal("104 101 102 103 105", fnOrder());
+		Program.Execute("choose SortList2 Battle power", kOutput);
+		Assert.Equal("chose Descending in SortList1\nchose Soul stones in SortList2\nno item \"Battle power\" in SortList2: Level | Grade | Team power | Soul stones\n",
+			kOutput.ToString().Replace("\r", ""));
+		Assert.Equal("Soul stones", GameScreen.Find("SortList2").GetComponent<UIPopupList>().value);
+	}
+
 	// A lobby hero tapped where the camera sees it is focused, its card showing; a drag turns it; the ground
 	// tapped goes back.
 	[Fact]
