@@ -28,18 +28,24 @@ public class CharacterTests : IClassFixture<SocialServer>
 	}
 
 	// The lobby scene, whose state the character panels tell of their groups; the character
-	// button's panel; the info panel of the cell named after the character group (after what the
-	// player does first at the lobby).
-	static GameManager Info(SocialServer kServer, string strNick, string strCharGrp, System.Action<GameManager> fnFirst = null)
+	// button's panel, open (after what the player does first at the lobby).
+	static GameManager List(SocialServer kServer, string strNick, System.Action<GameManager> fnFirst = null)
 	{
 		GameManager kGame = Lobby(kServer, strNick);
 		fnFirst?.Invoke(kGame);
 		UnityHost.LoadScene("Lobby_02");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null);
 		GameScreen.Click("RM_Grid/CharacterButton");
-		// Cells take taps once the panel has finished opening.
+		// Cells and popups take taps once the panel has finished opening.
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_LIST_PANEL) != null
 			&& kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_LIST_PANEL).GetComponent<BasePanel>().panelState == BasePanel.PANEL_STATE.SHOW);
+		return kGame;
+	}
+
+	// The info panel of the character list's cell named after the character group.
+	static GameManager Info(SocialServer kServer, string strNick, string strCharGrp, System.Action<GameManager> fnFirst = null)
+	{
+		GameManager kGame = List(kServer, strNick, fnFirst);
 		GameScreen.Click("CharacterListParent/" + strCharGrp);
 		GameScreen.Until(() => GameObject.Find("CharacterInfoTabCharacter(Clone)/button") != null);
 		return kGame;
@@ -162,11 +168,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 	[Fact]
 	public void CharacterListSortPopupsChosenReorderTheHeroes()
 	{
-		GameManager kGame = Lobby(kServer, "Sorter");
-		UnityHost.LoadScene("Lobby_02");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.MAIN_PANEL) != null);
-		GameScreen.Click("RM_Grid/CharacterButton");
-		GameScreen.Until(() => GameObject.Find("CharacterListParent") != null);
+		List(kServer, "Sorter");
 		System.Func<string> fnOrder = () =>
 		{
 			string strOrder = "";
