@@ -253,12 +253,17 @@ namespace GameServer
 					kPlayer.Change(iType, 1 - kPlayer.GetCurrency(iType, lValue), out kAsset, lValue);
 					break;
 				case 9:
-					kPlayer.Change(iType, iCount, out kAsset, lValue);
-					JsonObject kCharacter;
-					if (kPlayer.dicCharacters.TryGetValue((int)lValue, out kCharacter))
+					// A hero's soul stones are the one count its character keeps; one not held yet is kept as its
+					// soul stones only (level 0).
+					JsonObject kCharacter = kPlayer.Character((int)lValue);
+					if (kCharacter == null)
 					{
-						kCharacter["soulStone"] = kAsset["remain"].DeepClone();
+						kCharacter = kPlayer.dicCharacters[(int)lValue] = Player.NewCharacter((int)lValue);
+						kCharacter["grade"] = 0;
+						kCharacter["level"] = 0;
 					}
+					kCharacter["soulStone"] = (int)kCharacter["soulStone"] + iCount;
+					kAsset = Player.SoulStoneAsset(kCharacter, iCount);
 					break;
 				default:
 					kPlayer.Change(iType, iCount, out kAsset, lValue);

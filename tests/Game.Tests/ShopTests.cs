@@ -272,6 +272,50 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.False(UnityHost.Find("UIRoot/LuckyBoxPanel(Clone)/FreeButton").activeSelf);
 	}
 
+	// The soul stones that the gold box's draws win add to what each hero held (Knight 101: 40, Archer 102: 5), as
+	// the hero list and a new log-in's characters read them, and the Knight then evolves on them.
+	[Fact]
+	public void GoldBoxSoulStonesAddToWhatTheHeroHeldWhoThenEvolves()
+	{
+		// The battle-power reference the hero list reads, as the loading scene downloads it.
+		TableManager.BpTable = NJson.Decode<BpRef>(System.IO.File.ReadAllText(System.IO.Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
+		GameManager kGame = Lobby("Collector");
+		// The gold of ten draws and an evolution.
+		Cheat(kGame, "set_account_asset", CURRENCY.GOLD, 11000);
+		Open(kGame, "RM_Grid/LuckyShopButton", UI_PANEL.LUCKY_BOX_PANEL);
+		Assert.True(Program.Execute("drag LuckyBoxPanel(Clone)/MidBackObject -1 0", new System.IO.StringWriter()));
+		int[] arrHeld = { 40, 5 };
+		foreach (string strButton in new[] { "FreeButton", "MultiBuyButton" })
+		{
+			GameScreen.Until(() => GameObject.Find("LuckyBoxPanel(Clone)/" + strButton) != null);
+			GameScreen.Click("LuckyBoxPanel(Clone)/" + strButton);
+			GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.LUCKY_BOX_RESULT_PANEL) != null
+				&& kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) == null);
+			foreach (Common_Item kCard in GameScreen.Find("LuckyBoxResultPanel(Clone)/ResultRoot").GetComponentsInChildren<Common_Item>(true))
+				if (kCard.storeCurrencyType == CURRENCY.SOUL_STONE)
+					arrHeld[kCard.storeCurrencyValue - 101] += kCard.storeCurrencyCount;
+			// Back takes taps once every card is open.
+			GameScreen.Click(strButton == "FreeButton" ? "ResultRoot/LuckyBoxResultItem(Clone)" : "LuckyBoxResultPanel(Clone)/AllOpenButton");
+			GameScreen.Until(() => GameScreen.Text("LuckyBoxResultPanel(Clone)/DescLabel") == "Touch to go on");
+			GameScreen.Click("LuckyBoxResultPanel(Clone)/BackButton");
+		}
+		GameScreen.Click("AssetPanel(Clone)/Anchor_TopLeft/A_Top1/BackButton");
+		Open(kGame, "RM_Grid/CharacterButton", UI_PANEL.CHARACTER_LIST_PANEL);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_LIST_PANEL).GetComponent<BasePanel>().panelState == BasePanel.PANEL_STATE.SHOW);
+		System.Collections.Generic.Dictionary<string, Character> dicServer = NJson.Decode<EFCharacterDetail.Ack>(kServer.Call("EFCharacterDetail", kGame.NetdataManager.GetSessionKey(), "\"charGrps\":[101,102]")).characters;
+		for (int i = 0; i < 2; ++i)
+		{
+			Assert.Equal(arrHeld[i] + " / 20", GameScreen.Text("CharacterListParent/" + (101 + i) + "/SoulStoneGroup/SoulStoneValue"));
+			Assert.Equal(arrHeld[i], dicServer[(101 + i).ToString()].soulStone);
+		}
+		GameScreen.Click("CharacterListParent/101");
+		GameScreen.Until(() => GameObject.Find("CharacterInfoTabCharacter(Clone)/button") != null);
+		GameScreen.Click("CharacterInfoTabCharacter(Clone)/button");
+		GameScreen.Click("CharacterInfoEvolutionPanel(Clone)/evolutionButton");
+		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101).grade == 2);
+		Assert.Equal(arrHeld[0] - 20, kGame.NetdataManager.GetCharacter(101).soulStone);
+	}
+
 	// The weekly gacha's slots marked received (a panel closed before may still be about).
 	static int Received(GameManager kGame)
 	{
