@@ -63,8 +63,8 @@ public class InvenTabJewelList : InvenTabBase
 		
 		// Sort 팝업.
 		SortPopup1.Clear();
-		SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_14"));
 		SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_13"));
+		SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_14"));
 		SortPopup2.Clear();
 		SortPopup2.AddItem(TableManager.ParseUICode("Info_UI_7"));
 		SortPopup2.AddItem(TableManager.ParseUICode("Hero_UI_72"));

@@ -110,13 +110,13 @@ public class JewelAdminPanel : BasePanel
 		SortPopup2.onSelectionChange = this.ChangeSortOptionBySort2;
 		
 		SortPopup1.Clear();
-		SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_14", true)); //내림차순
 		SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_13", true)); //오름차순
+		SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_14", true)); //내림차순
 		SortPopup2.Clear();
 		SortPopup2.AddItem(TableManager.ParseUICode("N_D_UI_9", true)); //전체
-		SortPopup2.AddItem(TableManager.ParseUICode("Enchant_UI_3", true)); //일반 보석
+		SortPopup2.AddItem(TableManager.ParseUICode("Enchant_UI_3", true)); //루비
 		SortPopup2.AddItem(TableManager.ParseUICode("Enchant_UI_5", true)); //사파이어
-		SortPopup2.AddItem(TableManager.ParseUICode("Enchant_UI_4", true)); //루비
+		SortPopup2.AddItem(TableManager.ParseUICode("Enchant_UI_4", true)); //에메랄드
 		
 		SortPopup1.isUseStart = false;
 		SortPopup2.isUseStart = false;

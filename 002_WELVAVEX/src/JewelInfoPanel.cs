@@ -43,8 +43,8 @@ public class JewelInfoPanel : BasePanel {
         SortPopup2.onSelectionChange = ChangeSortOptionBySort2;
         SortPopup1.Clear();
 
-        SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_14"));
         SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_13"));
+        SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_14"));
 
         SortPopup2.Clear();
         SortPopup2.AddItem(TableManager.ParseUICode("N_D_UI_9"));

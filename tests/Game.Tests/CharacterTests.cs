@@ -409,6 +409,36 @@ public class CharacterTests : IClassFixture<SocialServer>
 		Assert.Empty(kGame.NetdataManager.GetAccJewelList());
 	}
 
+	// The inventory's jewel tab opens on Descending; its jewel's info panel lists the stash high
+	// first under Descending and low first under Ascending.
+	[Fact]
+	public void JewelSortPopupChosenOrdersTheStashAsItReads()
+	{
+		GameManager kGame = Lobby(kServer, "Gemsorter");
+		Given(kServer, kGame, "[{\"key\":\"add_jewel\",\"value1\":\"21\",\"value2\":\"1\"},{\"key\":\"add_jewel\",\"value1\":\"32\",\"value2\":\"1\"}]");
+		kGame.UIManager.ShowPanel(UI_PANEL.INVEN_PANEL, new BaseUIRelayData(UI_PANEL.INVEN_PANEL, 0));
+		Settle();
+		GameScreen.Click("InvenPanel(Clone)/TabGroup/1");
+		Settle();
+		Assert.Equal("Descending", GameScreen.Find("TabRoot1/1/PopupListPanel/SortPopup1").GetComponent<UIPopupList>().value);
+		GameScreen.Click("TabRoot1/1/ScrollView/WrapContent/Common_JewelSimple(Clone)");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.JEWEL_INFO_PANEL) != null);
+		Settle();
+		System.Func<string> fnOrder = () =>
+		{
+			string strOrder = "";
+			foreach (Transform t in GameScreen.Find("JewelInfoPanel(Clone)/JewelScrollView/JewelWarpcotent").transform)
+				strOrder += t.gameObject.activeSelf ? (strOrder.Length > 0 ? ", " : "") + t.Find("JewelNameLabel").GetComponent<UILabel>().text : "";
+			return strOrder;
+		};
+		Assert.Equal("Shining Emerald, Sapphire", fnOrder());
+		System.IO.StringWriter kOutput = new System.IO.StringWriter();
+		Program.Execute("choose JewelInfoPanel(Clone)/PopupListPanel/SortPopup1 Ascending", kOutput);
+		Assert.Equal("Sapphire, Shining Emerald", fnOrder());
+		Program.Execute("choose JewelInfoPanel(Clone)/PopupListPanel/SortPopup1 Descending", kOutput);
+		Assert.Equal("Shining Emerald, Sapphire", fnOrder());
+	}
+
 	[Fact]
 	public void SupportBoardOwnPostIsDeletedAfterItsQuestion()
 	{
