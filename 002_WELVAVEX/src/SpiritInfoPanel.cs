@@ -48,10 +48,8 @@ public class SpiritInfoPanel : BasePanel
         SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_14"));
         SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_13"));
         SortPopup2.Clear();
-        SortPopup2.AddItem(TableManager.ParseUICode("N_D_UI_9"));
-        SortPopup2.AddItem(TableManager.ParseUICode("Enchant_UI_3"));
-        SortPopup2.AddItem(TableManager.ParseUICode("Enchant_UI_5"));
-        SortPopup2.AddItem(TableManager.ParseUICode("Enchant_UI_4"));
+        SortPopup2.AddItem(TableManager.ParseUICode("Info_UI_7"));
+        SortPopup2.AddItem(TableManager.ParseUICode("Hero_UI_72"));
 
         // Set before assigning value, presumably so the initial selection does not fire the sort
         // callbacks before the list exists.
