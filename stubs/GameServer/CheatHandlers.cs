@@ -32,14 +32,7 @@ namespace GameServer
 							bDone = false;
 							break;
 						}
-						if (kCharacter == null)
-						{
-							kCharacter = Player.NewCharacter((int)lValue1);
-							kCharacter["grade"] = 0;
-							kCharacter["level"] = 0;
-							kPlayer.dicCharacters[(int)lValue1] = kCharacter;
-						}
-						kCharacter["soulStone"] = (int)kCharacter["soulStone"] + (int)lValue2;
+						kPlayer.AddSoulStones((int)lValue1, (int)lValue2);
 						break;
 					case "set_character_level":
 						bDone = kPlayer.OwnedCharacter((int)lValue1) != null && lValue2 > 0;

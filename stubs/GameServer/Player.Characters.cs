@@ -46,11 +46,7 @@ namespace GameServer
 			}
 			foreach (KeyValuePair<int, int> kv in dicStartSoulStones)
 			{
-				JsonObject kCharacter = NewCharacter(kv.Key);
-				kCharacter["grade"] = 0;
-				kCharacter["level"] = 0;
-				kCharacter["soulStone"] = kv.Value;
-				dicCharacters[kv.Key] = kCharacter;
+				AddSoulStones(kv.Key, kv.Value);
 			}
 			foreach ((int iCharGrp, int iSlot, long lIdx, int iLevel, long lExp) in arrStartJewels)
 			{
@@ -99,6 +95,21 @@ namespace GameServer
 		{
 			JsonObject kCharacter;
 			dicCharacters.TryGetValue(iCharGrp, out kCharacter);
+			return kCharacter;
+		}
+
+		// Adds soul stones to the count the hero's character keeps; a hero not held yet is kept as its soul
+		// stones only (level 0).
+		public JsonObject AddSoulStones(int iCharGrp, int iCount)
+		{
+			JsonObject kCharacter = Character(iCharGrp);
+			if (kCharacter == null)
+			{
+				kCharacter = dicCharacters[iCharGrp] = NewCharacter(iCharGrp);
+				kCharacter["grade"] = 0;
+				kCharacter["level"] = 0;
+			}
+			kCharacter["soulStone"] = (int)kCharacter["soulStone"] + iCount;
 			return kCharacter;
 		}
 

@@ -253,17 +253,7 @@ namespace GameServer
 					kPlayer.Change(iType, 1 - kPlayer.GetCurrency(iType, lValue), out kAsset, lValue);
 					break;
 				case 9:
-					// A hero's soul stones are the one count its character keeps; one not held yet is kept as its
-					// soul stones only (level 0).
-					JsonObject kCharacter = kPlayer.Character((int)lValue);
-					if (kCharacter == null)
-					{
-						kCharacter = kPlayer.dicCharacters[(int)lValue] = Player.NewCharacter((int)lValue);
-						kCharacter["grade"] = 0;
-						kCharacter["level"] = 0;
-					}
-					kCharacter["soulStone"] = (int)kCharacter["soulStone"] + iCount;
-					kAsset = Player.SoulStoneAsset(kCharacter, iCount);
+					kAsset = Player.SoulStoneAsset(kPlayer.AddSoulStones((int)lValue, iCount), iCount);
 					break;
 				default:
 					kPlayer.Change(iType, iCount, out kAsset, lValue);
