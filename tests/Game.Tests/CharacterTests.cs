@@ -14,7 +14,7 @@ public class CharacterTests : IClassFixture<SocialServer>
 	{
 		this.kServer = kServer;
 		// The battle-power reference the loading scene downloads from the CDN.
-		TableManager.BpTable = NJson.Decode<BpRef>(System.IO.File.ReadAllText(System.IO.Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
+		GameScreen.LoadBattlePowerReference();
 	}
 
 	// A game at the lobby with the account's characters, as the way to the lobby fetches them.

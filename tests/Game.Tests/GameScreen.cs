@@ -153,6 +153,12 @@ public static class GameScreen
 		((System.Collections.IDictionary)typeof(EventListener).GetField("dicEvents", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 	}
 
+	// The battle-power reference that the loading scene downloads from the CDN.
+	public static void LoadBattlePowerReference()
+	{
+		TableManager.BpTable = NJson.Decode<BpRef>(File.ReadAllText(Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
+	}
+
 	// Runs frames until the condition holds (the server's answers arrive on later frames).
 	public static void Until(Func<bool> fnDone)
 	{

@@ -101,7 +101,7 @@ public class InventoryTests : IClassFixture<SocialServer>
 	{
 		GameManager kGame = NewAccountAtTheLobby("Tom");
 		// The battle power table the stage's entry reads, as the login fetches it from the CDN.
-		TableManager.BpTable = NJson.Decode<BpRef>(System.IO.File.ReadAllText(System.IO.Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
+		GameScreen.LoadBattlePowerReference();
 		GameScreen.Click("TutorialPanel(Clone)/DescGroup/SkipButton");
 		foreach (string strTarget in new[] { "BattleButton", "AdventureButton", "10101", "EnterButton" })
 		{

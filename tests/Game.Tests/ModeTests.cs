@@ -22,7 +22,7 @@ public class ModeTests : IClassFixture<SocialServer>
 		Account kMe;
 		GameManager kGame = GameScreen.Game(kServer, strNick, out kMe);
 		// The battle-power reference the game downloads at start.
-		TableManager.BpTable = NJson.Decode<BpRef>(System.IO.File.ReadAllText(System.IO.Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
+		GameScreen.LoadBattlePowerReference();
 		string strCharGrps = string.Join(",", kGame.NetdataManager.GetCharacterGroupIndexList());
 		kGame.NetdataManager.SetCharacterList(NJson.Decode<EFCharacterDetail.Ack>(kServer.Call("EFCharacterDetail", kGame.NetdataManager.GetSessionKey(), "\"charGrps\":[" + strCharGrps + "]")).characters);
 		return kGame;

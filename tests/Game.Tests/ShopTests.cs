@@ -278,7 +278,7 @@ public class ShopTests : IClassFixture<SocialServer>
 	public void GoldBoxSoulStonesAddToWhatTheHeroHeldWhoThenEvolves()
 	{
 		// The battle-power reference the hero list reads, as the loading scene downloads it.
-		TableManager.BpTable = NJson.Decode<BpRef>(System.IO.File.ReadAllText(System.IO.Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
+		GameScreen.LoadBattlePowerReference();
 		GameManager kGame = Lobby("Collector");
 		// The gold of ten draws and an evolution.
 		Cheat(kGame, "set_account_asset", CURRENCY.GOLD, 11000);

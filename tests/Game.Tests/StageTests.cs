@@ -26,7 +26,7 @@ public class StageTests : IClassFixture<SocialServer>
 		NetworkMessenger.CDNPort = kServer.iPort.ToString();
 		// The battle power table the loading reads from the CDN, and the account's characters, as the
 		// lobby holds them.
-		TableManager.BpTable = NJson.Decode<BpRef>(System.IO.File.ReadAllText(System.IO.Path.Combine(SocialServer.strRoot, "Data", "CDN", "Dev", "Server", "bpRef.1.json")));
+		GameScreen.LoadBattlePowerReference();
 		kGame.NetworkManager.CharacterListByGrpIDReq(new System.Collections.Generic.List<int>(kGame.NetdataManager.GetCharacterGroupIndexList()));
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101) != null);
 		fnLogIn?.Invoke(kGame);
