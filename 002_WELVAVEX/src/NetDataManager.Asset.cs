@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using WELVAVEX;
 
 /// <summary>
@@ -97,7 +98,7 @@ public partial class NetDataManager
 		{
 			SetAccItem(lValue, iRemain);
 		}
-		else if (iCurrency == CURRENCY.SOUL_STONE)
+		else if (iCurrency == CURRENCY.SOUL_STONE || iCurrency == CURRENCY.GAIN_CHR_EX)
 		{
 			Character kCharacter = GetCharacter((int)lValue);
 			if (kCharacter != null)
@@ -403,6 +404,8 @@ public partial class NetDataManager
 		if (ltCharacter.Count > 0)
 		{
 			Singleton<GameManager>.instance.ChatManager.GainCharacterNotice(ltCharacter, (int)placeType, (int)placeValue);
+			// The characters again, with the heroes that joined.
+			Singleton<GameManager>.instance.NetworkManager.CharacterListByGrpIDReq(GetCharacterList().ConvertAll(x => x.charGrp).Union(ltCharacter).ToList());
 		}
 	}
 

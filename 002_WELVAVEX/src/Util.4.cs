@@ -530,6 +530,7 @@ public partial class Util
 			case CURRENCY_TYPE.CHARACTER:
 			case CURRENCY_TYPE.CHARACTER2:
 			case CURRENCY_TYPE.CHARACTER3:
+			case CURRENCY_TYPE.CHARACTER_ADVANCE:
 			{
 				if(TableManager.GetChar_ListByCharGroupIndex(value) != null){
 					// Characters use their start-grade square icon and ignore spriteSize.

@@ -119,6 +119,8 @@ namespace GameServer
 	{
 		// The currency type of a spirit in Box rows (Value names its Spirit ID).
 		const int Spirit = 13;
+		// A hero card for a hero already held, answered as its soul stones.
+		const int HeroExchanged = 8001;
 
 		public static int Int(Dictionary<string, string> dicRow, string strColumn)
 		{
@@ -246,10 +248,19 @@ namespace GameServer
 					kReward["items"].AsArray().Add(new JsonObject { ["idx"] = lValue, ["gain"] = iCount });
 					return;
 				case 21:
-					if (!kPlayer.dicCharacters.ContainsKey((int)lValue))
+					if (kPlayer.OwnedCharacter((int)lValue) != null)
 					{
-						kPlayer.dicCharacters[(int)lValue] = Player.NewCharacter((int)lValue);
+						// A hero already held: each card turns into the SoulStone_Exchange stones of its start grade.
+						Dictionary<string, string> dicChar = Tables.kLoaded.Find("Table_Character", "Char_List", ("Evolution_Group_Index", lValue));
+						iCount *= Tables.Int(Tables.kLoaded.Find("Table_Character", "Evolution_Grade", ("Evolution_Grade", Tables.Int(dicChar, "Start_Grade"))), "SoulStone_Exchange");
+						kAsset = Player.SoulStoneAsset(kPlayer.AddSoulStones((int)lValue, iCount), iCount);
+						kAsset["currency"] = HeroExchanged;
+						break;
 					}
+					// A new hero, or one held as its soul stones only, which it keeps.
+					JsonObject kHero = kPlayer.AddSoulStones((int)lValue, 0);
+					kHero["grade"] = 1;
+					kHero["level"] = 1;
 					kPlayer.Change(iType, 1 - kPlayer.GetCurrency(iType, lValue), out kAsset, lValue);
 					break;
 				case 9:

@@ -11,9 +11,13 @@ namespace GameServer
 		string strDir;
 		Dictionary<string, List<Dictionary<string, string>>> dicSheets = new Dictionary<string, List<Dictionary<string, string>>>();
 
+		// The tables the server loaded last, for the reward grant, which is handed none.
+		public static Tables kLoaded;
+
 		public Tables(string strRoot)
 		{
 			strDir = Path.Combine(strRoot, "Data", "Tables");
+			kLoaded = this;
 		}
 
 		// The rows of a sheet, empty when the sheet is not shipped.

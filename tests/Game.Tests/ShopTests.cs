@@ -277,43 +277,81 @@ public class ShopTests : IClassFixture<SocialServer>
 	[Fact]
 	public void GoldBoxSoulStonesAddToWhatTheHeroHeldWhoThenEvolves()
 	{
-		// The battle-power reference the hero list reads, as the loading scene downloads it.
-		GameScreen.LoadBattlePowerReference();
-		GameManager kGame = Lobby("Collector");
 		// The gold of ten draws and an evolution.
-		Cheat(kGame, "set_account_asset", CURRENCY.GOLD, 11000);
-		Open(kGame, "RM_Grid/LuckyShopButton", UI_PANEL.LUCKY_BOX_PANEL);
+		GameManager kGame = LuckyBox("Collector", CURRENCY.GOLD, 11000);
 		Assert.True(Program.Execute("drag LuckyBoxPanel(Clone)/MidBackObject -1 0", new System.IO.StringWriter()));
-		int[] arrHeld = { 40, 5 };
-		foreach (string strButton in new[] { "FreeButton", "MultiBuyButton" })
-		{
-			GameScreen.Until(() => GameObject.Find("LuckyBoxPanel(Clone)/" + strButton) != null);
-			GameScreen.Click("LuckyBoxPanel(Clone)/" + strButton);
-			GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.LUCKY_BOX_RESULT_PANEL) != null
-				&& kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) == null);
-			foreach (Common_Item kCard in GameScreen.Find("LuckyBoxResultPanel(Clone)/ResultRoot").GetComponentsInChildren<Common_Item>(true))
-				if (kCard.storeCurrencyType == CURRENCY.SOUL_STONE)
-					arrHeld[kCard.storeCurrencyValue - 101] += kCard.storeCurrencyCount;
-			// Back takes taps once every card is open.
-			GameScreen.Click(strButton == "FreeButton" ? "ResultRoot/LuckyBoxResultItem(Clone)" : "LuckyBoxResultPanel(Clone)/AllOpenButton");
-			GameScreen.Until(() => GameScreen.Text("LuckyBoxResultPanel(Clone)/DescLabel") == "Touch to go on");
-			GameScreen.Click("LuckyBoxResultPanel(Clone)/BackButton");
-		}
-		GameScreen.Click("AssetPanel(Clone)/Anchor_TopLeft/A_Top1/BackButton");
-		Open(kGame, "RM_Grid/CharacterButton", UI_PANEL.CHARACTER_LIST_PANEL);
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_LIST_PANEL).GetComponent<BasePanel>().panelState == BasePanel.PANEL_STATE.SHOW);
-		System.Collections.Generic.Dictionary<string, Character> dicServer = NJson.Decode<EFCharacterDetail.Ack>(kServer.Call("EFCharacterDetail", kGame.NetdataManager.GetSessionKey(), "\"charGrps\":[101,102]")).characters;
-		for (int i = 0; i < 2; ++i)
-		{
-			Assert.Equal(arrHeld[i] + " / 20", GameScreen.Text("CharacterListParent/" + (101 + i) + "/SoulStoneGroup/SoulStoneValue"));
-			Assert.Equal(arrHeld[i], dicServer[(101 + i).ToString()].soulStone);
-		}
+		int[] arrHeld = { 40, 5, 0 };
+		Draw(kGame, "FreeButton", arrHeld);
+		Draw(kGame, "MultiBuyButton", arrHeld);
+		HeroListReads(kGame, arrHeld);
 		GameScreen.Click("CharacterListParent/101");
 		GameScreen.Until(() => GameObject.Find("CharacterInfoTabCharacter(Clone)/button") != null);
 		GameScreen.Click("CharacterInfoTabCharacter(Clone)/button");
 		GameScreen.Click("CharacterInfoEvolutionPanel(Clone)/evolutionButton");
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(101).grade == 2);
 		Assert.Equal(arrHeld[0] - 20, kGame.NetdataManager.GetCharacter(101).soulStone);
+	}
+
+	// A hero card of a hero already held (every hero card of the diamond box: 101, 102 and 103) is
+	// one card of that many of its soul stones, which the hero list reads at once, as the server keeps them.
+	[Fact]
+	public void DiamondBoxHeroCardsOfHeldHeroesTurnIntoTheirSoulStones()
+	{
+		GameManager kGame = LuckyBox("Duplicate", CURRENCY.DIAMOND, 9000);
+		int[] arrHeld = { 40, 5, 0 };
+		Common_Item kCard = null;
+		// The free draw, then ten at a time: a hero card is 15 % of them.
+		for (int i = 0; i < 10 && kCard == null; ++i)
+		{
+			kCard = System.Array.Find(Draw(kGame, i == 0 ? "FreeButton" : "MultiBuyButton", arrHeld), x => x.storeCurrencyType != CURRENCY.SOUL_STONE && x.storeCurrencyValue / 100 == 1);
+		}
+		Assert.Equal(CURRENCY.GAIN_CHR_EX, kCard.storeCurrencyType);
+		Assert.Equal("Soul Stone x1", kCard.itemNameLabel.text + " " + kCard.itemCountLabel.text);
+		HeroListReads(kGame, arrHeld);
+	}
+
+	// A new player holding iAmount of the currency, in the lucky box; the battle-power reference that the
+	// hero list reads loaded, as the loading scene downloads it.
+	GameManager LuckyBox(string strNick, int iCurrency, int iAmount)
+	{
+		GameScreen.LoadBattlePowerReference();
+		GameManager kGame = Lobby(strNick);
+		Cheat(kGame, "set_account_asset", iCurrency, iAmount);
+		Open(kGame, "RM_Grid/LuckyShopButton", UI_PANEL.LUCKY_BOX_PANEL);
+		return kGame;
+	}
+
+	// Draws with the lucky box's button, adds the soul stones that the cards give to what the heroes
+	// (from 101) held, opens the cards and goes back to the box; the cards drawn.
+	static Common_Item[] Draw(GameManager kGame, string strButton, int[] arrHeld)
+	{
+		GameScreen.Until(() => GameObject.Find("LuckyBoxPanel(Clone)/" + strButton) != null);
+		GameScreen.Click("LuckyBoxPanel(Clone)/" + strButton);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.LUCKY_BOX_RESULT_PANEL) != null
+			&& kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) == null);
+		Common_Item[] arrCards = GameScreen.Find("LuckyBoxResultPanel(Clone)/ResultRoot").GetComponentsInChildren<Common_Item>(true);
+		foreach (Common_Item kCard in arrCards)
+			if (kCard.storeCurrencyType == CURRENCY.SOUL_STONE || kCard.storeCurrencyType == CURRENCY.GAIN_CHR_EX)
+				arrHeld[kCard.storeCurrencyValue - 101] += kCard.storeCurrencyCount;
+		// Back takes taps once every card is open.
+		GameScreen.Click(strButton == "FreeButton" ? "ResultRoot/LuckyBoxResultItem(Clone)" : "LuckyBoxResultPanel(Clone)/AllOpenButton");
+		GameScreen.Until(() => GameScreen.Text("LuckyBoxResultPanel(Clone)/DescLabel") == "Touch to go on");
+		GameScreen.Click("LuckyBoxResultPanel(Clone)/BackButton");
+		return arrCards;
+	}
+
+	// The hero list's soul stones of the heroes from 101, and the server's, are what they held.
+	void HeroListReads(GameManager kGame, int[] arrHeld)
+	{
+		GameScreen.Click("AssetPanel(Clone)/Anchor_TopLeft/A_Top1/BackButton");
+		Open(kGame, "RM_Grid/CharacterButton", UI_PANEL.CHARACTER_LIST_PANEL);
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.CHARACTER_LIST_PANEL).GetComponent<BasePanel>().panelState == BasePanel.PANEL_STATE.SHOW);
+		System.Collections.Generic.Dictionary<string, Character> dicServer = NJson.Decode<EFCharacterDetail.Ack>(kServer.Call("EFCharacterDetail", kGame.NetdataManager.GetSessionKey(), "\"charGrps\":[101,102,103]")).characters;
+		for (int i = 0; i < arrHeld.Length; ++i)
+		{
+			Assert.Equal(arrHeld[i] + " / 20", GameScreen.Text("CharacterListParent/" + (101 + i) + "/SoulStoneGroup/SoulStoneValue"));
+			Assert.Equal(arrHeld[i], dicServer[(101 + i).ToString()].soulStone);
+		}
 	}
 
 	// The weekly gacha's slots marked received (a panel closed before may still be about).
