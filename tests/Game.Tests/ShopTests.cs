@@ -303,7 +303,7 @@ public class ShopTests : IClassFixture<SocialServer>
 		// The free draw, then ten at a time: a hero card is 15 % of them.
 		for (int i = 0; i < 10 && kCard == null; ++i)
 		{
-			kCard = System.Array.Find(Draw(kGame, i == 0 ? "FreeButton" : "MultiBuyButton", arrHeld), x => x.storeCurrencyType != CURRENCY.SOUL_STONE && x.storeCurrencyValue / 100 == 1);
+			kCard = System.Array.Find(Draw(kGame, i == 0 ? "FreeButton" : "MultiBuyButton", arrHeld), x => x.storeCurrencyType == CURRENCY.GAIN_CHR || x.storeCurrencyType == CURRENCY.GAIN_CHR_EX);
 		}
 		Assert.Equal(CURRENCY.GAIN_CHR_EX, kCard.storeCurrencyType);
 		Assert.Equal("Soul Stone x1", kCard.itemNameLabel.text + " " + kCard.itemCountLabel.text);
