@@ -91,14 +91,14 @@ public class AURA_DAMAGE : LDAffector_Aura
             // Value[0] is a bonus fraction: 100 damage with "0.5" gives 150.
             case "AURA_DAMAGE_TIMES": //기존 대미지에 계수를 곱해준다.(기존대미지값 적용)
                 if (AuraProperty.Value.Count > 0 && !string.IsNullOrEmpty(AuraProperty.Value[0]))
-                    return fResultDamage * (1 + float.Parse(AuraProperty.Value[0]));
+                    return fResultDamage * (1 + float.Parse(AuraProperty.Value[0], System.Globalization.CultureInfo.InvariantCulture));
                 break;
             // Buffs go to the apply targets, not to the attacker. The attacker is passed as the
             // source, and its stats feed the buff.
             case "AURA_BUFF": //버프를 건다.
                 LDPlayerController[] findPlayers = kPlayerController.FindTarget(ApplyTargetAgent);
 
-                for (int i = 0; i < findPlayers.Length; i++)
+                for (int i = 0; findPlayers != null && i < findPlayers.Length; i++)
                 {
                     for (int j = 0; j < AuraProperty.Value.Count; j++)
                     {
@@ -139,7 +139,7 @@ public class AURA_DAMAGE : LDAffector_Aura
             // nonzero Duration by Value[0].
             case "KEEP_DEBUFF": //버프를 유지시킨다.
                 LDPlayerController[] tPlayers = kPlayerController.FindTarget(ApplyTargetAgent);
-                for (int i=0; i < tPlayers.Length; i++)
+                for (int i=0; tPlayers != null && i < tPlayers.Length; i++)
                 {
                     if (AuraProperty.Value.Count > 0 && AuraProperty.Value[0] != "0" &&  !string.IsNullOrEmpty(AuraProperty.Value[0]))
                     {
