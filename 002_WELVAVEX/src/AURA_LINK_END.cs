@@ -21,7 +21,7 @@ public class AURA_LINK_END : LDAffector_Aura
             return;
 
         LDPlayerController[] findPlayers = kPlayerController.FindTarget(ApplyTargetAgent);
-        for (int i = 0; i < findPlayers.Length; i++)
+        for (int i = 0; findPlayers != null && i < findPlayers.Length; i++)
         {
             switch (AuraProperty.Type)
             {
@@ -98,15 +98,34 @@ public class AURA_LINK_END : LDAffector_Aura
     }
 
     /// <summary>
-    /// Removing any one target unhooks the shared controller, even if other targets still depend on
-    /// it.
+    /// The shared controller is unhooked only when no other target still depends on it.
     /// </summary>
     public override void RemoveTarget(LDPlayerController removeTarget)
     {
         base.RemoveTarget(removeTarget);
         if (tController != null)
         {
+            foreach (LDPlayerController target in TargetList)
+            {
+                if (target != null && target != removeTarget && target.TController == tController)
+                    return;
+            }
             tController.OnLinkClear -= OnLinkClear;
+            tController = null;
+        }
+    }
+
+    /// <summary>
+    /// Every target is still listed while the base removes them, so the shared controller is
+    /// unhooked here once they are all gone.
+    /// </summary>
+    public override void OnFinishAffector()
+    {
+        base.OnFinishAffector();
+        if (tController != null)
+        {
+            tController.OnLinkClear -= OnLinkClear;
+            tController = null;
         }
     }
 }
