@@ -21,7 +21,7 @@ public class AURA_LINK_START : LDAffector_Aura
 
 		LDPlayerController[] targets = kPlayerController.FindTarget(ApplyTargetAgent);
 
-		for (int tarGetCount = 0; tarGetCount < targets.Length; tarGetCount++)
+		for (int tarGetCount = 0; targets != null && tarGetCount < targets.Length; tarGetCount++)
 		{
 			switch (this.AuraProperty.Type) {
 			case Skill_Table.Affector.AURA_BUFF:
@@ -51,6 +51,7 @@ public class AURA_LINK_START : LDAffector_Aura
 				break;
 
 			case Skill_Table.Affector.AURA_SUMMON:
+				if (tarGetCount > 0) break;
 
 				// Value layout: [0] summon id, [1] and [3] are passed to UseSkillSummon, [2] is
 				// added to the aura level, and [4] is the maximum number of live summons kept.
@@ -161,7 +162,28 @@ public class AURA_LINK_START : LDAffector_Aura
 		base.RemoveTarget(removeTarget);
 
 		if (tController != null) 
+		{
+			foreach (LDPlayerController target in TargetList)
+				if (target != removeTarget && target != null && target.TController == tController)
+					return;
 			tController.OnLinkStart -= OnLinkStart;
+			tController = null;
+		}
+	}
+
+	/// <summary>
+	/// Every target is still listed while the base removes them, so the shared controller is
+	/// unhooked here once they are all gone.
+	/// </summary>
+	public override void OnFinishAffector()
+	{
+		base.OnFinishAffector();
+
+		if (tController != null)
+		{
+			tController.OnLinkStart -= OnLinkStart;
+			tController = null;
+		}
 	}
 
 }
