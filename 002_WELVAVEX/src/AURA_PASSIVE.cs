@@ -166,7 +166,7 @@ public class AURA_PASSIVE : LDAffector_Aura
 							// Additive change. For example, Skill_MainValue "10" plus Value[1] "5"
 							// gives "15". The value is restored from the property's copy data on
 							// removal, not by subtracting.
-							lAgent.kLDProperty.ChangeSkillValue("MainValue", (float.Parse(lAgent.kLDProperty.GetSkillProperty().Skill_MainValue) + float.Parse(this.AuraProperty.Value [1])).ToString());
+							lAgent.kLDProperty.ChangeSkillValue("Skill_MainValue", (float.Parse(lAgent.kLDProperty.GetSkillProperty().Skill_MainValue) + float.Parse(this.AuraProperty.Value [1])).ToString());
 						}
 						List<string> valueList = new List<string>(lAgent.kLDProperty.GetSkillProperty().Type_Value.ToArray());
 						if (this.AuraProperty.Value.Count > 2)
