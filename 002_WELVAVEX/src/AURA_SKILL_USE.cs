@@ -23,7 +23,7 @@ public class AURA_SKILL_USE : LDAffector_Aura
 			// user is passed as the buff's caster.
 			targets = kPlayerController.FindTarget (ApplyTargetAgent); 
 
-			for (int tarGetCount = 0; tarGetCount < targets.Length; tarGetCount++) 
+			for (int tarGetCount = 0; targets != null && tarGetCount < targets.Length; tarGetCount++) 
 			{
 				for (int valueCount = 0; valueCount < this.AuraProperty.Value.Count; valueCount++) {
 					if (this.AuraProperty.Value [valueCount] == "0" || string.IsNullOrEmpty (this.AuraProperty.Value [valueCount])) {
