@@ -890,7 +890,8 @@ public class AssetPanel : BasePanel
             if (Singleton<GameManager>.instance.UIManager.GetCurPagePanel().GetComponent<BasePanel>().panelType == BasePanel.PANEL_TYPE.PAGE)
             {
                 Singleton<GameManager>.instance.UIManager.pagePanelStack.Pop();
-                Singleton<GameManager>.instance.UIManager.pagePanelStack.Pop();
+                if (Singleton<GameManager>.instance.UIManager.pagePanelStack.Count > 0)
+                    Singleton<GameManager>.instance.UIManager.pagePanelStack.Pop();
             }
             else
             {
