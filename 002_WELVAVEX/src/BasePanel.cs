@@ -118,10 +118,10 @@ public class BasePanel : MonoBehaviour
 
     public virtual void BackClick()
     {
-		// With an empty page stack, back navigation opens the mail panel.
+		// With an empty page stack, back navigation opens the main panel.
 		if(Singleton<GameManager>.instance.UIManager.pagePanelStack.Count == 0)
 		{
-			Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.MAIL_PANEL);
+			Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.MAIN_PANEL);
 			return;
 		}
 
