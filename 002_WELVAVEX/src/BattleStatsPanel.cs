@@ -228,9 +228,9 @@ public class BattleStatsPanel : BasePanel
                 MultiPVPGroup.SetActive(true);
 
 
-                multiresult = ((EFMultiPvPHistory.Result)(data.relayValue));
+                multiresult = data.relayValue as EFMultiPvPHistory.Result;
                 titleLabel.text = Variable.GetString(Singleton<GameManager>.instance.NetdataManager.GetNickName(), " ", TableManager.ParseUICode("Battle_Stats_7"));
-                teamSelectButton.transform.FindChild("Label").GetComponent<UILabel>().text = Variable.GetString(multiresult.opNick, " ", TableManager.ParseUICode("Battle_Stats_7"));
+                teamSelectButton.transform.FindChild("Label").GetComponent<UILabel>().text = Variable.GetString(replayData.info["def"].nick, " ", TableManager.ParseUICode("Battle_Stats_7"));
                 teamSelectButton.SetActive(true);
 
                 InitStats();
@@ -317,11 +317,10 @@ public class BattleStatsPanel : BasePanel
                 LDPlayerController player = gameBase.teamController.GetPlayer(data.charGrp);
 
                 character.GetComponent<Common_Character>().expGroup.SetActive(true);
-                // Not scaled by 100, so the slider takes a 0..1 ratio while the label prints that
-                // same ratio with "N0" and a percent sign, giving 0% or 1% rather than the
-                // percentage.
+                // Not scaled by 100, so the slider takes a 0..1 ratio; the label scales that
+                // same ratio by 100 and prints it with "N0" and a percent sign.
                 character.GetComponent<Common_Character>().expSlider.value = player.GetLDPawnStat().HP / player.GetLDPawnStat().GetMaxHP();
-                character.GetComponent<Common_Character>().expLabel.text = character.GetComponent<Common_Character>().expSlider.value.ToString("N0") + "%";
+                character.GetComponent<Common_Character>().expLabel.text = (character.GetComponent<Common_Character>().expSlider.value * 100).ToString("N0") + "%";
             }
             else if (gameBase != null && gameBase.teamController.GetDiePlayer(data.charGrp) != null)
             {
@@ -358,7 +357,7 @@ public class BattleStatsPanel : BasePanel
 
                 character.GetComponent<Common_Character>().expGroup.SetActive(true);
                 character.GetComponent<Common_Character>().expSlider.value = player.GetLDPawnStat().HP / player.GetLDPawnStat().GetMaxHP();
-                character.GetComponent<Common_Character>().expLabel.text = character.GetComponent<Common_Character>().expSlider.value.ToString("N0") + "%";
+                character.GetComponent<Common_Character>().expLabel.text = (character.GetComponent<Common_Character>().expSlider.value * 100).ToString("N0") + "%";
             }
             else if (gameBase != null && gameBase.teamController.OtherTeam != null && gameBase.teamController.OtherTeam.GetDiePlayer(data.charGrp) != null)
             {
@@ -405,7 +404,7 @@ public class BattleStatsPanel : BasePanel
             // Casts to float so the ratio is fractional; with integer division every living
             // character short of full HP would show 0.
             character.GetComponent<Common_Character>().expSlider.value = ((float)data.hp / (float)data.maxHp);
-            character.GetComponent<Common_Character>().expLabel.text = character.GetComponent<Common_Character>().expSlider.value.ToString("N0") + "%";
+            character.GetComponent<Common_Character>().expLabel.text = (character.GetComponent<Common_Character>().expSlider.value * 100).ToString("N0") + "%";
         }
 
         characterGrid.Reposition();
