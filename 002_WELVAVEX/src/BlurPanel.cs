@@ -39,5 +39,13 @@ public class BlurPanel : BasePanel
 
 		Singleton<GameManager>.instance.UIManager.uiCamera.camera.targetTexture = null;
 		Singleton<GameManager>.instance.UIManager.uiCamera.eventReceiverMask = -1;
+
+		RenderTexture renderTexture = texture.mainTexture as RenderTexture;
+		if(renderTexture != null)
+		{
+			texture.mainTexture = null;
+			renderTexture.Release();
+			UnityEngine.Object.Destroy(renderTexture);
+		}
 	}
 }

@@ -182,6 +182,11 @@ namespace UnityEngine
 		public RenderTexture(int width, int height, int depth)
 		{
 		}
+
+		// Nothing is drawn here, so there is no GPU memory to give back.
+		public void Release()
+		{
+		}
 	}
 
 	public sealed class Mesh : Object
