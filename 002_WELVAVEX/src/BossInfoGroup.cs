@@ -34,6 +34,12 @@ public class BossInfoGroup : MonoBehaviour
 
         hpSlider.gameObject.SetActive(true);
 
+        if (playerController != null)
+        {
+            playerController.affectorController.OnAffectorAdd -= AddBuff;
+            playerController.affectorController.OnAffectorRemove -= RemoveBuff;
+        }
+
         playerController = _playerController;
         // Cleared together with the BuffRoot children so the dictionary never points at destroyed
         // icons when the panel is reused.
