@@ -106,11 +106,11 @@ public class BuffController : MonoBehaviour
 		foreach (List<Buff> subBuffList in BuffList.Values) {
 						for (int Idx = 0; Idx < subBuffList.Count; Idx++)
 								if (subBuffList [Idx] != null) {
-										// A buff is removed only when it has expired and also has
-										// no target; an expired buff whose target still exists
+										// A buff is removed when it has expired or when it has
+										// no target; any other buff
 										// keeps updating.
-										if (subBuffList [Idx].ContinousTime != 0.0f && Time.time - subBuffList [Idx].AttachTime > subBuffList [Idx].ContinousTime
-											&& subBuffList [Idx].IsDetach()) {				// Check exception..					Target is destroyed..
+										if ((subBuffList [Idx].ContinousTime != 0.0f && Time.time - subBuffList [Idx].AttachTime > subBuffList [Idx].ContinousTime)
+											|| subBuffList [Idx].IsDetach()) {				// Check exception..					Target is destroyed..
 												subBuffList [Idx].OnDetach ();
 
 												// Guards the removal in case OnDetach already
