@@ -113,8 +113,18 @@ public class BundleContentLoader
                 // Load assetBundle.
 				if (www != null && www.bytes.Length > 0)
 				{
-					bLoadedFromCache = true;
-                    BundleContent kBundleContent = LoadContentFromMemory(www.bytes);
+                    // A cache that cannot be read back counts as absent, so the content is
+                    // downloaded again.
+                    BundleContent kBundleContent = null;
+                    try
+                    {
+                        kBundleContent = LoadContentFromMemory(www.bytes);
+                    }
+                    catch (System.Exception e)
+                    {
+                        Debug.LogWarning(("file:///" + strFilePath + " error : " + e.Message));
+                    }
+					bLoadedFromCache = (kBundleContent != null);
 					if (kBundleContent != null && kTrigger_LoadFinished != null)
 					{
 						kTrigger_LoadFinished(kBundleContent);
