@@ -878,7 +878,7 @@ public class BundleManager : Singleton<BundleManager>
 			}
 			else
 			{
-				AddLoadEventTrigger( ltLoadRequestingBundles.Count <= 0 ? ltWaitWatchingBundles.ToArray() : ltLoadRequestingBundles.ToArray() , kCallback_Finished , kCallback_Progress );
+				AddLoadEventTrigger( ltLoadRequestingBundles.Concat( ltWaitWatchingBundles ).ToArray() , kCallback_Finished , kCallback_Progress );
 			}
 		}
 		else
@@ -979,7 +979,7 @@ public class BundleManager : Singleton<BundleManager>
 			if ( kLoadedBundleInfo == null )
 				continue;
 
-			if ( kLoadedBundleInfo.kAssetBundle == null && kLoadedBundleInfo.bUnloaded == false )
+			if ( kLoadedBundleInfo.kAssetBundle == null || kLoadedBundleInfo.bUnloaded == true )
 				continue;
 
 			LoadFromLoadedAtlasBundle( kIDictionaryEnumerator.Key as string , kLoadedBundleInfo.kAssetBundle );
