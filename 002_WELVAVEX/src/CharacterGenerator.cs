@@ -336,10 +336,10 @@ public class CharacterGenerator {
         }
 
         // 체력 자연 회복
-        statInfo.DeltaRegenHP = statInfo.GetMaxHP() * TableManager.GetFixCByParameter("HP_REGEN_C").Value;
+        statInfo.DeltaRegenHP = statInfo.GetMaxHP() * TableManager.GetFixCByParameter("HP_REGEN_C").Value / TableManager.GetFixCByParameter("HP_REGEN_TICK").Value;
 
         // 마나 자연 회복
-        statInfo.DeltaRegenMP = statInfo.GetMaxMP() * TableManager.GetFixCByParameter("MP_REGEN_C").Value;
+        statInfo.DeltaRegenMP = statInfo.GetMaxMP() * TableManager.GetFixCByParameter("MP_REGEN_C").Value / TableManager.GetFixCByParameter("MP_REGEN_TICK").Value;
 
 
         //연계 캐릭 값 적용
