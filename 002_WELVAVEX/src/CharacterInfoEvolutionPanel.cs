@@ -82,9 +82,8 @@ public class CharacterInfoEvolutionPanel : BasePanel
 
     private void SetInfo()
     {
-        // Reads the next grade row; if none exists, data is null and the attribute lines below
-        // throw.
-        RowDataContainer.Evolution_Grade.DataSegment data = TableManager.GetEvolution_GradeByGrade(charInfo.grade + 1);
+        // Reads the next grade row; if none exists, the current grade row is used instead.
+        RowDataContainer.Evolution_Grade.DataSegment data = TableManager.GetEvolution_GradeByGrade(charInfo.grade + 1) ?? TableManager.GetEvolution_GradeByGrade(charInfo.grade);
 
         // 속성 오각관계
         Singleton<GameManager>.instance.UIManager.SetIcon(strongAttributeIcon, Util.GetAttributeIconName(Util.GetStrongAttribute((ATTRIBUTE)charProperty.Attribute)));
@@ -143,7 +142,8 @@ public class CharacterInfoEvolutionPanel : BasePanel
         }
         else
         {
-            soulMax = TableManager.GetEvolution_GradeByGrade(nextGrade).EvolSoulStone;
+            RowDataContainer.Evolution_Grade.DataSegment nextRow = TableManager.GetEvolution_GradeByGrade(nextGrade);
+            soulMax = null != nextRow ? nextRow.EvolSoulStone : 0;
         }
 
         // A soulMax of 0 gives infinity or NaN for the bar value, with no exception from float
