@@ -100,13 +100,13 @@ public class CharacterInfoMapSimple : BaseUIObject
                 DropName.text = TableManager.ParseUICode("Search_UI_2", true);
             }
 
-            // Runs after the soul-stone text and always overwrites it, so only the item rate or
-            // the fallback text is ever shown.
+            // Runs after the soul-stone text; an item rate replaces it, and the fallback text is
+            // used only when no hero is set.
             if (null != MaterialItem && 0 != MaterialItem.ID)
             {
                 DropName.text = Singleton<GameManager>.instance.UIManager.GetDropRateText(Util.GetDropRateByStage(stageInfoData.StageID, (int)DropType.ITEM, MaterialItem.ID));
             }
-            else
+            else if (-1 == CharGrpIndex)
             {
                 DropName.text = TableManager.ParseUICode("Search_UI_2", true);
             }
@@ -139,7 +139,7 @@ public class CharacterInfoMapSimple : BaseUIObject
             {
                 DropName.text = Singleton<GameManager>.instance.UIManager.GetDropRateText(Util.GetDropRateByStage(stageInfoData.StageID, (int)DropType.ITEM, MaterialItem.ID));
             }
-            else
+            else if (-1 == CharGrpIndex)
             {
                 DropName.text = TableManager.ParseUICode("Search_UI_2", true);
             }
