@@ -170,11 +170,12 @@ public class ChatManager
     public void EFChannelJoin(object data)
     {
         WELVAVEX.EFChannelJoin.Ack ack = NJson.Decode<WELVAVEX.EFChannelJoin.Ack>(data.ToString());
-        // Any nonzero reason means the join failed; the lists are not touched and a fresh channel
-        // is requested.
+        // Any nonzero reason means the join failed; the lists are not touched and, for a normal
+        // channel, a fresh channel is requested.
         if (ack.reason != 0)
         {
-            ConnectChannel(false);
+            if (ack.channelType == 1)
+                ConnectChannel(false);
             return;
         }
 
@@ -312,21 +313,21 @@ public class ChatManager
 
     /// <summary>
     /// The message is sorted into the lists by its runtime type and fields. Each list drops its
-    /// oldest entry first so it stays at MAX_MSG_COUNT, but only one slot is freed per call, even
-    /// when a batch adds many entries.
+    /// oldest entries first until it is below MAX_MSG_COUNT; a batch may still pass the cap until
+    /// the next call trims it back.
     /// </summary>
     public void SetMessageList(object ack)
     {
-        if (messageAllList.Count == MAX_MSG_COUNT)
+        while (messageAllList.Count >= MAX_MSG_COUNT)
         {
             // Remove(list[0]) removes the first equal item, which here is the head of the list.
             messageAllList.Remove(messageAllList[0]);
         }
-        if (messageNormalList.Count == MAX_MSG_COUNT)
+        while (messageNormalList.Count >= MAX_MSG_COUNT)
         {
             messageNormalList.Remove(messageNormalList[0]);
         }
-        if (messageClanList.Count == MAX_MSG_COUNT)
+        while (messageClanList.Count >= MAX_MSG_COUNT)
         {
             messageClanList.Remove(messageClanList[0]);
         }
