@@ -65,6 +65,8 @@ public class ChatPanel : BasePanel
 	
 	private bool bSaveLastMsg = false;
 	
+	private bool bTypeTweenInit = false;
+	
 	#endregion
 	
 	public override void Init(UI_PANEL panel, BaseUIRelayData data)
@@ -74,10 +76,11 @@ public class ChatPanel : BasePanel
 
 		chatWrapContent = chatListRoot.GetComponent<EFUIWrapContent>();
 
+		if (!bTypeTweenInit)
 		for(int i = 0; i < chatTypeGroup.Length; ++i)
 		{
-			// Adds one toggle tween per type button to the shared button. Each tween slides its
-			// group out from the button's height or back again.
+			// Adds one toggle tween per type button to the shared button, only the first time. Each
+			// tween slides its group out from the button's height or back again.
 			UIPlayTween playTween = chatTypeButton.AddComponent<UIPlayTween>();
 			playTween.playDirection = AnimationOrTween.Direction.Toggle;
 			playTween.tweenTarget = chatTypeGroup[i];
@@ -92,6 +95,7 @@ public class ChatPanel : BasePanel
 			// Groups start collapsed at the button's height, measured in the parent's coordinates.
 			chatTypeGroup[i].transform.localPosition = Variable.GetVector3(chatTypeGroup[i].transform.localPosition.x, chatTypeButton.transform.parent.transform.localPosition.y + chatTypeButton.transform.localPosition.y, chatTypeGroup[i].transform.localPosition.z);
 		}
+		bTypeTweenInit = true;
 		
 		// Rows and the item callback are set up only once; if the panel is initialised again, the
 		// existing children are reused.
