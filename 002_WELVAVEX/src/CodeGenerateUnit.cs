@@ -888,9 +888,8 @@ public abstract class CodeGenerateUnit
 
         string strValue = (kTypeValue.ToString().Contains("+") ? kTypeValue.ToString().Replace('+', '.') : kTypeValue.ToString());
 
-        // The initializer is an empty one-dimensional array, "new T[0]", whatever the rank. It
-        // matches the field type only when iChipers is 1.
-        kDataMember.InitExpression = new CodeSnippetExpression(string.Concat("new ", strValue, "[0]"));
+        // The initializer is an empty array of the same rank, such as "new T[0]" or "new T[0,0]".
+        kDataMember.InitExpression = new CodeSnippetExpression(string.Concat("new ", strValue, "[0", new System.Text.StringBuilder().Insert(0, ",0", Math.Max(0, iChipers - 1)).ToString(), "]"));
 
         // 직렬화 데이타에 멤버 속성 순번부여 처리
         if (RowConfiguration.enUseStreamType == RowStreamManager.StreamType.Type_RowStreamPB &&
