@@ -585,12 +585,12 @@ public class CodeGenerateUnit_Repository : CodeGenerateUnit
 		kMethodContents.AddContentLine("            if (dicTableRegistry == null)");
 		kMethodContents.AddContentLine("                dicTableRegistry = new System.Collections.Generic.Dictionary<string, TableData>();");
 		kMethodContents.AddContentLine(string.Empty);
-		// A name that is already present is retried without its prefix. Dictionary.Add still
-		// throws ArgumentException if that name is present too.
+		// A name that is already present is retried without its prefix. If that name is present
+		// too, its entry is replaced by the new table.
 		kMethodContents.AddContentLine("            if (dicTableRegistry.ContainsKey(strTableName))");
 		kMethodContents.AddContentLine("                strTableName = strTableName.Replace(CodeConfiguration.strRepository_TableEnumName_Prefix," + '"' + '"' + ");");
 		kMethodContents.AddContentLine(string.Empty);
-		kMethodContents.AddContentLine("            dicTableRegistry.Add(strTableName, kTableData);");
+		kMethodContents.AddContentLine("            dicTableRegistry[strTableName] = kTableData;");
 		kMethodContents.AddContentLine(string.Empty);
 		kMethodContents.AddContentLine("            return true;");
 
