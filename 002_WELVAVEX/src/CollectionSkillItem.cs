@@ -37,7 +37,10 @@ public class CollectionSkillItem : MonoBehaviour
 
 	// Grade 1 means the skill is available from the start; other grades give the unlock grade
 	// text.
-	if(GetCharSkillData(charInfo.charGrp, property.ID, 1 ).Grade == 1)
+	RowDataContainer.Char_Skill.DataSegment activeSkillRow = GetCharSkillData(charInfo.charGrp, property.ID, 1 );
+	if(activeSkillRow == null)
+	    SkillGetGradeLabel.text = string.Empty;
+	else if(activeSkillRow.Grade == 1)
 	    SkillGetGradeLabel.text = TableManager.ParseUICode("Collection_UI_10");
         else
 		SkillGetGradeLabel.text =
@@ -70,7 +73,10 @@ public class CollectionSkillItem : MonoBehaviour
 
 		SkillNameLabel.text = property.Name;
 
-	        if(GetCharSkillData(charInfo.charGrp, property.ID, 2 ).Grade == 1)
+	        RowDataContainer.Char_Skill.DataSegment auraSkillRow = GetCharSkillData(charInfo.charGrp, property.ID, 2 );
+	        if(auraSkillRow == null)
+		   SkillGetGradeLabel.text = string.Empty;
+	        else if(auraSkillRow.Grade == 1)
 		   SkillGetGradeLabel.text = TableManager.ParseUICode("Collection_UI_10");
 		else
 		   SkillGetGradeLabel.text =  
@@ -83,7 +89,7 @@ public class CollectionSkillItem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// May return null when no row exists, and the callers read Grade without checking it.
+	/// May return null when no row exists; the callers check for it before reading Grade.
 	/// </summary>
 	RowDataContainer.Char_Skill.DataSegment GetCharSkillData(int CharGrp,long SkillIndex, int SkillType)
 	{
