@@ -184,6 +184,7 @@ public class Common_3dCharacter : MonoBehaviour
             UnityEngine.Object.Destroy(modelGameObject);
             modelPawn = null;
         }
+        bMutexPlayingAnimation = false;
         Init();
 
         this.enPlaceType = type;
@@ -401,6 +402,7 @@ public class Common_3dCharacter : MonoBehaviour
 
 
 
+                titleEvolLevelGroup.SetActive(true);
                 titleEvolLevelGroup.transform.localPosition = Variable.GetVector3(0.0f, GetModelHeight(Type.TITLE_EVOLUTION_LEVEL), 0.0f);
 
                 titleEvolLevlNameLabel.text = charData.ClassName + " Lv." + charLevel.ToString();
