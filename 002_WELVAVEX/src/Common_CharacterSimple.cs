@@ -293,6 +293,10 @@ public class Common_CharacterSimple : MonoBehaviour
 		AttriduteBG.color = Util.GetAttriduteBgColor((ATTRIBUTE)tableData.Attribute);
 		Name.alpha = 1f;
 		
+		Name.color = Color.white;
+		BattlePointLabel.alpha = 1f;
+		CharacterImg.isGray = false;
+		
 		charNameStr = "Lv." + character.level + " ";
 		
 		Grade.SetGradeAutoCellWidth(character.grade, 20, 33, 1f);
@@ -385,6 +389,10 @@ public class Common_CharacterSimple : MonoBehaviour
 		
 		AttriduteBG.color = Util.GetAttriduteBgColor((ATTRIBUTE)tableData.Attribute);
 		Name.alpha = 1f;		
+		
+		Name.color = Color.white;
+		BattlePointLabel.alpha = 1f;
+		CharacterImg.isGray = false;
 		
 		// The extra true argument is used only for reward cards.
 		Grade.SetGradeAutoCellWidth(tableData.Start_Grade, 20, 33, 1f, true);
