@@ -101,6 +101,7 @@ public class Common_Item : MonoBehaviour
 		SelectSprite.gameObject.SetActive(false);
 				
 		itemNameGroup.SetActive(false);
+		itemNameLabel.gameObject.SetActive(true);
 		itemBigNameGroup.SetActive(false);
 		
 		gradeGroup.gameObject.SetActive(false);
@@ -121,6 +122,8 @@ public class Common_Item : MonoBehaviour
 		itemIconBGSprite.color = Color.white;
 		SoulStoneItemNameLabel.color = Color.white;
 		itemNameLabel.color = Color.white;
+		itemIconSprite.isGray = false;
+		attributeIconSprite.isGray = false;
 
 		// Resets the icon size to 100x100, because SetIconMakePixelPerfect may have resized the
 		// sprite for gold or exp.
@@ -139,6 +142,7 @@ public class Common_Item : MonoBehaviour
         storeCurrencyType = -1;
         storeCurrencyValue = -1;
         storeCurrencyCount = -1;
+        jewelInfo = null;
 	}
 
     void OnDestroy()
@@ -445,7 +449,7 @@ public class Common_Item : MonoBehaviour
 		// An empty CountLabelValue hides the material count label and does not set its text.
 		if(CountLabelValue == string.Empty)
 			this.MaterialCount.gameObject.SetActive(false);
-		else MaterialCount.text = CountLabelValue;
+		else { MaterialCount.gameObject.SetActive(true); MaterialCount.text = CountLabelValue; }
 
 		MaterialNameLabel.text = string.Empty;
 
@@ -586,11 +590,10 @@ public class Common_Item : MonoBehaviour
     {
         Init();
 
-        // jewelInfo is not cleared by Init. Once set, it makes every later tooltip from this slot
-        // a jewel tooltip.
-        jewelInfo = _jewelInfo;
-        RowDataContainer.ItemList.DataSegment item = TableManager.GetItemListByItemID(jewelInfo.idx);
+        // Init clears jewelInfo, so it is set after SetItemData, which calls Init again.
+        RowDataContainer.ItemList.DataSegment item = TableManager.GetItemListByItemID(_jewelInfo.idx);
         this.SetItemData(item);
+        jewelInfo = _jewelInfo;
         this.gradeGroup.gameObject.SetActive(true);
     }
 
