@@ -533,8 +533,8 @@ public class Common_JewelTreeItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the price timer is removed here. The same per-index name is used when the timer is
-    /// created.
+    /// The price timer and the countdown timer are removed here. The same per-index names are used
+    /// when the timers are created.
     /// </summary>
     void OnDestroy()
     {
@@ -542,6 +542,7 @@ public class Common_JewelTreeItem : MonoBehaviour
             Singleton<GameManager>.instance.timeModulator != null)
         {
             Singleton<GameManager>.instance.timeModulator.RemoveModulateLayer(TimeModulator.LayerType.Layer_Timer, "SetFastGainCurrencyPrice" + JewelTreeData.Index.ToString());
+            Singleton<GameManager>.instance.timeModulator.RemoveModulateLayer(TimeModulator.LayerType.Layer_Timer, "JewelTreeItem" + JewelTreeData.Index.ToString());
         }
     }
 
@@ -630,12 +631,15 @@ public class Common_JewelTreeItem : MonoBehaviour
         Singleton<GameManager>.instance.NetdataManager.SetAssetInfo(ack.asset);
 
         // 해당 보석 생산기 정보 세팅
+        if (JewelTreeInfo == null)
+            JewelTreeInfo = new WELVAVEX.JewelTree();
         JewelTreeInfo.idx = ack.idx;
         JewelTreeInfo.type = ack.type;
         JewelTreeInfo.level = ack.level;
         JewelTreeInfo.count = ack.count;
         JewelTreeInfo.enable = ack.enable;
         JewelTreeInfo.date = ack.date;
+        Singleton<GameManager>.instance.NetdataManager.SetJewelTreeInfo(JewelTreeInfo);
 
         SetJewelTreeItem(JewelTreeInfo.idx, jewelForestPanel);
 
