@@ -101,7 +101,7 @@ public class Common_SkillUI : MonoBehaviour {
         Init();
         skillID = skillData.ID;
         gameObject.name = skillID.ToString();
-        charSkillType = 1;
+        charSkillType = 2;
 
         GameManager.instance.UIManager.SetIcon(skilIconSprite, skillData.Icon);
 
