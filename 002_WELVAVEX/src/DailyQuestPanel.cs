@@ -246,6 +246,7 @@ public class DailyQuestPanel : BasePanel
             {
                 GameObject obj = NGUITools.AddChild(completeGrid.gameObject, completeItemPref);
                 NewCompleteObj = obj.GetComponent<DailyCompleteItem>();
+                DailyCompleteList.Add(NewCompleteObj);
             }
             UIManager.SetPanelDepth(NewCompleteObj.gameObject, this.GetComponent<UIPanel>().depth);
             NewCompleteObj.gameObject.name = string.Format("{0:1000}", count);
