@@ -59,14 +59,22 @@ public class DataContentLoader
 
     /// <summary>
     /// Null or zero-length input returns null instead of handing an empty buffer to the
-    /// deserializer.
+    /// deserializer, and so do bytes that fail to deserialize.
     /// </summary>
     public static DataContent LoadContentFromMemory(byte[] arrDataBuffer)
     {
         if (arrDataBuffer == null || arrDataBuffer.Length <= 0)
             return null;
 
-        return EncryptionUtility.ByteArrayToObject<DataContent>(arrDataBuffer);
+        try
+        {
+            return EncryptionUtility.ByteArrayToObject<DataContent>(arrDataBuffer);
+        }
+        catch (System.Exception kException)
+        {
+            Debug.LogWarning(kException.ToString());
+            return null;
+        }
     }
 
     public static void LoadDataContent(string strDataContentPath, OnEvent_LoadFinished kTrigger_LoadFinished,
@@ -143,11 +151,12 @@ public class DataContentLoader
 
                 if(www != null && www.bytes.Length > 0)
                 {
-                    // Set as soon as bytes are present, even if they fail to deserialize, so
-                    // unreadable cached bytes also suppress the download.
-                    bLoadedFromCache = true;
-
+                    // Set only when the cached bytes deserialize, so unreadable cached bytes
+                    // fall through to the download and get replaced.
                     DataContent kDataContent = LoadContentFromMemory(www.bytes);
+
+                    if (kDataContent != null)
+                        bLoadedFromCache = true;
 
                     if(kDataContent != null && kTrigger_LoadFinished != null)
                         kTrigger_LoadFinished(kDataContent);
@@ -157,7 +166,7 @@ public class DataContentLoader
             }
         }
 
-        // Downloads only when the cache was absent, skipped, or empty without errors.
+        // Downloads only when the cache was absent, skipped, empty or unreadable, without errors.
         if (bOccurExceptions == false && bLoadedFromCache == false)
         {
             using (WWW www = new WWW(kContentURL.ToString()))
