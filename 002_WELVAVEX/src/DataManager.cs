@@ -110,7 +110,11 @@ public class DataManager
 		{
 			using (StreamReader sr = new StreamReader(dataPath + FileName))
 			{
-				string line = sr.ReadLine();
+				string line = sr.ReadToEnd();
+				if (line.EndsWith(System.Environment.NewLine, System.StringComparison.Ordinal))
+				{
+					line = line.Substring(0, line.Length - System.Environment.NewLine.Length);
+				}
 
 				Data += line;
 
