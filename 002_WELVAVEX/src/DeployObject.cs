@@ -137,7 +137,7 @@ public class DeployObject : UnityEngine.MonoBehaviour
                     if (this.gameObject.transform.GetChild(i).GetComponent<GroupSizeHelper>() != null &&
                        this.gameObject.transform.GetChild(i).gameObject.activeSelf)
                     {
-                        findList.Add(this.gameObject.transform.GetChild(i).FindChild(findSpritGameObjectName).gameObject);
+                        findList.Add(this.gameObject.transform.GetChild(i).gameObject);
                     }
                 }
                 break;
