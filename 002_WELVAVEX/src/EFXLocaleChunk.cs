@@ -140,7 +140,7 @@ public class EFXLocaleChunk : MonoBehaviour
 		if( kAttacher.bFaceToView )
 		{
 			// Pulls the effect towards the main camera by 0.8 of the owner collider's x width; an
-			// owner without a Collider sends the effect to the world origin.
+			// owner without a Collider leaves the effect where it is.
 			kGameObject.transform.position = CalcStepSideView( transform, kGameObject.transform.position );
 		}
 	}
@@ -150,7 +150,7 @@ public class EFXLocaleChunk : MonoBehaviour
 		Collider kOwnCollider = kOwnTransform.gameObject.GetComponent<Collider>();
 		if( kOwnCollider == null )
 		{
-			return Vector3.zero;
+			return vOriginLoc;
 		}
 		return ( vOriginLoc + ( ( Camera.main.transform.position - vOriginLoc ).normalized * kOwnCollider.bounds.size.x * 0.8f ) );
 	}
