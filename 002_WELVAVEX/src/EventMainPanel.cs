@@ -92,9 +92,9 @@ public class EventMainPanel : BasePanel
             bool isExist = false;
             for (int i = 0; i < grid.transform.childCount; ++i)
             {
-                // Matched by reference, so the preselected item must be the same object held in
-                // the exposed list.
-                if (grid.GetChild(i).GetComponent<EventMainListItem>().eventItem == startSelectEventItem)
+                // Matched by event index, since a new download of the event file replaces the
+                // listed items with new objects.
+                if (grid.GetChild(i).GetComponent<EventMainListItem>().eventItem.idx == startSelectEventItem.idx)
                 {
                     SelectListItem(grid.transform.GetChild(i).gameObject);
                     isExist = true;
