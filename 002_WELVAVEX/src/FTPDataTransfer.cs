@@ -91,6 +91,8 @@ public class FTPDataTransfer
             catch (Exception kException)
             {
                 Debug.Log(kException.ToString());
+                fileStream.Close();
+                File.Delete(strLocalFile);
             }
 
             fileStream.Close();
@@ -241,6 +243,9 @@ public class FTPDataTransfer
             catch (Exception kException)
             {
                 Debug.Log(kException.ToString());
+                fileStream.Close();
+                ftpWebRequest.Abort();
+                DeleteFromServer(strRemoteFile);
             }
 
             //讀取檔案結束
