@@ -162,7 +162,8 @@ public class FindUserPanel : BasePanel
         // listing branch.
         Singleton<GameManager>.instance.NetdataManager.SetClan(info.clan);
 
-        UpdateType();
+        if (info.clan != null && info.clan.gid != 0)
+            UpdateType();
     }
 
     private void OnAction()
