@@ -27,6 +27,9 @@ public class FriendBossRewardListItem : BaseUIObject
     	// Reset first because the view is recycled; a band with no relic reward would otherwise
     	// keep the previous band's count.
     	kRuinsCountLabel.text = "x0";
+    	SpecialItemMin.text = string.Empty;
+    	SpecialItemMax.text = string.Empty;
+    	RutinsSpecialBoxSprite.spriteName = string.Empty;
     	
         // Rank bounds use group separators with at least one digit, so 1234 shows as "1,234" and 0
         // shows as "0".
