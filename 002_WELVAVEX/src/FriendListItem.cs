@@ -45,8 +45,7 @@ public class FriendListItem : BaseUIObject
 	// CP 전송 수령 상태까진 위 친구 상태갱신 마다 체크함
 	void SetButton()
 	{
-		// Each case sets only the widgets it names. SEND leaves the send-side widgets, and RECEIVE
-		// the receive-side ones, as an earlier call left them.
+		// Each case sets both the send-side and the receive-side widgets.
 		FRIEND_CP_STATE cpState = Util.GetFriendCPState(friend);
 		switch (cpState)
 		{
@@ -81,6 +80,10 @@ public class FriendListItem : BaseUIObject
 				receiveSelect.SetActive(true);
 				break;
 			case FRIEND_CP_STATE.SEND:
+				sendButton.isEnabled = true;
+				sendLabel.text = TableManager.ParseUICode("Mail_UI_17");
+				sendSelect.SetActive(true);
+
 				receiveButton.isEnabled = false;
 				receiveIcon.spriteName = "icon_sandclock";
 				{
@@ -98,6 +101,11 @@ public class FriendListItem : BaseUIObject
 				sendButton.isEnabled = false;
 				sendLabel.text = TableManager.ParseUICode("Friend_UI_20");
 				sendSelect.SetActive(false);
+
+				receiveButton.isEnabled = true;
+				receiveIcon.spriteName = "icon_heart";
+				receiveLabel.text = TableManager.ParseUICode("Mail_UI_7");
+				receiveSelect.SetActive(true);
 				break;
 		}
 	}
