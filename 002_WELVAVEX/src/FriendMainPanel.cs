@@ -175,7 +175,7 @@ public class FriendMainPanel : BasePanel
 					// Drop suggestions for players who have since become friends or entered a
 					// pending request either way. An item with neither data nor findFriend gets an
 					// empty uid and is kept.
-					for(int idx = 0; idx < recommendGrid.transform.childCount; ++idx)
+					for(int idx = recommendGrid.transform.childCount - 1; idx >= 0; --idx)
 					{
 						FriendRecommendItem item = recommendGrid.GetChild(idx).GetComponent<FriendRecommendItem>();
 						
