@@ -629,7 +629,7 @@ public class GameBase : MonoBehaviour
 			kController.LinkEnter();
 
 		isGameClear = false;
-		UseLinkList[CurrentLink].RestorePlayerPosition();
+		UseLinkList[CurrentLink - 1].RestorePlayerPosition();
 	}
 
 	public virtual void ClearGame()
@@ -778,14 +778,14 @@ public class GameBase : MonoBehaviour
 	public Vector3 GetPosition(int LinkNo, int Count, int TotalCount)
 	{
 		float ShiftX = 0;
-		// With an even TotalCount, odd counts go left and even counts go right, by Count/3+1
-		// units. Count 0 gives +1, 1 gives -1 and 3 gives -2.
+		// With an even TotalCount, odd counts go left and even counts go right, by Count/2+1
+		// units. Count 0 gives +1, 1 gives -1, 2 gives +2 and 3 gives -2.
 		if (TotalCount % 2 == 0)
 		{
 			if (Count % 2 == 1)
-				ShiftX -= (Count / 3 + 1);
+				ShiftX -= (Count / 2 + 1);
 			else
-				ShiftX += (Count / 3 + 1);
+				ShiftX += (Count / 2 + 1);
 		}
 		else
 			ShiftX -= 2 * (Count - TotalCount / 2);
