@@ -217,6 +217,8 @@ public class GameLoadingPanel : BasePanel
 
         LoadingStart();
 
+        bool bBundleLoadStarted = false;
+
         switch (CurLoadType)
         {
             case GameLoadingPanel.LoadType.TYPE_LOBBY:
@@ -227,6 +229,7 @@ public class GameLoadingPanel : BasePanel
                 {
                     BundleManager.instance.UnloadBundles(true, true);
                     BundleManager.instance.PreservationBundles(StateLobbyNecessarilyBundleNames.ToArray(), true, BundleLoadEnd, BundleLoadProgress);
+                    bBundleLoadStarted = true;
                 }
                 break;
             case GameLoadingPanel.LoadType.TYPE_GAME:
@@ -235,6 +238,7 @@ public class GameLoadingPanel : BasePanel
                 if (GameManager.instance.bBundleLoad && StateGameNecessarilyBundleNames != null && StateGameNecessarilyBundleNames.Count > 0)
                 {
                     StartCoroutine(DelayBundleLoad(StateGameNecessarilyBundleNames.ToArray()));
+                    bBundleLoadStarted = true;
                 }
                 break;
 
@@ -246,7 +250,7 @@ public class GameLoadingPanel : BasePanel
 
         if (CurLoadType == LoadType.TYPE_LOBBY || CurLoadType == LoadType.TYPE_GAME)
         {
-            CurLoadType = GameManager.instance.bBundleLoad == true ? LoadType.TYPE_BUNDLE_LOAD : CurLoadType;
+            CurLoadType = (GameManager.instance.bBundleLoad == true && bBundleLoadStarted) ? LoadType.TYPE_BUNDLE_LOAD : CurLoadType;
 
             DefaultBG.SetActive(false);
             SceneLoadingBG.SetActive(false);
