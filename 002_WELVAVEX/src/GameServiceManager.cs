@@ -74,10 +74,11 @@ public class GameServiceManager {
     static void DradevoCallBack(){
         bRequestService = false;
         if (ReserveList.Count > 0) {
-            // Dispatch happens before RemoveAt. A synchronous callback from this dispatch would
-            // run DradevoCallBack again while entry 0 is still in the list.
-            CallDradevoFunction ((string)ReserveList [0] [0], ((object[])ReserveList [0] [1]));
+            // The entry is removed before dispatch, so a synchronous callback from this dispatch
+            // moves on to the next entry.
+            object[] next = ReserveList [0];
             ReserveList.RemoveAt (0);
+            CallDradevoFunction ((string)next [0], ((object[])next [1]));
         } 
     }
     #endregion
