@@ -144,9 +144,9 @@ public class GuidePanel : BasePanel
 
                     // Once a shown step is found, every step after it in the list is dropped, so
                     // skipping ahead never returns to them.
-                    if (iLoop > 0)
+                    if (iLoop < CurGuideSteps.Count - 1)
                     {
-                        CurGuideSteps.RemoveRange(0, iLoop);
+                        CurGuideSteps.RemoveRange(iLoop + 1, CurGuideSteps.Count - iLoop - 1);
                     }
                 }
 
