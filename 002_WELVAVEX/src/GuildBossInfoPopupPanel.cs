@@ -33,6 +33,8 @@ public class GuildBossInfoPopupPanel : BasePanel
         nameLabel.text = curCharInfo.ClassName;
 
         DescLabel.text = TextInterpretor.LDStringParser.Format(SelectStage.Explanation);
+
+        SetBossBuff();
     }
 
     private void SetBossBuff()
