@@ -257,8 +257,8 @@ public class GuildDungeonEnterPanel : BasePanel
 
         //캐릭터 프리팹 생성
         LDCharacterProperty property = new LDCharacterProperty((int)linkInfo.MonsterGroupID, (int)linkInfo.Monster_Rank, 0);
-        // A new boss model is added on every call without removing earlier ones, and this runs
-        // again after each refresh event.
+        // Earlier boss models are cleared first because this runs again after each refresh event.
+        NGUITools.RemoveAllChild(bossCharInfoRoot);
         GameObject go = NGUITools.AddChild(bossCharInfoRoot, characterPref);
         go.GetComponent<Common_Character>().SetAppearInfo(linkInfo);
         go.collider.enabled=false;
