@@ -290,7 +290,7 @@ public class GuildMainPanel : BasePanel
                 {
                     button02Label.text = TableManager.ParseUICode("Guild_UI_35");
                 }
-                else if(Singleton<GameManager>.instance.NetdataManager.GetJoinClan().gid == clanSummary.gid && Singleton<GameManager>.instance.NetdataManager.GetJoinClan().grade == 9)
+                else if(clanSummary != null && Singleton<GameManager>.instance.NetdataManager.GetJoinClan().gid == clanSummary.gid && Singleton<GameManager>.instance.NetdataManager.GetJoinClan().grade == 9)
                 {
                     button02Label.text = TableManager.ParseUICode("Guild_UI_36");
                 }
@@ -614,9 +614,12 @@ public class GuildMainPanel : BasePanel
                 {
                     // 길드 가입 신청
                     WELVAVEX.EFClanJoin.Req req = new WELVAVEX.EFClanJoin.Req();
-                    // clanSummary is set only for a summary view. The joined-gid check matches the
-                    // label that SetButton showed.
-                    req.clanGid = clanSummary.gid;
+                    // The gid comes from clanSummary in a summary view and from clan otherwise. The
+                    // joined-gid check matches the label that SetButton showed.
+                    if (clanSummary != null)
+                        req.clanGid = clanSummary.gid;
+                    else
+                        req.clanGid = clan.gid;
                     req.SetCallBack(ClanJoinAck);
                     Singleton<GameManager>.instance.NetworkManager.Send(NetworkManager.HTTPServerType.ServerType_Game, req);
                 }
@@ -667,9 +670,9 @@ public class GuildMainPanel : BasePanel
 
             case TYPE.WAIT:
                 WELVAVEX.EFClanOut.Req req2 = new WELVAVEX.EFClanOut.Req();
-                // Reads clanSummary, but curType is WAIT only in the clan branch, where
-                // clanSummary is null.
-                req2.clanGid = clanSummary.gid;
+                // curType is WAIT only in the clan branch, where clanSummary is null, so the gid
+                // comes from clan.
+                req2.clanGid = clan.gid;
                 req2.grade = Singleton<GameManager>.instance.NetdataManager.GetJoinClan().grade;
                 req2.SetCallBack(ClanOutAck);
                 Singleton<GameManager>.instance.NetworkManager.Send(NetworkManager.HTTPServerType.ServerType_Game, req2);
