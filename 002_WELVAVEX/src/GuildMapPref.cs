@@ -31,15 +31,15 @@ public class GuildMapPref : MonoBehaviour
                 var stageData = TableManager.GetStageInfoByDungeonID(dungeonTable.DungeonID);
                 for (int i = 0; i < stageData.Length; i++)
                 {
-                    // Creates a button only while the child count differs from the stage count. If
-                    // the root already holds other children, buttons are added on every call and
-                    // reused indexes stop lining up.
-                    if (stageButtonRoot.transform.childCount != stageData.Length)
+                    // Creates a button only when none exists yet at this index; existing buttons
+                    // are reused.
+                    if (i >= stageButtonList.Count)
                     {
                         stageButtonList.Add(NGUITools.AddChild(stageButtonRoot, stageButtonPref));
                         UIEventListener.Get(stageButtonList[i]).onClick = SelectAdventure;
                     }
 
+                    stageButtonList[i].SetActive(true);
                     stageButtonList[i].GetComponent<GuildStageButton>().SetStageButton(stageData[i]);
 
                     // Needs an Icon_Position entry for every stage index.
@@ -49,7 +49,7 @@ public class GuildMapPref : MonoBehaviour
                 }
 
                 // Hides leftover buttons from a dungeon that had more stages. Reused buttons are
-                // never set active again here.
+                // set active again in the loop above.
                 for (int i = stageData.Length; i < stageButtonList.Count; i++)
                 {
                     stageButtonList[i].SetActive(false);
