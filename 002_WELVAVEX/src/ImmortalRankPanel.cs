@@ -16,6 +16,7 @@ public class ImmortalRankPanel : BasePanel
     public GameObject myRankRoot;
     private Tab curTab;
     private List<WELVAVEX.EFTopRankerList.RankBase> rankList = new List<WELVAVEX.EFTopRankerList.RankBase>();
+    private int topRankReqId;
 
     public override void Init(UI_PANEL panel, BaseUIRelayData data)
     {
@@ -143,13 +144,13 @@ public class ImmortalRankPanel : BasePanel
         WELVAVEX.EFTopRankerList.Req req = new WELVAVEX.EFTopRankerList.Req();
         req.rankType = 1;
         req.subKey = stageOrder;
-        req.SetCallBack(this.TopRankerListAck);
+        int reqId = ++this.topRankReqId;
+        req.SetCallBack(data => { if (reqId == this.topRankReqId) this.TopRankerListAck(data); });
         Singleton<GameManager>.instance.NetworkManager.Send(NetworkManager.HTTPServerType.ServerType_Game, req, false);
     }
 
     /// <summary>
-    /// Replies from an earlier tab are not discarded, so a late reply can add to the list of the
-    /// tab now shown.
+    /// Only the reply to the latest request reaches here; replies from an earlier tab are discarded.
     /// </summary>
     private void TopRankerListAck(string data)
     {
