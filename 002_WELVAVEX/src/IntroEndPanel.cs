@@ -319,8 +319,10 @@ public class IntroEndPanel : BasePanel
 	/// </summary>
 	IEnumerator DelayNextStep(float fTime)
 	{
+		int nStartIndex = CurrentIntroIndex;
 		yield return new WaitForSeconds(fTime);
-		NextStep();
+		if(nStartIndex == CurrentIntroIndex)
+			NextStep();
 	}
 
 	/// <summary>
