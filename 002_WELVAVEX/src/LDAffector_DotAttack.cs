@@ -91,8 +91,6 @@ public class LDAffector_DotAttack : LDAffector_StatBuff
     //틱마다 효과
     public override void OnIntervalAffector()
     {
-        base.OnIntervalAffector();
-
         DotAttack();
     }
     /// <summary>
