@@ -105,7 +105,7 @@ public class LDAffector_StatBuff : LDAffector
                 break;
             default:
                 {
-                    GameManager.instance.GamedataManager.AddBattleRecord(iAttackerGid, kPlayerController.GetLDPawnStat().Gid, 0, 3, kProperty.BuffID, (long)kProperty.Values[0], (int)GameManager.instance.GamedataManager.GetPlayTime());
+                    GameManager.instance.GamedataManager.AddBattleRecord(iAttackerGid, kPlayerController.GetLDPawnStat().Gid, 0, 3, kProperty.BuffID, (long)(kProperty.Values.Count <= 0 ? 0.0f : kProperty.Values[0]), (int)GameManager.instance.GamedataManager.GetPlayTime());
                     // An empty Values list applies 0 instead of indexing out of range.
                     kPlayerController.GetLDPawnStat().ApplyData(TypeConverter.ConvertType(kProperty.Parameter), kProperty.Values.Count <= 0 ? 0.0f : kProperty.Values[0]);
                 }
@@ -193,7 +193,7 @@ public class LDAffector_StatBuff : LDAffector
         // reversed.
         if (kProperty.BuffCode == 0 && kPlayerController.GetLDPawnStat().HP > 0) //타워 디펜스에서 디버프 효과에 몬스터가 사라진 후 다시 돌아와서 배터리 효과 나오는 문제가 생겨서 대상이 죽었으면 처리안함
         {
-            GameManager.instance.GamedataManager.AddBattleRecord(iAttackerGid, kPlayerController.GetLDPawnStat().Gid, 0, 3, kProperty.BuffID, (long)(kProperty.Values[0] * -1.0f), (int)GameManager.instance.GamedataManager.GetPlayTime());
+            GameManager.instance.GamedataManager.AddBattleRecord(iAttackerGid, kPlayerController.GetLDPawnStat().Gid, 0, 3, kProperty.BuffID, (long)(kProperty.Values.Count <= 0 ? 0.0f : kProperty.Values[0] * -1.0f), (int)GameManager.instance.GamedataManager.GetPlayTime());
             // The negated Values[0] cancels exactly what ApplyData added on entry.
             kPlayerController.GetLDPawnStat().ApplyData(TypeConverter.ConvertType(kProperty.Parameter), kProperty.Values.Count <= 0 ? 0.0f : kProperty.Values[0] * -1.0f);  
         }
