@@ -20,9 +20,11 @@ public class LDAffector_UnControlable : LDAffector_StatBuff
         base.OnPostInitialize();
     }
 
+    Coroutine kWaitOneFrameRoutine;
+
     public override void OnEnterAffector()
     {
-        GameManager.instance.StartCoroutine(WaitOneFrame());
+        kWaitOneFrameRoutine = GameManager.instance.StartCoroutine(WaitOneFrame());
     }
 
     IEnumerator WaitOneFrame()
@@ -63,6 +65,12 @@ public class LDAffector_UnControlable : LDAffector_StatBuff
 
     public override void OnFinishAffector()
     {
+        if (kWaitOneFrameRoutine != null)
+        {
+            GameManager.instance.StopCoroutine(kWaitOneFrameRoutine);
+            kWaitOneFrameRoutine = null;
+        }
+
         if (kEFXObject != null)
         {
             if (GameManager.instance.LDResourcePoolManager.ReturnPoolObject(kEFXObject) == false)

@@ -35,6 +35,12 @@ namespace UnityEngine
 			Scheduler.Stop(this, null, routine);
 		}
 
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null)
+				Scheduler.Stop(this, null, routine.m_kRoutine);
+		}
+
 		public void StopAllCoroutines()
 		{
 			Scheduler.Stop(this, null, null);
