@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -49,12 +50,13 @@ public class LDAuraSkillProperty
 
 		RowDataContainer.Skills_Aura_Apply.DataSegment[] applyItems = TableManager.FindAuraApplys(this.ApplyID, this.Level);
 
-		// Missing apply rows are only logged; the next line still reads them and will throw.
+		// Missing apply rows are logged and the rest of the apply setup is skipped.
 		if (applyItems[0] == null || applyItems[1] == null)
 		{
 			Util.AddCrashLog("FindAuraApplys ERROR -- AuraID: " + this.ID.ToString() + "   Level: " + this.Level.ToString());
 
 			Debug.LogError("FindAuraApplys ERROR -- AuraID: " + this.ID.ToString() + "   Level: " + this.Level.ToString());
+			return;
 		}
 
 		float value = 0;
@@ -131,7 +133,7 @@ public class LDAuraSkillProperty
 				// example, 10 and 20 at a fraction of 0.5 give "15".
 				for (int i = 0; i < MaxUseItem.Value.Length && i < MinUseItem.Value.Length; ++i)
 				{
-					NewValue.Add(Mathf.Lerp(float.Parse(MinUseItem.Value[i]), float.Parse(MaxUseItem.Value[i]), VariableValue).ToString());
+					NewValue.Add(Mathf.Lerp(float.Parse(MinUseItem.Value[i], CultureInfo.InvariantCulture), float.Parse(MaxUseItem.Value[i], CultureInfo.InvariantCulture), VariableValue).ToString(CultureInfo.InvariantCulture));
 				}
 
 				VariableUseItem.Value = NewValue.ToArray();
