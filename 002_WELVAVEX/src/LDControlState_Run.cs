@@ -39,7 +39,7 @@ public class LDControlState_Run : LDControlState
             kNavMeshAgent.CalculatePath(vDestination, kNavMeshPath);
             // Skips the first corner when it sits exactly at the pawn, so the walk begins toward
             // the next corner.
-            iPathIndex = (kNavMeshPath.corners[0] - kLDPlayerController.GetPawnPosition() == Vector3.zero) ? 1 : 0;
+            iPathIndex = (kNavMeshPath.corners.Length > 0 && kNavMeshPath.corners[0] - kLDPlayerController.GetPawnPosition() == Vector3.zero) ? 1 : 0;
         }
     }
 
@@ -67,9 +67,9 @@ public class LDControlState_Run : LDControlState
 
                 if (GameBase.GetInstance().GetReplayFuncStyle() == GameBase.ReplayFuncStyle.Style_Records)
                 {
-                    // The passive flag here is the reverse of the one Idle and Damage record for
+                    // The passive flag here matches the one Idle and Damage record for
                     // the same case.
-                    GameBase.GetInstance().AddReplayEvent(new ReplayEvent(ReplayEvent.EventType.Type_Attack, kLDPlayerController.GetLDPawnStat().TeamNumber, new ReplayEvent_Attack(iUsePassiveSkillSlotIndex > -1 ? iUsePassiveSkillSlotIndex : kLDPlayerController.NormalAttackSlotIndex, iUsePassiveSkillSlotIndex > -1 ? false : true)), new ReplayEventArgs(kLDPlayerController));
+                    GameBase.GetInstance().AddReplayEvent(new ReplayEvent(ReplayEvent.EventType.Type_Attack, kLDPlayerController.GetLDPawnStat().TeamNumber, new ReplayEvent_Attack(iUsePassiveSkillSlotIndex > -1 ? iUsePassiveSkillSlotIndex : kLDPlayerController.NormalAttackSlotIndex, iUsePassiveSkillSlotIndex > -1 ? true : false)), new ReplayEventArgs(kLDPlayerController));
                 }
             }
             else if (kLDPlayerController.IsAttackRange(0.0f) == false)
@@ -93,7 +93,7 @@ public class LDControlState_Run : LDControlState
                     }
 
                     NavMeshAgent kNavMeshAgent = kLDPawn.GetNavMeshAgent();
-                    if (kNavMeshAgent != null && kNavMeshPath != null)
+                    if (kNavMeshAgent != null && kNavMeshPath != null && kNavMeshPath.corners.Length > iPathIndex)
                     {
                         kLDPawn.GetTransform().LookAt(kNavMeshPath.corners[iPathIndex]);
                         // Near the last corner (within 2.5) the speed eases toward 20% of
@@ -150,7 +150,7 @@ public class LDControlState_Run : LDControlState
                     }
 
                     NavMeshAgent kNavMeshAgent = kLDPawn.GetNavMeshAgent();
-                    if (kNavMeshAgent != null && kNavMeshPath != null)
+                    if (kNavMeshAgent != null && kNavMeshPath != null && kNavMeshPath.corners.Length > iPathIndex)
                     {
                         kLDPawn.GetTransform().LookAt(kNavMeshPath.corners[iPathIndex]);
                         fLerpSpeed = ((kNavMeshPath.corners.Length == (iPathIndex + 1)) && ((vPos - kNavMeshPath.corners[iPathIndex]).magnitude < 2.5f)) ? Mathf.Lerp(fLerpSpeed, fMoveSpeed * 0.2f, Time.deltaTime) : (Mathf.Min(Mathf.Lerp(fLerpSpeed, fMoveSpeed * 1.7f, Time.deltaTime), fMoveSpeed));
