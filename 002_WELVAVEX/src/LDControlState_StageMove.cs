@@ -98,7 +98,8 @@ public class LDControlState_StageMove : LDControlState
 			kNavMeshAgent.CalculatePath(kLDPlayerController.GetDestination(), kNavMeshPath);
 			
 			// 최소 목표점이 0번이므로 이미 원점점을 가리키고 있을 경우 다음 정점을	바라보도록 조작.
-			iPathIndex = (kNavMeshPath.corners[0] - kLDPlayerController.GetPawnPosition() != Vector3.zero)? 0 : 1;
+			iPathIndex = (kNavMeshPath.corners.Length > 0 && kNavMeshPath.corners[0] - kLDPlayerController.GetPawnPosition() != Vector3.zero)? 0 : 1;
+			if(kNavMeshPath.corners.Length <= iPathIndex) return;
 			
 			// 정점을 바라보도록...
 			kLDPawn.GetTransform().LookAt(kNavMeshPath.corners[iPathIndex]);
