@@ -395,7 +395,7 @@ public class LDFXSpotOverlayCamera : FXSpotOverlayCamera
         fSinceStart = 0f;
 
         //Prevent mutiple timer.
-        ModulateLayer kDissolveModulateLayer = Singleton<GameManager>.instance.timeModulator.GetModulateLayer(TimeModulator.LayerType.Layer_Timer, "DissolveTimer");
+        ModulateLayer kDissolveModulateLayer = Singleton<GameManager>.instance.timeModulator.GetModulateLayer(TimeModulator.LayerType.Layer_Timer, strFadeInScreenMaskKey);
 
         if (kDissolveModulateLayer != null)
         {
@@ -426,7 +426,8 @@ public class LDFXSpotOverlayCamera : FXSpotOverlayCamera
         if (kLDPawn != null)
         {
             kLDPawn.SetMaterialBrightness(-1f);
-            kLDPawn.kLDPlayerController.SetDirectionStatus(false, false);
+            if (kLDPawn.kLDPlayerController != null)
+                kLDPawn.kLDPlayerController.SetDirectionStatus(false, false);
         }
         
     }
@@ -486,6 +487,9 @@ public class LDFXSpotOverlayCamera : FXSpotOverlayCamera
 
     public virtual LDCameraAnimation GetCameraAnimation()
     {
+        if (kRenderCamera == null)
+            return null;
+
         return kRenderCamera.GetComponent<LDCameraAnimation>();
     }
 
