@@ -1586,8 +1586,6 @@ public class LDNetworkManager : NetworkManager
 		}
 		Singleton<GameManager>.instance.NetdataManager.SetMyPVPRanking(ack.ranking);
 
-		Singleton<GameManager>.instance.NetdataManager.SetGameRewardInfo(ack.rewards, 0, 0, 0, 0);
-
 		List<WELVAVEX.Account.Team.Character> temp = new List<WELVAVEX.Account.Team.Character>();
 		int[] values = Singleton<GameManager>.instance.GamedataManager.GetSelectCharacterList();
 
