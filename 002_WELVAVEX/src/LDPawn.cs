@@ -286,6 +286,18 @@ public class LDPawn : Pawn, IInputObject
     public override void OnDisable()
     {
         base.OnDisable();
+        if (bMutexDamageEffect)
+        {
+            foreach (KeyValuePair<Material, float> kPair in dicMatBrightness)
+            {
+                if (kPair.Key != null)
+                {
+                    kPair.Key.SetFloat("_Brightness", kPair.Value);
+                }
+            }
+            dicMatBrightness.Clear();
+            bMutexDamageEffect = false;
+        }
         if(OnNotify_Disable != null)
             OnNotify_Disable();
     }
