@@ -455,7 +455,7 @@ public class LDPawnStatInfo : PawnStatInfo
                 {
                     HP += Value;
                     // 죽지는 않도록 조정한다
-                    if (0f > HP)
+                    if (0f >= HP)
                     {
                         HP = 1f;
                     }
