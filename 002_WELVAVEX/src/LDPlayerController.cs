@@ -230,13 +230,17 @@ public class LDPlayerController : LDController
 
     public virtual bool UseSkill(int NewUseSkillSlotIndex)
     {
-        // Stored before validation. A failed call leaves this index set, and OnUpdate only starts
-        // auto skills while it is -1.
+        // Stored before validation. A failed call puts the previous index back, and OnUpdate only
+        // starts auto skills while it is -1.
+        int iPrevUseSkillSlotIndex = UseSkillSlotIndex;
         UseSkillSlotIndex = NewUseSkillSlotIndex;
 
         LDUsableSlotAgent kNewUsableSlotAgent = skillController.GetUsableAgent(UseSkillSlotIndex) as LDUsableSlotAgent;
         if (kNewUsableSlotAgent == null)
+        {
+            UseSkillSlotIndex = iPrevUseSkillSlotIndex;
             return false;
+        }
 
         LDUsableSlotAgent kTempUsableSlotAgent = skillController.GetUsableAgent(UseSkillSlotIndex) as LDUsableSlotAgent;
         if (kTempUsableSlotAgent != null && kTempUsableSlotAgent.ValidateCondition())
@@ -298,9 +302,14 @@ public class LDPlayerController : LDController
                 {
                     Util.AddCrashLog("LDPlayerController.cs LDControlState_Attack::OnAnimationEvent - Exception.. ValidateUsableSlot Was Failed..");
                     Debug.LogWarning("LDControlState_Attack::OnAnimationEvent - Exception.. ValidateUsableSlot Was Failed..");
+                    UseSkillSlotIndex = iPrevUseSkillSlotIndex;
                     return false;
                 }
             }
+        }
+        else
+        {
+            UseSkillSlotIndex = iPrevUseSkillSlotIndex;
         }
         return true;
     }    
@@ -572,9 +581,9 @@ public class LDPlayerController : LDController
 
         for (int i = 0; i < TController.PlayerList.Count; i++)
         {
-            // When pausing, this character and null entries are skipped. When unpausing, every
-            // entry is resumed, including this one.
-            if (bStatus == true && (TController.PlayerList[i] == null || TController.PlayerList[i] == this))
+            // Null entries are always skipped, and this character is skipped when pausing. When
+            // unpausing, every non-null entry is resumed, this one included.
+            if (TController.PlayerList[i] == null || (bStatus == true && TController.PlayerList[i] == this))
                 continue;
             TController.PlayerList[i].Pause(bStatus);
         }
@@ -1792,12 +1801,11 @@ public class LDPlayerController : LDController
                 ldPawn.SetAnimationSpeed(0f);
             }
         }
-        else
+        else if (bPause == true)
         {
             bPause = bSetPause;
 
-            // Unpausing always restores the saved speed, even if no pause came before. The
-            // defaults are 1.
+            // Unpausing restores the saved speed only when a pause came before.
             ldPawn.GetNavMeshAgent().speed = SavedMoveSpeed;
             ldPawn.GetNavMeshAgent().acceleration = SavedAcceleration;
 
