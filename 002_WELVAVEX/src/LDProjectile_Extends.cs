@@ -33,6 +33,8 @@ public class LDProjectile_Extends : LDProjectile_Guidance
 	[HideInInspector]
 	private bool bApplyedAffecting;
 
+	private bool bArrivalHitDone;
+
 
 	protected bool bWasHitted;
 
@@ -130,8 +132,9 @@ public class LDProjectile_Extends : LDProjectile_Guidance
 		else if (bSingleAction == true && bFireToGround == false)
 		{
 			// Single shot counts as arrived within 0.25 units of vSingleShotDestination.
-			if ((vSingleShotDestination - transform.position).magnitude <= 0.25F)
+			if (bArrivalHitDone == false && (vSingleShotDestination - transform.position).magnitude <= 0.25F)
 			{
+				bArrivalHitDone = true;
 				this.OnHitTargets(GetTargetsToGameObject());
 			}
 		}
