@@ -303,11 +303,9 @@ public class LDResourceManager : ResourceManager
 						UnityEngine.Object o = Singleton<BundleManager>.instance.LoadAssetByPathWithType(
                             "Resources/" + path, ktype);
 						
-						// An existing key is never overwritten, so a null entry stays null even
-						// after a fresh load. The material then gets whatever texture is stored.
-						if(!AtlasTextureDic.ContainsKey(path)) {
-							AtlasTextureDic.Add(path, o as Texture);
-						}
+						// A fresh load replaces any existing entry, so a null entry is refreshed.
+						// The material then gets the newly stored texture.
+						AtlasTextureDic[path] = o as Texture;
 						Material m = Resources.Load(path, typeof(Material)) as Material;
 						if(m!=null) m.mainTexture = AtlasTextureDic[path];
                         EndAction();
@@ -330,9 +328,7 @@ public class LDResourceManager : ResourceManager
                         {
                             UnityEngine.Object o = Singleton<BundleManager>.instance.LoadAssetByPathWithType(
                                 "Resources/" + path, ktype);
-							if(!AtlasTextureDic.ContainsKey(path)) {
-								AtlasTextureDic.Add(path, o as Texture);
-							}
+							AtlasTextureDic[path] = o as Texture;
 
 							Material m = Resources.Load(path, typeof(Material)) as Material;
 							if(m!=null) m.mainTexture = AtlasTextureDic[path];
