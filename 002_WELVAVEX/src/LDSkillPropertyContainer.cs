@@ -105,6 +105,12 @@ public class LDSkillPropertyContainerContoller : PropertyConainterController
 				SetData(container.CopyData, Key, GetData(container.OriginData, Key));
 			container.ApplyData.Remove(Key);
 			if(container.ApplyData.Count <= 0) container.CopyData	= null;
+			else
+			{
+				container.CopyData = DeepCopy(container.OriginData);
+				foreach(KeyValuePair<string, object> kApply in container.ApplyData)
+					SetData(container.CopyData, kApply.Key, kApply.Value);
+			}
 		}
 	}
 	
