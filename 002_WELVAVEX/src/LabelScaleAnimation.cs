@@ -60,8 +60,8 @@ public class LabelScaleAnimation : MonoBehaviour {
 		if (label == null || LastAniTime > Time.time)
 			return;
 		
-		// An empty Value stops the animation, so an empty old string never animates.
-		if (Value.Length > 0)
+		// The animation runs while Value is set or new characters remain to be shown.
+		if (Value.Length > 0 || CurIndex < ChangeValue.Length)
 		{
 			string fStr = string.Empty;
 			
