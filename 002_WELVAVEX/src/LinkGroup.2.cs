@@ -453,10 +453,10 @@ public class LinkGroup : MonoBehaviour
                 Vector3 LinkPos;
                 LinkPos = Vector3.zero;
                 LinkPos.z += ((BoxCollider)collider).size.z / 2f;
-                Vector3 RealPos = GetPosition(newNo, Count, LDCharacterGroup[No].Count);
+                Vector3 RealPos = LinkPos - GetPosition(newNo, Count, LDCharacterGroup[No].Count);
 
                 llDCharacter.transform.parent = transform;
-                llDCharacter.transform.localPosition = LinkPos - RealPos;
+                llDCharacter.transform.localPosition = RealPos;
                 llDCharacter.transform.localEulerAngles = Variable.GetVector3(0, 180, 0);
                 LDPlayerController controller = null;
 
@@ -539,7 +539,7 @@ public class LinkGroup : MonoBehaviour
 
     /// <summary>
     /// Sideways offset within one row. With an even count, odd entries go left and even ones go
-    /// right, widening every three. With an odd count, entries are spread 2 apart around the
+    /// right, widening every two. With an odd count, entries are spread 2 apart around the
     /// middle. Example: count 3 gives x = 2, 0, -2.
     /// </summary>
     public Vector3 GetPosition(int LinkNo, int Count, int TotalCount)
@@ -549,11 +549,11 @@ public class LinkGroup : MonoBehaviour
         {
             if (Count % 2 == 1)
             {
-                NextX -= Count / 3 + 1;
+                NextX -= Count / 2 + 1;
             }
             else
             {
-                NextX += Count / 3 + 1;
+                NextX += Count / 2 + 1;
             }
         }
         else
