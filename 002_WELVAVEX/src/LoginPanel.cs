@@ -269,6 +269,7 @@ public class LoginPanel : BasePanel
 			{
 				SetTouchLoginState(false);
 				SetTouchSelectServerState(false);
+				isLoginLabelChange = false;
 			}
 			else if (!ServerSelectPanel.serverChange)
 			{
