@@ -21,6 +21,7 @@ public class LuckyBoxCharacterHelpPopupPanel : BasePanel
         int iNeed = (int)TableManager.GetFixCByParameter("SHOP_SPECIALMILEAGE_NEED_VALUE").Value;
         DescLabel.text = TextInterpretor.LDStringParser.Format(TableManager.ParseUICode("Altar_UI_03"), iNeed);
 
+        CharGrpList.Clear();
         if (data != null)
         {
             // relayValue must be an int[]; any other type makes the cast null and AddRange throws.
