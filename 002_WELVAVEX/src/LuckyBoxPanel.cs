@@ -144,8 +144,10 @@ public class LuckyBoxPanel : BasePanel
         NGUITools.RemoveAllChild(JewelRoot);        // 기존에 있는 Child 제거
         for (int i = 0; i < JewelInfoList.Count; i++)
         {
+            DirectionHideGroupList.Remove(JewelInfoList[i]);
             Destroy(JewelInfoList[i]);
         }
+        JewelInfoList.Clear();
         RotateList.Clear();
 
         // The divisor is two less than the box count, so the first and last of items 1..n-1 land
@@ -208,7 +210,7 @@ public class LuckyBoxPanel : BasePanel
             NewInfoItem.GetComponent<JewelInfoItem>().SetPlayer(NewItemRootObj.GetComponent<JewelItemRoot>().ItemObj, freeMultiGoodsData.Name, bNew, TableManager.IsPercentEventByLuckyBox(itemIndex));
             JewelInfoList.Add(NewInfoItem);
             // Info items are added here so they fade out with the rest during the opening
-            // animation. The list also keeps entries from earlier rebuilds.
+            // animation. Entries from earlier rebuilds are removed before the ring is rebuilt.
             DirectionHideGroupList.Add(NewInfoItem);
         }
 
@@ -1469,13 +1471,13 @@ public class LuckyBoxPanel : BasePanel
 
     void DragEnd(GameObject go)
     {
-        // A remembered value of exactly 0, including the reset after a strong drag, falls through
-        // to SelectLeft.
+        // A remembered value of exactly 0, including the reset after a strong drag, turns
+        // nothing.
         if (LastDragPower < 0)
         {
             SelectRight();
         }
-        else
+        else if (LastDragPower > 0)
         {
             SelectLeft();
         }
