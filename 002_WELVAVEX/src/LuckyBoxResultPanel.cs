@@ -49,14 +49,18 @@ public class LuckyBoxResultPanel : BasePanel
 		AllOpenLabel.text = TableManager.ParseUICode("Open_all", true);
 
 		BuyAck = data.relayValue as WELVAVEX.EFShopBuyGoods.Ack;
-		// Energy and sanctum tickets are not counted here, yet SetReuslt adds a card for each
-		// non-zero one. The number of cards can therefore exceed both counters.
+		// Energy and sanctum tickets count once each when non-zero, matching the cards SetReuslt
+		// adds for them.
 		ReadyCount = OpenCount = BuyAck.gains.assets.Count +
 								 BuyAck.gains.items.Count +
 								 BuyAck.gains.jewels.Count +
 								 BuyAck.basic.assets.Count +
 								 BuyAck.basic.items.Count +
-								 BuyAck.basic.jewels.Count;
+								 BuyAck.basic.jewels.Count +
+								 (BuyAck.basic.energy.count != 0 ? 1 : 0) +
+								 (BuyAck.basic.sanctumTicket.count != 0 ? 1 : 0) +
+								 (BuyAck.gains.energy.count != 0 ? 1 : 0) +
+								 (BuyAck.gains.sanctumTicket.count != 0 ? 1 : 0);
 
 		// This stays up until ReadyAction has fired for every card.
 		Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.INPUT_BLOCK_PANEL);
