@@ -542,6 +542,7 @@ public class MailManager
 		WELVAVEX.EFMailBoxList.Ack.Inbox tmpMessage = GetMail(2, netData.idx);
 		if (tmpMessage != null)
 		{
+			GiftList.Remove(tmpMessage);
 			if (tmpMessage.items != null && tmpMessage.items.Count > 0 && Util.IsRandomSelectBox( tmpMessage.items[0].type))
 			{
 				Singleton<GameManager>.instance.NetdataManager.SetGameRewardInfo(netData.rewards, 3, 0, 3, tmpMessage.items[0].type);
@@ -580,9 +581,9 @@ public class MailManager
 	{
 		var guildList = GuildList;
 
-		// Returns early without running the callback whenever the guild list is empty, whatever
-		// category was asked for.
-		if (guildList.Count == 0)
+		// Returns early without running the callback when guild mail is asked for and the guild
+		// list is empty.
+		if (category == 3 && guildList.Count == 0)
 			return;
 
 		AllMailDeleteCallBack = NewAllMailDeleteCallBack;
@@ -628,7 +629,9 @@ public class MailManager
 
 	void ReceiveAllDeleteMail(string data)
 	{
-		if (GuildList.Count > 0)
+		WELVAVEX.EFMsgBoxDel.Ack netData = data.Decode<WELVAVEX.EFMsgBoxDel.Ack>();
+
+		if (netData.category == 3 && GuildList.Count > 0)
         {
             GuildList.Clear();
         }
