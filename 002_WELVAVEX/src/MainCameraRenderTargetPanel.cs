@@ -39,8 +39,14 @@ public class MainCameraRenderTargetPanel : BasePanel {
 			return;
 		}
 		
-		// Sending the camera back to the screen. The RenderTexture created in Init is not released
-		// here.
+		// Sending the camera back to the screen and releasing the RenderTexture created in Init.
+		RenderTexture pRenderTexture = texture.mainTexture as RenderTexture;
 		CustomCamera.targetTexture = null;
+		if(pRenderTexture != null)
+		{
+			texture.mainTexture = null;
+			pRenderTexture.Release();
+			Destroy(pRenderTexture);
+		}
 	}
 }
