@@ -16,6 +16,9 @@ public class MainInfomationSheet : MonoBehaviour
     public GameObject               kMonsterPortraitGroup;
     public GameObject               kpfCommonCharacter;
 
+    private string                  m_strRuinsInfoCode;
+    private string                  m_strFoundInfoCode;
+
     public void InitPropertys(FriendBossMainRuinsListItem kRuinsListItem)
     {
         // The old portrait is cleared before the null check, so an entry with no data leaves the
@@ -25,10 +28,12 @@ public class MainInfomationSheet : MonoBehaviour
         WELVAVEX.EFFriendBossList.Boss kSectionData = kRuinsListItem.GetSectionData();
         if (kSectionData == null) return;
 
-        // ParseUICode replaces the label's text with its result. A second call would parse the
-        // already-parsed text.
-        kRuinsInfoLabel.text = TableManager.ParseUICode(kRuinsInfoLabel.text, true);
-        kFoundInfoLabel.text = TableManager.ParseUICode(kFoundInfoLabel.text, true);
+        // ParseUICode replaces the label's text with its result. The original code is kept so a
+        // second call parses the code again.
+        if (m_strRuinsInfoCode == null) m_strRuinsInfoCode = kRuinsInfoLabel.text;
+        if (m_strFoundInfoCode == null) m_strFoundInfoCode = kFoundInfoLabel.text;
+        kRuinsInfoLabel.text = TableManager.ParseUICode(m_strRuinsInfoCode, true);
+        kFoundInfoLabel.text = TableManager.ParseUICode(m_strFoundInfoCode, true);
         kFoundDescLabel.text = kSectionData.owner.nick;
 
         kAccumCountLabel.text           = TextInterpretor.LDStringParser.Format(TableManager.ParseUICode("Friend_Dungeon_UI_5", false), new object[] { kRuinsListItem.GetRuinsCount().ToString() });
