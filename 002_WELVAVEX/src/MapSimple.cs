@@ -110,13 +110,13 @@ public class MapSimple : MonoBehaviour {
             else {
                 DropName.text = TableManager.ParseUICode("Search_UI_2");
             }
-            // The item check always overwrites the character drop text set just above, so the item
-            // rate or the fallback text is what stays shown.
+            // The item check overwrites the character drop text set just above when an item is set;
+            // otherwise the character rate or the fallback text stays shown.
             if (this.MaterialItem != null && this.MaterialItem.ID != 0)
             {
                 DropName.text = Singleton<GameManager>.instance.UIManager.GetDropRateText(Util.GetDropRateByStage(stageInfoData.StageID, (int)DropType.Item, this.MaterialItem.ID));
             }
-            else
+            else if (CharGrpIndex == -1)
             {
                 DropName.text = TableManager.ParseUICode("Search_UI_2");
             }
@@ -149,7 +149,7 @@ public class MapSimple : MonoBehaviour {
             {
                 DropName.text = Singleton<GameManager>.instance.UIManager.GetDropRateText(Util.GetDropRateByStage(stageInfoData.StageID, (int)DropType.Item, this.MaterialItem.ID));
             }
-            else
+            else if (CharGrpIndex == -1)
             {
                 DropName.text = TableManager.ParseUICode("Search_UI_2");
             }
