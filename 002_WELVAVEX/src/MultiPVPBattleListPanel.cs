@@ -106,7 +106,12 @@ public class MultiPVPBattleListPanel : BasePanel {
         // Assumes BattleTeamList has at least as many slots as members are returned.
         for (int i = 0; i < MultiPVPData.members.Count; i++)
         {
+            BattleTeamList[i].gameObject.SetActive(true);
             BattleTeamList[i].Set(MultiPVPData.members[i], i);
+        }
+        for (int i = MultiPVPData.members.Count; i < BattleTeamList.Length; i++)
+        {
+            BattleTeamList[i].gameObject.SetActive(false);
         }
     }
 
