@@ -362,10 +362,10 @@ public class MultiPVPPanel : BasePanel {
 		// The timer refreshes every frame from the season end date minus server time.
 		TimeSpan	diffTime = GameManager.instance.NetdataManager.GetMultiPvP().endDate - GameManager.instance.NetdataManager.GetServerTime();
 
-		// Under one day left, the days/hours/minutes string is used; otherwise
+		// One day or more left, the days/hours/minutes string is used; otherwise
 		// hours/minutes/seconds. Both branches take the TimeSpan components, so Days is never
 		// carried into the hours.
-		if(diffTime.Days <= 0)
+		if(diffTime.Days > 0)
 		{
 			DescLabel.text = LDStringParser.Format(TableManager.ParseUICode("PVP_UI_4"), diffTime.Days.ToString(), 
 			                                       diffTime.Hours.ToString(),
