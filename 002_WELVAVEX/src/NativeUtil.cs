@@ -80,13 +80,12 @@ public class NativeUtil
     }
 
     /// <summary>
-    /// Posted to the UI thread without waiting, so this returns before the lambda runs and normally
-    /// yields the initial 255.
+    /// Calls the native getter directly and returns its result.
     /// </summary>
     public static int GetBrightness()
     {
         int brightness = 255;
-        UnityActivity.Call ("runOnUiThread", new AndroidJavaRunnable (() => { brightness = androidnativeUtil.CallStatic<int>("GetBrightness"); }));
+        brightness = androidnativeUtil.CallStatic<int>("GetBrightness");
         
         return brightness;
     }
