@@ -37,6 +37,7 @@ public class NetworkManager
 	public NetworkMessenger	networkMessenger;
 	public Queue			queueMessages		= new Queue();
 	public Queue			webQueueMessages	= new Queue();
+	private Coroutine		kParseSendRoutine	= null;
 
 	private IndicatorPanel  netIndicator;
 	private int				IndicatorCount		= 0;
@@ -87,7 +88,7 @@ public class NetworkManager
 		networkMessenger.OnWebClosed		= OnSocketClosed;
 		networkMessenger.IsWebConnectRetry	= IsSocketConnectRetry;
 
-        GameManager.instance.StartCoroutine(ParseSendMessage());
+        kParseSendRoutine = GameManager.instance.StartCoroutine(ParseSendMessage());
 
         EventListener.RegistEvent(EFUserSocketLogin);
 		EventListener.RegistEvent(EFHeartBeat);
@@ -198,7 +199,7 @@ public class NetworkManager
 
 				if(kMessageUnit.bZip)
 				{
-					byte[] byteArray = new byte[sendNetMessageString.Length];
+					byte[] byteArray = new byte[Encoding.UTF8.GetByteCount(sendNetMessageString)];
 					int ReadPosition = 0;
 					int ReadCount = sendNetMessageString.Length;
 					while(true)
@@ -774,7 +775,8 @@ public class NetworkManager
 		EventListener.RemoveEvent(EFUserSocketLogin);
 		EventListener.RemoveEvent(EFHeartBeat);
 
-		GameManager.instance.StopCoroutine("ParseSendMessage");
+		if(kParseSendRoutine != null)
+			GameManager.instance.StopCoroutine(kParseSendRoutine);
         GameManager.instance.StopCoroutine("ParseReceiveMessage");
         GameManager.instance.StopCoroutine("ParseWebReceiveMessage");
 	}
