@@ -190,7 +190,7 @@ public class NetworkMessenger
 			}
 		}
 
-		if (bWasDisconnected == false && www != null && www.error == null)
+		if (bWasDisconnected == false && bReSend == false && www != null && www.error == null)
 		{
 			NetworkSendLogs.Add( networkMessage.strURL.Replace("http://" + IPAddress + ":" + Port + "/", string.Empty) + " SendTime : " + (Time.realtimeSinceStartup - fStartSendTime));
 			if(NetworkSendLogs.Count > MaxNetworkSendLogsCount)
@@ -234,17 +234,21 @@ public class NetworkMessenger
 	private long LastConnectTime = 0;
 
 	private string WebIPAdress = string.Empty;
+
+	private Coroutine kGameServerRoutine = null;
+	private Coroutine kWebSockServerRoutine = null;
 	
 	// Use this for initialization
 	public void Init()
 	{
 		bDestroyed = false;
+		bWasDisconnected = false;
 
 		LastConnectTime = System.DateTime.Now.Ticks;
 
 		SetServerPath(Singleton<GameManager>.instance.CurServerType);
-		Singleton<GameManager>.instance.StartCoroutine (TraceQueue_GameServer ());//게임서버 Connection전담.
-		Singleton<GameManager>.instance.StartCoroutine (TraceQueue_WebSockServer ());//게임서버 Connection전담. (Websocket)
+		kGameServerRoutine = Singleton<GameManager>.instance.StartCoroutine (TraceQueue_GameServer ());//게임서버 Connection전담.
+		kWebSockServerRoutine = Singleton<GameManager>.instance.StartCoroutine (TraceQueue_WebSockServer ());//게임서버 Connection전담. (Websocket)
 	}
 
 	public static void SetServerPath(SERVER_TYPE CurServer)
@@ -434,7 +438,11 @@ public class NetworkMessenger
 
 				if (webRecvMessages.Count > 0)//recv
 				{
-					NetworkWebRecvMessage RecvMessage = webRecvMessages.Dequeue() as NetworkWebRecvMessage;
+					NetworkWebRecvMessage RecvMessage;
+					lock (webRecvMessages)
+					{
+						RecvMessage = webRecvMessages.Dequeue() as NetworkWebRecvMessage;
+					}
 					if (RecvMessage != null)
 					{
 						if (OnWebRecvData != null)
@@ -530,7 +538,14 @@ public class NetworkMessenger
 
 					WebIPAdress = kLatestHost.AddressList[0].ToString();
 
-					socket = null;
+					if (socket != null)
+					{
+						socket.Opened -= new System.EventHandler(websocket_Opened);
+						socket.MessageReceived -= new System.EventHandler<WebSocket4Net.MessageReceivedEventArgs>(websocket_MessageReceived);
+						socket.Error -= new System.EventHandler<SuperSocket.ClientEngine.ErrorEventArgs>(websocket_Error);
+						socket.Closed -= new System.EventHandler(websocket_Closed);
+					}
+					SocketClear();
 					bSendLogin = false;//Login하고 이름 받고나면 TRUE됩니다.
 					bRequestedAccept = true;
 					bRetryConnection = false;
@@ -572,7 +587,10 @@ public class NetworkMessenger
 	}
 	protected void websocket_MessageReceived(object sender, WebSocket4Net.MessageReceivedEventArgs e)
 	{
-		webRecvMessages.Enqueue(new NetworkWebRecvMessage(e.Message));
+		lock (webRecvMessages)
+		{
+			webRecvMessages.Enqueue(new NetworkWebRecvMessage(e.Message));
+		}
 	}
 	protected void websocket_Error(object sender, SuperSocket.ClientEngine.ErrorEventArgs e)
 	{
@@ -612,10 +630,17 @@ public class NetworkMessenger
 	{
 		queueMessages.Clear();
 		webSendMessages.Clear();
-		webRecvMessages.Clear();
+		lock (webRecvMessages)
+		{
+			webRecvMessages.Clear();
+		}
 
-		Singleton<GameManager>.instance.StopCoroutine(TraceQueue_GameServer());
-		Singleton<GameManager>.instance.StopCoroutine(TraceQueue_WebSockServer());
+		if (kGameServerRoutine != null)
+			Singleton<GameManager>.instance.StopCoroutine(kGameServerRoutine);
+		if (kWebSockServerRoutine != null)
+			Singleton<GameManager>.instance.StopCoroutine(kWebSockServerRoutine);
+		kGameServerRoutine = null;
+		kWebSockServerRoutine = null;
 
 		SocketClear();
 
