@@ -199,7 +199,7 @@ public class PVPBattleListPanel : BasePanel
 
     /// <summary>
     /// Type 1 is the open-panel request. It reuses the cached list and contacts the server only
-    /// when there is no list yet; types 2 and 3 always send a request.
+    /// when there is no usable list yet; types 2 and 3 always send a request.
     /// </summary>
     private void UpdateOtherTeam(int type)
     {
@@ -208,7 +208,7 @@ public class PVPBattleListPanel : BasePanel
         {
             this.otherTeam[i].gameObject.SetActive(false);
         }
-        if (pvpBattleList == null)
+        if (pvpBattleList == null || pvpBattleList.flag == 1)
         {
             EFPvPBattleList.Req req = new EFPvPBattleList.Req();
             req.type = type;
