@@ -86,7 +86,7 @@ public class PlayableSound : MonoBehaviour
 			// turned by the target's rotation.
 			GameObject kAudioHolder = new GameObject("AudioAnchor");
 			kAudioHolder.transform.parent = kTransform;
-			kAudioHolder.transform.localPosition = kTransform.position + (kTransform.rotation * vOffset);
+			kAudioHolder.transform.position = kTransform.position + (kTransform.rotation * vOffset);
 			kAudioHolder.transform.localRotation = Quaternion.identity;
 			
 			kAudioSource3D = kAudioHolder.AddComponent(typeof(AudioSource)) as AudioSource;
@@ -299,8 +299,8 @@ public class PlayableSound : MonoBehaviour
 		if(kSoundSource == null)
 			return false;
 
-		// The stored fVolume is used as is, with no SoundManager fallback for negative values.
-		return kSoundSource.PlaySound(bLoop, kSoundSource.fVolume);
+		// A negative stored fVolume falls back to the SoundManager volume.
+		return kSoundSource.PlaySound(bLoop, (kSoundSource.fVolume < 0.0f) ? SoundManager.instance.fVolume : kSoundSource.fVolume);
 	}
 
 	public virtual bool PlaySound(string strSoundKey, bool bLoop, float fVolume)
@@ -428,10 +428,9 @@ public class PlayableSound : MonoBehaviour
 			// BGM을 틀면 음소거 용 Call을 달아줌.
 			if(kSoundSource.bBGM == true)
 			{
-				// kSoundManager is used here without a null check, so SoundManager.instance must
-				// exist when a play-on-awake BGM starts. When bMuteBGMSound is set, the mute state
-				// is applied again after the BGM begins.
-				if(kSoundManager.kBGMFadeControl.bMuteBGMSound)
+				// The mute state is only applied when SoundManager.instance exists. When
+				// bMuteBGMSound is set, the mute state is applied again after the BGM begins.
+				if(kSoundManager != null && kSoundManager.kBGMFadeControl.bMuteBGMSound)
 					kSoundManager.kBGMFadeControl.SetMuteStatus(true);
 			}
 		}
