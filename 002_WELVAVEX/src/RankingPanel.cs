@@ -25,6 +25,7 @@ public class RankingPanel : BasePanel
 
 	private int												curRankType;
 	List<WELVAVEX.EFTopRankerList.RankBase> 	rankList	= new List<WELVAVEX.EFTopRankerList.RankBase>();
+	private int topRankReqId;
 
 	public override void Init(UI_PANEL panel, BaseUIRelayData data)
 	{
@@ -72,7 +73,7 @@ public class RankingPanel : BasePanel
 	public void OnInitializeItem(GameObject go, int wrapIndex, int realIndex)
 	{
 		// Abs covers negative realIndex values the wrap content may pass while scrolling.
-		if(rankList.Count > realIndex)
+		if(rankList.Count > Mathf.Abs(realIndex))
 		{
 			go.SetActive(true);
 		
@@ -200,7 +201,8 @@ public class RankingPanel : BasePanel
 		req.rankType	= int.Parse(st[0]);
 		curRankType		= int.Parse(st[0]);
 		req.subKey		= int.Parse(st[1]);
-		req.SetCallBack(TopRankerListAck);
+		int reqId = ++topRankReqId;
+		req.SetCallBack(data => { if (reqId == topRankReqId) TopRankerListAck(data); });
 		Singleton<GameManager>.instance.NetworkManager.Send(NetworkManager.HTTPServerType.ServerType_Game, req, false);
 	}
 
@@ -208,8 +210,8 @@ public class RankingPanel : BasePanel
 	{
 		var ack = NJson.Decode<WELVAVEX.EFTopRankerList.Ack>(data);
 		
-		// rankList is cleared in SelectRankButton, so entries appended here belong to the current
-		// category unless an older reply arrives late.
+		// rankList is cleared in SelectRankButton and a reply to an earlier request is dropped, so
+		// entries appended here belong to the current category.
 		if(null != ack.list)
 			rankList.AddRange(ack.list.ToArray());
 
