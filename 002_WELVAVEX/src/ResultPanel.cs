@@ -1561,8 +1561,8 @@ public class ResultPanel : BasePanel
 				relayInfo.dungeonType = (int)Mode_Dungeon_Server.Mode_MultiPVP;
 				relayInfo.uid = Singleton<GameManager>.instance.NetdataManager.GetAccountUID();
 				relayInfo.nick = Singleton<GameManager>.instance.NetdataManager.GetNickName();
-				// Both branches take opNick from the single-PvP replay history.
-				relayInfo.opNick = Singleton<GameManager>.instance.NetdataManager.GetNetData().replayPVPHistory.opNick;
+				// Each branch takes opNick from its own replay history.
+				relayInfo.opNick = Singleton<GameManager>.instance.NetdataManager.GetNetData().replayMultiPVPHistory.opNick;
 			}
 		}	
 		// Shares are limited to one per 60 seconds of server time. The time is stored only after a
