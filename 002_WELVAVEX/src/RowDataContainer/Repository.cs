@@ -132,10 +132,8 @@ namespace RowDataContainer
 			if (!string.IsNullOrEmpty(CodeConfiguration.strRepository_TableEnumName_Prefix))
 				strLoadFileName = strLoadFileName.Replace(CodeConfiguration.strRepository_TableEnumName_Prefix, string.Empty);
 
-			// Resolves the type from the name with the prefix still in place, unlike
-			// kLoadTableType above, so the class must exist under both names for loading to get
-			// this far.
-			if (!kReadStream.Load(RowDataParser.AppendPath(strLoadPath, strLoadFileName), TypeDefinition.GetAssemblyType(CodeConfiguration.strContainerNamespace + "." + strTableName)))
+			// Uses the type resolved above from the prefix-stripped name.
+			if (!kReadStream.Load(RowDataParser.AppendPath(strLoadPath, strLoadFileName), kLoadTableType))
 			{
 				Debug.LogWarning("Repository::strLoadedDataPath - TableData(DSF) Load Failed.. : " + strTableName);
 				return false;
@@ -229,12 +227,11 @@ namespace RowDataContainer
             if (this.dicTableRegistry == null)
                 this.dicTableRegistry = new Dictionary<string, TableData>();
 
-			// Dictionary.Add throws on a duplicate key, so loading the same table twice throws
-			// unless stripping the prefix yields a key that is not yet present.
-			if (this.dicTableRegistry.ContainsKey(strTableName))
+			// Loading the same table again replaces the registered entry.
+			if (this.dicTableRegistry.ContainsKey(strTableName) && !string.IsNullOrEmpty(CodeConfiguration.strRepository_TableEnumName_Prefix))
 				strTableName = strTableName.Replace(CodeConfiguration.strRepository_TableEnumName_Prefix, string.Empty);
 
-            this.dicTableRegistry.Add(strTableName, kTableData);
+            this.dicTableRegistry[strTableName] = kTableData;
             return true;
         }
 
