@@ -407,7 +407,7 @@ public class SerializeAssetBuilder
 					// Set method with the value and the unit index.
 					foreach ( CollectionSheet.ArrangeOption kArrangeOption in arrArrangeOptions )
 					{
-						if ( kArrangeOption.kTypeDeclarations.ltPlatformTypes[0] == kRowDataElement.kTypeElement.strName )
+						if ( kArrangeOption.kTypeDeclarations.ltPlatformTypes[0] == kRowDataElement.kTypeElement.strName && kRowDataElement.kValueElment != null )
 						{
 							kSheetData.SetFieldValuesByMethodName( "Set" + kArrangeOption.kTypeDeclarations.strMethod, CodeGenerateUnit.GetSystemTypeFromDeclarations( kRowDataElement.kTypeElement.ltPlatformTypes[0] ), kRowDataElement.kValueElment.ltValues[0], typeof( int ), Index.ToString() );
 						}
@@ -442,7 +442,7 @@ public class SerializeAssetBuilder
 						if ( kCacheTable != null && kCacheTable.kTableData != null && !string.IsNullOrEmpty( strSelectedLocale ) )
 						{
                             RowDataContainer.SheetData kCacheSheetData = kCacheTable.kTableData.GetSheetData(strSelectedLocale);
-							if ( kCacheSheetData != null )
+							if ( kCacheSheetData != null && kRowDataElement.kValueElment != null )
 							{
 								string strLocalString = kCacheSheetData.GetLocalizeString( Convert.ToString( kRowDataElement.kValueElment.ltValues[0] ) );
 								if ( string.IsNullOrEmpty( strLocalString ) )
