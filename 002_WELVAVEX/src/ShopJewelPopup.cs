@@ -42,9 +42,9 @@ public class ShopJewelPopup : ShopBasePopup
 		// Kept public so other code can read the table row of the jewel on show.
 		ItemJewelData = TableManager.GetItemListByItemID(jewelIdx);
 
-		// Called on the currency icon, so an effect left there by an earlier use of this popup is
+		// Called on the jewel icon, so an effect left there by an earlier use of this popup is
 		// removed.
-		Singleton<GameManager>.instance.UIManager.RemoveJewelEffect(currencyIconSprite);
+		Singleton<GameManager>.instance.UIManager.RemoveJewelEffect(JewelIconSprite);
 
         // The same value is used as the item ID and as the jewel status index.
         JewelStatus.DataSegment ji = TableManager.GetJewelStatusByIndex(jewelIdx);
