@@ -238,8 +238,11 @@ public class ShopPanel : BasePanel {
 		
 		UpdateVipInfo();
 		// CategoryGroupToTabNum returns -1 when curCategoryGroup is not in the list, for example a
-		// hidden or dark shop that is no longer open, and indexing with -1 throws.
-		SelectShopCategoryGroup(tapGrid.GetChildList()[CategoryGroupToTabNum(curCategoryGroup)].gameObject);
+		// hidden or dark shop that is no longer open, and then the first tab is selected.
+		int tabNum = CategoryGroupToTabNum(curCategoryGroup);
+		if(tabNum < 0)
+			tabNum = 0;
+		SelectShopCategoryGroup(tapGrid.GetChildList()[tabNum].gameObject);
 	}
 	
 	private void UpdateVipInfo()
@@ -546,10 +549,10 @@ public class ShopPanel : BasePanel {
 		}
 		
 		if(filteredList.Count > 0) {
-			// If the first filtered goods was skipped above, this lookup throws
-			// KeyNotFoundException.
-			int index = filteredList[0].Index;
-			InitItemObj( ShopItemList[index].gameObject );
+			// The first filtered goods that was not skipped above is selected.
+			Goods.DataSegment firstShown = filteredList.Find(x => ShopItemList.ContainsKey(x.Index));
+			if(firstShown != null)
+				InitItemObj( ShopItemList[firstShown.Index].gameObject );
 		}
 		
 		scrollView.gameObject.SetActive(false);
