@@ -47,7 +47,8 @@ public class SpiritBreakPanel : BasePanel
 			this.selectSpiritInfo = data.relayValue as WELVAVEX.Spirit;
 		}
 		// The spirit passed in starts out marked, so the panel opens with one spirit selected.
-		UseSpiritInfoGIDList.Add(selectSpiritInfo.gid);
+		if(selectSpiritInfo != null)
+			UseSpiritInfoGIDList.Add(selectSpiritInfo.gid);
 		
 		SortType1 		= SortOptionType1.DescendingOrder;
 		
