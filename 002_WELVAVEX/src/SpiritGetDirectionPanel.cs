@@ -132,9 +132,12 @@ public class SpiritGetDirectionPanel : BasePanel
                     Singleton<GameManager>.instance.UIManager.SetIcon(evolGradeGroup.transform.Find("Right").GetComponent<UISprite>(), Util.GetSpiritGradeIconSpriteName(curGradeInfo.Grade + 1));
 
                 // 현재 등급 옵션
-                evolPrevDescLabel.text = "[EDDD94]" + Util.GetSpiritDataMainString(prevGradeInfo.Main_Status, prevGradeInfo.Spirit_Group, prevGradeInfo.Grade, 1) + "  ▶[-]\n";
-                evolPrevDescLabel.text += "[EDDD94]" + Util.GetSpiritDataSubString(prevGradeInfo.Sub_Status, prevGradeInfo.Spirit_Group, prevGradeInfo.Grade) + "  ▶[-]\n";
-                evolPrevDescLabel.text += "[EDDD94]" + TableManager.ParseUICode("Spirit_UI_32") + ": " + prevGradeInfo.Awake_Slot.ToString() + "  ▶[-]";
+                if (null != prevGradeInfo)
+                {
+                    evolPrevDescLabel.text = "[EDDD94]" + Util.GetSpiritDataMainString(prevGradeInfo.Main_Status, prevGradeInfo.Spirit_Group, prevGradeInfo.Grade, 1) + "  ▶[-]\n";
+                    evolPrevDescLabel.text += "[EDDD94]" + Util.GetSpiritDataSubString(prevGradeInfo.Sub_Status, prevGradeInfo.Spirit_Group, prevGradeInfo.Grade) + "  ▶[-]\n";
+                    evolPrevDescLabel.text += "[EDDD94]" + TableManager.ParseUICode("Spirit_UI_32") + ": " + prevGradeInfo.Awake_Slot.ToString() + "  ▶[-]";
+                }
 
                 // 다음 등급 옵션
                 if (null != curGradeInfo)
