@@ -146,7 +146,7 @@ public class SpiritInfoPanel : BasePanel
     {
         // Rows beyond the list count are hidden rather than destroyed, so the pool stays fixed at
         // 16.
-        if (spiritInfoList.Count > realIndex)
+        if (spiritInfoList.Count > Mathf.Abs(realIndex))
         {
             go.SetActive(true);
 
