@@ -111,10 +111,14 @@ public class TARGET_RANDOM_FOE : TargetBase
         }
         else
         { 
-			// rnd.Next(-1, 1) returns only -1 or 0, so this comparer never reports greater-than.
-			ret.Sort(delegate (LDPlayerController a, LDPlayerController b) {
-                return rnd.Next(-1, 1);
-            });
+			// Shuffles the candidates in place.
+			for (int i = ret.Count - 1; i > 0; i--)
+            {
+                int k = rnd.Next(0, i + 1);
+                LDPlayerController t = ret[i];
+                ret[i] = ret[k];
+                ret[k] = t;
+            }
         }
 
         // Keeps at most TargetCount entries.
