@@ -85,10 +85,8 @@ public class TARGET_RANDOM_FRIEND : TargetBase
             }
         }
 
-		// rnd.Next(-1, 1) yields -1 or 0 for each comparison.
-		ret.Sort(delegate (LDPlayerController a, LDPlayerController b) {
-            return rnd.Next(-1, 1);
-        });
+		// Each element gets one random key, and the list is ordered by those keys.
+		ret = ret.OrderBy(x => rnd.Next()).ToList();
 
         if (ret.Count > TargetCount)
         {
