@@ -107,7 +107,7 @@ public partial class TableManager
 	
 	public static Currency_Charge.DataSegment GetCurrencyChargeByCurrencyID(int CurrencyID)
 	{
-		Currency_Charge _Charge = Singleton<GameManager>.instance.LDRepository.kRepository.GetSheetData(Repository.TableType.Table_General, "Currency_Charge") as Currency_Charge;
+		Currency_Charge _Charge = Singleton<GameManager>.instance.LDRepository.kRepository != null ? Singleton<GameManager>.instance.LDRepository.kRepository.GetSheetData(Repository.TableType.Table_General, "Currency_Charge") as Currency_Charge : null;
 		
         if (Singleton<GameManager>.instance.LDRepository.kRepository != null)
         {
@@ -178,6 +178,7 @@ public partial class TableManager
 	public static LinkInfo.DataSegment[] GetLikInfosByStageID_AppearInfo(long StageID)
 	{
 		LinkInfo.DataSegment[] linkInfoDatas = GetLinkInfosByStageID(StageID);
+		if(linkInfoDatas == null) return new LinkInfo.DataSegment[0];
 		List<LinkInfo.DataSegment> sortedInfo = new List<LinkInfo.DataSegment>();
 		for(int i = 0; i < linkInfoDatas.Length; i++)
 		{
@@ -303,6 +304,7 @@ public partial class TableManager
 	{
 		List<CharacterCostume.DataSegment> costumeDatas = new List<CharacterCostume.DataSegment>();
 		CharacterCostume.DataSegment[] charCostumeDatas = GetCharacterCostumeByGroupIndex(groupIndex);
+		if(charCostumeDatas == null) return null;
 		for(int i = 0; i < charCostumeDatas.Length; ++i)
 		{
 			if(charCostumeDatas[i].Costume_Type == 0)
@@ -316,6 +318,7 @@ public partial class TableManager
 	{
 		List<CharacterCostume.DataSegment> costumeDatas = new List<CharacterCostume.DataSegment>();
 		CharacterCostume.DataSegment[] charCostumeDatas = GetCharacterCostumeByGroupIndex(groupIndex);
+		if(charCostumeDatas == null) return costumeDatas;
 		for(int i = 0; i < charCostumeDatas.Length; ++i)
 		{
 			if(charCostumeDatas[i].Costume_Type == costumeType)
@@ -344,6 +347,7 @@ public partial class TableManager
 		List<CharacterCostume.DataSegment> costumeDatas = new List<CharacterCostume.DataSegment>();
 		// Costume_Type 1 is the set of costumes offered in the shop.
 		CharacterCostume.DataSegment[] charCostumeDatas = GetCharacterCostumeByCostumeType(1);
+		if(charCostumeDatas == null) return costumeDatas;
 		for(int i = 0; i < charCostumeDatas.Length; ++i)
 		{
 			// The string "0" in either date column means the costume is always on sale. Otherwise
@@ -610,6 +614,7 @@ public partial class TableManager
 	public static Char_Skill.DataSegment GetCharSkillByGroupID_SkillID(int GroupID, long SkillID, int CharSkillType)
 	{
 		Char_Skill.DataSegment[] charSkills = GetCharSkillByGroupID(GroupID);
+		if (charSkills == null) return null;
 		for(int i = 0; i < charSkills.Length; ++i)
 		{
 			if(charSkills[i].skill_index == SkillID && charSkills[i].SkillType == CharSkillType)
