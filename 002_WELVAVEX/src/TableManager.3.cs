@@ -32,6 +32,8 @@ public partial class TableManager
 		public static Char_EXP.DataSegment GetCharExpData(int ExpGroupID, int Level)
 		{
 			Char_EXP.DataSegment[] kCharExpArray = GetCharExpByExpGroup(ExpGroupID);
+			if (kCharExpArray == null)
+				return null;
 			for(int i = 0; i < kCharExpArray.Length; ++ i)
 			{
 				if(kCharExpArray[i].Level == Level)
@@ -50,6 +52,8 @@ public partial class TableManager
 		public static Char_EXP.DataSegment GetCharExpDataByInclusionExp(int ExpGroupID, int exp)
 		{
 			Char_EXP.DataSegment[] kCharExpArray = GetCharExpByExpGroup(ExpGroupID);
+			if (kCharExpArray == null)
+				return null;
 			// Starting at 1 lets the loop return row i - 1. An exp below the second row's AccEXP
 			// resolves to the first row, even when exp is below the first row's own AccEXP.
 			for (int i = 1; i < kCharExpArray.Length; ++i)
@@ -69,12 +73,12 @@ public partial class TableManager
 		public static Char_EXP.DataSegment GetCharExpDataMaxLevel(int ExpGroupID)
 		{
 			Char_EXP.DataSegment[] kCharExpArray = GetCharExpByExpGroup(ExpGroupID);
-			// The scan starts from the level 1 row, and every row with a greater Level replaces
+			// The scan starts from the level 1 row when there is one, and every row with a greater Level replaces
 			// it. Table order therefore does not matter.
 			Char_EXP.DataSegment max = GetCharExpData(ExpGroupID, 1);
 			for (int i = 0; i < kCharExpArray.Length; ++i)
 			{
-				if (max.Level < kCharExpArray[i].Level)
+				if (max == null || max.Level < kCharExpArray[i].Level)
 				{
 					max = kCharExpArray[i];
 				}
