@@ -135,7 +135,7 @@ public partial class TableManager
 		// Buy_Count is above the Buy_Count of the row holding the highest rate for this type.
 		// Example: rows have Buy_Count 1..10, the top rate sits on count 8, and row 10 has 0. Then
 		// count 10 gets the count-8 rate, while a 0 on count 5 stays 0.
-		if (rate == 0)
+		if (rate == 0 && ratedata != null)
 		{
 			if (ratedata.Buy_Count > GetMaxPriceRateData(priceRateType).Buy_Count)
 				rate = GetMaxPriceRate(priceRateType);
@@ -828,8 +828,10 @@ public partial class TableManager
 			return;
 
 		// GetGuideArray returns null when the repository or the Guide sheet is missing, and the
-		// foreach would then throw.
+		// cache is then left empty.
 		var datas = GetGuideArray();
+		if (datas == null)
+			return;
 		foreach (var data in datas)
 		{
 			if (!GuideDicByGuideGrade.ContainsKey(data.GuideGrade))
