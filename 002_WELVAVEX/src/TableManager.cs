@@ -149,8 +149,10 @@ public partial class TableManager
     {
         DailyStage.DataSegment[] hDailyDatas = TableManager.GetDailyStageByAvailable_Day(dayOfWeek);
 
-        // The day lookup returns null when there are no rows, so a day with no entries throws
-        // here.
+        // The day lookup returns null when there are no rows, so a day with no entries returns
+        // null here.
+        if (hDailyDatas == null)
+            return null;
         foreach (DailyStage.DataSegment hData in hDailyDatas)
         {
             // 플레이 컨텐츠가 던전이 아니면 넘어간다
@@ -283,9 +285,9 @@ public partial class TableManager
     public static string GetStartLinkName(string StageResourceName, string FirstLinkName)
     {
         StartLink.DataSegment[] linkInfos = TableManager.GetStartLinkInfos(StageResourceName);
-        // linkInfos is null when no links exist for the resource, and indexing it throws.
+        // linkInfos is null when no links exist for the resource, which is treated as no match.
         // string.Empty is returned when no LinkID matches.
-        for (int index = 0; index < linkInfos.Length; index++)
+        for (int index = 0; linkInfos != null && index < linkInfos.Length; index++)
         {
             // LinkID가 일치하면 해당 문자열을 추출한다.
             if (linkInfos[index].LinkID == FirstLinkName)
@@ -410,9 +412,9 @@ public partial class TableManager
     public static RowDataContainer.DailyStage.DataSegment[] GetDailyStageByWeekAndType(int dayOfWeek, int type)
     {
         var list = new List<RowDataContainer.DailyStage.DataSegment>();
-        var list1 = TableManager.GetDailyStageByAvailable_Day(dayOfWeek);
-        // Every day-based filter below iterates the lookup result directly, so a day with no rows
-        // throws instead of returning an empty result.
+        var list1 = TableManager.GetDailyStageByAvailable_Day(dayOfWeek) ?? new RowDataContainer.DailyStage.DataSegment[0];
+        // Every day-based filter below treats a missing lookup result as empty, so a day with no
+        // rows gives an empty result.
         foreach (var item1 in list1)
         {
             if (type == item1.Type)
@@ -424,7 +426,7 @@ public partial class TableManager
     public static RowDataContainer.DailyStage.DataSegment[] GetDailyStageByWeekAndDifficulty(int dayOfWeek, int difficulty)
     {
         var list = new List<RowDataContainer.DailyStage.DataSegment>();
-        var list1 = TableManager.GetDailyStageByAvailable_Day(dayOfWeek);
+        var list1 = TableManager.GetDailyStageByAvailable_Day(dayOfWeek) ?? new RowDataContainer.DailyStage.DataSegment[0];
         foreach (var item1 in list1)
         {
             if (difficulty == item1.Difficulty)
@@ -436,7 +438,7 @@ public partial class TableManager
     public static List<RowDataContainer.DailyStage.DataSegment> GetDailyStageByAttribute(int dayOfWeek, int attribute)
     {
         var list = new List<RowDataContainer.DailyStage.DataSegment>();
-        var list1 = TableManager.GetDailyStageByAvailable_Day(dayOfWeek);
+        var list1 = TableManager.GetDailyStageByAvailable_Day(dayOfWeek) ?? new RowDataContainer.DailyStage.DataSegment[0];
         foreach (var item1 in list1)
         {
             if (attribute == item1.Attribute)
@@ -447,7 +449,7 @@ public partial class TableManager
 
     public static RowDataContainer.DailyStage.DataSegment GetDailyStageByAttributeAndDifficulty(int dayOfWeek, int attribute, int difficulty)
     {
-        var list = TableManager.GetDailyStageByAvailable_Day(dayOfWeek);
+        var list = TableManager.GetDailyStageByAvailable_Day(dayOfWeek) ?? new RowDataContainer.DailyStage.DataSegment[0];
         foreach (var item1 in list)
         {
             if (attribute == item1.Attribute && difficulty == item1.Difficulty)
@@ -459,7 +461,7 @@ public partial class TableManager
     public static List<int> GetDailyStageInAttributeByAvailable_Day(int dailyStageType, int dayOfWeek)
     {
         var list = new List<int>();
-        var list1 = TableManager.GetDailyStageByAvailable_Day(dayOfWeek);
+        var list1 = TableManager.GetDailyStageByAvailable_Day(dayOfWeek) ?? new RowDataContainer.DailyStage.DataSegment[0];
         foreach (var item1 in list1)
         {
             // Distinct attributes, in first-seen order.
@@ -489,7 +491,7 @@ public partial class TableManager
     public static List<RowDataContainer.DailyStage.DataSegment> GetDailyStageByType_DayOfWeek(int dailyStageType, int dayOfWeek)
     {
         var list = new List<RowDataContainer.DailyStage.DataSegment>();
-        var list1 = TableManager.GetDailyStageByAvailable_Day(dayOfWeek);
+        var list1 = TableManager.GetDailyStageByAvailable_Day(dayOfWeek) ?? new RowDataContainer.DailyStage.DataSegment[0];
         foreach (var item1 in list1)
         {
             if (dailyStageType == item1.Type)
