@@ -264,6 +264,7 @@ public class TeamSet_AttributeGroup : MonoBehaviour
         UISlider hpValue = guildDungeonGroup.transform.FindChild("Slider").GetComponent<UISlider>();
 
         LDCharacterProperty monster = new LDCharacterProperty(linkInfo.MonsterGroupID, linkInfo.Monster_Rank);
+        NGUITools.RemoveAllChild(bossCharInfoRoot);
         GameObject go = NGUITools.AddChild(bossCharInfoRoot, characterPref);
         go.GetComponent<Common_Character>().SetAppearInfo(linkInfo);
         go.transform.localScale = go.transform.localScale * 0.68f;
@@ -281,6 +282,7 @@ public class TeamSet_AttributeGroup : MonoBehaviour
         // The boss is the stage's link row with monster grade 5.
         RowDataContainer.LinkInfo.DataSegment linkInfo = TableManager.GetLinkInfosByStageID_MonsterGrade(stageData.StageID, 5);
         LDCharacterProperty monster = new LDCharacterProperty(linkInfo.MonsterGroupID, linkInfo.Monster_Rank);
+        NGUITools.RemoveAllChild(heroesBattleCharInfoRoot);
         GameObject apearGo = NGUITools.AddChild(heroesBattleCharInfoRoot, characterPref);
         apearGo.GetComponent<Common_Character>().SetAppearInfo(linkInfo);
         apearGo.transform.localScale = apearGo.transform.localScale * 0.68f;
@@ -300,6 +302,7 @@ public class TeamSet_AttributeGroup : MonoBehaviour
         UISlider hpValue = guildDungeonGroup.transform.FindChild("Slider").GetComponent<UISlider>();
 
         LDCharacterProperty monster = new LDCharacterProperty(linkInfo.MonsterGroupID, linkInfo.Monster_Rank);        
+        NGUITools.RemoveAllChild(bossCharInfoRoot);
         GameObject go = NGUITools.AddChild(bossCharInfoRoot, characterPref);
         go.GetComponent<Common_Character>().SetAppearInfo(linkInfo);
         // The boss portrait's collider is turned off so it takes no taps.
