@@ -256,6 +256,7 @@ public class TrainingListItem : BaseUIObject
 
                     if (Singleton<GameManager>.instance.NetdataManager.GetTraining(index) == null || Singleton<GameManager>.instance.NetdataManager.GetTraining(index).charGrp == 0)
                     {
+                        character = null;
                         emptyGroup.gameObject.SetActive(true);
                         selectGroup.gameObject.SetActive(false);
                     }
@@ -282,7 +283,7 @@ public class TrainingListItem : BaseUIObject
 
                         // Restores the max-level visuals when the character is capped and its exp
                         // equals the next level's threshold exactly.
-                        if (character.level == TableManager.GetAccountLevelByLevel(Singleton<GameManager>.instance.NetdataManager.GetAccLevel()).Character_Level_Limit && characterNextEXP.AccEXP == character.exp)
+                        if (characterNextEXP != null && character.level == TableManager.GetAccountLevelByLevel(Singleton<GameManager>.instance.NetdataManager.GetAccLevel()).Character_Level_Limit && characterNextEXP.AccEXP == character.exp)
                             SetMaxLevelupAnimaion();
                     }
                 }
