@@ -138,7 +138,7 @@ public class TutorialManager
                                 
                 return true;
             }
-            else if (guideData.GuideGrade == 1)
+            else if (guideData.GuideGrade == 1 || guideData.GuideGrade == 2)
             {
                 if (Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.TUTORIAL_PANEL) != null) Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.TUTORIAL_PANEL).GetComponent<TutorialPanel>().ProcessTutorial(TableManager.GetGuideStepByIndex(guideData.Index));
                 else if (!Singleton<GameManager>.instance.UIManager.IsReservedPopup(UI_PANEL.TUTORIAL_PANEL)) Singleton<GameManager>.instance.UIManager.ShowPopupPanel(UI_PANEL.TUTORIAL_PANEL, TableManager.GetGuideStepByIndex(guideData.Index));
