@@ -17,6 +17,9 @@ public class UIPartsManager : MonoBehaviour
 
 	List<GameObject> PartsList = new List<GameObject>();
 
+	bool BgBasePosSet;
+	Vector3 BgBasePos;
+
 	/// <summary>
 	/// Need GroupSizeHelper Component
 	/// </summary>
@@ -88,9 +91,13 @@ public class UIPartsManager : MonoBehaviour
 			BackgorundSize.x = (int)BgSize.x;
 			BackgorundSize.y = (int)BgSize.y;
 
-			// The offset is added to the current position, so every call moves the background by
-			// it again.
-			BgTrans.localPosition += Variable.GetVector3(BgPlusPosX, BgPlusPosY, 0);
+			// The offset is added to the position the background had before the first call.
+			if (!BgBasePosSet)
+			{
+				BgBasePos = BgTrans.localPosition;
+				BgBasePosSet = true;
+			}
+			BgTrans.localPosition = BgBasePos + Variable.GetVector3(BgPlusPosX, BgPlusPosY, 0);
 		}
 
 		// Clearing the list makes the next call collect the children again unless parts were added
