@@ -609,7 +609,7 @@ public class UIPerspectiveScrollView : MonoBehaviour
         }
 
         // Shifts the panel one cell at a time until the child now holding the requested item lands
-        // where the nearest-to-centre child is. The positive branch runs d + 1 steps, not d.
+        // where the nearest-to-centre child is. Each branch runs |d| steps.
         int d = minDistanceIndexByCenter() - setCenterIdx;
         if (d < 0)
         {
@@ -617,7 +617,7 @@ public class UIPerspectiveScrollView : MonoBehaviour
         }
         else if (d > 0)
         {
-            for (int i = 0; i <= d; i++) UpdateChildPos(true);
+            for (int i = 0; i < d; i++) UpdateChildPos(true);
         }
 
         FindCenterChild();
@@ -625,6 +625,7 @@ public class UIPerspectiveScrollView : MonoBehaviour
 
     void UpdateChild()
     {
+        if (centerChild == null) return;
         corners = mPanel.worldCorners;
         for (int i = 0; i < 4; i++)
         {
@@ -708,7 +709,7 @@ public class UIPerspectiveScrollView : MonoBehaviour
 
             if (trans == centerChild.mTrans)
                 trans.eulerAngles = Variable.GetVector3(0, 0, 0);
-            else if (center.x > centerDistance)
+            else if (center.x > trans.localPosition.x)
                 trans.eulerAngles = Variable.GetVector3(0, -rotStep, 0);
             else
                 trans.eulerAngles = Variable.GetVector3(0, rotStep, 0);
