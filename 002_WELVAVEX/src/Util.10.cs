@@ -115,7 +115,7 @@ public partial class Util
         WELVAVEX.GameRandom random = Singleton<GameManager>.instance.GamedataManager.GetIndexBasedRandom();
         if (random != null)
         {
-            return Mathf.CeilToInt(Mathf.Lerp(Min, Max, Convert.ToSingle(random.DoubleValue)));
+            return Mathf.FloorToInt(Mathf.Lerp(Min, Max, Convert.ToSingle(random.DoubleValue)));
         }
         else
         {
