@@ -779,8 +779,7 @@ public partial class Util
 	}
 	
 	/// <summary>
-	/// Checks only one craft's worth of direct children against stock. The needCount argument does
-	/// not scale the check.
+	/// Checks needCount crafts' worth of direct children against stock, with no deeper crafting.
 	/// </summary>
 	public static bool IsAbleMaterialEvolByOnce(long itemListID, int needCount)
 	{
@@ -796,7 +795,7 @@ public partial class Util
 			int subItemCount = materialsImprovement.Material[matarial_ItemListID];
 			int myItemCount = Singleton<GameManager>.instance.NetdataManager.GetAccItemCountByItemID(matarial_ItemListID);
 			
-			if(subItemCount > myItemCount)
+			if(subItemCount * needCount > myItemCount)
 			{
 				return false;
 			}
