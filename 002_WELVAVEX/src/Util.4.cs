@@ -468,7 +468,7 @@ public partial class Util
 					GameManager.instance.UIManager.SetIcon(itemBgSprite, "material_bg_02");
 
 					RowDataContainer.ItemList.DataSegment data = TableManager.GetItemListByItemID(currencyValue);
-					RowDataContainer.LDColor.DataSegment color = TableManager.GetLDColorByID(data.ItemSubType);
+					RowDataContainer.LDColor.DataSegment color = (data != null) ? TableManager.GetLDColorByID(data.ItemSubType) : null;
 					if(color != null)
 					{
 						itemBgSprite.color = GetLDColor(color);
