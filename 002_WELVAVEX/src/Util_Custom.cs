@@ -340,7 +340,7 @@ public partial class Util
     public static string GetOnlyCharacterStatsInfoString(LDCharacterProperty charData, WELVAVEX.Character charInfo)
     {
         var statInfo = CharacterGenerator.GenerateStatInfo(charData, charInfo);
-        AddStatInfoByPassive(statInfo, charInfo.passive, charData.Evolution_Group_Index, charInfo.grade, -1);
+        AddStatInfoByPassive(statInfo, charInfo.passive, charData.Evolution_Group_Index, charInfo.itemAdvance, -1);
 
         var statsInfo = "[EEC891]" + GetStatValueString("ATKSPD") + ": [EAEAEA] " + GetAttackSpeedParse(statInfo.GetAttackCoolDown()) + "\n" +
             "[EEC891]" + GetStatValueString("ATK") + ": [EAEAEA] " + (int)statInfo.GetBasicAttackDamage() + "\n" +
