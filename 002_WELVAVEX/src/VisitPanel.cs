@@ -77,7 +77,10 @@ public class VisitPanel : BasePanel
         {
             WELVAVEX.Character charData = GetCharacter(characterInfo.charGrp);
             if (charData == null)
+            {
+                LoadDoneCharacter();
                 continue;
+            }
 
             GameObject Make3dCharObj = ResourceManager.LoadPrefap(common_3dCharactetObj);
 
