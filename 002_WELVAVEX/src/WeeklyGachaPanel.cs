@@ -55,6 +55,7 @@ public class WeeklyGachaPanel : BasePanel {
 	public int OpenGoodsIdx;
 	public int ResetGoodsIdx;
 	private bool bCallHide;
+	private bool bPendingUpdate;
 
 
 	// Use this for initialization
@@ -81,6 +82,12 @@ public class WeeklyGachaPanel : BasePanel {
 	/// </summary>
 	private void WeeklyGachaInfoUpdate()
 	{
+		// A spin in progress defers the rebuild until its end phase completes.
+		if (bStartDirection) {
+			bPendingUpdate = true;
+			return;
+		}
+
 		// Cleared here and rebuilt from the sold flags in SetRewardInfos.
 		ReceiveIndexs.Clear();
 
@@ -360,6 +367,7 @@ public class WeeklyGachaPanel : BasePanel {
 		if(ReceiveIndexs.Count >= 9)
 		{
 			CurDirection = DirectionType.DIRECTION_END;
+			ReceiveIndexs.Add(FocusIndex);
 		}
 	}
 
@@ -485,6 +493,11 @@ public class WeeklyGachaPanel : BasePanel {
 						Singleton<GameManager>.instance.NetworkManager.ResetWeeklyGachaBox(false);
 					
 					Singleton<GameManager>.instance.UIManager.HidePanel(UI_PANEL.INPUT_BLOCK_PANEL);
+
+					if (bPendingUpdate) {
+						bPendingUpdate = false;
+						WeeklyGachaInfoUpdate();
+					}
 				}
 				break;
 			}
