@@ -70,7 +70,7 @@ public class AURA_DEAD : LDAffector_Aura
 
             case "AURA_BUFF": //버프를 건다.
                 LDPlayerController[] findPlayers = kPlayerController.FindTarget(ApplyTargetAgent);
-                for (int i = 0; i < findPlayers.Length; i++)
+                for (int i = 0; findPlayers != null && i < findPlayers.Length; i++)
                 {
                     for (int j = 0; j < AuraProperty.Value.Count; j++)
                     {
@@ -135,7 +135,7 @@ public class AURA_DEAD : LDAffector_Aura
 
             case "AURA_BUFF": //버프를 건다.
                 LDPlayerController[] findPlayers = kPlayerController.FindTarget(ApplyTargetAgent);
-                for (int i = 0; i < findPlayers.Length; i++)
+                for (int i = 0; findPlayers != null && i < findPlayers.Length; i++)
                 {
                     for (int j = 0; j < AuraProperty.Value.Count; j++)
                     {
@@ -155,7 +155,7 @@ public class AURA_DEAD : LDAffector_Aura
             case "COOLTIME_REDUCE": //쿨타임줄이기
                 // Every apply target has its cooldowns reduced, not only the unit that died.
                 LDPlayerController[] findPlayers2 = kPlayerController.FindTarget(ApplyTargetAgent);
-                for (int i = 0; i < findPlayers2.Length; i++)
+                for (int i = 0; findPlayers2 != null && i < findPlayers2.Length; i++)
                 {
                     if (AuraProperty.Value.Count > 0 && AuraProperty.Value[0] != "0" && !string.IsNullOrEmpty(AuraProperty.Value[0]))
                     {
