@@ -66,7 +66,7 @@ public class AURA_KILL : LDAffector_Aura
 
             case "AURA_BUFF": //버프를 건다.
                 LDPlayerController[] findPlayers = kPlayerController.FindTarget(ApplyTargetAgent);
-                for (int i = 0; i < findPlayers.Length; i++)
+                for (int i = 0; findPlayers != null && i < findPlayers.Length; i++)
                 {
                     for (int j = 0; j < AuraProperty.Value.Count; j++)
                     {
