@@ -116,7 +116,7 @@ public class AURA_BUFF_AFTER : LDAffector_Aura
         {
             LDPlayerController[] findTarget = kPlayerController.FindTarget( ApplyTargetAgent );
 
-            for ( int i = 0 ; i < findTarget.Length ; i++ )
+            for ( int i = 0 ; findTarget != null && i < findTarget.Length ; i++ )
             {
                 switch ( AuraProperty.Type )
                 {
