@@ -21,7 +21,7 @@ public class AURA_AVD : LDAffector_Aura
                 {
                     LDPlayerController[] buff_target = kPlayerController.FindTarget( ApplyTargetAgent );
 
-                    for ( int i = 0 ; i < buff_target.Length ; i++ )
+                    for ( int i = 0 ; buff_target != null && i < buff_target.Length ; i++ )
                     {
                         for ( int j = 0 ; j < AuraProperty.Value.Count ; j++ )
                         {
