@@ -190,6 +190,16 @@ public class DeveloperTests : IClassFixture<SocialServer>
 		Until(() => UnityHost.Find("ObleTix$BundleManager$Resources$Prefabs$pf_wildboar01(Clone)") != null);
 	}
 
+	// A bundle list kept from an earlier run that no longer reads back is fetched again from the CDN.
+	[Fact]
+	public void BundleSampleFetchesTheBundleListAgainOverADamagedCopy()
+	{
+		Scene(SocialServer.strRoot, "DemoSceneBundle", 0);
+		File.WriteAllText(Path.Combine(Application.persistentDataPath, BundleDefinition.strBundleContentName), "damaged");
+		NetworkMessenger.CDNPort = kServer.iPort.ToString();
+		Until(() => Application.loadedLevelName == "BundleScene_C");
+	}
+
 	[Fact]
 	public void CameraSampleButtonsSwitchTheCameraMode()
 	{

@@ -374,4 +374,21 @@ public class PvpTests : IClassFixture<SocialServer>
 		Assert.Equal(new[] { false, true }, Array.ConvertAll(akHeroes, k => k.LabelGroupLabel.gameObject.activeInHierarchy));
 		Assert.Equal("Defeated", akHeroes[1].LabelGroupLabel.text);
 	}
+
+	// A three-team battle's replay opens its stats on the first team, with the rival's team on the
+	// team button and each hero's health in percent.
+	[Fact]
+	public void ReplayedTeamBattlesStatsOpenOnTheFirstTeam()
+	{
+		GameManager kGame = ModeTests.Lobby(kServer, "Watcher");
+		string strTeam = "{\"atk\":{\"101\":{\"charGrp\":101,\"level\":5,\"grade\":1,\"hp\":50,\"maxHp\":100}}}";
+		EFReplayDataGet.Ack kReplay = NJson.Decode<EFReplayDataGet.Ack>("{\"flag\":1,\"info\":{\"atk\":{\"nick\":\"Watcher\"},\"def\":{\"nick\":\"Rival\"}},\"multiAck\":{},"
+			+ "\"stats\":[" + strTeam + "," + strTeam + "," + strTeam + "]}");
+		kGame.NetdataManager.SetReplayData(kReplay);
+		kGame.UIManager.ShowPanel(UI_PANEL.BATTLE_STATS_PANEL, new BaseUIRelayData(UI_PANEL.BATTLE_STATS_PANEL, kReplay));
+		GameScreen.Until(() => GameObject.Find("BattleStatsPanel(Clone)/characterGrid/Common_Character(Clone)") != null);
+		Assert.Equal("Defence team 1", GameScreen.Text("BattleStatsPanel(Clone)/MultiPVPGroup/CurrentTitleLabel"));
+		Assert.Equal("Rival team", GameScreen.Text("BattleStatsPanel(Clone)/teamSelectButton/Label"));
+		Assert.Equal("50%", GameScreen.Find("BattleStatsPanel(Clone)/characterGrid").GetComponentInChildren<Common_Character>().expLabel.text);
+	}
 }
