@@ -97,6 +97,25 @@ public class TableTests
 		Assert.Equal(kRepository.GetTableNamesToArray().OrderBy(x => x), Directory.GetFiles(Repository.GetContentCachePath()).Select(x => Path.GetFileName(x)).OrderBy(x => x));
 	}
 
+	// A manifest cut short in the cache (the app stopped while writing it) is downloaded again.
+	[Fact]
+	public void UnreadableCachedManifestIsDownloadedAgain()
+	{
+		string strOut = SocialServer.NewFolder(), strPersistent = SocialServer.NewFolder();
+		Assert.Equal(0, TableTool.Main(new[] { "build", Path.Combine(strRoot, "Data", "Tables"), strOut, "KOR" }));
+		byte[] arrManifest = File.ReadAllBytes(Path.Combine(strOut, RowConfiguration.strDataContentName));
+		File.WriteAllBytes(Path.Combine(strPersistent, RowConfiguration.strDataContentName), arrManifest.Take(arrManifest.Length / 2).ToArray());
+		UnityHost.Init(strRoot, strPersistent);
+
+		DataContent kContent = null;
+		DataContentLoader.LoadDataContent(new Uri(Path.Combine(strOut, RowConfiguration.strDataContentName)).AbsoluteUri, x => kContent = x);
+		for (int i = 0; i < 200 && kContent == null; i++)
+			UnityHost.RunFrame();
+
+		Assert.NotNull(kContent);
+		Assert.Equal(arrManifest, File.ReadAllBytes(Path.Combine(strPersistent, RowConfiguration.strDataContentName)));
+	}
+
 	[Fact]
 	public void ShippedTablesHoldARowForEveryKeyTheCodeAndThePlaceholdersName()
 	{
