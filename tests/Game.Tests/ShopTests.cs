@@ -252,6 +252,17 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal(fnServerGold(), kGame.NetdataManager.GetAccGold());
 	}
 
+	// A fast drag on the lucky box turns it by one box, as a slow one does, and its end turns it no further.
+	[Fact]
+	public void LuckyBoxFastDragTurnsByOneBox()
+	{
+		GameManager kGame = Lobby("Swiper");
+		Open(kGame, "RM_Grid/LuckyShopButton", UI_PANEL.LUCKY_BOX_PANEL);
+		Assert.Equal("Free Diamond Box", GameScreen.Text("LuckyBoxPanel(Clone)/TitleLabel"));
+		Assert.True(Program.Execute("drag LuckyBoxPanel(Clone)/MidBackObject -30 0", new System.IO.StringWriter()));
+		Assert.Equal("Free Gold Box", GameScreen.Text("LuckyBoxPanel(Clone)/TitleLabel"));
+	}
+
 	// What was used today of the daily allowances comes back with the next log-in: the free gold box
 	// drawn and a gold pack bought on the server, then the account fetched again as a log-in does.
 	[Fact]
