@@ -411,6 +411,23 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.True(kGame.NetdataManager.GetAccDiamond() <= lDiamonds - 50 + 20);
 	}
 
+	// The box's update event (as the free draw's timer fires it) while the focus runs round waits for
+	// the draw: the draw ends, its goods marked received, and the board takes taps again.
+	[Fact]
+	public void WeeklyGachaDrawEndsWhenTheBoxUpdatesDuringItsSpin()
+	{
+		GameManager kGame = Lobby("Spinner");
+		GameScreen.Until(() => UnityHost.Find("UIRoot/MainPanel(Clone)/RMBtnGroup/RM_Grid/WeeklyGachaButton").activeInHierarchy);
+		Open(kGame, "RM_Grid/WeeklyGachaButton", UI_PANEL.WEEKLY_GACHA_PANEL);
+		GameScreen.Click("WeeklyGachaPanel(Clone)/VIPFreeOpenButton");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) != null);
+		UnityHost.RunFrame(1f);
+		EventListener.TriggerEvent("WeeklyGachaInfoUpdate", (int)VIP_FREE_ITEM_ID.V_PIECE_RANDOM);
+		Spin(kGame, 1);
+		Assert.Null(kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL));
+		Assert.Single(kGame.NetdataManager.GetNetData().WeeklyGachaList.FindAll(x => x.sold == 1));
+	}
+
 	// A new player at the spirit sanctum's map, from the battle map, with a rival there.
 	GameManager SanctumMap(string strNick)
 	{
