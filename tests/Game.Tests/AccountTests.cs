@@ -242,6 +242,22 @@ public class AccountTests : IClassFixture<SocialServer>
 		GameScreen.Until(() => kGame.NetdataManager.GetCharacter(102).exp == 10);
 	}
 
+	// A hero at the account's level cap, the exp table's last level, shows in its training slot, and
+	// the slots after it and their dots are built too.
+	[Fact]
+	public void HeroAtTheLevelCapShowsInItsTrainingSlot()
+	{
+		GameManager kGame = Training("Tom");
+		kGame.UIManager.HidePanel(UI_PANEL.TRAINING_PANEL);
+		UnityHost.RunFrame();
+		kServer.Call("EFUpdateMyData", strKey, "\"uptDatas\":[{\"key\":\"set_character_level\",\"value1\":102,\"value2\":10}]");
+		kGame.NetdataManager.SetCharacterList(NJson.Decode<EFCharacterDetail.Ack>(kServer.Call("EFCharacterDetail", strKey)).characters);
+		TrainingPanel_N kPanel = kGame.UIManager.ShowPanel(UI_PANEL.TRAINING_PANEL).GetComponent<TrainingPanel_N>();
+		// The slots are built once the server answered on the training's exp.
+		GameScreen.Until(() => kPanel.dotGrid.transform.childCount == kPanel.trainingGrid.transform.childCount && kPanel.dotGrid.transform.childCount > 1);
+		Assert.True(kPanel.trainingGrid.transform.Find("0/OpenGroup/selectGroup").gameObject.activeSelf);
+	}
+
 	// A fast harvest pays diamonds for the growing jewel and earns a mileage point, which buys a
 	// shining jewel.
 	[Fact]
