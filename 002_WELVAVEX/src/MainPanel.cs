@@ -471,7 +471,7 @@ public class MainPanel : BasePanel
                                 // The badge shows once the current experience plus the pending
                                 // training experience reaches the accumulated experience needed
                                 // for the next level.
-                                if (segment.AccEXP <= num3)
+                                if (segment != null && segment.AccEXP <= num3)
                                 {
                                     return true;
                                 }
