@@ -44,7 +44,7 @@ public class TrainingResultListItem : MonoBehaviour
         // level limit with exactly that exp, it shows as maxed.
         RowDataContainer.Char_EXP.DataSegment charExpData = TableManager.GetCharExpData(charProperty.EXPGroup, charInfo.level + 1);
 
-        if (charInfo.level == TableManager.GetAccountLevelByLevel(Singleton<GameManager>.instance.NetdataManager.GetAccLevel()).Character_Level_Limit
+        if (charExpData != null && charInfo.level == TableManager.GetAccountLevelByLevel(Singleton<GameManager>.instance.NetdataManager.GetAccLevel()).Character_Level_Limit
             && charExpData.AccEXP == charInfo.exp)
         {
             levelMaxLabel.SetActive(true);
