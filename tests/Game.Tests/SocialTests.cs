@@ -79,6 +79,29 @@ public class SocialTests : IClassFixture<SocialServer>, System.IDisposable
 		Assert.Contains("\"recvCnt\":1", kServer.Call("EFFriendsList", strBob));
 	}
 
+	// A friend who sent a heart after the player's own heart of the day shows it to take.
+	[Fact]
+	public void HeartFromAFriendAlreadySentToIsShownToTake()
+	{
+		Account kMe;
+		GameManager kGame = Game("Carol", out kMe);
+		(string strDan, Account kDan) = kServer.NewPlayer("Dan");
+		string strMe = kGame.NetdataManager.GetSessionKey();
+		Assert.Contains("success", kServer.Call("EFFriendAdd", strMe, "\"uid\":" + kDan.uid));
+		Assert.Contains("success", kServer.Call("EFFriendAccept", strDan, "\"uid\":" + kMe.uid));
+		Assert.Contains("success", kServer.Call("EFFriendCPSend", strMe, "\"uid\":" + kDan.uid));
+		Assert.Contains("success", kServer.Call("EFFriendCPSend", strDan, "\"uid\":" + kMe.uid));
+
+		kGame.UIManager.ShowFriendPanel();
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.FRIEND_MAIN_PANEL) != null);
+		GameScreen.Click("FriendMainPanel(Clone)/tabs/0");
+		GameScreen.Until(() => Shown("friendGroup/friendCountLabel") == "1/30");
+		string strItem = "friendGrid/" + kDan.uid + "/";
+		Assert.Equal("icon_heart", GameScreen.Find(strItem + "receiveButton/receiveIcon").GetComponent<UISprite>().spriteName);
+		Assert.Equal("Take", GameScreen.Text(strItem + "receiveButton/receiveLabel"));
+		Assert.False(GameScreen.Find(strItem + "sendButton").GetComponent<UIButton>().isEnabled);
+	}
+
 	// Looking oneself up as a friend is refused with its message, before any request.
 	[Fact]
 	public void SearchingOneselfAsFriendShowsItsMessage()
