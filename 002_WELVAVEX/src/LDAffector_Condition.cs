@@ -62,9 +62,11 @@ public class LDAffector_Condition : LDAffector_StatBuff
         fRemainTime += (kOverlapedAffector as LDAffector_Condition).kProperty.Duration;
     }
 
+    Coroutine kWaitOneFrameRoutine;
+
     public override void OnEnterAffector()
     {
-        GameManager.instance.StartCoroutine(WaitOneFrame());
+        kWaitOneFrameRoutine = GameManager.instance.StartCoroutine(WaitOneFrame());
     }
 
     IEnumerator WaitOneFrame()
@@ -116,6 +118,12 @@ public class LDAffector_Condition : LDAffector_StatBuff
 
     public override void OnFinishAffector()
     {
+        if (kWaitOneFrameRoutine != null)
+        {
+            GameManager.instance.StopCoroutine(kWaitOneFrameRoutine);
+            kWaitOneFrameRoutine = null;
+        }
+
         if (kEFXObject != null)
         {
             if (GameManager.instance.LDResourcePoolManager.ReturnPoolObject(kEFXObject) == false)
