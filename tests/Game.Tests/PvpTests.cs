@@ -230,6 +230,17 @@ public class PvpTests : IClassFixture<SocialServer>
 		Assert.NotNull(kGame.UIManager.GetPanel(UI_PANEL.PVP_BATTLE_LIST_PAENL));
 	}
 
+	// The three-team arena counts down to the arena's season end in days while a day or more is left.
+	[Fact]
+	public void MultiArenaSeasonEndShowsTheDaysLeft()
+	{
+		GameManager kGame = BattleMap("Reckoner");
+		GameScreen.Click("MultiPVPButton");
+		GameScreen.Until(() => GameScreen.Text("MultiPVPPanel(Clone)/DescLabel").StartsWith("Season ends in "));
+		TimeSpan kLeft = kGame.NetdataManager.GetMultiPvP().endDate - kGame.NetdataManager.GetServerTime();
+		Assert.StartsWith("Season ends in " + (kLeft.Days > 0 ? kLeft.Days + "d " : "") + kLeft.Hours + "h", GameScreen.Text("MultiPVPPanel(Clone)/DescLabel"));
+	}
+
 	[Fact]
 	public void ArenaRankRewardTabsListTheirTiersRewards()
 	{
