@@ -328,9 +328,9 @@ public class JewelForestPanel : BasePanel {
 
             eff.transform.localScale = Vector3.zero;
 
-            float timeSec_LD_34289573294348 = 0.1f;
+            float timeSec_Jewel_forest_scale = 0.1f;
             float BiggistScaleRate = Random.Range(1.6f, 2.0f);
-            TweenScale tweenScale = TweenScale.Begin(eff, timeSec_LD_34289573294348, Vector3.one * BiggistScaleRate);
+            TweenScale tweenScale = TweenScale.Begin(eff, timeSec_Jewel_forest_scale, Vector3.one * BiggistScaleRate);
             tweenScale.from = Vector3.zero;
             tweenScale.delay = timeDelay;
 
@@ -354,7 +354,7 @@ public class JewelForestPanel : BasePanel {
             //위치로 업쓰로로로로로르르 올라가는 스토리 
             eff.transform.localPosition = PosUpStartLocalPos;
 
-            float timeSec_Jewel_forest_up = timeSec_LD_34289573294348;
+            float timeSec_Jewel_forest_up = timeSec_Jewel_forest_scale;
 
             //올라가는 위치
             Vector3 PosUpEndPos = PosUpStartLocalPos + Variable.GetVector3( Random.Range(-30, 40), Random.Range(30, 50), zDepthEff);
