@@ -57,9 +57,9 @@ public class CharacterAdvenceInfoScript : MonoBehaviour
         characterInfoData = charInfo;
         CharacterSkillData = charProperty;
 
-        // Despite its name, oriGrade holds itemAdvance. It is raised temporarily to compute next
+        // oriItemAdvance holds itemAdvance. It is raised temporarily to compute next
         // stats and restored afterwards, because charInfo is the caller's object.
-        int oriGrade = charInfo.itemAdvance;
+        int oriItemAdvance = charInfo.itemAdvance;
         LDCharacterProperty oriCharProperty = new LDCharacterProperty(charInfo.charGrp, charInfo.grade, charInfo.costume.id);
         LDPawnStatInfo oriStat = CharacterGenerator.GenerateStatInfo(oriCharProperty, charInfo, 0);
 
@@ -85,7 +85,7 @@ public class CharacterAdvenceInfoScript : MonoBehaviour
         hitNextLabel.text = ((int)nextStat.HitValue).ToString();
         advNextLabel.text = ((int)nextStat.DodgeValue).ToString();
         // Must be restored before the skill lookups below, which add 1 themselves.
-        charInfo.itemAdvance = oriGrade;
+        charInfo.itemAdvance = oriItemAdvance;
 
         // Only the first skill unlocked at the next advance is shown. Type 1 is an active skill,
         // type 2 an aura, and any other value shows the empty group.
