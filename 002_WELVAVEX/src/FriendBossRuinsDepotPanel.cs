@@ -105,9 +105,9 @@ public class FriendBossRuinsDepotPanel : BasePanel
 			return;
 
 		int iUnitPrice		= Singleton<GameManager>.instance.NetdataManager.GetGoodsPrice(arrCategoryGoods[1]);
-		// Despite the name this is the player's holding of the material currency, compared against
+		// iHeldAmount is the player's holding of the material currency, compared against
 		// a running cost below.
-		int iTotalPrice		= Singleton<GameManager>.instance.NetdataManager.GetCurrency(arrCategoryGoods[1].Currency, 0);
+		int iHeldAmount		= Singleton<GameManager>.instance.NetdataManager.GetCurrency(arrCategoryGoods[1].Currency, 0);
 
 		// iCount 개만큼 슬롯을 추가시킴
 		for (int i=0; kRuinsGrid.GetChildList().Count < iMaxPackageSlotCount && i < iCount; i++)
@@ -127,7 +127,7 @@ public class FriendBossRuinsDepotPanel : BasePanel
 						// price 10 and 25 held, slots 0 and 1 use material and slot 2 onward
 						// icebox.
 						kRuinsPackageListItem.SetBlessCurrencyType(
-							iTotalPrice < (iUnitPrice * (i + 1)) ? 
+							iHeldAmount < (iUnitPrice * (i + 1)) ? 
 							FriendBossRuinsPackageListItem.BlessType.Type_Diamond :
 							FriendBossRuinsPackageListItem.BlessType.Type_Crystal
 						);
