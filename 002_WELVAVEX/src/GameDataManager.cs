@@ -778,9 +778,9 @@ public class GameDataManager
 	}
 
 	/// <summary>
-	/// Reads without removing, despite the name. Returns -1 for an unknown index.
+	/// Reads without removing. Returns -1 for an unknown index.
 	/// </summary>
-	public int PopMonsterGid(long MonsterLinkIndex)
+	public int GetMonsterGid(long MonsterLinkIndex)
 	{
 		if (gameData.MonsterInfoDic.ContainsKey(MonsterLinkIndex))
 		{

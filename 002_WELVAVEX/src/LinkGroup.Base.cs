@@ -101,13 +101,13 @@ public class LinkGroup : MonoBehaviour
                 controller.skillController.Initialize(controller);
                 controller.affectorController = new LDAffectorsController();
                 controller.affectorController.Initialize(controller);
-                // PopMonsterGid is called once per spawned monster, so the call order follows the
+                // GetMonsterGid is called once per spawned monster, so the call order follows the
                 // dictionary and row order.
                 controller.SetLDPawnStat(
                     CharacterGenerator.GenerateStatInfo(property,
                                                         LinkInfoGroup[LinkPosition][i].Monster_Grade,
                                                         LinkInfoGroup[LinkPosition][i].MonsterLevel,
-                                                        Singleton<GameManager>.instance.GamedataManager.PopMonsterGid(LinkInfoGroup[LinkPosition][i].Index),
+                                                        Singleton<GameManager>.instance.GamedataManager.GetMonsterGid(LinkInfoGroup[LinkPosition][i].Index),
                                                         LinkInfoGroup[LinkPosition][i].Monster_Rank)
                     );
 
@@ -216,7 +216,7 @@ public class LinkGroup : MonoBehaviour
     }
     /// <summary>
     /// Same build as the table overload, for immortal-mob data. Grade takes the place of
-    /// Monster_Rank, and gids come from the data, not from PopMonsterGid.
+    /// Monster_Rank, and gids come from the data, not from GetMonsterGid.
     /// </summary>
     public virtual void SetPlayerList(ImmortalLinkInfo[] LinkInfos)
     {

@@ -59,7 +59,7 @@ public class GuildraidLinkGroup : LinkGroup
                 kLinkController.affectorController.Initialize(kLinkController);
                 // The stat block draws a gid from the game data manager per entry index, so each
                 // spawned monster consumes one.
-                kLinkController.SetLDPawnStat(CharacterGenerator.GenerateStatInfo(kProperty, dicInfos[iDistance][i].Monster_Grade, dicInfos[iDistance][i].MonsterLevel, Singleton<GameManager>.instance.GamedataManager.PopMonsterGid(dicInfos[iDistance][i].Index), dicInfos[iDistance][i].Monster_Rank));
+                kLinkController.SetLDPawnStat(CharacterGenerator.GenerateStatInfo(kProperty, dicInfos[iDistance][i].Monster_Grade, dicInfos[iDistance][i].MonsterLevel, Singleton<GameManager>.instance.GamedataManager.GetMonsterGid(dicInfos[iDistance][i].Index), dicInfos[iDistance][i].Monster_Rank));
 
                 kLinkController.GetLDPawnStat().KillerRegenMPType = dicInfos[iDistance][i].RecoveryMPType;
                 kLinkController.GetLDPawnStat().KillerRegenMPValue = dicInfos[iDistance][i].RecoveryMP;
