@@ -625,9 +625,9 @@ public class StageMapEnterPanel : BasePanel
     {
         // Check Prev Stage
         RowDataContainer.StageInfo.DataSegment prevStage = TableManager.GetStageInfoByDungeonIDStageOrder(SelectStageData.DungeonID, SelectStageData.StageOrder - 1);
-        // Despite its name, true means the stage exists and is enterable, and that is when the
+        // True means the stage exists and is enterable, and that is when the
         // button is shown.
-        bool prevStageLock = (prevStage != null) && Util.EnterAbleStageCheck(prevStage);
+        bool prevStageEnterable = (prevStage != null) && Util.EnterAbleStageCheck(prevStage);
         if (SelectDungeonData.Type == (int)TableManager.DUNGEON_TYPE.NORMAL
             && SelectStageData.StageOrder == (long)TableManager.NORMAL_DUNGEON_FIX_VALUE.STAGE_FIRST)
         {
@@ -638,10 +638,10 @@ public class StageMapEnterPanel : BasePanel
                 prevStage = TableManager.GetStageInfoByDungeonIDStageOrder(SelectStageData.DungeonID - 1, Util.MaxStageCount(SelectStageData.DungeonID - 1));
                 // Enterability is checked only when the previous dungeon exists; otherwise the
                 // same-dungeon result stands.
-                prevStageLock = (prevStage != null) && Util.EnterAbleStageCheck(prevStage);
+                prevStageEnterable = (prevStage != null) && Util.EnterAbleStageCheck(prevStage);
             }
         }
-        prevButton.SetActive(prevStageLock);
+        prevButton.SetActive(prevStageEnterable);
 
         // Check Next Stage
         RowDataContainer.StageInfo.DataSegment nextStage = TableManager.GetStageInfoByDungeonIDStageOrder(SelectStageData.DungeonID, SelectStageData.StageOrder + 1);
