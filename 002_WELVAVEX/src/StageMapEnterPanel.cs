@@ -645,7 +645,7 @@ public class StageMapEnterPanel : BasePanel
 
         // Check Next Stage
         RowDataContainer.StageInfo.DataSegment nextStage = TableManager.GetStageInfoByDungeonIDStageOrder(SelectStageData.DungeonID, SelectStageData.StageOrder + 1);
-        bool nextStageLock = (nextStage != null) && Util.EnterAbleStageCheck(nextStage);
+        bool nextStageEnterable = (nextStage != null) && Util.EnterAbleStageCheck(nextStage);
 
         if (SelectDungeonData.Type == (long)TableManager.DUNGEON_TYPE.NORMAL
             && Util.MaxStageCount(SelectStageData.DungeonID) == SelectStageData.StageOrder
@@ -653,9 +653,9 @@ public class StageMapEnterPanel : BasePanel
         {
             // The next dungeon is taken as DungeonID + 1, starting at stage order 1.
             nextStage = TableManager.GetStageInfoByDungeonIDStageOrder(SelectStageData.DungeonID + 1, 1);
-            nextStageLock = (nextStage != null) && Util.EnterAbleStageCheck(nextStage);
+            nextStageEnterable = (nextStage != null) && Util.EnterAbleStageCheck(nextStage);
         }
-        nextButton.SetActive(nextStageLock);
+        nextButton.SetActive(nextStageEnterable);
     }
 
     private void SelectPrevStageButton(GameObject go)
