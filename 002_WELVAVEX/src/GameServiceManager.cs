@@ -239,64 +239,63 @@ public class GameServiceManager {
                 if (StoreService_QuestData != null)
                 {
                     Debug.Log("Do Fetch : " + StoreService_QuestData.GID);
-                    // Reads from the network only, so the milestone state is current. The lambda's
-                    // second parameter is the fetched quest despite its name.
+                    // Reads from the network only, so the milestone state is current.
                     CallDradevoGameService("Fetch",
                     DataSource.ReadNetworkOnly,
                     StoreService_QuestData.GID,
                             new LDAction<ResponseStatus, IQuest>(
-                                   (success, exception) =>
+                                   (success, quest) =>
                                    {
                                        Debug.Log("//////////////////////////////// End Fetch ////////////////////////////////");
                                        Debug.Log("ResponseStatus : " + success);
-                                       Debug.Log("Fetch IQuest :: " + exception);  //IQuest
+                                       Debug.Log("Fetch IQuest :: " + quest);  //IQuest
 
                                        // Because && binds tighter than ||, this bails out when the
                                        // status is neither Success nor SuccessWithStale, or when
                                        // the quest is null. Every bail-out releases the gate.
-                                       if (success != ResponseStatus.Success && success != ResponseStatus.SuccessWithStale || exception == null)
+                                       if (success != ResponseStatus.Success && success != ResponseStatus.SuccessWithStale || quest == null)
                                        {
-                                           Util.AddCrashLog("<PGS Error> : CheckGameEndPGS - QuestID : " + StoreService_QuestData.GID + ",(ResponseStatus : " + success + " , IQuest : " + exception);
+                                           Util.AddCrashLog("<PGS Error> : CheckGameEndPGS - QuestID : " + StoreService_QuestData.GID + ",(ResponseStatus : " + success + " , IQuest : " + quest);
                                            DradevoCallBack();
                                            return;
                                        }
 
-                                       if(exception != null)
+                                       if(quest != null)
                                        {
-                                           Debug.Log("Fetch IQuest.id :: " + exception.Id);
-                                           Debug.Log("Fetch IQuest.Name :: " + exception.Name);
-                                           Debug.Log("Fetch IQuest.BannerUrl :: " + exception.BannerUrl);
-                                           Debug.Log("Fetch IQuest.IconUrl :: " + exception.IconUrl);
-                                           Debug.Log("Fetch IQuest.StartTime :: " + exception.StartTime);
-                                           Debug.Log("Fetch IQuest.ExpirationTime :: " + exception.ExpirationTime);
-                                           Debug.Log("Fetch IQuest.AcceptedTime :: " + exception.AcceptedTime);
-                                           Debug.Log("Fetch IQuest.Milestone :: " + exception.Milestone);//IQuestMilestone
-                                           Debug.Log("Fetch IQuest.State :: " + exception.State);
+                                           Debug.Log("Fetch IQuest.id :: " + quest.Id);
+                                           Debug.Log("Fetch IQuest.Name :: " + quest.Name);
+                                           Debug.Log("Fetch IQuest.BannerUrl :: " + quest.BannerUrl);
+                                           Debug.Log("Fetch IQuest.IconUrl :: " + quest.IconUrl);
+                                           Debug.Log("Fetch IQuest.StartTime :: " + quest.StartTime);
+                                           Debug.Log("Fetch IQuest.ExpirationTime :: " + quest.ExpirationTime);
+                                           Debug.Log("Fetch IQuest.AcceptedTime :: " + quest.AcceptedTime);
+                                           Debug.Log("Fetch IQuest.Milestone :: " + quest.Milestone);//IQuestMilestone
+                                           Debug.Log("Fetch IQuest.State :: " + quest.State);
 
-                                           if(exception.Milestone != null)
+                                           if(quest.Milestone != null)
                                            {
-                                               Debug.Log("Fetch IQuest.IQuestMilestone.Id :: " + exception.Milestone.Id);
-                                               Debug.Log("Fetch IQuest.IQuestMilestone.EventId :: " + exception.Milestone.EventId);
-                                               Debug.Log("Fetch IQuest.IQuestMilestone.QuestId :: " + exception.Milestone.QuestId);
-                                               Debug.Log("Fetch IQuest.IQuestMilestone.CurrentCount :: " + exception.Milestone.CurrentCount);
-                                               Debug.Log("Fetch IQuest.IQuestMilestone.TargetCount :: " + exception.Milestone.TargetCount);
-                                               Debug.Log("Fetch IQuest.IQuestMilestone.CompletionRewardData :: " + exception.Milestone.CompletionRewardData);
-                                               Debug.Log("Fetch IQuest.IQuestMilestone.State :: " + exception.Milestone.State);
+                                               Debug.Log("Fetch IQuest.IQuestMilestone.Id :: " + quest.Milestone.Id);
+                                               Debug.Log("Fetch IQuest.IQuestMilestone.EventId :: " + quest.Milestone.EventId);
+                                               Debug.Log("Fetch IQuest.IQuestMilestone.QuestId :: " + quest.Milestone.QuestId);
+                                               Debug.Log("Fetch IQuest.IQuestMilestone.CurrentCount :: " + quest.Milestone.CurrentCount);
+                                               Debug.Log("Fetch IQuest.IQuestMilestone.TargetCount :: " + quest.Milestone.TargetCount);
+                                               Debug.Log("Fetch IQuest.IQuestMilestone.CompletionRewardData :: " + quest.Milestone.CompletionRewardData);
+                                               Debug.Log("Fetch IQuest.IQuestMilestone.State :: " + quest.Milestone.State);
                                            }
                                        }
 
                                        // The event is incremented only while the milestone is
                                        // NotCompleted. Completed milestones are left for
                                        // QuestRewardClaim to claim.
-                                       if(exception != null &&
-                                          exception.Milestone != null &&
-                                          exception.Milestone.State == MilestoneState.NotCompleted)
+                                       if(quest != null &&
+                                          quest.Milestone != null &&
+                                          quest.Milestone.State == MilestoneState.NotCompleted)
                                        {
                                            Debug.Log("Do IncrementEvent");
                                            // IncrementEvent is called directly, not queued, and
                                            // does not hold the gate. ClearCount is cast to uint,
                                            // so a negative value wraps to a large count.
-                                           DradevoPlayGameService.IncrementEvent(exception.Milestone.EventId, (uint)ClearCount);
+                                           DradevoPlayGameService.IncrementEvent(quest.Milestone.EventId, (uint)ClearCount);
                                        }
                                        DradevoCallBack();
                                    }));
@@ -392,40 +391,40 @@ public class GameServiceManager {
             DataSource.ReadNetworkOnly,
             QuestID,
                 new LDAction<ResponseStatus, IQuest>(
-                       (success, exception) =>
+                       (success, quest) =>
                        {
                            Debug.Log("End Fetch");
                            Debug.Log("ResponseStatus : " + success);
-                           Debug.Log("Fetch IQuest :: " + exception);  //IQuest
+                           Debug.Log("Fetch IQuest :: " + quest);  //IQuest
 
-                           if (success != ResponseStatus.Success && success != ResponseStatus.SuccessWithStale || exception == null)
+                           if (success != ResponseStatus.Success && success != ResponseStatus.SuccessWithStale || quest == null)
                            {
-                               Util.AddCrashLog("<PGS Error> : PGSRewardAck - QuestID : " + QuestID + " , (ResponseStatus : " + success + " , IQuest : " + exception);
+                               Util.AddCrashLog("<PGS Error> : PGSRewardAck - QuestID : " + QuestID + " , (ResponseStatus : " + success + " , IQuest : " + quest);
                                DradevoCallBack();
                                return;
                            }
 
-                           if (exception != null)
+                           if (quest != null)
                            {
-                               Debug.Log("Fetch IQuest.id :: " + exception.Id);
-                               Debug.Log("Fetch IQuest.Name :: " + exception.Name);
-                               Debug.Log("Fetch IQuest.BannerUrl :: " + exception.BannerUrl);
-                               Debug.Log("Fetch IQuest.IconUrl :: " + exception.IconUrl);
-                               Debug.Log("Fetch IQuest.StartTime :: " + exception.StartTime);
-                               Debug.Log("Fetch IQuest.ExpirationTime :: " + exception.ExpirationTime);
-                               Debug.Log("Fetch IQuest.AcceptedTime :: " + exception.AcceptedTime);
-                               Debug.Log("Fetch IQuest.Milestone :: " + exception.Milestone);//IQuestMilestone
-                               Debug.Log("Fetch IQuest.State :: " + exception.State);
+                               Debug.Log("Fetch IQuest.id :: " + quest.Id);
+                               Debug.Log("Fetch IQuest.Name :: " + quest.Name);
+                               Debug.Log("Fetch IQuest.BannerUrl :: " + quest.BannerUrl);
+                               Debug.Log("Fetch IQuest.IconUrl :: " + quest.IconUrl);
+                               Debug.Log("Fetch IQuest.StartTime :: " + quest.StartTime);
+                               Debug.Log("Fetch IQuest.ExpirationTime :: " + quest.ExpirationTime);
+                               Debug.Log("Fetch IQuest.AcceptedTime :: " + quest.AcceptedTime);
+                               Debug.Log("Fetch IQuest.Milestone :: " + quest.Milestone);//IQuestMilestone
+                               Debug.Log("Fetch IQuest.State :: " + quest.State);
 
-                               if (exception.Milestone != null)
+                               if (quest.Milestone != null)
                                {
-                                   Debug.Log("Fetch IQuest.IQuestMilestone.Id :: " + exception.Milestone.Id);
-                                   Debug.Log("Fetch IQuest.IQuestMilestone.EventId :: " + exception.Milestone.EventId);
-                                   Debug.Log("Fetch IQuest.IQuestMilestone.QuestId :: " + exception.Milestone.QuestId);
-                                   Debug.Log("Fetch IQuest.IQuestMilestone.CurrentCount :: " + exception.Milestone.CurrentCount);
-                                   Debug.Log("Fetch IQuest.IQuestMilestone.TargetCount :: " + exception.Milestone.TargetCount);
-                                   Debug.Log("Fetch IQuest.IQuestMilestone.CompletionRewardData :: " + exception.Milestone.CompletionRewardData);
-                                   Debug.Log("Fetch IQuest.IQuestMilestone.State :: " + exception.Milestone.State);
+                                   Debug.Log("Fetch IQuest.IQuestMilestone.Id :: " + quest.Milestone.Id);
+                                   Debug.Log("Fetch IQuest.IQuestMilestone.EventId :: " + quest.Milestone.EventId);
+                                   Debug.Log("Fetch IQuest.IQuestMilestone.QuestId :: " + quest.Milestone.QuestId);
+                                   Debug.Log("Fetch IQuest.IQuestMilestone.CurrentCount :: " + quest.Milestone.CurrentCount);
+                                   Debug.Log("Fetch IQuest.IQuestMilestone.TargetCount :: " + quest.Milestone.TargetCount);
+                                   Debug.Log("Fetch IQuest.IQuestMilestone.CompletionRewardData :: " + quest.Milestone.CompletionRewardData);
+                                   Debug.Log("Fetch IQuest.IQuestMilestone.State :: " + quest.Milestone.State);
                                }
                            }
 
@@ -433,13 +432,13 @@ public class GameServiceManager {
                            // dispatched immediately if the queue is empty. Otherwise it waits
                            // behind older requests.
                            DradevoCallBack();
-                           if (exception != null &&
-                               exception.Milestone != null &&
-                               exception.Milestone.State == MilestoneState.CompletedNotClaimed)
+                           if (quest != null &&
+                               quest.Milestone != null &&
+                               quest.Milestone.State == MilestoneState.CompletedNotClaimed)
                            {
                                Debug.Log("Do ClaimMilestone");
                                CallDradevoGameService("ClaimMilestone",
-                                       exception.Milestone,
+                                       quest.Milestone,
                                        new LDAction<QuestClaimMilestoneStatus, IQuest, IQuestMilestone>(
                                               (claimRewardSuccess, claimException, claimIQuestMilestoneException) =>
                                               {
