@@ -440,42 +440,42 @@ public class GameServiceManager {
                                CallDradevoGameService("ClaimMilestone",
                                        quest.Milestone,
                                        new LDAction<QuestClaimMilestoneStatus, IQuest, IQuestMilestone>(
-                                              (claimRewardSuccess, claimException, claimIQuestMilestoneException) =>
+                                              (claimRewardSuccess, claimQuest, claimIQuestMilestoneException) =>
                                               {
                                                   Debug.Log("End ClaimMilestone");
                                                   Debug.Log("QuestClaimMilestoneStatus : " + claimRewardSuccess);
-                                                  Debug.Log("ClaimMilestone IQuest :: " + claimException); 
+                                                  Debug.Log("ClaimMilestone IQuest :: " + claimQuest); 
                                                   // Any non-Success status, or a null quest or
                                                   // milestone, counts as failure and is logged. The
                                                   // gate is still released before returning.
-                                                  if (claimRewardSuccess != QuestClaimMilestoneStatus.Success || claimException == null || claimIQuestMilestoneException == null)
+                                                  if (claimRewardSuccess != QuestClaimMilestoneStatus.Success || claimQuest == null || claimIQuestMilestoneException == null)
                                                   {
-                                                      Util.AddCrashLog("<PGS Error> : PGSRewardAck - QuestID : " + QuestID + " , (QuestClaimMilestoneStatus : " + claimRewardSuccess + " , IQuest : " + claimException + " , IQuestMilestone : " + claimIQuestMilestoneException);
+                                                      Util.AddCrashLog("<PGS Error> : PGSRewardAck - QuestID : " + QuestID + " , (QuestClaimMilestoneStatus : " + claimRewardSuccess + " , IQuest : " + claimQuest + " , IQuestMilestone : " + claimIQuestMilestoneException);
                                                       DradevoCallBack();
                                                       return;
                                                   }
 
-                                                  if (claimException != null)
+                                                  if (claimQuest != null)
                                                   {
-                                                      Debug.Log("ClaimMilestone IQuest.id :: " + claimException.Id);
-                                                      Debug.Log("ClaimMilestone IQuest.Name :: " + claimException.Name);
-                                                      Debug.Log("ClaimMilestone IQuest.BannerUrl :: " + claimException.BannerUrl);
-                                                      Debug.Log("ClaimMilestone IQuest.IconUrl :: " + claimException.IconUrl);
-                                                      Debug.Log("ClaimMilestone IQuest.StartTime :: " + claimException.StartTime);
-                                                      Debug.Log("ClaimMilestone IQuest.ExpirationTime :: " + claimException.ExpirationTime);
-                                                      Debug.Log("ClaimMilestone IQuest.AcceptedTime :: " + claimException.AcceptedTime);
-                                                      Debug.Log("ClaimMilestone IQuest.Milestone :: " + claimException.Milestone);//IQuestMilestone
-                                                      Debug.Log("ClaimMilestone IQuest.State :: " + claimException.State);
+                                                      Debug.Log("ClaimMilestone IQuest.id :: " + claimQuest.Id);
+                                                      Debug.Log("ClaimMilestone IQuest.Name :: " + claimQuest.Name);
+                                                      Debug.Log("ClaimMilestone IQuest.BannerUrl :: " + claimQuest.BannerUrl);
+                                                      Debug.Log("ClaimMilestone IQuest.IconUrl :: " + claimQuest.IconUrl);
+                                                      Debug.Log("ClaimMilestone IQuest.StartTime :: " + claimQuest.StartTime);
+                                                      Debug.Log("ClaimMilestone IQuest.ExpirationTime :: " + claimQuest.ExpirationTime);
+                                                      Debug.Log("ClaimMilestone IQuest.AcceptedTime :: " + claimQuest.AcceptedTime);
+                                                      Debug.Log("ClaimMilestone IQuest.Milestone :: " + claimQuest.Milestone);//IQuestMilestone
+                                                      Debug.Log("ClaimMilestone IQuest.State :: " + claimQuest.State);
 
-                                                      if (claimException.Milestone != null)
+                                                      if (claimQuest.Milestone != null)
                                                       {
-                                                          Debug.Log("ClaimMilestone IQuest.IQuestMilestone.Id :: " + claimException.Milestone.Id);
-                                                          Debug.Log("ClaimMilestone IQuest.IQuestMilestone.EventId :: " + claimException.Milestone.EventId);
-                                                          Debug.Log("ClaimMilestone IQuest.IQuestMilestone.QuestId :: " + claimException.Milestone.QuestId);
-                                                          Debug.Log("ClaimMilestone IQuest.IQuestMilestone.CurrentCount :: " + claimException.Milestone.CurrentCount);
-                                                          Debug.Log("ClaimMilestone IQuest.IQuestMilestone.TargetCount :: " + claimException.Milestone.TargetCount);
-                                                          Debug.Log("ClaimMilestone IQuest.IQuestMilestone.CompletionRewardData :: " + claimException.Milestone.CompletionRewardData);
-                                                          Debug.Log("ClaimMilestone IQuest.IQuestMilestone.State :: " + claimException.Milestone.State);
+                                                          Debug.Log("ClaimMilestone IQuest.IQuestMilestone.Id :: " + claimQuest.Milestone.Id);
+                                                          Debug.Log("ClaimMilestone IQuest.IQuestMilestone.EventId :: " + claimQuest.Milestone.EventId);
+                                                          Debug.Log("ClaimMilestone IQuest.IQuestMilestone.QuestId :: " + claimQuest.Milestone.QuestId);
+                                                          Debug.Log("ClaimMilestone IQuest.IQuestMilestone.CurrentCount :: " + claimQuest.Milestone.CurrentCount);
+                                                          Debug.Log("ClaimMilestone IQuest.IQuestMilestone.TargetCount :: " + claimQuest.Milestone.TargetCount);
+                                                          Debug.Log("ClaimMilestone IQuest.IQuestMilestone.CompletionRewardData :: " + claimQuest.Milestone.CompletionRewardData);
+                                                          Debug.Log("ClaimMilestone IQuest.IQuestMilestone.State :: " + claimQuest.Milestone.State);
                                                       }
                                                   }
 
