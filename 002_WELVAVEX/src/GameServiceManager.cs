@@ -440,7 +440,7 @@ public class GameServiceManager {
                                CallDradevoGameService("ClaimMilestone",
                                        quest.Milestone,
                                        new LDAction<QuestClaimMilestoneStatus, IQuest, IQuestMilestone>(
-                                              (claimRewardSuccess, claimQuest, claimIQuestMilestoneException) =>
+                                              (claimRewardSuccess, claimQuest, claimMilestone) =>
                                               {
                                                   Debug.Log("End ClaimMilestone");
                                                   Debug.Log("QuestClaimMilestoneStatus : " + claimRewardSuccess);
@@ -448,9 +448,9 @@ public class GameServiceManager {
                                                   // Any non-Success status, or a null quest or
                                                   // milestone, counts as failure and is logged. The
                                                   // gate is still released before returning.
-                                                  if (claimRewardSuccess != QuestClaimMilestoneStatus.Success || claimQuest == null || claimIQuestMilestoneException == null)
+                                                  if (claimRewardSuccess != QuestClaimMilestoneStatus.Success || claimQuest == null || claimMilestone == null)
                                                   {
-                                                      Util.AddCrashLog("<PGS Error> : PGSRewardAck - QuestID : " + QuestID + " , (QuestClaimMilestoneStatus : " + claimRewardSuccess + " , IQuest : " + claimQuest + " , IQuestMilestone : " + claimIQuestMilestoneException);
+                                                      Util.AddCrashLog("<PGS Error> : PGSRewardAck - QuestID : " + QuestID + " , (QuestClaimMilestoneStatus : " + claimRewardSuccess + " , IQuest : " + claimQuest + " , IQuestMilestone : " + claimMilestone);
                                                       DradevoCallBack();
                                                       return;
                                                   }
@@ -479,16 +479,16 @@ public class GameServiceManager {
                                                       }
                                                   }
 
-                                                  Debug.Log("ClaimMilestone IQuestMilestone : " + claimIQuestMilestoneException);  //IQuestMilestone
-                                                  if (claimIQuestMilestoneException != null)
+                                                  Debug.Log("ClaimMilestone IQuestMilestone : " + claimMilestone);  //IQuestMilestone
+                                                  if (claimMilestone != null)
                                                   {
-                                                      Debug.Log("ClaimMilestone IQuestMilestone.Id :: " + claimIQuestMilestoneException.Id);
-                                                      Debug.Log("ClaimMilestone IQuestMilestone.EventId :: " + claimIQuestMilestoneException.EventId);
-                                                      Debug.Log("ClaimMilestone IQuestMilestone.QuestId :: " + claimIQuestMilestoneException.QuestId);
-                                                      Debug.Log("ClaimMilestone IQuestMilestone.CurrentCount :: " + claimIQuestMilestoneException.CurrentCount);
-                                                      Debug.Log("ClaimMilestone IQuestMilestone.TargetCount :: " + claimIQuestMilestoneException.TargetCount);
-                                                      Debug.Log("ClaimMilestone IQuestMilestone.CompletionRewardData :: " + claimIQuestMilestoneException.CompletionRewardData);
-                                                      Debug.Log("ClaimMilestone IQuestMilestone.State :: " + claimIQuestMilestoneException.State);
+                                                      Debug.Log("ClaimMilestone IQuestMilestone.Id :: " + claimMilestone.Id);
+                                                      Debug.Log("ClaimMilestone IQuestMilestone.EventId :: " + claimMilestone.EventId);
+                                                      Debug.Log("ClaimMilestone IQuestMilestone.QuestId :: " + claimMilestone.QuestId);
+                                                      Debug.Log("ClaimMilestone IQuestMilestone.CurrentCount :: " + claimMilestone.CurrentCount);
+                                                      Debug.Log("ClaimMilestone IQuestMilestone.TargetCount :: " + claimMilestone.TargetCount);
+                                                      Debug.Log("ClaimMilestone IQuestMilestone.CompletionRewardData :: " + claimMilestone.CompletionRewardData);
+                                                      Debug.Log("ClaimMilestone IQuestMilestone.State :: " + claimMilestone.State);
                                                   }
 
                                                   DradevoCallBack();
