@@ -28,7 +28,7 @@ public class AccountLevelUpPanel : BasePanel
 	public override void Init (UI_PANEL panel, BaseUIRelayData data)
 	{
 		base.Init (panel, data);
-        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[4]);
+        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.LevelUp]);
 	    ack = data.relayValue as WELVAVEX.EFAccountLvlCheck.Ack;
 	    
 	    // Must follow the ack assignment, because the reward list is built from ack.rewards.

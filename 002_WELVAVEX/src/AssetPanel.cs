@@ -967,7 +967,7 @@ public class AssetPanel : BasePanel
         GameObject panelObj = Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.VIP_INFO_PANEL);
         VipInfoPanel scriptPanel = panelObj.GetComponent<VipInfoPanel>();
         scriptPanel.Set(Singleton<GameManager>.instance.NetdataManager.GetVIP().grade);
-        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[1]);
+        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.BigButton]);
     }
 
     /// <summary>

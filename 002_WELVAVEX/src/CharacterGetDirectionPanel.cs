@@ -81,7 +81,7 @@ public class CharacterGetDirectionPanel : BasePanel
         item.type = (int)relayList[2];
         ShowCharacter(item);
 
-        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[9]);
+        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.Get_Character]);
 
         // Remember which lobby groups were active so that Hide can restore them after this panel
         // takes over the view.

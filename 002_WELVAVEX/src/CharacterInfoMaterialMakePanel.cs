@@ -163,7 +163,7 @@ public class CharacterInfoMaterialMakePanel : BasePanel
     // 하위 재료 아이템 클릭
     public void CommonItemClicked(GameObject go)
     {
-        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[0]);
+        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.SmallButton]);
 
         Common_Item com = go.GetComponent<Common_Item>();
         if (!Util.IsMakeAbleItem(com.itemListData.ID))
@@ -425,6 +425,6 @@ public class CharacterInfoMaterialMakePanel : BasePanel
             
 
         }
-        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[5]);
+        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.GetReward]);
     }
 }

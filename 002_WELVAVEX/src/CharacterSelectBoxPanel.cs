@@ -150,7 +150,7 @@ public class CharacterSelectBoxPanel : BasePanel
 	private void CharacterSimpleClicked(GameObject go)
 	{
 		// The click sound plays even when the click is ignored because a load is still running.
-		NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[0]);
+		NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.SmallButton]);
 		if (isLoadDone == false)
 		{
 			return;

@@ -248,7 +248,7 @@ public class CollectionPanel : BasePanel
 
 	private void SelectCharacterDetail(UnityEngine.GameObject go)
 	{
-		NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[0]);
+		NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.SmallButton]);
 
 		RowDataContainer.Char_List.DataSegment char_List = (RowDataContainer.Char_List.DataSegment)go.GetComponent<ExtraObjectScript>().data;
 

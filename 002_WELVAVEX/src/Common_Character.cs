@@ -809,7 +809,7 @@ public class Common_Character : MonoBehaviour
             {
                 UICamera.currentTouch.clickNotification = UICamera.ClickNotification.None;
             }
-            NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[0]);
+            NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.SmallButton]);
         }
         else if (CharInfoIsDelayPress == false)
         {

@@ -625,7 +625,7 @@ public class Common_JewelTreeItem : MonoBehaviour
     {
         WELVAVEX.EFJewelTreeBuy.Ack ack = NJson.Decode<WELVAVEX.EFJewelTreeBuy.Ack>(data);
 
-        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[2]);
+        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.Buy_Reward]);
 
         // 재화 정보 세팅
         Singleton<GameManager>.instance.NetdataManager.SetAssetInfo(ack.asset);
@@ -657,7 +657,7 @@ public class Common_JewelTreeItem : MonoBehaviour
     {
         WELVAVEX.EFJewelTreeHarvest.Ack ack = NJson.Decode<WELVAVEX.EFJewelTreeHarvest.Ack>(data);
 
-        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[19]);
+        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.EnchantSound]);
 
         // 보석 정보 세팅
         Singleton<GameManager>.instance.NetdataManager.SetGameRewardInfo(ack.rewards);
@@ -683,7 +683,7 @@ public class Common_JewelTreeItem : MonoBehaviour
     {
         WELVAVEX.EFJewelTreeHarvestFast.Ack ack = NJson.Decode<WELVAVEX.EFJewelTreeHarvestFast.Ack>(data);
 
-        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[19]);
+        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.EnchantSound]);
 
         // 보석 정보 세팅
         Singleton<GameManager>.instance.NetdataManager.SetGameRewardInfo(ack.rewards);

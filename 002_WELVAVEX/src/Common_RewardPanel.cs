@@ -35,7 +35,7 @@ public class Common_RewardPanel : BasePanel
 		// single CItem.
 		object[] relayData = data.relayValue as object[];
 		
-		NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[5]);
+		NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.GetReward]);
 
 		normalGroup.SetActive(false);
 		hideGroup.SetActive(false);

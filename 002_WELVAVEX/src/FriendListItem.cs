@@ -133,7 +133,7 @@ public class FriendListItem : BaseUIObject
 		Singleton<GameManager>.instance.NetdataManager.GetFriendsList().cpDaySend = ack.cpDaySend;
 
 		// 친구 CP 버튼 효과음	
-		NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[2]);
+		NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.Buy_Reward]);
 			
 		// UI갱신
 		Set(friend);
@@ -175,7 +175,7 @@ public class FriendListItem : BaseUIObject
 		friend.recvCnt = 0;
 		
 		// 친구 CP 버튼 효과음	
-		NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[2]);
+		NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.Buy_Reward]);
 			
 		// UI갱신
 		Set(friend);

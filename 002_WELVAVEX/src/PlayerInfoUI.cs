@@ -514,7 +514,7 @@ public class PlayerInfoUI : MonoBehaviour
 		{
 			LevelUpSprite.gameObject.SetActive( true );
 			
-			NGUITools.PlaySound( Singleton<GameManager>.instance.UIManager.UISoundList[10] );
+			NGUITools.PlaySound( Singleton<GameManager>.instance.UIManager.UISoundList[UISound.Character_LevelUp] );
 		}
 	}
 

@@ -20,7 +20,7 @@ public class ShopBasePopup : MonoBehaviour
 		};
 		
 		UIEventListener.Get(outlineButton).onClick = delegate(GameObject go) {
-			NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[0]);
+			NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.SmallButton]);
 			Singleton<GameManager>.instance.UIManager.HidePanel(UI_PANEL.SHOP_POPUP_PANEL);
 		};
 		
@@ -41,7 +41,7 @@ public class ShopBasePopup : MonoBehaviour
 		};
 		
 		UIEventListener.Get(outlineButton).onClick = delegate(GameObject go) {
-			NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[0]);
+			NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.SmallButton]);
 			Singleton<GameManager>.instance.UIManager.HidePanel(UI_PANEL.SHOP_POPUP_PANEL);
 		};
 		

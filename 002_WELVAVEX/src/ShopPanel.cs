@@ -723,12 +723,12 @@ public class ShopPanel : BasePanel {
 		if(goodsInfo != null) {
 			GameObject popupPanel = Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SHOP_POPUP_PANEL);
 			popupPanel.GetComponent<ShopPopupPanel>().SetGoodsInfo(goodsInfo, type);
-			NGUITools.PlaySound( Singleton<GameManager>.instance.UIManager.UISoundList[1] );
+			NGUITools.PlaySound( Singleton<GameManager>.instance.UIManager.UISoundList[UISound.BigButton] );
 		}
 		else if(goodsData != null) {
 			GameObject popupPanel = Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SHOP_POPUP_PANEL);
 			popupPanel.GetComponent<ShopPopupPanel>().SetGoodsData(goodsData, type);
-			NGUITools.PlaySound( Singleton<GameManager>.instance.UIManager.UISoundList[1] );
+			NGUITools.PlaySound( Singleton<GameManager>.instance.UIManager.UISoundList[UISound.BigButton] );
 		}
 	}
 	private void AddSlotClick(GameObject go) {
@@ -740,10 +740,10 @@ public class ShopPanel : BasePanel {
 		
 		GameObject popupPanel = Singleton<GameManager>.instance.UIManager.ShowPanel(UI_PANEL.SHOP_POPUP_PANEL);
 		popupPanel.GetComponent<ShopPopupPanel>().SetAddSlot(go.GetComponent<Common_ShopItem>().goodsData, curCategoryGroup);
-		NGUITools.PlaySound( Singleton<GameManager>.instance.UIManager.UISoundList[1] );
+		NGUITools.PlaySound( Singleton<GameManager>.instance.UIManager.UISoundList[UISound.BigButton] );
 	}
 	private void AddSlotBuyClick(GameObject go) {
-		NGUITools.PlaySound( Singleton<GameManager>.instance.UIManager.UISoundList[2] );
+		NGUITools.PlaySound( Singleton<GameManager>.instance.UIManager.UISoundList[UISound.Buy_Reward] );
 		
 		int category = TableManager.GetShopCategoryByCategoryGroup(curCategoryGroup)[0].Category_Type;
 		

@@ -39,7 +39,7 @@ public class ShopPeriodPanel : BasePanel
 	 
 	 	UIEventListener.Get(outlineButton).onClick = (go) =>
 		{
-			NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[0]);
+			NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.SmallButton]);
 			Singleton<GameManager>.instance.UIManager.HidePanel(UI_PANEL.SHOP_PERIOD_PANEL);
 		};
 

@@ -182,7 +182,7 @@ public class ShopPopupPanel : BasePanel
 
     void AddSlotClick(GameObject go)
     {
-        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[2]);
+        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.Buy_Reward]);
 
         WELVAVEX.EFShopAddSlot.Req req = new WELVAVEX.EFShopAddSlot.Req();
         req.category = categoryType;

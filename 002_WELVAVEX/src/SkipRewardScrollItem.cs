@@ -25,7 +25,7 @@ public class SkipRewardScrollItem : MonoBehaviour
 		// order.
 		rewardScrollView.GetComponent<UIPanel>().depth = panelDepth;
 
-		NGUITools.PlaySound(GameManager.instance.UIManager.UISoundList[12]);
+		NGUITools.PlaySound(GameManager.instance.UIManager.UISoundList[UISound.Skip_Count]);
 
 		Util.AddChilGameReward (
 			gameReward,
@@ -52,7 +52,7 @@ public class SkipRewardScrollItem : MonoBehaviour
 	{
 		rewardScrollView.GetComponent<UIPanel>().depth = panelDepth;
 
-		NGUITools.PlaySound(GameManager.instance.UIManager.UISoundList[12]);
+		NGUITools.PlaySound(GameManager.instance.UIManager.UISoundList[UISound.Skip_Count]);
 
 		// The count label is only set by this overload; the other one leaves it as it is.
 		countLabel.text = Count.ToString() + TableManager.ParseUICode("Common_UI_1");
@@ -119,12 +119,12 @@ public class SkipRewardScrollItem : MonoBehaviour
 					{
 						panel.GetComponent<SkipResultOnePanel>().EndDirection(int.Parse(this.gameObject.name));
 					}
-					NGUITools.PlaySound(GameManager.instance.UIManager.UISoundList[13]);
+					NGUITools.PlaySound(GameManager.instance.UIManager.UISoundList[UISound.Skip_Reward_Item]);
 				}));
 			} else
 			{
 				tween.onFinished.Add(new EventDelegate(delegate{
-					NGUITools.PlaySound(GameManager.instance.UIManager.UISoundList[13]);
+					NGUITools.PlaySound(GameManager.instance.UIManager.UISoundList[UISound.Skip_Reward_Item]);
 				}));
 			}
 		}

@@ -531,7 +531,7 @@ public class SoulStoneSuctionPanel : BasePanel
             }
             GameObject go = NGUITools.AddChild(FlashEffRoot, FlashEffPref);
             go.GetComponent<EFXUIRenderQueue>().SetUIRenderQueue(100);
-            NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[9]);
+            NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.Get_Character]);
         },
             "ShowSuctionEff2",
             0.4f,

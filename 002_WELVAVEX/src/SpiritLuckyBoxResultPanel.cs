@@ -142,7 +142,7 @@ public class SpiritLuckyBoxResultPanel : BasePanel
         }
         else
         {
-            NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[5]);
+            NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.GetReward]);
             // Lower grades play a sound and go to the next card 0.15 seconds after the flip
             // animation ends.
             Singleton<GameManager>.instance.timeModulator.CreateTimerToGroup((s) =>

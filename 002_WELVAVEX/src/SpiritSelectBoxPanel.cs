@@ -71,7 +71,7 @@ public class SpiritSelectBoxPanel : BasePanel
         UIEventListener.VoidDelegate clickFunc =
           (go) =>
           {
-              NGUITools.PlaySound(myGM.UIManager.UISoundList[0]);
+              NGUITools.PlaySound(myGM.UIManager.UISoundList[UISound.SmallButton]);
               OkButton.SetActive(true);
 
               // Items are named by their real index in OnInitializeItem, so the name maps a click

@@ -618,7 +618,7 @@ public class StageMapEnterPanel : BasePanel
 
     private void SelectCharacterCard(GameObject go)
     {
-        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[0]);
+        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.SmallButton]);
     }
 
     private void SetPrevNextStageButton()
@@ -778,14 +778,14 @@ public class StageMapEnterPanel : BasePanel
         Singleton<GameManager>.instance.GamedataManager.StartSkip(SelectCharacterDataList);
         // Index 2 of the UI sound list is the sound played for both skip paths.
         // SelectCharacterCard plays index 0.
-        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[2]);
+        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.Buy_Reward]);
     }
 
     private void SelectMultiSkip(GameObject go)
     {
         List<WELVAVEX.Character> SelectCharacterDataList = Singleton<GameManager>.instance.GamedataManager.GetSelectCharaterTeam(SelectDungeonData, SelectStageData);
         Singleton<GameManager>.instance.GamedataManager.StartMultiSkip(SelectCharacterDataList);
-        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[2]);
+        NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.Buy_Reward]);
     }
 
     private void SelectTeamSelectPanel(GameObject go)

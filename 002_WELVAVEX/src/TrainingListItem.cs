@@ -350,7 +350,7 @@ public class TrainingListItem : BaseUIObject
             if (specilTraining)
             {
                 NGUITools.AddChild(trainingIcon.gameObject, trainingEffectPref);
-                NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[14]);
+                NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.Training_Hit]);
             }
         }
 

@@ -119,7 +119,7 @@ public class UIDirectionPanel : BasePanel
         {
             case TYPE.EQUIP_MAKE:
                 {
-                    NGUITools.PlaySound(GameManager.instance.UIManager.UISoundList[3]);
+                    NGUITools.PlaySound(GameManager.instance.UIManager.UISoundList[UISound.Upgrade01]);
                     startTime = Time.realtimeSinceStartup;
                     // Each timed case sets startTime with livingTime; IsAbleDirectionEnd compares
                     // real time against them, so the panel lives 0.5, 1.0 or 1.5 seconds.
@@ -129,7 +129,7 @@ public class UIDirectionPanel : BasePanel
 
             case TYPE.MATERIAL_MAKE:
                 {
-                    NGUITools.PlaySound(GameManager.instance.UIManager.UISoundList[5]);
+                    NGUITools.PlaySound(GameManager.instance.UIManager.UISoundList[UISound.GetReward]);
 
                     UIDirectionManager.ShowCommonEff(this.gameObject, Variable.GetVector3(175f, 65f, -200f), TableManager.ParseUICode("Hero_UI_70"), 20, this.cachedPanel.depth + 10, 0);  
 
@@ -146,7 +146,7 @@ public class UIDirectionPanel : BasePanel
                         UIDirectionManager.ShowUIEff(characterInfoPanel, ResourceManager.LoadPrefap("UI/Effect/eff_UI_advancement"), Vector3.zero, Vector3.zero, 1.0f, 50);
                     }
 
-                    NGUITools.PlaySound(GameManager.instance.UIManager.UISoundList[11]);
+                    NGUITools.PlaySound(GameManager.instance.UIManager.UISoundList[UISound.Character_Evolve]);
 
                     // sprite effect start
                     var tweeners = this.SparkSprite.GetComponents<UITweener>();

@@ -257,7 +257,7 @@ public partial class Util {
     public static void RegistAssetLack(UnityEngine.GameObject button, int currencyType) {
         UIEventListener.Get(button).onClick = delegate (UnityEngine.GameObject go) {
             if (go != null) {
-                NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[0]);
+                NGUITools.PlaySound(Singleton<GameManager>.instance.UIManager.UISoundList[UISound.SmallButton]);
                 string currencyName = GetCurrencyName(currencyType, 0L);
                 if (IsCurrencyShop(currencyType)) {
                     Singleton<GameManager>.instance.PopupManager.ShowMessageByCode("Not_Enough_Move_Shop", new object[]{currencyName, currencyName}, () => {
