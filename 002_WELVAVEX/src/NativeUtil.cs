@@ -84,10 +84,7 @@ public class NativeUtil
     /// </summary>
     public static int GetBrightness()
     {
-        int brightness = 255;
-        brightness = androidnativeUtil.CallStatic<int>("GetBrightness");
-        
-        return brightness;
+        return androidnativeUtil.CallStatic<int>("GetBrightness");
     }
 
     /// <summary>
