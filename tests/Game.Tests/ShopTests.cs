@@ -388,14 +388,21 @@ public class ShopTests : IClassFixture<SocialServer>
 		Assert.Equal(iReceived, Received(kGame));
 	}
 
-	[Fact]
-	public void WeeklyGachaGivesADailyFreeDrawThenDrawsForDiamonds()
+	// A new player opens the weekly gacha once the week's box arrived (its button shows then) and
+	// starts the day's free draw.
+	GameManager WeeklyGachaFreeDraw(string strNick)
 	{
-		GameManager kGame = Lobby("Alchemist");
-		// The button shows once the week's box arrived.
+		GameManager kGame = Lobby(strNick);
 		GameScreen.Until(() => UnityHost.Find("UIRoot/MainPanel(Clone)/RMBtnGroup/RM_Grid/WeeklyGachaButton").activeInHierarchy);
 		Open(kGame, "RM_Grid/WeeklyGachaButton", UI_PANEL.WEEKLY_GACHA_PANEL);
 		GameScreen.Click("WeeklyGachaPanel(Clone)/VIPFreeOpenButton");
+		return kGame;
+	}
+
+	[Fact]
+	public void WeeklyGachaGivesADailyFreeDrawThenDrawsForDiamonds()
+	{
+		GameManager kGame = WeeklyGachaFreeDraw("Alchemist");
 		Spin(kGame, 1);
 		Assert.Equal("0 / 10", GameScreen.Text("WeeklyGachaPanel(Clone)/GaugeLabel"));
 		Assert.Single(kGame.NetdataManager.GetNetData().WeeklyGachaList.FindAll(x => x.sold == 1));
@@ -416,10 +423,7 @@ public class ShopTests : IClassFixture<SocialServer>
 	[Fact]
 	public void WeeklyGachaDrawEndsWhenTheBoxUpdatesDuringItsSpin()
 	{
-		GameManager kGame = Lobby("Spinner");
-		GameScreen.Until(() => UnityHost.Find("UIRoot/MainPanel(Clone)/RMBtnGroup/RM_Grid/WeeklyGachaButton").activeInHierarchy);
-		Open(kGame, "RM_Grid/WeeklyGachaButton", UI_PANEL.WEEKLY_GACHA_PANEL);
-		GameScreen.Click("WeeklyGachaPanel(Clone)/VIPFreeOpenButton");
+		GameManager kGame = WeeklyGachaFreeDraw("Spinner");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.INPUT_BLOCK_PANEL) != null);
 		UnityHost.RunFrame(1f);
 		EventListener.TriggerEvent("WeeklyGachaInfoUpdate", (int)VIP_FREE_ITEM_ID.V_PIECE_RANDOM);
