@@ -229,8 +229,8 @@ public class IntroInGameUI : BaseInGameUI
 		});
 	}
 	/// <summary>
-	/// Shows the prompt for a 1-based guide step. A step past the list length is stored but shows
-	/// nothing, and IntroGuideButtonClicked later indexes the list with that stored step.
+	/// Shows the prompt for a 1-based guide step. A step past the list length shows nothing and
+	/// keeps the step of the prompt already shown, which IntroGuideButtonClicked uses.
 	/// </summary>
 	public void SetGuide(int guideStep)
 	{
@@ -240,12 +240,11 @@ public class IntroInGameUI : BaseInGameUI
 			return;
 		}
 
-		GuideStep = guideStep;
-
 		if (ltActivationSenarios.Count < guideStep)
 		{
 			return;
 		}
+		GuideStep = guideStep;
 		panel.IntroSkillGuideButton.SetActive(true);
 		// A step of 0 or less reads index -1 and throws.
 		KeyValuePair<string, int> kvpActivation = ltActivationSenarios[guideStep - 1];

@@ -102,4 +102,18 @@ public class StartTests : IDisposable
 		Run("frames 600");
 		Assert.NotNull(Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.INTRO_END_PANEL));
 	}
+
+	// The intro's skill prompt of the last guide step, then a step past the list: the prompt shown still presses its skill.
+	[Fact]
+	public void IntroGuidePromptKeepsItsStepPastTheList()
+	{
+		ToTheIntro();
+		BaseGamePanel kPanel = Singleton<GameManager>.instance.UIManager.GetPanel(UI_PANEL.BASE_GAME_PANEL).GetComponent<BaseGamePanel>();
+		IntroInGameUI kIntroUI = kPanel.baseInGameUI as IntroInGameUI;
+		kIntroUI.SetGuide(kIntroUI.iActivationSenarioCount);
+		kIntroUI.SetGuide(kIntroUI.iActivationSenarioCount + 1);
+		Assert.True(kPanel.IntroSkillGuideButton.activeSelf);
+		kPanel.IntroGuideButtonClicked();
+		Assert.False(kPanel.IntroSkillGuideButton.activeSelf);
+	}
 }
