@@ -739,12 +739,12 @@ public class EventManager
 						int conditionCheckSeqCount = 0;
 						int seqStateEnd = 0;
 						
-						// The total counts conditions across all sequences, but the loop below
-						// counts sequence states, one per sequence. END therefore needs the two
-						// counts to match.
+						// The total counts the sequences that hold conditions, as the loop below
+						// counts sequence states, one per sequence: END needs every one of them END.
 						foreach(Dictionary<string, WELVAVEX.Event.Item.Cond> conditions in eventItem.conditions.Values)
 						{
-							totalSeqCount += conditions.Count;
+							if(conditions.Count > 0)
+								totalSeqCount ++;
 						}
 						
 						foreach(string seqNo in eventItem.conditions.Keys)

@@ -213,6 +213,28 @@ public class RewardTests : IClassFixture<SocialServer>
 	}
 
 	[Fact]
+	public void LevelEventWithEveryRewardTakenIsListedLastAsEnded()
+	{
+		GameManager kGame = Game(kServer, "Lars");
+		kServer.Call("EFUpdateMyData", kGame.NetdataManager.GetSessionKey(), "\"uptDatas\":[{\"key\":\"set_account_level\",\"value1\":5}]");
+		kGame.UIManager.ShowPanel(UI_PANEL.EVENT_MAIN_PAENL);
+		Settle();
+		Assert.Equal("Level-up rewards", GameScreen.Text("EventMainPanel(Clone)/eventTitleLabel"));
+		// The one sequence's three conditions, each reward taken; each claim redraws the rows.
+		for (int i = 0; i < 3; ++i)
+		{
+			Assert.True(UICamera.Click(Array.Find(GameObject.FindObjectsOfType<EventCondListItem>(), kItem => kItem.rewardButton.activeInHierarchy).rewardButton));
+			Settle();
+		}
+		kGame.UIManager.HidePanel(UI_PANEL.EVENT_MAIN_PAENL);
+		kGame.UIManager.ShowPanel(UI_PANEL.EVENT_MAIN_PAENL);
+		Settle();
+		Transform kList = GameObject.FindObjectOfType<EventMainListItem>().transform.parent;
+		Assert.Equal("Level-up rewards", kList.GetChild(kList.childCount - 1).GetComponent<EventMainListItem>().titleLabel.text);
+		Assert.NotEqual("Level-up rewards", GameScreen.Text("EventMainPanel(Clone)/eventTitleLabel"));
+	}
+
+	[Fact]
 	public void ShortCouponCodeShowsItsMessage()
 	{
 		GameManager kGame = Game(kServer, "Tara");
