@@ -60,17 +60,21 @@ public class Common_SkillInGame : MonoBehaviour
 
 	protected virtual void Init()
 	{
-		GameManager.instance.UIManager.SetIcon(this.iconSprite, this.ldSlotAgent.kLDProperty.GetSkillProperty().Icon);
-		this.iconBackSprite.gameObject.SetActive(this.ldSlotAgent.kLDProperty.GetSkillProperty().Type == 4);
+		// An empty slot (SetSkillEmpty) has no slot agent; it sets its own icon.
+		if (this.ldSlotAgent != null)
+		{
+			GameManager.instance.UIManager.SetIcon(this.iconSprite, this.ldSlotAgent.kLDProperty.GetSkillProperty().Icon);
+			this.iconBackSprite.gameObject.SetActive(this.ldSlotAgent.kLDProperty.GetSkillProperty().Type == 4);
+		}
 		if (this.specialReadyImage != null)
 		{
 			this.specialReadyImage.alpha = 0f;
 		}
-		if (this.ldSlotAgent.kLDProperty.GetSkillProperty().Cost_Type2 == 1)
+		if (this.ldSlotAgent != null && this.ldSlotAgent.kLDProperty.GetSkillProperty().Cost_Type2 == 1)
 		{
 			this.costLabel.text = Mathf.FloorToInt(this.ldSlotAgent.fManaCost).ToString();
 		}
-		else if (this.ldSlotAgent.kLDProperty.GetSkillProperty().Cost_Type2 == 2)
+		else if (this.ldSlotAgent != null && this.ldSlotAgent.kLDProperty.GetSkillProperty().Cost_Type2 == 2)
 		{
 			this.costLabel.text = (this.ldSlotAgent.fManaCost * 100f).ToString() + "%";
 		}

@@ -119,6 +119,22 @@ public class StageTests : IClassFixture<SocialServer>
 		Assert.True(fnDone());
 	}
 
+	// A hero group with no hero: both its buttons are set up as empty slots.
+	[Fact]
+	public void EmptySkillGroupSetsUpTwoEmptySlots()
+	{
+		Battle("Vacant");
+		GameObject goGroup = NGUITools.AddChild(GameScreen.Find("BaseGamePanel(Clone)/SkillGroupRoot"), Resources.Load<GameObject>("UI/InGame/SkillGroupUI"));
+		goGroup.GetComponent<SkillGroupUI>().SetSkillGroupUIEmpty();
+		foreach (string strRoot in new[] { "skill1Root", "skill2Root" })
+		{
+			Common_SkillInGame kEmpty = goGroup.transform.Find(strRoot + "/Common_SkillInGame(Clone)").GetComponent<Common_SkillInGame>();
+			Assert.Equal(1f, kEmpty.costTimeSlider.value);
+			Assert.Equal("Queued", kEmpty.reserveLabel.text);
+			Assert.False(kEmpty.reserveGroup.activeSelf);
+		}
+	}
+
 	[Fact]
 	public void BattleWonWhenEveryMonsterDiedShowsThreeStarsAndTheStagesGoldLevelsTheAccountUpAndItsSweepRepeatsTheGoldForASkipTicket()
 	{
