@@ -160,9 +160,13 @@ public class Common_SkillInGame : MonoBehaviour
 			{
 				this.coolTimeLabel.text = string.Empty;
 			}
-			// Fraction of cooldown left, e.g. 3 s of 10 s gives 0.3; a zero usable cooldown
-			// divides by zero with no guard.
-			float value = this.ldSlotAgent.fRemainCoolTime / this.ldSlotAgent.fUsableCoolTime;
+			// Fraction of cooldown left, e.g. 3 s of 10 s gives 0.3; a skill with no cooldown
+			// shows none left.
+			float value = 0f;
+			if (this.ldSlotAgent.fUsableCoolTime > 0f)
+			{
+				value = this.ldSlotAgent.fRemainCoolTime / this.ldSlotAgent.fUsableCoolTime;
+			}
 			this.costTimeSlider.value = value;
 			float value2 = 0f;
 			if (this.ldPlayerController.skillController.fUsableCoolTime > 0f)

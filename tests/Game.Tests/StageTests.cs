@@ -119,6 +119,26 @@ public class StageTests : IClassFixture<SocialServer>
 		Assert.True(fnDone());
 	}
 
+	// The first hero's skill button in a started battle.
+	static Common_SkillInGame SkillButton()
+	{
+		Frames(() => UnityHost.Find("UIRoot/BaseGamePanel(Clone)/SkillGroupRoot/1/skill2Root/Common_SkillInGame(Clone)") != null);
+		return UnityHost.Find("UIRoot/BaseGamePanel(Clone)/SkillGroupRoot/1/skill2Root/Common_SkillInGame(Clone)").GetComponent<Common_SkillInGame>();
+	}
+
+	// The first hero's skill as one with no cooldown: its button's cooldown gauge is empty.
+	[Fact]
+	public void SkillButtonOfASkillWithNoCooldownShowsAnEmptyCooldownGauge()
+	{
+		Battle("Swift");
+		Common_SkillInGame kButton = SkillButton();
+		kButton.ldSlotAgent.fUsableCoolTime = 0f;
+		kButton.ldSlotAgent.fRemainCoolTime = 0f;
+		UnityHost.RunFrame(0.1f);
+		UnityHost.RunFrame(0.1f);
+		Assert.Equal(0f, kButton.costTimeSlider.value);
+	}
+
 	// A hero group with no hero: both its buttons are set up as empty slots.
 	[Fact]
 	public void EmptySkillGroupSetsUpTwoEmptySlots()
