@@ -240,8 +240,8 @@ public class HeroesTowerPanel : BasePanel
      public void SetFocusStage(long dungeonID, long stageID)
     {
         RowDataContainer.DailyStage.DataSegment data = TableManager.GetDailyStageByValue(dungeonID);
-        SetStage(data.Value);
         Singleton<GameManager>.instance.GamedataManager.SetSelectTowerAttribute(data.Attribute);
+        SetStage(data.Value);
         int Pivot = 0;
         // Pivot becomes minus the index of the matching stage. The first two stages focus at 0,
         // and the pivot is clamped so the view never scrolls past Count - 3. Stage 5 of 10 gives

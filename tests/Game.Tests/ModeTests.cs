@@ -64,6 +64,28 @@ public class ModeTests : IClassFixture<SocialServer>
 		Assert.Equal("1/1", GameScreen.Text("WrapContent/2/LeftStage/EnterCountGroup/Label"));
 	}
 
+	// Today's earth tower opened from the battle map, its floors in place.
+	static void EarthTower(GameManager kGame)
+	{
+		Today(kGame);
+		GameScreen.Click("HeroesTowerButton");
+		GameScreen.Click("HeroesTowerMapPanel(Clone)/Towers/1");
+		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.HEROES_TOWER_PANEL) != null);
+		UnityHost.RunFrame(0.05f);
+	}
+
+	[Fact]
+	public void TowerStageFocusedFromAnotherAttributeShowsItsOwnTower()
+	{
+		GameManager kGame = BattleMap(kServer, "Focuser");
+		EarthTower(kGame);
+		// Another attribute chosen last (as the soul stone search does), then the earth tower's first floor focused.
+		kGame.GamedataManager.SetSelectTowerAttribute(2);
+		kGame.UIManager.GetPanel(UI_PANEL.HEROES_TOWER_PANEL).GetComponent<HeroesTowerPanel>().SetFocusStage(1011, 101101);
+		Assert.Equal("tower_of_heroes_attribute_01", GameScreen.Find("WrapContent/2/attributeIcon").GetComponent<UISprite>().spriteName);
+		Assert.Equal(1, kGame.GamedataManager.GetSelectTowerAttribute());
+	}
+
 	// The stage entry's team button and the team panel's enter.
 	void Enter(GameManager kGame)
 	{
@@ -111,11 +133,7 @@ public class ModeTests : IClassFixture<SocialServer>
 	public void TowerFloorClearedShowsItsVictoryAndCountsTheEntry()
 	{
 		GameManager kGame = BattleMap(kServer, "Scaler");
-		Today(kGame);
-		GameScreen.Click("HeroesTowerButton");
-		GameScreen.Click("HeroesTowerMapPanel(Clone)/Towers/1");
-		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.HEROES_TOWER_PANEL) != null);
-		UnityHost.RunFrame(0.05f);
+		EarthTower(kGame);
 		GameScreen.Click("WrapContent/2/LeftStage");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.STAGE_MAP_ENTER_PAENL) != null);
 		Enter(kGame);
