@@ -70,6 +70,8 @@ public class Common_SkillInGame : MonoBehaviour
 		{
 			this.specialReadyImage.alpha = 0f;
 		}
+		// The cost label starts empty and shows the cost of a mana or percentage cost skill.
+		this.costLabel.text = string.Empty;
 		if (this.ldSlotAgent != null && this.ldSlotAgent.kLDProperty.GetSkillProperty().Cost_Type2 == 1)
 		{
 			this.costLabel.text = Mathf.FloorToInt(this.ldSlotAgent.fManaCost).ToString();
@@ -78,8 +80,6 @@ public class Common_SkillInGame : MonoBehaviour
 		{
 			this.costLabel.text = (this.ldSlotAgent.fManaCost * 100f).ToString() + "%";
 		}
-		// Whatever cost text was set above is cleared here, so the cost label always starts empty.
-		this.costLabel.text = string.Empty;
 		this.costTimeSlider.value = 0f;
 		this.globalTimeSlider.value = 0f;
 		this.reserveGroup.SetActive(false);

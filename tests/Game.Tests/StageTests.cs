@@ -126,6 +126,19 @@ public class StageTests : IClassFixture<SocialServer>
 		return UnityHost.Find("UIRoot/BaseGamePanel(Clone)/SkillGroupRoot/1/skill2Root/Common_SkillInGame(Clone)").GetComponent<Common_SkillInGame>();
 	}
 
+	// The first hero's skill as one costing 30 mana: a button set up for it shows the cost.
+	[Fact]
+	public void SkillButtonOfAManaCostSkillShowsTheCost()
+	{
+		Battle("Caster");
+		Common_SkillInGame kButton = SkillButton();
+		kButton.ldSlotAgent.kLDProperty.GetSkillProperty().Cost_Type2 = 1;
+		kButton.ldSlotAgent.fManaCost = 30f;
+		Common_SkillInGame kCostButton = NGUITools.AddChild(kButton.transform.parent.gameObject, Resources.Load<GameObject>("UI/Common/Common_SkillInGame")).GetComponent<Common_SkillInGame>();
+		kCostButton.SetSkillSlotAgent(kButton.skillSlot, kButton.ldPlayerController);
+		Assert.Equal("30", kCostButton.costLabel.text);
+	}
+
 	// The first hero's skill as one with no cooldown: its button's cooldown gauge is empty.
 	[Fact]
 	public void SkillButtonOfASkillWithNoCooldownShowsAnEmptyCooldownGauge()
