@@ -148,8 +148,9 @@ public class EFXScaler : MonoBehaviour
 
 	private void Update()
 	{
-		// Rescales whenever the world scale changes, e.g. when the parent is resized.
-		if( bAdjustAtFrame && LastLossyScale != transform.lossyScale )
+		// Rescales whenever the world scale changes, e.g. when the parent is resized; an unparented
+		// effect keeps its authored scale, as at start.
+		if( bAdjustAtFrame && transform.parent != null && LastLossyScale != transform.lossyScale )
 		{
 			LastLossyScale = transform.lossyScale;
 			SetScaleFactor( ( ( !bCustomScale ) ? GetNormalizeScale( LastLossyScale ) : fScale ), Vector3.zero );

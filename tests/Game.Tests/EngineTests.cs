@@ -50,6 +50,25 @@ public class EngineTests : IDisposable
 	}
 
 	[Fact]
+	public void UnparentedEffectKeepsItsAuthoredScaleOverItsFrames()
+	{
+		GameObject goEffect = new GameObject("Effect");
+		GameObject goParticle = new GameObject("Particle");
+		goParticle.transform.parent = goEffect.transform;
+		goEffect.transform.localScale = new Vector3(2f, 2f, 2f);
+		ParticleSystem kParticle = goParticle.AddComponent<ParticleSystem>();
+		kParticle.startSize = 1f;
+		goEffect.AddComponent<EFXScaler>();
+
+		// The effect's own scale of 2 sizes its particles once; they are not scaled by it again.
+		UnityHost.RunFrame();
+		UnityHost.RunFrame();
+		Assert.Equal(1f, kParticle.startSize);
+		Assert.Equal(Vector3.one, goParticle.transform.localScale);
+		Assert.Equal(new Vector3(2f, 2f, 2f), goEffect.transform.localScale);
+	}
+
+	[Fact]
 	public void BootSceneLoadsStartSceneKeepingOnlyWhatIsNotDestroyedOnLoad()
 	{
 		File.WriteAllText(Path.Combine(strRoot, "Scenes", "Boot.scene"), "Boot: EmptyStart\n\tChild\n");
