@@ -72,8 +72,8 @@ public class LogoPanel : BasePanel
 				if (success)
 				{
 					Debug.LogWarning("========== persistentDataPath ===========" + Application.persistentDataPath);
-					LoginStart();
 				}
+				LoginStart();
 			});
 		}
 		else
