@@ -248,8 +248,8 @@ public class Common_SkillInGame : MonoBehaviour
 			});
 			return;
 		}
-		// With no replay style set, clicks are ignored.
-		if (GameBase.GetInstance().GetReplayFuncStyle() == GameBase.ReplayFuncStyle.Style_None)
+		// While a recorded battle is replayed, clicks are ignored.
+		if (GameBase.GetInstance().GetReplayFuncStyle() == GameBase.ReplayFuncStyle.Style_Replays)
 		{
 			return;
 		}

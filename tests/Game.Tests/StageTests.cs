@@ -152,6 +152,19 @@ public class StageTests : IClassFixture<SocialServer>
 		Assert.Equal(0f, kButton.costTimeSlider.value);
 	}
 
+	// A tap on a skill button while its skill cools down reserves the skill; a second tap clears it.
+	[Fact]
+	public void SkillButtonTappedDuringItsCooldownReservesTheSkill()
+	{
+		Battle("Tapper");
+		Common_SkillInGame kButton = SkillButton();
+		kButton.ldSlotAgent.fRemainCoolTime = 5f;
+		GameScreen.Click("BaseGamePanel(Clone)/SkillGroupRoot/1/skill2Root/Common_SkillInGame(Clone)");
+		Assert.Equal(kButton.skillSlot, kButton.ldPlayerController.ReserveSkillSlotIndex);
+		GameScreen.Click("BaseGamePanel(Clone)/SkillGroupRoot/1/skill2Root/Common_SkillInGame(Clone)");
+		Assert.Equal(-1, kButton.ldPlayerController.ReserveSkillSlotIndex);
+	}
+
 	// A hero group with no hero: both its buttons are set up as empty slots.
 	[Fact]
 	public void EmptySkillGroupSetsUpTwoEmptySlots()
