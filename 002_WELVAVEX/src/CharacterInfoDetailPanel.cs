@@ -113,7 +113,7 @@ public class CharacterInfoDetailPanel : BasePanel
             + TextInterpretor.LDStringParser.Format(TableManager.ParseUICode("Evolution_UI_04"), Util.GetAttriduteString(Util.GetStrongAttribute((ATTRIBUTE)charProperty.Attribute), false), Mathf.RoundToInt(data.AttributeAttackBonus * 100))
 
             + "\n[EEC891]" + TableManager.ParseUICode("Hero_UI_97", true) + " [EAEAEA] "
-            + TextInterpretor.LDStringParser.Format(TableManager.ParseUICode("Evolution_UI_05"), Util.GetAttriduteString(Util.GetStrongAttribute((ATTRIBUTE)charProperty.Attribute), false), Mathf.RoundToInt(data.AttributeDefencePenerty * 100));
+            + TextInterpretor.LDStringParser.Format(TableManager.ParseUICode("Evolution_UI_05"), Util.GetAttriduteString(Util.GetWeakAttribute((ATTRIBUTE)charProperty.Attribute), false), Mathf.RoundToInt(data.AttributeDefencePenerty * 100));
 
         // 보석 효과 
         string strJewelStat = GetItemsJewelStatInfo(charInfo);

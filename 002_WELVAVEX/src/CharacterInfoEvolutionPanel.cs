@@ -90,10 +90,9 @@ public class CharacterInfoEvolutionPanel : BasePanel
         strongAttributeLabel.text = "[EEC891]" + TableManager.ParseUICode("Hero_UI_96", true) + " [EAEAEA] "
             + TextInterpretor.LDStringParser.Format(TableManager.ParseUICode("Evolution_UI_04"), Util.GetAttriduteString(Util.GetStrongAttribute((ATTRIBUTE)charProperty.Attribute), false), Mathf.RoundToInt(data.AttributeAttackBonus * 100));
 
-        // Uses the same strong attribute as the icon above, so both icons show the same thing.
-        Singleton<GameManager>.instance.UIManager.SetIcon(weakAttributeIcon, Util.GetAttributeIconName(Util.GetStrongAttribute((ATTRIBUTE)charProperty.Attribute)));
+        Singleton<GameManager>.instance.UIManager.SetIcon(weakAttributeIcon, Util.GetAttributeIconName(Util.GetWeakAttribute((ATTRIBUTE)charProperty.Attribute)));
         weakAttributeLabel.text = "[EEC891]" + TableManager.ParseUICode("Hero_UI_97", true) + " [EAEAEA] "
-            + TextInterpretor.LDStringParser.Format(TableManager.ParseUICode("Evolution_UI_05"), Util.GetAttriduteString(Util.GetStrongAttribute((ATTRIBUTE)charProperty.Attribute), false), Mathf.RoundToInt(data.AttributeDefencePenerty * 100));
+            + TextInterpretor.LDStringParser.Format(TableManager.ParseUICode("Evolution_UI_05"), Util.GetAttriduteString(Util.GetWeakAttribute((ATTRIBUTE)charProperty.Attribute), false), Mathf.RoundToInt(data.AttributeDefencePenerty * 100));
 
         int nowGrade = charInfo.grade;
         LDCharacterProperty charData = new LDCharacterProperty(charInfo.charGrp, charInfo.grade, charInfo.costume.id);

@@ -87,6 +87,18 @@ public class CharacterTests : IClassFixture<SocialServer>
 		Assert.Equal(8000, kGame.NetdataManager.GetAccGold());
 	}
 
+	// The knight is of Earth: strong against Aqua, weak against Wind.
+	[Fact]
+	public void EvolutionAndDetailNameTheAttributeTheHeroIsWeakAgainst()
+	{
+		Info(kServer, "Weakling", "101");
+		GameScreen.Click("CharacterInfoTabCharacter(Clone)/button");
+		Assert.Equal("[EEC891]Strong against [EAEAEA] Against Aqua: attack +100 percent", GameScreen.Text("CharacterInfoEvolutionPanel(Clone)/strongAttributeLabel"));
+		Assert.Equal("[EEC891]Weak against [EAEAEA] Against Wind: defence -100 percent", GameScreen.Text("CharacterInfoEvolutionPanel(Clone)/weakAttributeLabel"));
+		GameScreen.Click("CharacterInfoTabCharacter(Clone)/DetailButton");
+		Assert.EndsWith("Weak against [EAEAEA] Against Wind: defence -100 percent", GameScreen.Text("CharacterInfoDetailPanel(Clone)/statLabel"));
+	}
+
 	[Fact]
 	public void RecruitedGuardiansEnterLeadsBackToTheListWhereItIsOwned()
 	{
