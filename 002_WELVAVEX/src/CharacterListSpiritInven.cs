@@ -93,15 +93,12 @@ public class CharacterListSpiritInven : MonoBehaviour
         switch(CurrentSortOption2)
         {
             case SpiritSort.LEVEL:
-                // Descending compares x to y, which gives ascending levels, and the Ascending
-                // option gives descending levels; the option names and the comparisons run
-                // opposite.
                 if (CurrentSortOption1 == SortOptionType1.DescendingOrder)
                 {
                     spiritInfoList.Sort(
                         delegate(WELVAVEX.Spirit x, WELVAVEX.Spirit y)
                         {
-                            return x.level.CompareTo(y.level);
+                            return y.level.CompareTo(x.level);
                         }
                     );
                 }
@@ -110,7 +107,7 @@ public class CharacterListSpiritInven : MonoBehaviour
                     spiritInfoList.Sort(
                         delegate(WELVAVEX.Spirit x, WELVAVEX.Spirit y)
                         {
-                            return y.level.CompareTo(x.level);
+                            return x.level.CompareTo(y.level);
                         }
                     );
                 }

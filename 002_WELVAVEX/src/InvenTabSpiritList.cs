@@ -74,8 +74,8 @@ public class InvenTabSpiritList : InvenTabBase
 		SortPopup2.onSelectionChange = ChangeSortOptionBySort2;
 		// Clearing before adding keeps repeated Set calls from duplicating the entries.
 		SortPopup1.Clear();
-		SortPopup1.AddItem( TableManager.ParseUICode( "N_D_UI_14", true ) );
 		SortPopup1.AddItem( TableManager.ParseUICode( "N_D_UI_13", true ) );
+		SortPopup1.AddItem( TableManager.ParseUICode( "N_D_UI_14", true ) );
 
 		SortPopup2.Clear();
 		SortPopup2.AddItem( TableManager.ParseUICode( "Info_UI_7", true ) );

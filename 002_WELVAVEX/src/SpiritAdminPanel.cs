@@ -104,8 +104,8 @@ public class SpiritAdminPanel : BasePanel
 		SortPopup2.onSelectionChange	= ChangeSortOptionBySort2;
 
 		SortPopup1.Clear();
-		SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_14")); //정렬
-		SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_13"));
+		SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_13")); //정렬
+		SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_14"));
 
 		SortPopup2.Clear();
 		SortPopup2.AddItem(TableManager.ParseUICode("Info_UI_7"));

@@ -61,8 +61,8 @@ public class SpiritBreakPanel : BasePanel
 		SortPopup1.Clear();
 		// Items are added in SortOptionType1 order, so an item's index converts straight to the
 		// enum in ChangeSortOptionBySort1.
-		SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_14", true)); // 내림차순
 		SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_13", true)); // 오름차순
+		SortPopup1.AddItem(TableManager.ParseUICode("N_D_UI_14", true)); // 내림차순
 		
 		SortPopup2.Clear();
 		// Items are added in SpiritSortOptionType order, so an item's index converts straight to

@@ -193,15 +193,15 @@ public partial class Util
         {
             case SpiritSortOptionType.LEVEL:
                 if (sortType1 == SortOptionType1.DescendingOrder)
-                    tmpSortingArray.Sort((Spirit x, Spirit y) => x.level.CompareTo(y.level));
-                else if (sortType1 == SortOptionType1.AscendingOrder)
                     tmpSortingArray.Sort((Spirit x, Spirit y) => y.level.CompareTo(x.level));
+                else if (sortType1 == SortOptionType1.AscendingOrder)
+                    tmpSortingArray.Sort((Spirit x, Spirit y) => x.level.CompareTo(y.level));
                 break;
             case SpiritSortOptionType.GRADE:
                 if (sortType1 == SortOptionType1.DescendingOrder)
-                    tmpSortingArray.Sort((Spirit x, Spirit y) => x.grade.CompareTo(y.grade));
-                else if (sortType1 == SortOptionType1.AscendingOrder)
                     tmpSortingArray.Sort((Spirit x, Spirit y) => y.grade.CompareTo(x.grade));
+                else if (sortType1 == SortOptionType1.AscendingOrder)
+                    tmpSortingArray.Sort((Spirit x, Spirit y) => x.grade.CompareTo(y.grade));
                 break;
         }
 

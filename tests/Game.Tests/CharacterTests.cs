@@ -428,27 +428,33 @@ public class CharacterTests : IClassFixture<SocialServer>
 	{
 		GameManager kGame = Lobby(kServer, "Gemsorter");
 		Given(kServer, kGame, "[{\"key\":\"add_jewel\",\"value1\":\"21\",\"value2\":\"1\"},{\"key\":\"add_jewel\",\"value1\":\"32\",\"value2\":\"1\"}]");
-		kGame.UIManager.ShowPanel(UI_PANEL.INVEN_PANEL, new BaseUIRelayData(UI_PANEL.INVEN_PANEL, 0));
-		Settle();
-		GameScreen.Click("InvenPanel(Clone)/TabGroup/1");
-		Settle();
+		InvenTab(kGame, 1);
 		Assert.Equal("Descending", GameScreen.Find("TabRoot1/1/PopupListPanel/SortPopup1").GetComponent<UIPopupList>().value);
 		GameScreen.Click("TabRoot1/1/ScrollView/WrapContent/Common_JewelSimple(Clone)");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.JEWEL_INFO_PANEL) != null);
 		Settle();
-		System.Func<string> fnOrder = () =>
-		{
-			string strOrder = "";
-			foreach (Transform t in GameScreen.Find("JewelInfoPanel(Clone)/JewelScrollView/JewelWarpcotent").transform)
-				strOrder += t.gameObject.activeSelf ? (strOrder.Length > 0 ? ", " : "") + t.Find("JewelNameLabel").GetComponent<UILabel>().text : "";
-			return strOrder;
-		};
+		System.Func<string> fnOrder = () => Names("JewelInfoPanel(Clone)/JewelScrollView/JewelWarpcotent", "JewelNameLabel");
 		Assert.Equal("Shining Emerald, Sapphire", fnOrder());
 		System.IO.StringWriter kOutput = new System.IO.StringWriter();
 		Program.Execute("choose JewelInfoPanel(Clone)/PopupListPanel/SortPopup1 Ascending", kOutput);
 		Assert.Equal("Sapphire, Shining Emerald", fnOrder());
 		Program.Execute("choose JewelInfoPanel(Clone)/PopupListPanel/SortPopup1 Descending", kOutput);
 		Assert.Equal("Shining Emerald, Sapphire", fnOrder());
+	}
+
+	// The inventory's spirit tab opens on Descending with the higher grade first, and lists the
+	// lower grade first under Ascending.
+	[Fact]
+	public void SpiritSortPopupChosenOrdersTheStashAsItReads()
+	{
+		GameManager kGame = Lobby(kServer, "Spiritsorter");
+		Given(kServer, kGame, "[{\"key\":\"add_spirit\",\"value1\":\"1\",\"value2\":\"1\"},{\"key\":\"add_spirit\",\"value1\":\"1\",\"value2\":\"2\"}]");
+		InvenTab(kGame, 2);
+		System.Func<string> fnOrder = () => Names("TabRoot2/2/ScrollView/WrapContent", "nameLabel");
+		Assert.Equal("Descending", GameScreen.Find("TabRoot2/2/PopupListPanel/SortPopup1").GetComponent<UIPopupList>().value);
+		Assert.Equal("Blaze, Ember", fnOrder());
+		Program.Execute("choose TabRoot2/2/PopupListPanel/SortPopup1 Ascending", new System.IO.StringWriter());
+		Assert.Equal("Ember, Blaze", fnOrder());
 	}
 
 	[Fact]
@@ -482,14 +488,28 @@ public class CharacterTests : IClassFixture<SocialServer>
 		Assert.Equal("Inventory", kGame.UIManager.GetPanel(UI_PANEL.ASSET_PANEL).GetComponent<AssetPanel>().titleLabel.text);
 	}
 
-	// The inventory's spirit tab (as the lobby's inventory button opens it) and the info panel of
-	// its first spirit.
-	static void SpiritInfo(GameManager kGame)
+	// The inventory's tab (as the lobby's inventory button opens it).
+	static void InvenTab(GameManager kGame, int iTab)
 	{
 		kGame.UIManager.ShowPanel(UI_PANEL.INVEN_PANEL, new BaseUIRelayData(UI_PANEL.INVEN_PANEL, 0));
 		Settle();
-		GameScreen.Click("InvenPanel(Clone)/TabGroup/2");
+		GameScreen.Click("InvenPanel(Clone)/TabGroup/" + iTab);
 		Settle();
+	}
+
+	// The names that a list's shown cells read, in the list's order.
+	static string Names(string strList, string strLabel)
+	{
+		string strOrder = "";
+		foreach (Transform t in GameScreen.Find(strList).transform)
+			strOrder += t.gameObject.activeSelf ? (strOrder.Length > 0 ? ", " : "") + t.Find(strLabel).GetComponent<UILabel>().text : "";
+		return strOrder;
+	}
+
+	// The inventory's spirit tab and the info panel of its first spirit.
+	static void SpiritInfo(GameManager kGame)
+	{
+		InvenTab(kGame, 2);
 		GameScreen.Click("TabRoot2/2/ScrollView/WrapContent/Common_SpiritSimple(Clone)");
 		GameScreen.Until(() => kGame.UIManager.GetPanel(UI_PANEL.SPIRIT_INFO_PANEL) != null);
 		Settle();
