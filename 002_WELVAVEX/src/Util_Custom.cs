@@ -43,6 +43,7 @@ public partial class Util
         {
             GameObject rewardObj = NGUITools.AddChild(addRoot, rewardCommon_ItemObj);
             rewardObj.transform.localScale *= itemObjScale;          
+            rewardObj.GetComponent<Common_Item>().SetItemData(TableManager.GetSpiritByGroup_Grade(spirit.group, spirit.grade));
             rewardObj.GetComponent<ExtraObjectScript>().data = spirit;
             rewardObj.name = GetRewardPriorityString(spirit);
 
