@@ -64,9 +64,8 @@ public class Common_SpiritInfo : BaseUIObject
         LevelGroup.SetActive(false);
 
         this.spiritInfo = spiritInfo;
+        spiritData = TableManager.GetSpiritByGroup_Grade(spiritInfo.group, spiritInfo.grade);
 
-        // spiritData is never assigned in this class. If nothing else sets it, the name and level
-        // stay as they were.
         if (spiritData != null)
         {
             LevelLabel.text = "Lv." + spiritInfo.level.ToString();
