@@ -176,8 +176,7 @@ public class CostumeInfoPanel : BasePanel
 				{
 					return false;
 				}
-				// The level condition is compared against the character's grade field.
-				if(e.Current.Value > character.grade)
+				if(e.Current.Value > character.level)
 				{
 					return false;
 				}

@@ -198,7 +198,7 @@ namespace GameServer
 		}
 
 		// A costume on sale (Costume_Type 1) is bought at its goods row's price once the character meets its
-		// conditions (1: grade, 2: VIP grade); the answer has the shop's form.
+		// conditions (1: level, 2: VIP grade); the answer has the shop's form.
 		public static void EFCostumeBuy(Call kCall)
 		{
 			Player kPlayer = kCall.kPlayer;
@@ -208,7 +208,7 @@ namespace GameServer
 			bool bMet = kCharacter != null && Tables.Int(dicCostume, "Costume_Type") == 1;
 			foreach ((long lKey, int iValue) in Tables.Pairs(dicCostume, "Costume_condition"))
 			{
-				bMet &= lKey != 1 || (int)kCharacter["grade"] >= iValue;
+				bMet &= lKey != 1 || (int)kCharacter["level"] >= iValue;
 				bMet &= lKey != 2 || iValue <= 0;
 			}
 			if (!bMet)

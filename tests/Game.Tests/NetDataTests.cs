@@ -15,8 +15,9 @@ public class NetDataTests
 {
 	static Repository kTables;
 
-	// Tables of the shipped sources, with skill points for 50 diamonds (category 63) and the diamond
-	// shop's first-purchase offer (account limit 1) beside its plain goods.
+	// Tables of the shipped sources, with skill points for 50 diamonds (category 63), the diamond
+	// shop's first-purchase offer (account limit 1) beside its plain goods, and a knight's costume
+	// on sale from level 5.
 	static Repository BuildTables()
 	{
 		string strRoot = SocialServer.strRoot, strSources = SocialServer.NewFolder(), strOut = SocialServer.NewFolder();
@@ -34,6 +35,7 @@ public class NetDataTests
 			"0,42,2,3,1,Diamonds,1,Diamonds,2,3,42,icon_dia,-,-,0,diamonds,0,1",
 		});
 		File.AppendAllLines(Path.Combine(strShop, "ShopCategory.csv"), new[] { "3,1,2,1,3,0", "63,1,2,1,63,0" });
+		File.AppendAllLines(Path.Combine(strSources, "Table_Character", "CharacterCostume.csv"), new[] { "101,1013,icon_knight_red,2,Dawn Knight,1,-,1205,ATK:50,1:5,knight_red,1,1,0,0" });
 		// A side guide (grade 2) that no condition starts, as panels look for one when they open.
 		File.AppendAllLines(Path.Combine(strSources, "Table_Guide", "Guide.csv"), new[] { "2,2,0,0,NONE,Guide,0" });
 		Assert.Equal(0, TableTool.Main(new[] { "build", strSources, strOut, "KOR" }));
@@ -117,6 +119,18 @@ public class NetDataTests
 		// Grade 0: only the character's soul stones are held.
 		Assert.Equal(new[] { "101" }, new List<string>(kNetData.GetUseAbleCharacterList().Keys));
 		Assert.Equal(4, kNetData.GetCurrency(CURRENCY.SOUL_STONE, 102));
+	}
+
+	// The knight at level 5 and grade 1 meets the costume's level 5: it is on sale to him (5), not
+	// short of its conditions (6).
+	[Fact]
+	public void CostumeNeedingALevelIsOnSaleToAHeroOfThatLevel()
+	{
+		GameManager kGame = Game();
+		kGame.NetworkManager.CharacterListByGrpIDReq(new List<int> { 101 });
+		Answer(Sent<EFCharacterDetail.Req>(kGame), "{\"result\":\"success\",\"characters\":{\"101\":{\"charGrp\":101,\"grade\":1,\"level\":5,\"costume\":{\"id\":1011}}}}");
+
+		Assert.Equal(5, kGame.NetdataManager.GetCostumeState(101, 1013));
 	}
 
 	[Fact]
