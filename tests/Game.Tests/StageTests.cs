@@ -120,10 +120,12 @@ public class StageTests : IClassFixture<SocialServer>
 	}
 
 	// The first hero's skill button in a started battle.
+	const string strSkillButton = "BaseGamePanel(Clone)/SkillGroupRoot/1/skill2Root/Common_SkillInGame(Clone)";
+
 	static Common_SkillInGame SkillButton()
 	{
-		Frames(() => UnityHost.Find("UIRoot/BaseGamePanel(Clone)/SkillGroupRoot/1/skill2Root/Common_SkillInGame(Clone)") != null);
-		return UnityHost.Find("UIRoot/BaseGamePanel(Clone)/SkillGroupRoot/1/skill2Root/Common_SkillInGame(Clone)").GetComponent<Common_SkillInGame>();
+		Frames(() => UnityHost.Find("UIRoot/" + strSkillButton) != null);
+		return UnityHost.Find("UIRoot/" + strSkillButton).GetComponent<Common_SkillInGame>();
 	}
 
 	// The first hero's skill as one costing 30 mana: a button set up for it shows the cost.
@@ -159,9 +161,9 @@ public class StageTests : IClassFixture<SocialServer>
 		Battle("Tapper");
 		Common_SkillInGame kButton = SkillButton();
 		kButton.ldSlotAgent.fRemainCoolTime = 5f;
-		GameScreen.Click("BaseGamePanel(Clone)/SkillGroupRoot/1/skill2Root/Common_SkillInGame(Clone)");
+		GameScreen.Click(strSkillButton);
 		Assert.Equal(kButton.skillSlot, kButton.ldPlayerController.ReserveSkillSlotIndex);
-		GameScreen.Click("BaseGamePanel(Clone)/SkillGroupRoot/1/skill2Root/Common_SkillInGame(Clone)");
+		GameScreen.Click(strSkillButton);
 		Assert.Equal(-1, kButton.ldPlayerController.ReserveSkillSlotIndex);
 	}
 
